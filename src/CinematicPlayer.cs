@@ -1,0 +1,351 @@
+using UnityEngine;
+
+public class CinematicPlayer
+{
+	public Box m_pendingBox;
+
+	public Cinematic m_cinematic;
+
+	public Box m_box;
+
+	public Texture2D m_texture;
+
+	public byte[] m_frameData;
+
+	public Asset m_asset = new Asset(true);
+
+	public Sound m_sound = new Sound(Sound.TYPE.CINEMATIC);
+
+	public int m_width;
+
+	public int m_height;
+
+	public float m_ratio;
+
+	public int m_fps;
+
+	public int m_frameCount;
+
+	public float m_duration;
+
+	public int m_format;
+
+	public Rectangle m_rect;
+
+	public Box m_nextBox;
+
+	public bool m_waitAsset;
+
+	public bool m_waitSound;
+
+	public bool m_playing;
+
+	public float m_time;
+
+	public int m_frame;
+
+	public int m_subtitle;
+
+	/// <summary>
+	/// Keeps the player's single Asset ready for reuse across cutscenes.
+	/// </summary>
+	public void Init()
+	{
+		m_asset.__6();
+	}
+
+	/// <summary>
+	/// True from the moment a cutscene is accepted until it finishes, including while waiting for
+	/// its sound.
+	/// </summary>
+	public bool IsActive()
+	{
+		return m_playing || m_waitSound || m_waitAsset;
+	}
+
+	public void UpdateRect()
+	{
+		m_rect = G.m_rcView;
+	}
+
+	/// <summary>
+	/// During a fade the box is parked in m_pendingBox. A later Play(null) picks it up.
+	/// </summary>
+	public void Request(Box box)
+	{
+		if (G._140.m_fade == 0)
+		{
+			Play(box);
+		}
+		else
+		{
+			m_pendingBox = box;
+		}
+	}
+
+	public bool Play(Box box)
+	{
+		// The pending box must be taken before Stop(), which clears m_pendingBox.
+		if (box == null)
+		{
+			box = m_pendingBox;
+			m_pendingBox = null;
+			if (box == null)
+			{
+				return false;
+			}
+		}
+		// Every failure path below still calls Complete, so the box is marked done even when
+		// nothing plays.
+		Stop();
+		m_sound.Stop();
+		Cinematic cinematic = G._140.__241(box._8);
+		if (cinematic == null)
+		{
+			Complete(box);
+			return false;
+		}
+		string text = cinematic.m_videoFiles[G._140._290];
+		if (text == "")
+		{
+			Complete(box);
+			return false;
+		}
+		if (!m_asset.Open(G._104 + text))
+		{
+			Complete(box);
+			return false;
+		}
+		return Begin(cinematic, box);
+	}
+
+	/// <summary>
+	/// The stream must start with four fixed signature bytes in order. The checks short-circuit, so
+	/// reading stops at the first mismatch. Next comes a format byte: 1 means encoded image frames,
+	/// 2 means raw frame data.
+	/// </summary>
+	public bool Begin(Cinematic cinematic, Box box)
+	{
+		if (m_asset.__18() != 65 || m_asset.__18() != 71 || m_asset.__18() != 69 || m_asset.__18() != 86)
+		{
+			Complete(box);
+			return false;
+		}
+		m_format = m_asset.__18();
+		switch (m_format)
+		{
+		case 1:
+			ReadImageHeader(cinematic, box);
+			break;
+		case 2:
+			ReadRawHeader(cinematic, box);
+			break;
+		default:
+			Complete(box);
+			return false;
+		}
+		string text = cinematic.m_soundFiles[G._140._290];
+		m_sound._358 = text;
+		// With a sound file, playback is held until the sound reports ready (see Update). Without
+		// one it starts at once.
+		if (m_sound._358 != "" && m_sound.__37(1f))
+		{
+			m_waitSound = true;
+		}
+		m_cinematic = cinematic;
+		m_box = box;
+		UpdateRect();
+		if (!m_waitSound)
+		{
+			m_playing = true;
+			m_time = 0f;
+			m_frame = 0;
+			m_subtitle = 0;
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Header order is width, height, fps, frame count, then the size and bytes of the first frame.
+	/// Float division means a zero height or fps gives infinity rather than throwing.
+	/// </summary>
+	public void ReadImageHeader(Cinematic cinematic, Box box)
+	{
+		m_width = m_asset.__21();
+		m_height = m_asset.__21();
+		m_ratio = (float)m_width / (float)m_height;
+		m_fps = m_asset.__18();
+		m_frameCount = m_asset.__21();
+		m_duration = (float)m_frameCount / (float)m_fps;
+		int size = m_asset.__21();
+		byte[] data = m_asset.__15(size);
+		// The 4x4 size is replaced by LoadImage with the decoded image's own size.
+		m_texture = new Texture2D(4, 4, TextureFormat.RGB24, mipChain: false);
+		m_texture.LoadImage(data);
+		m_texture.filterMode = FilterMode.Bilinear;
+		m_texture.wrapMode = TextureWrapMode.Clamp;
+	}
+
+	public void ReadRawHeader(Cinematic cinematic, Box box)
+	{
+		m_width = m_asset.__21();
+		m_height = m_asset.__21();
+		m_ratio = (float)m_width / (float)m_height;
+		m_fps = m_asset.__18();
+		m_frameCount = m_asset.__21();
+		m_duration = (float)m_frameCount / (float)m_fps;
+		int size = m_asset.__21();
+		byte[] data = m_asset.__15(size);
+		m_frameData = G.__105(data);
+	}
+
+	/// <summary>
+	/// Resets all playback state, including a parked pending box, and releases the texture and the
+	/// stream.
+	/// </summary>
+	public void Stop()
+	{
+		m_pendingBox = null;
+		m_cinematic = null;
+		m_box = null;
+		G.__149(m_texture);
+		m_texture = null;
+		m_frameData = null;
+		m_asset.Close();
+		m_sound.Stop();
+		m_nextBox = null;
+		m_waitAsset = false;
+		m_waitSound = false;
+		m_playing = false;
+		m_time = 0f;
+		m_frame = 0;
+		m_subtitle = 0;
+	}
+
+	public void Finish()
+	{
+		// Complete must run before Stop, because Stop clears m_box.
+		if (m_box != null)
+		{
+			Complete(m_box);
+			Stop();
+		}
+	}
+
+	public void Complete(Box box)
+	{
+		box._553 = true;
+		G._140.__270(box._543);
+	}
+
+	/// <summary>
+	/// Called once per frame. It first finishes any pending asset or sound wait, then advances the
+	/// clock and the frame stream.
+	/// </summary>
+	public void Update()
+	{
+		if (m_waitAsset)
+		{
+			if (!m_asset.__7())
+			{
+				return;
+			}
+			m_waitAsset = false;
+			Box nextBox = m_nextBox;
+			m_nextBox = null;
+			Begin(G._140.__241(nextBox._8), nextBox);
+		}
+		if (m_waitSound)
+		{
+			if (m_sound._723 == null)
+			{
+				return;
+			}
+			m_waitSound = false;
+			m_playing = true;
+			m_time = 0f;
+			m_frame = 0;
+			m_subtitle = 0;
+		}
+		if (!m_playing)
+		{
+			return;
+		}
+		// The clock follows the sound's playback position when available, so frames stay synced to
+		// audio. Otherwise it adds G._140._357 each update.
+		if (m_sound._722 != null && m_sound.__678())
+		{
+			m_time = m_sound._722.time;
+		}
+		else
+		{
+			m_time += G._140._357;
+		}
+		// Example: duration 10 s, 250 frames, time 2.0 s gives frame 50.
+		int frame = (int)(m_time / m_duration * (float)m_frameCount);
+		if (frame != m_frame)
+		{
+			if (frame >= m_frameCount)
+			{
+				m_frame = m_frameCount;
+				m_playing = false;
+				Finish();
+				return;
+			}
+			// Frames are stored one after another, each prefixed by its size. Skipped frames are
+			// read past and only the target frame is decoded. A size of 0 keeps the previous
+			// image.
+			for (int i = m_frame + 1; i <= frame; i++)
+			{
+				int size = m_asset.__21();
+				if (size != 0)
+				{
+					if (i < frame)
+					{
+						m_asset.__10(size);
+					}
+					else if (m_format == 1)
+					{
+						m_texture.LoadImage(m_asset.__15(size));
+					}
+					else
+					{
+						m_frameData = G.__105(m_asset.__15(size));
+					}
+				}
+			}
+			m_frame = frame;
+		}
+	}
+
+	public void Draw()
+	{
+		if (m_playing)
+		{
+			if (m_format == 1)
+			{
+				// The shared material holds the texture only for this draw call.
+				G._133.mainTexture = m_texture;
+				G._129.__293(G._133, m_rect, 1f, BLEND.DEFAULT);
+				G._133.mainTexture = null;
+			}
+			else
+			{
+				G._129.__298(m_frameData, m_width, m_height, m_rect);
+			}
+			G._129.__291(FXO.CINEMATIC_IMAGE);
+			if (G._140._291 != 0)
+			{
+				CinematicText cinematicText = m_cinematic.GetText(m_time, m_subtitle);
+				if (cinematicText != null)
+				{
+					// m_index must equal the subtitle's position in its list, so the next scan
+					// resumes from it.
+					m_subtitle = cinematicText.m_index;
+					G._140.__159().__80(cinematicText.m_term.Get(), Color.white, G.m_rcViewUI.width * 2 / 3, 24, shadow: true);
+				}
+			}
+			G._129.__291(FXO.CINEMATIC_TEXT);
+		}
+	}
+}

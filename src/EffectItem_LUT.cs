@@ -1,0 +1,51 @@
+using UnityEngine;
+
+public class EffectItem_LUT : EffectItem
+{
+	public Material	_62;
+	public Material	_73;
+	public int 		_5;
+	public float	_74;
+
+	public		EffectItem_LUT(Effect parent) { _35 = parent; }
+	public override void __67(Asset asset)
+	{
+		base.__67(asset);
+
+		_62		= G.__136(SHADER.LUT);
+		_73		= G.__136(SHADER.GRAYSCALE);
+		_5		= G._140._217[_60["Style"]];
+		// Style 1 maps to row 1.0, and each step up moves one 1/255 row down the LUT strip. Style
+		// 0 gives a value above 1 but is never used, since __71 draws grayscale for it.
+		_74		= 1.0f - (_5 - 1) / 255.0f;
+	}
+	public override void __68()
+	{
+		G.__149(_62);
+		G.__149(_73);
+		_62		= null;
+		_73		= null;
+
+		base.__68();
+	}
+	public override void __71(Texture texture, float opacity, BLEND blend)
+	{
+		// Style 0 takes the grayscale pass with default blend and ignores the caller's blend mode.
+		if (_5 == 0)
+		{
+			_73.mainTexture	= (Texture)texture;
+			G._129.__299(_73, opacity, BLEND.DEFAULT);
+			// The texture is cleared after drawing so the material keeps no reference to a frame
+			// texture between calls.
+			_73.mainTexture	= null;
+		}
+		else
+		{
+			_62.mainTexture	= (Texture)texture;
+			_62.SetTexture("_LutTex", (Texture)G._140._216);
+			_62.SetFloat("_row", _74);
+			G._129.__299(_62, opacity, blend);
+			_62.mainTexture	= null;
+		}
+	}
+}

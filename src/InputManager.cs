@@ -1,0 +1,813 @@
+using UnityEngine;
+
+/// <summary>
+/// Turns Unity mouse and touch input into game actions once per frame and keeps the pointer in
+/// three coordinate spaces: window pixels, view pixels (_371/_372) and scene coordinates
+/// (_369/_370).
+/// </summary>
+public class InputManager
+{
+    public int _369 = 0;
+    public int _370 = 0;
+    public int _371 = 0;
+    public int _372 = 0;
+    public bool _373 = false;
+    public float _374 = 0;
+    public float _375 = 0;
+
+    public float m_isSecondDownTime = 0;
+    public bool  m_isRightDown      = false;
+    public float m_isRightDownTime  = 0;
+
+    public void __43()
+    {
+        bool isTouchDown   = false;
+        bool isTouchMove   = false;
+        bool isTouchSecond = false;
+        bool isDownMouse   = false;
+        bool isUpMouse     = false;
+        bool isKeyDown     = false;
+        bool isMoved       = false;
+
+        // While the input mode may change, any mouse button switches to mouse mode and any touch
+        // switches to touch mode.
+        if (G._91 == G._92)
+        {
+            if (G._93)
+            {
+                if (Input.GetMouseButton(0) || Input.GetMouseButton(1)) G._93 = false;
+            }
+            else
+            {
+                if (Input.touchCount > 0) G._93 = true;
+            }
+        }
+
+        if (!G._93)
+        {
+            bool b = Input.GetMouseButton(0);
+            // A press is latched in _373 and only released once the button is up and more than 0.1
+            // of G._140._26 has passed since the press, so a quick release is not read as a second
+            // click.
+            if (_373)
+            {
+                if (!b && G._140._26 - _374 > 0.1f)
+                {
+                    _373 = false;
+                    _374 = 0;
+                }
+            }
+            else
+            {
+                if (b)
+                {
+                    _373 = true;
+                    _374 = G._140._26;
+                    // The mouse press is routed through isUpMouse so that mouse and touch end up
+                    // on the same OnAction path.
+                    isUpMouse = true;
+                }
+            }
+            if (G._140._227 && G._140._286.__34() && G._140._286._43 != null && (Input.GetKey(KeyCode.Z) || Input.GetKeyDown(KeyCode.X)))
+            {
+                isKeyDown = true;
+            }
+        }
+        else
+        {
+            // A touch with four or more fingers calls G._140.__217(false) and skips all other
+            // handling for this frame.
+            if (Input.touchCount >= 4)
+            {
+                G._140.__217(false);
+                return;
+            }
+
+            if (G._140._227 && G._140._286.__34() && G._140._286._43 != null && Input.touchCount == 3)
+            {
+                isKeyDown = true;
+            }
+
+            // A second finger raises isTouchSecond only on the first frame it appears.
+            // m_isSecondDownTime stays nonzero until the touch count falls back to one, so a held
+            // two-finger touch fires once.
+            if (Input.touchCount > 1)
+            {
+                if (m_isSecondDownTime == 0)
+                {
+                    isTouchSecond = true;
+                    m_isSecondDownTime = G._140._26;
+                }
+            }
+            else
+            {
+                m_isSecondDownTime = 0;
+            }
+
+            if (Input.touchCount > 0)
+            {
+                Touch t = Input.GetTouch(0);
+                switch (t.phase)
+                {
+                case TouchPhase.Began:
+                    isTouchDown = true;
+                    if (!_373)
+                    {
+                        _373 = true;
+                        _374 = G._140._26;
+                    }
+                    break;
+                case TouchPhase.Moved:
+                    isTouchMove = true;
+                    if (!_373)
+                    {
+                        _373 = true;
+                        _374 = G._140._26;
+                    }
+                    break;
+                case TouchPhase.Stationary:
+                    if (!_373)
+                    {
+                        _373 = true;
+                        _374 = G._140._26;
+                    }
+                    break;
+                // In touch mode the lift of the finger acts as the click, unlike mouse mode, where
+                // the press acts as the click.
+                case TouchPhase.Ended:
+                    isUpMouse = true;
+                    _373 = false;
+                    _374 = 0;
+                    break;
+                // Canceled or any other phase clears the latch without raising an action.
+                default:
+                    _373 = false;
+                    _374 = 0;
+                    break;
+                }
+            }
+            else
+            {
+                _373 = false;
+                _374 = 0;
+            }
+        }
+
+        if (!G._93)
+        {
+            bool b = Input.GetMouseButton(1);
+            if (m_isRightDown)
+            {
+                if (!b && G._140._26 - m_isRightDownTime > 0.1f)
+                {
+                    m_isRightDown = false;
+                    m_isRightDownTime = 0;
+                }
+            }
+            else
+            {
+                if (b)
+                {
+                    m_isRightDown = true;
+                    m_isRightDownTime = G._140._26;
+                    isDownMouse = true;
+                }
+            }
+        }
+
+        // Update scene view position.
+        Scene scene = G._140.__249();
+        if (!G._93)
+        {
+            // Maps window pixels to view pixels. Unity's y axis points up, so y is flipped against
+            // the window height. For example, with a window height of 600, a client rectangle at
+            // (0,0) of size 800x600 and a view of 400x300, a mouse at (400,150) gives (200,225).
+            _371 = (int)((Input.mousePosition.x - G.m_rcClient.x) / G.m_rcClient.width * G.m_rcView.width);
+            _372 = (int)(((float)G.m_rcWindow.height - Input.mousePosition.y - G.m_rcClient.y) / G.m_rcClient.height * G.m_rcView.height);
+            if (scene == null) {
+                _369 = _371;
+                _370 = _372;
+            }
+            else {
+                int tmp = scene.__414(scene.__422(_371), true),
+                    tmp2 = scene.__415(scene.__423(_372));
+                // Only mouse mode tracks hover, so a scene position that differs from last frame
+                // counts as movement.
+                if (tmp != _369 || tmp2 != _370) {
+                    isMoved = true;
+                }
+                _369 = tmp;
+                _370 = tmp2;
+            }
+        }
+        else
+        {
+            if (Input.touchCount > 0)
+            {
+                Vector2 v = Input.GetTouch(0).position;
+                _371 = (int)((v.x - G.m_rcClient.x) / G.m_rcClient.width  * G.m_rcView.width);
+                _372 = (int)(((float)G.m_rcWindow.height - v.y - G.m_rcClient.y) / G.m_rcClient.height * G.m_rcView.height);
+                if (scene == null) {
+                    _369 = _371;
+                    _370 = _372;
+                }
+                else {
+                    _369 = scene.__414(scene.__422(_371), true);
+                    _370 = scene.__415(scene.__423(_372));
+                }
+            }
+            else
+            {
+                // With no touch the pointer is parked at -65535, well outside any view rectangle,
+                // so nothing is hit.
+                _371 = _372 = _369 = _370 = -65535;
+            }
+        }
+        G._140._154 = _371;
+        G._140._155 = _372;
+        G._140._152 = _369;
+        G._140._153 = _370;
+        // Recenters the cursor rectangle and each held item's four rectangles on the pointer every
+        // frame, so they follow the finger or mouse.
+        G._140._156.Set(_371 - G._140._197 / 2, _372 - G._140._198 / 2, G._140._197, G._140._198);
+        if (G._140._306 != null)
+        {
+            for(int i=0; i<4; i++)
+            {
+                if (G._140._306._490[i] != null)
+                {
+                    G._140._306._490[i].Set(_371 - G._140._197 / 2, _372 - G._140._198 / 2, G._140._197, G._140._198);
+                }
+            }
+        }
+
+        // Update input.
+        if (isUpMouse || isTouchDown || isTouchMove || isTouchSecond)
+        {
+            // A primary action takes priority. The secondary action runs only when nothing else
+            // fired this frame.
+            OnAction(isTouchDown, isTouchMove, isTouchSecond);
+        }
+        else if (isDownMouse)
+        {
+            OnAltAction();
+        }
+        // An open message box blocks the key shortcut and the routing updates below.
+        if (MessageBox._467.__34()) return;
+        if (isKeyDown)
+        {
+            G._140._286._43.__479();
+            G._140._286._442 = -1;
+        }
+
+        // View event for scene objects.
+        Router router = G._140.__252();
+        if (router != null)
+        {
+            Player pl = G._140.__250();
+            if (pl != null && pl._519 && pl._523 != null)
+            {
+                bool inView = G.m_rcView.__393(_371, _372);
+                if (inView)
+                {
+                    // The pointer is sent for network play only on input or movement, when
+                    // scene._573 is set, or in the state checked below, which limits traffic when
+                    // the pointer is idle.
+                    if (isDownMouse || isUpMouse || isMoved || isTouchDown || isTouchMove)
+                    {
+                        __303();
+                        return;
+                    }
+                    else if(scene._573)
+                    {
+                        __303();
+                        return;
+                    }
+                    else if (pl._523._696 == (byte)1 && !pl._523.__480() && pl._523._691 == -1)
+                    {
+                        __303();
+                        return;
+                    }
+                }
+                else
+                {
+                    // When the pointer leaves the view, the router is sent the __395 update
+                    // instead of a position.
+                    router.__395();
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Sends the pointer position to the router in the local scene object's cell coordinates, with
+    /// the object's _697 to _700 values. It exits without sending if any prerequisite is missing or
+    /// the pointer is outside the view.
+    /// </summary>
+    public void __303()
+    {
+        Router router = G._140.__252();
+        if (router == null) return;
+        Player pl = G._140.__250();
+        if (pl == null || !pl._519 || pl._523 == null) return;
+        bool inView = G.m_rcView.__393(_371, _372);
+        if (!inView) return;
+
+        Point pt = new Point(_369, _370);
+        // Converts the pointer position in place through _636 before the cell lookup.
+        pl._523._636.__419(ref pt);
+        SceneCell c = pl._523.__468(pt.x, pt.y);
+        if (c == null) return;
+        router.__396(pl._523._697, pl._523._698, pl._523._699, pl._523._700, c.__446(), c.__447());
+    }
+
+    /// <summary>
+    /// Handles a click or tap. b is true for touch-start, touch-move or second-finger events, which
+    /// only move highlights, while b false is a release or click that commits an action. Open UI
+    /// layers are checked first, from the top down: message box, then _287, _285, _286.
+    /// </summary>
+    private void OnAction(bool isTouchDown, bool isTouchMove, bool isTouchSecond)
+    {
+        bool b    = (isTouchDown || isTouchMove || isTouchSecond);
+        Scene scene = G._140.__249();
+
+        if (G._140._301) return;
+
+        if (MessageBox._467.__34())
+        {
+            if (!b) MessageBox._467.__359(_371, _372);
+            return;
+        }
+        else if (G._140._287.__34())
+        {
+            if (!b && !G._140.__220() && G._140._287._8._4)
+                G._140._287.__41();
+            return;
+        }
+        else
+        {
+            if (G._140._285.__34())
+            {
+                if (!b) G._140._285.__359(_371, _372);
+                return;
+            }
+            if (G._140._286.__34())
+            {
+                if (!b) G._140._286.__359(_371, _372);
+                return;
+            }
+        }
+        if (scene == null) return;
+
+        bool isMouseChecked = true;
+        // The hover checks __388 may switch the scene or player, so both are fetched again
+        // afterwards and the method exits if either is gone.
+        if (!b) {
+            isMouseChecked = scene.__388();
+            scene = G._140.__249();     if (scene == null) return;
+        }
+        Player pl = G._140.__250();     if (pl == null) return;
+        if (!isMouseChecked) {
+            pl.__388();
+            scene = G._140.__249();     pl = G._140.__250();
+            if (scene == null || pl == null) return;
+        }
+        if (pl._523 == null) return;
+        SceneObj sceneObj = pl._523;
+
+        // Check scene animation.
+        if (!G._140.__218()) return;
+
+        // A second finger only toggles _349, and only while an item is held.
+        if (isTouchSecond)
+        {
+            if (G._140._306 != null) G._140._349 = !G._140._349;
+            return;
+        }
+
+        // Check GUI.
+        if (!G._140._312 && !G._140._309 && _372 < G.m_rcViewUI.y + G._140._198 && G._140._199[G._140._208].__393(_371, _372))
+        {
+            if (!b)
+            {
+                G._140._349 = !G._140._349;
+            }
+            else if (isTouchMove && G._140._306 != null)
+            {
+                G._140._349 = false;
+            }
+            return;
+        }
+        // In touch mode, dragging over the up or down inventory buttons scrolls at most once every
+        // 0.5 of G._140._26 (timed by _375), so a held drag does not scroll on every frame.
+        if (G._93 && G._140._203 != -1)
+        {
+            if (isTouchMove && G._140._306 != null && G._140.__221())
+            {
+                if (_372 > G.m_rcViewUI.__82() - G._140._198 && G._140._26 - _375 > 0.5f)
+                {
+                    if (G._140._199[G._140._203].__393(_371, _372))
+                    {
+                        pl._443--;
+                        pl.__385();
+                        _375 = G._140._26;
+                        return;
+                    }
+                    else if (G._140._199[G._140._205].__393(_371, _372))
+                    {
+                        pl._443++;
+                        pl.__385();
+                        _375 = G._140._26;
+                        return;
+                    }
+                }
+            }
+        }
+
+        // Moves end here. Only taps and clicks go on to pick a target.
+        if (isTouchMove) return;
+
+        if(G._140.__221() && _372 > G.m_rcViewUI.__82() - G._140._198)
+        {
+            Obj objTap = pl.__386(_371, _372);
+            // Inventory
+            if (objTap != null)
+            {
+                // Tapping an item with nothing held picks it up and clears its four rectangles,
+                // which are set again when the pointer moves.
+                if (G._140._306 == null)
+                {
+                    G._140._306 = objTap;
+                    for(int i=0; i<4; i++)
+                    {
+                        if (objTap._490[i] != null)
+                        {
+                            objTap._490[i].Set(0, 0, 0, 0);
+                        }
+                    }
+                }
+                else if (!b && objTap != G._140._306)
+                {
+                    G._140._349 = false;
+                    CallUseEvent(pl, G._140._306, objTap, null, null, true, null);
+                }
+            }
+            else if (!isTouchDown)
+            {
+                // Detach
+                if (G._140._202 != -1 && G._140._199[G._140._202].__393(_371, _372))
+                {
+                    if (G._140._306 != null)
+                    {
+                        G._140._349 = false;
+                        CallDetachEvent(pl, G._140._306);
+                    }
+                }
+                else
+                {
+                    Player proPlayer = G._140.__264(_371, _372);
+                    // Status
+                    if (proPlayer != null)
+                    {
+                        if (G._140._306 == null)
+                        {
+                            G._140.__255(proPlayer._0);
+                        }
+                        else
+                        {
+                            if (proPlayer._497 != null)
+                            {
+                                CallUseEvent(pl, G._140._306, proPlayer._497, null, null, false, null);
+                            }
+                        }
+                    }
+                    else if (G._140._207 != -1 && G._140._199[G._140._207].__393(_371, _372))
+                    {
+                        G._140._306 = null;
+                        G._140._349 = false;
+                        G._140._285.Open(G._140._255 ? 3 : 2, false, G._140._311, false);
+                    }
+                    // Up
+                    else if (G._140._203 != -1 && G._140._199[G._140._203].__393(_371, _372))
+                    {
+                        if (G._93) G._140._306 = null;
+                        pl._443--;
+                        pl.__385();
+                    }
+                    // Down
+                    else if (G._140._205 != -1 && G._140._199[G._140._205].__393(_371, _372))
+                    {
+                        if (G._93) G._140._306 = null;
+                        pl._443++;
+                        pl.__385();
+                    }
+                    else
+                    {
+                        // In touch mode, tapping an empty inventory slot drops the held item.
+                        if (G._93)
+                        {
+                            for (int i = 0; i < G._140._200; i++)
+                            {
+                                if (G._140._199[G._140._204 + i].__393(_371, _372))
+                                {
+                                    G._140._306 = null;
+                                    return;
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            return;
+        }
+
+        // A touch-down outside the inventory bar does nothing. Scene actions fire on release.
+        if (isTouchDown) return;
+
+        G._140._349 = false;
+
+        // Labels flagged true are checked before objects so they take precedence. Other labels are
+        // checked only after no object was hit.
+        SceneLabel lb = scene.__412(_369, _370, true);
+        SceneObj   spec = null;
+        SubObj     subObjSpec = null;
+
+        // Obj specified.
+        if (lb == null)
+        {
+            spec = scene.__410(_369, _370, G._140._306 == null);
+            if (spec != null)
+            {
+                subObjSpec = scene.__411(spec, _369, _370);
+                if (spec == sceneObj)
+                {
+                    if (G._140._306 != null)
+                    {
+                        CallUseEvent(pl, G._140._306, spec._497, spec, subObjSpec, false, null);
+                        return;
+                    }
+                }
+                else
+                {
+                    if(G._140._306 == null)
+                    {
+                        SceneCell c2 = sceneObj.__469(spec._497);
+                        // When no walk cell is found, the look runs at once without walking.
+                        if (c2 == null)
+                        {
+                            sceneObj.__476(false);
+                            G._140.__265(spec._497, subObjSpec);
+                            return;
+                        }
+
+                        Message msg = new Message();
+                        msg._20 = 1;// WALK_TO_OBJ_LOOK
+                        msg._462 = pl;
+                        msg._523 = spec;
+                        msg.m_subObj = subObjSpec;
+                        // A cell condition of 0, or one that __262 accepts, adds the
+                        // walk-with-text fields to the message.
+                        if (c2._611 == 0 || G._140.__262(c2._611))
+                        {
+                            msg._47 = pl._497.__372(c2._612);
+                            msg._463 = c2._613;
+                        }
+                        msg._464 = -2;
+                        msg._360 = 1;
+                        sceneObj.__475(c2.__446(), c2.__447(), msg, true);
+                        return;
+                    }
+                    else
+                    {
+                        CallUseEvent(pl, G._140._306, spec._497, spec, subObjSpec, false, null);
+                        return;
+                    }
+                }
+
+            }
+        }
+
+        // Label specified.
+        if (lb == null)
+        {
+            lb = scene.__412(_369, _370, false);
+        }
+        if (lb != null)
+        {
+            if (G._140._306 == null)
+            {
+                SceneCell c = sceneObj.__469(lb);
+                if (c == null)
+                {
+                    sceneObj.__476(false);
+                    scene.__432(lb);
+                    return;
+                }
+
+                Message msg = new Message();
+                msg._462 = pl;
+                msg._20 = 6;
+                msg.m_label = lb;
+                    if (c._615 == 0 || G._140.__262(c._615))
+                {
+                    msg._47 = pl._497.__372(c._616);
+                    msg._463 = c._617;
+                }
+                msg._464 = -2;
+                msg._360 = 1;
+                sceneObj.__475(c.__446(), c.__447(), msg, true);
+            }
+            else
+            {
+                CallUseEvent(pl, G._140._306, null, null, null, false, lb);
+            }
+            return;
+        }
+
+        // Clicking empty space or a door while holding an item only drops the item.
+        if (G._140._306 != null)
+        {
+            G._140._306 = null;
+            return;
+        }
+
+        SceneDoor doorTap = scene.__413(_369, _370);
+        // Door.
+        if (doorTap != null)
+        {
+            SceneCell c = pl._523.__469(doorTap);
+            if (c == null)
+            {
+                pl._523.__476(false);
+                scene.__434(doorTap);
+                return;
+            }
+
+            Message m = pl._523._690;
+            // A second tap on the door already targeted by the pending walk message runs the door
+            // at once.
+            if (m != null && m._20 == 7 && m.m_door == doorTap)
+            {
+                scene.__435(doorTap);
+                return;
+            }
+
+            Message msg = new Message();
+            msg._462 = pl;
+            msg._20 = 7;
+            msg.m_door = doorTap;
+            if (c._619 == 0 || G._140.__262(c._619))
+            {
+                msg._47 = pl._497.__372(c._620);
+                msg._463 = c._621;
+            }
+            msg._464 = -2;
+            msg._360 = 1;
+            pl._523.__475(c.__446(), c.__447(), msg, true);
+        }
+        // Background.
+        else
+        {
+            Point p = new Point(_369, _370);
+            scene.__419(ref p);
+            // Walking happens only when the background point passes __431. Otherwise the tap is
+            // ignored.
+            if (!scene.__431(p.x, p.y))
+            {
+                return;
+            }
+            Player pActive = G._140.__250();
+            if (pActive == pl && pActive._523 == sceneObj)
+            {
+                sceneObj.__475(p.x, p.y, null, true);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Handles the secondary button. It quits _286 when _441 is set and _310 is not. Otherwise it
+    /// toggles _349 unless _312 is set.
+    /// </summary>
+    private void OnAltAction()
+    {
+        if (MessageBox._467.__34()) return;
+        if (G._140._286.__34() && G._140._286._441)
+        {
+            if (!G._140._286._310)
+            {
+                G._140._286.Quit();
+            }
+            return;
+        }
+
+        if (G._140.__249() == null) return;
+        Player pl = G._140.__250();     if (pl == null || pl._523 == null) return;
+
+        // Check scene animation.
+        if (!G._140.__218()) return;
+
+        if (!G._140._312) G._140._349 = !G._140._349;
+    }
+
+    /// <summary>
+    /// Uses objCursor on a target item (message type 3) or, when objTrg is null, on labelTrg (type
+    /// 4). Without a walk cell it runs the action at once. Either way the held item _306 is
+    /// cleared.
+    /// </summary>
+    private void CallUseEvent(Player player, Obj objCursor, Obj objTrg, SceneObj sceneObjTrg, SubObj subObjTrg, bool twice, SceneLabel labelTrg)
+    {
+        SceneCell c = null;
+        if (objTrg != null)
+        {
+            c = player._523.__470(objTrg, objCursor);
+        }
+        else
+        {
+            c = player._523.__470(labelTrg, objCursor);
+        }
+
+        if (c == null)
+        {
+            player._523.__476(false);
+            G._140._306 = null;
+
+            if (objTrg != null)
+            {
+                G._140.__267(objCursor, objTrg, subObjTrg, twice);
+            }
+            else
+            {
+                Scene scene = G._140.__249();
+                if (scene != null)
+                {
+                    scene.__433(objCursor, labelTrg);
+                }
+            }
+            return;
+        }
+
+        Message msg = new Message();
+        msg._20 = (objTrg != null) ? (byte)3 : (byte)4;//HIT_OBJ_OBJ:HIT_OBJ_LABEL
+        msg._462 = player;
+        msg._523 = sceneObjTrg;
+        msg.m_subObj = subObjTrg;
+        msg.m_objA = objCursor;
+        msg.m_objB = objTrg;
+        msg.m_label = labelTrg;
+        msg.m_twice = twice;
+
+        G._140._306 = null;
+        if (objTrg == null)
+        {
+            if (c._629 == 0 || G._140.__262(c._629))
+            {
+                msg._47 = player._497.__372(c._630);
+                msg._463 = c._631;
+            }
+        }
+        else if (c._624 == 0 || G._140.__262(c._624))
+        {
+            msg._47 = player._497.__372(c._625);
+            msg._463 = c._626;
+        }
+        msg._464 = -2;
+        msg._360 = 1;
+        player._523.__475(c.__446(), c.__447(), msg, true);
+    }
+
+    /// <summary>
+    /// Detaches obj (message type 5). It walks to the detach cell when there is one and otherwise
+    /// runs the detach at once. The held item is cleared in both cases.
+    /// </summary>
+    private void CallDetachEvent(Player player, Obj obj)
+    {
+        SceneCell c = player._523.__471(obj);
+        if (c == null)
+        {
+            player._523.__476(false);
+            G._140._306 = null;
+            G._140.__268(obj);
+            return;
+        }
+
+        Message msg = new Message();
+        msg._20 = 5;// HIT_OBJ_DETACH
+        msg._462 = player;
+        msg._523 = null;
+        msg.m_subObj = null;
+        msg.m_objA = obj;
+        msg.m_objB = null;
+        msg.m_label = null;
+        msg.m_twice = false;
+
+        G._140._306 = null;
+        if (c._633 == 0 || G._140.__262(c._633))
+        {
+            msg._47 = player._497.__372(c._634);
+            msg._463 = c._635;
+        }
+        msg._464 = -2;
+        msg._360 = 1;
+        player._523.__475(c.__446(), c.__447(), msg, true);
+    }
+}

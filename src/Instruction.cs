@@ -1,0 +1,2187 @@
+using UnityEngine;
+using AgeApi;
+
+public class Instruction
+{
+    public Script _53;
+    public int _715;
+    public int _716;
+    public Instruction.COMMAND _717;
+    public string _718;
+    public string _719;
+    public string[] _60;
+    public int _720;
+
+    /// <summary>
+    /// When the first argument is absent or names no goal, the goal bound to the running script
+    /// (_53._465) is used instead. A goal whose _360 is -1 is treated as not started and is
+    /// rejected. A nonzero second argument is a delay in milliseconds: 1500 becomes a 1.5 s Delay
+    /// that targets the last index, __51() - 1, instead of changing state now.
+    /// </summary>
+    public bool __553() { Scene scene = G._140.__249(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.__409(this.__489(0)); if (goal == null) { goal = this._53._465; } if (goal == null || goal._360 == -1) { return false; } int num = (this._720 >= 2) ? G.__113(this.__489(1)) : 0; if (num == 0) { goal.__279(goal.__51() - 1); } else { Delay item = new Delay(2, (float)num / 1000f, goal._358) { _599 = goal._360, _600 = goal.__51() - 1 }; scene._586.Add(item); } return true; }
+
+    /// <summary>
+    /// Same goal lookup as the method above. When delayed, the target is the index after the
+    /// current one, or -1 once _360 + 1 reaches __51(). With 4 states and _360 = 3 the queued
+    /// target is -1, while the immediate path calls __280.
+    /// </summary>
+    public bool __554() { Scene scene = G._140.__249(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.__409(this.__489(0)); if (goal == null) { goal = this._53._465; } if (goal == null || goal._360 == -1) { return false; } int num = (this._720 >= 2) ? G.__113(this.__489(1)) : 0; if (num == 0) { goal.__280(); } else { Delay item = new Delay(2, (float)num / 1000f, goal._358) { _599 = goal._360, _600 = ((goal._360 + 1 < goal.__51()) ? (goal._360 + 1) : (-1)) }; scene._586.Add(item); } return true; }
+
+    /// <summary>
+    /// Mirror of the method above. The delayed target is _360 - 1, or -1 when the current index is
+    /// 0, so a queued step never goes below the first state.
+    /// </summary>
+    public bool __555() { Scene scene = G._140.__249(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.__409(this.__489(0)); if (goal == null) { goal = this._53._465; } if (goal == null || goal._360 == -1) { return false; } int num = (this._720 >= 2) ? G.__113(this.__489(1)) : 0; if (num == 0) { goal.__281(); } else { Delay item = new Delay(2, (float)num / 1000f, goal._358) { _599 = goal._360, _600 = ((goal._360 - 1 >= 0) ? (goal._360 - 1) : (-1)) }; scene._586.Add(item); } return true; }
+
+    /// <summary>
+    /// An empty first argument skips the scene lookup and falls back to the script's own goal.
+    /// Every later argument is a state name: the result is true if any name resolves, through
+    /// __276, to the goal's current index. With one argument there is nothing to match, so the
+    /// result is false.
+    /// </summary>
+    public bool __556() { Scene scene = G._140.__249(); if (scene == null) { return false; } string text = this.__489(0); Goal goal = (text.Length == 0) ? null : scene.__409(text); if (goal == null) { goal = this._53._465; } if (goal == null) { return false; } for (int i = 1; i < this._720; i++) { int num = goal.__276(this.__489(i)); if (goal._360 == num) { return true; } } return false; }
+
+    /// <summary>
+    /// _303 is an index into _269, with -1 meaning unset, which always yields false. The test is
+    /// true if any argument equals that entry's name under G.Compare.
+    /// </summary>
+    public bool __557() { if (this._720 == 0 || G._140._303 == -1) { return false; } for (int i = 0; i < this._720; i++) { if (G.Compare(this.__489(i), G._140._269[G._140._303]._0) == 0) { return true; } } return false; }
+
+    /// <summary>
+    /// Same test as the method above, but against the _304 index instead of _303.
+    /// </summary>
+    public bool __558() { if (this._720 == 0 || G._140._304 == -1) { return false; } for (int i = 0; i < this._720; i++) { if (G.Compare(this.__489(i), G._140._269[G._140._304]._0) == 0) { return true; } } return false; }
+
+    /// <summary>
+    /// The jump fails when __235 finds no scene by that name. If __488 is false, the switch through
+    /// __254 happens at once. Otherwise a two-phase fade is armed, with each half taking half the
+    /// total. Example: an argument of 800 ms gives _317 = 0.8 and _319 = 0.4.
+    /// </summary>
+    public bool __559() { string text = this.__489(0); if (G._140.__235(text) == null) { return false; } if (!this._53.__488()) { G._140.__254(text, false, false); } else { G._140._322 = true; G._140._323 = true; G._140._324 = false; G._140._325 = false; G._140._321 = text; G._140._317 = (float)G.__113(this.__489(1)) / 1000f; G._140._318 = 0f; G._140._319 = G._140._317 / 2f; G._140._320 = 0f; G._140.m_fade = 1; } return true; }
+
+    /// <summary>
+    /// Jumps to the scene stored at index _304 of _269 and fails while that index is -1. The fade
+    /// duration comes from the first argument here, because there is no scene-name argument.
+    /// </summary>
+    public bool __560() { if (G._140._304 == -1) { return false; } string text = G._140._269[G._140._304]._0; if (!this._53.__488()) { G._140.__254(text, false, false); } else { G._140._322 = true; G._140._323 = true; G._140._324 = false; G._140._325 = false; G._140._321 = text; G._140._317 = (float)G.__113(this.__489(0)) / 1000f; G._140._318 = 0f; G._140._319 = G._140._317 / 2f; G._140._320 = 0f; G._140.m_fade = 1; } return true; }
+
+    public bool __561() { Scene scene = this.__249(0); if (scene == null) { return false; } scene._555.__683(value: true); return true; }
+
+    public bool __562() { Scene scene = this.__249(0); if (scene == null) { return false; } scene._555.__683(value: false); return true; }
+
+    /// <summary>
+    /// Mask letters "A" to "D" map to slots 0 to 3, and any other text fails the command. The fade
+    /// only runs when a nonzero duration is given and the scene is the current one. Otherwise the
+    /// mask appears at once and _587 is cleared. _587 = 1 marks a fade in progress, _588 is the
+    /// elapsed time and _589 is the total in seconds.
+    /// </summary>
+    public bool __563() { Scene scene = this.__249(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.__489(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene._556[sceneMask] == null) { return false; } float num = (this._720 >= 3) ? ((float)G.__113(this.__489(2)) / 1000f) : 0f; if (num == 0f || scene != G._140.__249()) { scene._556[sceneMask].__683(value: true); scene._587[sceneMask] = 0f; } else { scene._556[sceneMask].__683(value: true); scene._587[sceneMask] = 1f; scene._588[sceneMask] = 0f; scene._589[sceneMask] = num; } return true; }
+
+    /// <summary>
+    /// Hiding with a fade leaves the mask enabled and sets _587 to -1, so the disabling happens
+    /// through that fade state. Only the instant path calls __683(false) directly.
+    /// </summary>
+    public bool __564() { Scene scene = this.__249(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.__489(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene._556[sceneMask] == null) { return false; } float num = (this._720 >= 3) ? ((float)G.__113(this.__489(2)) / 1000f) : 0f; if (num == 0f || scene != G._140.__249()) { scene._556[sceneMask].__683(value: false); scene._587[sceneMask] = 0f; } else { scene._587[sceneMask] = -1f; scene._588[sceneMask] = 0f; scene._589[sceneMask] = num; } return true; }
+
+    /// <summary>
+    /// Opacity is given as a percentage, and the result of G.Clamp on the value divided by 100 is
+    /// stored. Example: 40 becomes 0.4. When the third argument is missing, the opacity is 1.
+    /// </summary>
+    public bool __565() { Scene scene = this.__249(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.__489(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene._556[sceneMask] == null) { return false; } float num = (this._720 >= 3) ? G.Clamp((float)G.__113(this.__489(2)) / 100f) : 1f; scene._590[sceneMask] = num; return true; }
+
+    /// <summary>
+    /// Argument 0 selects the scene, so shader names start at index 1. If nothing ends up in the
+    /// list, it is refilled from the scene's _220, so the list is never left empty.
+    /// </summary>
+    public bool __566() { Scene scene = this.__249(0); if (scene == null) { return false; } scene._356.Clear(); for (int i = 1; i < this._720; i++) { scene._356.Add(G._140.__242(this.__489(i))); } if (scene._356.__51() == 0) { scene._356.Copy(scene._220); } return true; }
+
+    /// <summary>
+    /// A missing third argument sets the door title index to 0.
+    /// </summary>
+    public bool __567() { Scene scene = this.__249(0); if (scene == null) { return false; } SceneDoor sceneDoor = scene.__407(this.__489(1)); if (sceneDoor == null) { return false; } sceneDoor._486.m_sub = ((this._720 >= 3) ? G.__113(this.__489(2)) : 0); return true; }
+
+    public bool __568() { Scene scene = this.__249(0); if (scene == null) { return false; } for (int i = 1; i < this._720; i++) { SceneLabel sceneLabel = scene.__408(this.__489(i)); if (sceneLabel != null) { sceneLabel._643 = true; } } return true; }
+
+    public bool __569() { Scene scene = this.__249(0); if (scene == null) { return false; } for (int i = 1; i < this._720; i++) { SceneLabel sceneLabel = scene.__408(this.__489(i)); if (sceneLabel != null) { sceneLabel._643 = false; } } return true; }
+
+    /// <summary>
+    /// The title index is read from argument 2. A missing argument gives whatever __113 returns for
+    /// "".
+    /// </summary>
+    public bool __570() { Scene scene = this.__249(0); if (scene == null) { return false; } SceneLabel sceneLabel = scene.__408(this.__489(1)); if (sceneLabel == null) { return false; } sceneLabel._486.m_sub = G.__113(this.__489(2)); return true; }
+
+    /// <summary>
+    /// __451 is called after changing the text index, and again in the next method after replacing
+    /// the text, so the label reflects its new content.
+    /// </summary>
+    public bool __571() { Scene scene = this.__249(0); if (scene == null) { return false; } SceneLabel sceneLabel = scene.__408(this.__489(1)); if (sceneLabel == null) { return false; } sceneLabel._6.m_sub = G.__113(this.__489(2)); sceneLabel.__451(); return true; }
+
+    public bool __572() { Scene scene = this.__249(0); if (scene == null) { return false; } SceneLabel sceneLabel = scene.__408(this.__489(1)); if (sceneLabel == null) { return false; } sceneLabel._641 = this.__489(2); sceneLabel.__451(); return true; }
+
+    /// <summary>
+    /// All global objects have their title index reset first. Then, in the current scene only,
+    /// every scene object gets back its flag, sheet and path values, default STOP/TALK/WALK
+    /// animations, direction 1 and a stopped state, and is made visible.
+    /// </summary>
+    public bool __573() { for (int i = 0; i < G._140._271.Length; i++) { G._140._271[i]._486.m_sub = 0; } Scene scene = G._140.__249(); if (scene != null) { for (int j = 0; j < scene._271.Length; j++) { SceneObj sceneObj = scene._271[j]; sceneObj._607 = ""; sceneObj._663 = 0; sceneObj._661 = 0; sceneObj._662 = false; sceneObj._658 = "STOP"; sceneObj._660 = "TALK"; sceneObj._659 = "WALK"; sceneObj.__458(1); sceneObj.__476(view: false); G._140.__257(scene._0, sceneObj._497._0, visible: true); } } return true; }
+
+    /// <summary>
+    /// Revival only clears _496. The next method does the same but also reloads the object's data
+    /// from the asset, through __75.
+    /// </summary>
+    public bool __574() { for (int i = 0; i < this._720; i++) { string text = this.__489(i); Obj obj = G._140.__237(text); if (obj != null && obj._496) { obj._496 = false; } } return true; }
+
+    /// <summary>
+    /// The asset is opened once for the whole list and closed after the loop. If it cannot be
+    /// opened, no object is touched and the result is false.
+    /// </summary>
+    public bool __575() { Asset asset = G.__95(G._109, write: false); if (asset == null) { return false; } for (int i = 0; i < this._720; i++) { string text = this.__489(i); Obj obj = G._140.__237(text); if (obj != null && obj._496) { obj._496 = false; obj.__75(asset, G._140.__249()); } } asset.Close(); return true; }
+
+    public bool __576() { for (int i = 0; i < this._720; i++) { string text = this.__489(i); Obj obj = G._140.__237(text); if (obj != null && !obj._496) { obj._496 = true; } } return true; }
+
+    /// <summary>
+    /// The object is hidden everywhere, through an empty scene name, before it is marked dead. __76
+    /// then runs only when the object was alive.
+    /// </summary>
+    public bool __577() { for (int i = 0; i < this._720; i++) { string text = this.__489(i); G._140.__257("", text, visible: false); Obj obj = G._140.__237(text); if (obj != null && !obj._496) { obj._496 = true; obj.__76(null, null); } } return true; }
+
+    /// <summary>
+    /// Components missing from the color argument fall back to the current color _209, scaled from
+    /// 0..1 to 0..255. The color text is upper-cased before parsing.
+    /// </summary>
+    public bool __578() { Obj obj = G._140.__237(this.__489(0)); if (obj == null) { return false; } UnityEngine.Color curColor = G._140._209; obj._484 = G.__133(this.__489(1).ToUpper(), (int)(curColor.r * 255f), (int)(curColor.g * 255f), (int)(curColor.b * 255f)); return true; }
+
+    public bool __579() { Obj obj = G._140.__237(this.__489(0)); if (obj == null) { return false; } obj._486.m_sub = G.__113(this.__489(1)); return true; }
+
+    /// <summary>
+    /// The icon index is clamped to 0..3. Requesting the current index returns false and reloads
+    /// nothing. Otherwise the old icon's __76 runs before _489 changes, and the new icon is loaded
+    /// from the asset.
+    /// </summary>
+    public bool __580() { Obj obj = G._140.__237(this.__489(0)); if (obj == null) { return false; } int b = G.Clamp(G.__113(this.__489(1)), 0, 3); if (b == obj._489) { return false; } if (obj.__373() != null) { obj.__373().__76(); } obj._489 = b; Asset asset = G.__95(G._109, write: false); if (asset != null) { obj.__373().__75(asset); asset.Close(); } return true; }
+
+    /// <summary>
+    /// Each argument may carry a scene and object pair split by __106. The two strings are reused
+    /// across iterations and receive new values on each pass.
+    /// </summary>
+    public bool __581() { string text = ""; string text2 = ""; for (int i = 0; i < this._720; i++) { G.__106(this.__489(i), ref text, ref text2); G._140.__257(text, text2, visible: true); } return true; }
+
+    public bool __582() { string text = ""; string text2 = ""; for (int i = 0; i < this._720; i++) { G.__106(this.__489(i), ref text, ref text2); G._140.__257(text, text2, visible: false); } return true; }
+
+    /// <summary>
+    /// True as soon as any listed scene object exists with _643 equal to 1.
+    /// </summary>
+    public bool __583() { string empty = string.Empty; string empty2 = string.Empty; for (int i = 0; i < this._720; i++) { G.__106(this.__489(i), ref empty, ref empty2); SceneObj sceneObj = G._140.__258(empty, empty2); if (sceneObj != null && sceneObj._643 == 1) { return true; } } return false; }
+
+    /// <summary>
+    /// An empty argument restores the default STOP, TALK or WALK animation. If the object has no
+    /// pending message (_690) and is playing the old default for a role that changed, it is
+    /// switched to the new default at once. This way an idle or walking character does not keep
+    /// playing a stale animation.
+    /// </summary>
+    public bool __584() { string str = this.__489(1); string str2 = this.__489(2); string str3 = this.__489(3); string text = (str.Length == 0) ? "STOP" : str; string text2 = (str2.Length == 0) ? "TALK" : str2; string text3 = (str3.Length == 0) ? "WALK" : str3; Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } string text4 = sceneObj._658; string text5 = sceneObj._660; string text6 = sceneObj._659; sceneObj._658 = text; sceneObj._660 = text2; sceneObj._659 = text3; if (sceneObj._690 == null && sceneObj._47 != null) { if (sceneObj._47._358 == text4 && sceneObj._658 != text4) { sceneObj.__456(sceneObj._658); } if (sceneObj._47._358 == text5 && sceneObj._660 != text5) { sceneObj.__456(sceneObj._660); } if (sceneObj._47._358 == text6 && sceneObj._659 != text6) { sceneObj.__456(sceneObj._659); } } return true; }
+
+    /// <summary>
+    /// Same rule as the method above, limited to the stop animation.
+    /// </summary>
+    public bool __585() { string text = this.__489(1); string text2 = (text.Length == 0) ? "STOP" : text; Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } string text3 = sceneObj._658; sceneObj._658 = text2; if (sceneObj._690 == null && sceneObj._47 != null && sceneObj._47._358 == text3 && sceneObj._658 != text3) { sceneObj.__456(sceneObj._658); } return true; }
+
+    public bool __586() { string text = this.__489(1); string text2 = (text.Length == 0) ? "WALK" : text; Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } string text3 = sceneObj._659; sceneObj._659 = text2; if (sceneObj._690 == null && sceneObj._47 != null && sceneObj._47._358 == text3 && sceneObj._659 != text3) { sceneObj.__456(sceneObj._659); } return true; }
+
+    public bool __587() { string text = this.__489(1); string text2 = (text.Length == 0) ? "TALK" : text; Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } string text3 = sceneObj._660; sceneObj._660 = text2; if (sceneObj._690 == null && sceneObj._47 != null && sceneObj._47._358 == text3 && sceneObj._660 != text3) { sceneObj.__456(sceneObj._660); } return true; }
+
+    public bool __588() { Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } sceneObj._607 = this.__489(1); return true; }
+
+    /// <summary>
+    /// True when the object's flag equals any later argument. An object whose flag is "" matches an
+    /// empty argument.
+    /// </summary>
+    public bool __589() { Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } for (int i = 1; i < this._720; i++) { if (sceneObj._607 == this.__489(i)) { return true; } } return false; }
+
+    /// <summary>
+    /// Negative heights are ignored, yet the command still reports success.
+    /// </summary>
+    public bool __590() { SceneObj sceneObj = this.__490(0); if (sceneObj == null) { return false; } int num = G.__113(this.__489(1)); if (num >= 0) { sceneObj._645 = num; } return true; }
+
+    /// <summary>
+    /// The sheet index must be in 0..7. Values outside that range fail without changing _663.
+    /// </summary>
+    public bool __591() { SceneObj sceneObj = this.__490(0); if (sceneObj == null) { return false; } int num = G.__113(this.__489(1)); if (num < 0 || num >= 8) { return false; } sceneObj._663 = num; return true; }
+
+    /// <summary>
+    /// The path index defaults to 0 and must be in 0..7 with a non-null slot in _56. Selecting a
+    /// path also marks it as not running (_662 = false), so startPath is still needed.
+    /// </summary>
+    public bool __592() { SceneObj sceneObj = this.__490(0); if (sceneObj == null || sceneObj._56 == null) { return false; } int num = (this._720 >= 2) ? G.__113(this.__489(1)) : 0; if (num < 0 || num >= 8 || sceneObj._56[num] == null) { return false; } sceneObj._661 = num; sceneObj._662 = false; return true; }
+
+    public bool __593() { Dialog dialog = G._140.__238(this.__489(0)); if (dialog == null) { return false; } Sentence sentence = dialog._31.__48(G.__113(this.__489(1))); if (sentence == null) { return false; } return sentence._55; }
+
+    /// <summary>
+    /// A sentence that is not active (_38 false) always reports false, whatever _54 holds.
+    /// </summary>
+    public bool __594() { Dialog dialog = G._140.__238(this.__489(0)); if (dialog == null) { return false; } Sentence sentence = dialog._31.__48(G.__113(this.__489(1))); if (sentence == null || !sentence._38) { return false; } return sentence._54; }
+
+    /// <summary>
+    /// Showing a choice whose m_onShow links to a PUZZLE box also resolves that box through __42.
+    /// This only happens when the box is started (_361). If it is not started, the choice stays
+    /// shown, the unfinished prerequisite ids are logged, and the result is false. Missing dialogs
+    /// or sentences still return true.
+    /// </summary>
+    public bool __595() { Dialog dialog = G._140.__238(this.__489(0)); if (dialog != null) { Sentence sentence = dialog._31.__48(G.__113(this.__489(1))); if (sentence != null && sentence._38) { sentence._54 = true; Box box = G._140._268.__399(sentence.m_onShow); if (box != null && box._20 == Box.TYPE.PUZZLE) { if (box._361) { box.__42(); G._140.__213("success ok from ShowChoice #" + box._37); } else { string text = ""; for (int i = 0; i < box._548.Length; i++) { if (!box._548[i]._553) { text = text + box._548[i]._37 + ","; } } G.__163("success failed from ShowChoice (box not started) #" + box._37 + "/" + text); return false; } } } } return true; }
+
+    public bool __596() { Dialog dialog = G._140.__238(this.__489(0)); if (dialog != null) { Sentence sentence = dialog._31.__48(G.__113(this.__489(1))); if (sentence != null && sentence._38) { sentence._54 = false; } } return true; }
+
+    public bool __597() { G._140.__259(this.__489(0), G.__113(this.__489(1))); return true; }
+
+    public bool __598() { G._140.__260(); return true; }
+
+    /// <summary>
+    /// The dialog sub-choice number _445 is compared as text, so the arguments must match its
+    /// ToString form exactly.
+    /// </summary>
+    public bool __599() { string text = G._140._286._445.ToString(); for (int i = 0; i < this._720; i++) { if (this.__489(i) == text) { return true; } } return false; }
+
+    public bool __600() => G._140._286.__34();
+
+    /// <summary>
+    /// The new controlled object is always stored, but the scene link _523 is rebuilt only when
+    /// this player is the active one (__250) and the scene is loaded. __427 then runs again for
+    /// that scene.
+    /// </summary>
+    public bool __601() { Player player = G._140.__239(this.__489(0)); if (player == null) { return false; } player._497 = G._140.__237(this.__489(1)); player._523 = null; Scene scene = G._140.__249(); if (scene != null && player == G._140.__250() && player._497 != null) { player._523 = scene.__237(player._497); scene.__427(); } return true; }
+
+    public bool __602() => G._140.__255(this.__489(0));
+
+    public bool __603() { if (this._720 == 0) { G._140.__256(new string[0]); } else { string[] array = new string[this._720]; for (int i = 0; i < this._720; i++) { array[i] = this.__489(i); } G._140.__256(array); } return true; }
+
+    public bool __604() { if (G._140._305 == -1) { return false; } for (int i = 0; i < this._720; i++) { if (G.Compare(this.__489(i), G._140._277[G._140._305]._0) == 0) { return true; } } return false; }
+
+    /// <summary>
+    /// The position is reset to -1/-1, which is left for the scene entry code to interpret.
+    /// </summary>
+    public bool __605() { Player player = G._140.__239(this.__489(0)); if (player == null) { return false; } player.m_lastScene = G._140.__235(this.__489(1)); player.m_lastX1K = -1; player.m_lastY1K = -1; return true; }
+
+    /// <summary>
+    /// The loop keeps taking the first item because __382 removes it from the source list. Items
+    /// are appended to the target with index -1.
+    /// </summary>
+    public bool __606() { Player player = G._140.__239(this.__489(0)); Player player2 = G._140.__239(this.__489(1)); if (player != null && player2 != null) { while (player._59.Count > 0) { Obj obj = player._59[0]; player.__382(obj); player2.__381(obj, -1); } return true; } return false; }
+
+    /// <summary>
+    /// Effects are only allowed when __488 holds. Each item is hidden in every scene named by its
+    /// argument, removed from its current owner, and appended to the player. The effect __263 needs
+    /// the object to have an icon (__373).
+    /// </summary>
+    public bool __607(bool withFx) { Player player = G._140.__239(this.__489(0)); if (player == null) { return false; } if (!this._53.__488()) { withFx = false; } string str = ""; string str2 = ""; for (int i = 1; i < this._720; i++) { G.__106(this.__489(i), ref str, ref str2); G._140.__257(str, str2, visible: false); Obj obj = G._140.__237(str2); Player player2 = obj.__250(); if (player2 != null) { player2.__382(obj); } player.__381(obj, -1); if (withFx && obj.__373() != null) { G._140.__263(obj); } } return true; }
+
+    /// <summary>
+    /// The replaced item (argument 1) must belong to this player and the new item (argument 2) must
+    /// exist. The new item is first taken from its owner, and then the old item's slot is looked up
+    /// again. This second lookup is needed because removing from the same player can shift the
+    /// index. The old item goes to the player from __248, and the new item is placed into that
+    /// slot.
+    /// </summary>
+    public bool __608(bool withFx) { Player player = G._140.__239(this.__489(0)); if (player == null) { return false; } if (!this._53.__488()) { withFx = false; } string[] array = new string[2]; string[] array2 = new string[2]; Obj[] array3 = new Obj[2]; Player[] array4 = new Player[2]; for (int i = 0; i < 2; i++) { array[i] = ""; array2[i] = ""; G.__106(this.__489(i + 1), ref array[i], ref array2[i]); G._140.__257(array[i], array2[i], visible: false); array3[i] = G._140.__237(array2[i]); array4[i] = (array3[i] != null) ? array3[i].__250() : null; } if (array4[0] == null || player != array4[0] || array3[1] == null) { return false; } if (player.__384(array3[0]) == -1) { return false; } if (array4[1] != null) { array4[1].__382(array3[1]); } int num = player.__384(array3[0]); if (num == -1) { return false; } array4[0].__382(array3[0]); G._140.__248().__381(array3[0], -1); player.__381(array3[1], num); if (withFx && array3[1].__373() != null) { G._140.__263(array3[1]); } return true; }
+
+    /// <summary>
+    /// The items go to the player returned by __248 after leaving their current owner.
+    /// </summary>
+    public bool __609() { string item = ""; string item2 = ""; for (int i = 0; i < this._720; i++) { G.__106(this.__489(i), ref item, ref item2); G._140.__257(item, item2, visible: false); Obj obj = G._140.__237(item2); Player player = obj.__250(); if (player != null) { player.__382(obj); } G._140.__248().__381(obj, -1); } return true; }
+
+    public bool __610() { Player player = G._140.__239(this.__489(0)); if (player == null) { return false; } for (int i = 1; i < this._720; i++) { if (player.__383(G._140.__237(this.__489(i)))) { return true; } } return false; }
+
+    /// <summary>
+    /// After enabling scrolling, __427 is re-run on the current scene so the change takes effect.
+    /// </summary>
+    public bool __611() { Player player = G._140.__239(this.__489(0)); if (player == null) { return false; } player._521 = true; Scene scene = G._140.__249(); if (scene != null) { scene.__427(); } return true; }
+
+    public bool __612() { Player player = G._140.__239(this.__489(0)); if (player == null) { return false; } player._521 = false; return true; }
+
+    /// <summary>
+    /// Sound commands do nothing and fail when __488 is false. The volume is a percentage, 1 when
+    /// omitted. A nonzero third argument makes the sound loop.
+    /// </summary>
+    public bool __613() { if (!this._53.__488()) { return false; } string text = this.__489(1); float volume = (text == "") ? 1f : G.Clamp((float)G.__113(text) / 100f); bool infinite = G.__113(this.__489(2)) != 0; Sound sound = G._140.__232(this.__489(0)); if (sound != null) { sound._707 = infinite; sound.__37(volume); } return true; }
+
+    /// <summary>
+    /// An empty argument stops every sound through __229 and ends the loop. Named sounds listed
+    /// after it are not processed.
+    /// </summary>
+    public bool __614() { if (!this._53.__488()) { return false; } for (int i = 0; i < this._720; i++) { if (this.__489(i) == "") { G._140.__229(); break; } Sound sound = G._140.__232(this.__489(i)); if (sound != null) { sound.Stop(); } } return true; }
+
+    public bool __615() { if (!this._53.__488()) { return false; } for (int i = 0; i < this._720; i++) { Sound sound = G._140.__232(this.__489(i)); if (sound != null && sound.__678()) { return true; } } return false; }
+
+    /// <summary>
+    /// The volume defaults to 1 and is otherwise a clamped percentage.
+    /// </summary>
+    public bool __616() { float num = (this._720 >= 2) ? G.Clamp((float)G.__113(this.__489(1)) / 100f) : 1f; return G._140.__225(this.__489(0), num); }
+
+    /// <summary>
+    /// Crossfading to the song already playing (_345) fails without restarting it. The duration is
+    /// in milliseconds, clamped to 0..10 s, and defaults to 2 s. The volume is a percentage that
+    /// defaults to 1.
+    /// </summary>
+    public bool __617() { if (G._140._345 != null && G.Compare(this.__489(0), G._140._345._358) == 0) { return false; } float num = (this._720 >= 2) ? G.Clamp((float)G.__113(this.__489(1)) / 1000f, 0f, 10f) : 2f; float num2 = (this._720 >= 3) ? G.Clamp((float)G.__113(this.__489(2)) / 100f) : 1f; return G._140.__226(this.__489(0), num, num2, false); }
+
+    /// <summary>
+    /// Returns to the song stored in _347 at its saved volume _348. The duration follows the same
+    /// 0..10 s clamp with a 2 s default.
+    /// </summary>
+    public bool __618() { float num = (this._720 >= 1) ? G.Clamp((float)G.__113(this.__489(0)) / 1000f, 0f, 10f) : 2f; return G._140.__226(G._140._347, num, G._140._348, false); }
+
+    /// <summary>
+    /// With no argument the song stops instantly, because the fade-out is 0.
+    /// </summary>
+    public bool __619() { float fadeOutDuration = (this._720 == 0) ? 0f : G.Clamp((float)G.__113(this.__489(0)) / 1000f, 0f, 10f); G._140.__223(fadeOutDuration); return true; }
+
+    /// <summary>
+    /// Exactly one argument means an instant volume change. Otherwise the second argument is the
+    /// ramp time in milliseconds.
+    /// </summary>
+    public bool __620() { float volume = G.Clamp((float)G.__113(this.__489(0)) / 100f); float duration = (this._720 == 1) ? 0f : ((float)G.__113(this.__489(1)) / 1000f); G._140.__224(volume, duration); return true; }
+
+    /// <summary>
+    /// Locking also clears _349 and _306, as the inventory lock below does.
+    /// </summary>
+    public bool __621() { G._140._310 = true; G._140._349 = false; G._140._306 = null; return true; }
+
+    public bool __622() { G._140._310 = false; G._140._349 = false; return true; }
+
+    public bool __623() => G._140.__220();
+
+    public bool __624() { G._140._307 = true; return true; }
+
+    public bool __625() { G._140._307 = false; return true; }
+
+    /// <summary>
+    /// Always false when __86 holds. Otherwise each argument is passed to Unity's Input.GetKey as a
+    /// key name.
+    /// </summary>
+    public bool __626() { if (G.__86()) { return false; } for (int i = 0; i < this._720; i++) { if (Input.GetKey(this.__489(i))) { return true; } } return false; }
+
+    /// <summary>
+    /// The menu opens in mode 3 when _255 is set and in mode 2 otherwise.
+    /// </summary>
+    public bool __627() { G._140._306 = null; G._140._349 = false; G._140._285.Open(G._140._255 ? 3 : 2, hideAnimation: false, G._140._311, dialogPause: false); return true; }
+
+    /// <summary>
+    /// True if at least one listed button changed.
+    /// </summary>
+    public bool __628() { bool result = false; for (int i = 0; i < this._720; i++) { if (G.__152(G.__113(this.__489(i)), show: true)) { result = true; } } return result; }
+
+    public bool __629() { bool result = false; for (int i = 0; i < this._720; i++) { if (G.__152(G.__113(this.__489(i)), show: false)) { result = true; } } return result; }
+
+    public bool __630() { G._140._311 = true; return true; }
+
+    public bool __631() { G._140._311 = false; return true; }
+
+    public bool __632() { G._140._312 = true; G._140._349 = false; G._140._306 = null; return true; }
+
+    public bool __633() { G._140._312 = false; G._140._349 = false; return true; }
+
+    public bool __634() { G._140._308 = true; return true; }
+
+    public bool __635() { G._140._308 = false; return true; }
+
+    public bool __636() { G._140._309 = true; return true; }
+
+    public bool __637() { G._140._309 = false; return true; }
+
+    /// <summary>
+    /// The language comparison ignores case.
+    /// </summary>
+    public bool __638() { for (int i = 0; i < this._720; i++) { if (this.__489(i).ToUpper() == G._140.__176().ToUpper()) { return true; } } return false; }
+
+    public bool __639() { for (int i = 0; i < this._720; i++) { if (this.__489(i).ToUpper() == G._140.__174().ToUpper()) { return true; } } return false; }
+
+    public bool __640() => G._140._225;
+
+    public bool __641() { for (int i = 0; i < this._720; i++) { if (G._140.__205(this.__489(i))) { return true; } } return false; }
+
+    public bool __642() => G._140._223;
+
+    /// <summary>
+    /// Global counterpart of the scene shader command: all arguments are names, and an empty result
+    /// copies _220.
+    /// </summary>
+    public bool __643() { G._140._356.Clear(); for (int i = 0; i < this._720; i++) { G._140._356.Add(G._140.__242(this.__489(i))); } if (G._140._356.__51() == 0) { G._140._356.Copy(G._140._220); } return true; }
+
+    public bool __644() { G._140.__207(); return true; }
+
+    public bool __645() => G._140.__208(this.__489(0), this.__489(1));
+
+    /// <summary>
+    /// Stores the game value read by __209 under argument 1 into the variable named by argument 0.
+    /// A new variable is created only when __110 accepts the name. Unlike set, a rejected name
+    /// still returns true.
+    /// </summary>
+    public bool __646() { string text = G._140.__209(this.__489(1)); string text2 = this.__489(0); Variable variable = G._140.__245(text2); if (variable == null) { if (G.__110(ref text2)) { Variable variable2 = new Variable(); variable2._358 = text2; variable2._376 = text; G._140._283.Add(text2, variable2); } } else { variable._376 = text; } return true; }
+
+    /// <summary>
+    /// Loading only proceeds when __155(0) passes.
+    /// </summary>
+    public bool __647() { if (!G.__155(0)) { return false; } return G._140.__210(0, false); }
+
+    public bool __648() { G._140._353 = true; return true; }
+
+    public bool __649() => G._140.__210(G.__113(this.__489(0)), restart: true);
+
+    public bool __650() { AgePlugin.__1(); return true; }
+
+    public bool __651() { G.__165(this.__489(0)); return true; }
+
+    /// <summary>
+    /// Any fourth argument other than "question" gives a default popup.
+    /// </summary>
+    public bool __652() { POPUP pOPUP = POPUP.DEFAULT; if (G.Compare(this.__489(3), "question") == 0) { pOPUP = POPUP.QUESTION; } G.__164(this.__489(0), this.__489(1), this.__489(2), null, pOPUP, false, false, true); return true; }
+
+    public bool __653() => true;
+
+    public bool __654() => false;
+
+    public bool __655() => false;
+
+    public bool __656() => false;
+
+    public bool __657() => false;
+
+    public bool __658() => false;
+
+    public bool __659() => false;
+
+    public bool __660() => G.__86();
+
+    /// <summary>
+    /// Joins all arguments with newline characters before showing them.
+    /// </summary>
+    public bool __661() { string text = this.__489(0); for (int i = 1; i < this._720; i++) { text += "\n"; text += this.__489(i); } G.__163(text); return true; }
+
+    public bool __662() { G._140.__214(this.__489(0)); return true; }
+
+    public bool __663() => G._140._227;
+
+    public bool __664() => AgePlugin.Callback(this.__489(0), this.__489(1));
+
+    /// <summary>
+    /// Needs _262. Arguments after the event name are read as name and value pairs, so with n
+    /// arguments (n - 1) / 2 pairs are sent and an unpaired last argument is dropped. Example: 6
+    /// arguments give 2 pairs, from indices 1 to 4. The mode chooses the enter, exit or custom
+    /// call.
+    /// </summary>
+    public bool __665(int mode) { if (!G._140._262) { return false; } int num = (this._720 - 1) / 2; string[] array = new string[num]; float[] array2 = new float[num]; int i = 0; for (int num2 = 1; i < num; i++) { array[i] = this.__489(num2); array2[i] = G.__114(this.__489(num2 + 1)); num2 += 2; } switch (mode) { case 0: G.__166(this.__489(0), array, array2); break; case 1: G.__167(this.__489(0), array, array2); break; case 2: G.__168(this.__489(0), array, array2); break; } return true; }
+
+    public bool __666() { if (!G._140._263) { return false; } SteamworksBehavior._467.ResetAchievements(); return true; }
+
+    /// <summary>
+    /// With _263 set, the result is true if any listed achievement was locked.
+    /// </summary>
+    public bool __667() { if (!G._140._263) { return false; } bool result = false; for (int i = 0; i < this._720; i++) { if (SteamworksBehavior._467.LockAchievement(this.__489(i))) { result = true; } } return result; }
+
+    public bool __668() { if (!G._140._263) { return false; } bool result = false; for (int i = 0; i < this._720; i++) { if (SteamworksBehavior._467.UnlockAchievement(this.__489(i))) { result = true; } } return result; }
+
+    public bool __669() { if (!G._140._263) { return false; } for (int i = 0; i < this._720; i++) { if (SteamworksBehavior._467.HasAchievement(this.__489(i))) { return true; } } return false; }
+
+    public bool __670() => false;
+
+    public bool __671() { G.__169(); return true; }
+    /// <summary>
+    /// Maps each command name to its handler. An unknown name returns true, so an unrecognized
+    /// condition counts as satisfied.
+    /// </summary>
+    public bool __487() { switch (this._719) { case "set": return this.__492(); case "var": return this.__493(); case "add": return this.__494(); case "sub": return this.__495(); case "mul": return this.__496(); case "div": return this.__497(); case "mod": return this.__498(); case "cat": return this.__499(); case "random": return this.__500(); case "equal": return this.__501(); case "less": return this.__502(); case "lessEqual": return this.__503(); case "greater": return this.__504(); case "greaterEqual": return this.__505(); case "success": return this.__506(); case "destiny": return this.__507(); case "isResolved": return this.__508(); case "isResolving": return this.__509(); case "isStep": return this.__510(); case "delay": return this.__511(); case "selectEx": return this.__512(); case "task": return this.__513(); case "fade": return this.__514(); case "shake": return this.__515(); case "setActiveField": return this.__516(); case "trackingShot": return this.__517(); case "post": return this.__518(); case "isSubObj": return this.__519(); case "hover": return this.__520(); case "stop": return this.__521(); case "walk": return this.__522(); case "chase": return this.__523(); case "push": return this.__524(); case "move": return this.__525(); case "moveInCells": return this.__526(); case "moveInPixels": return this.__527(); case "positionInCells": return this.__528(); case "positionInPixels": return this.__529(); case "isCell": return this.__530(); case "isCurCellFlag": return this.__531(); case "isSameCell": return this.__532(); case "anim": return this.__533(withLock: false); case "animWithLock": return this.__533(withLock: true); case "isAnim": return this.__534(); case "isFrame": return this.__535(); case "lookAt": return this.__536(); case "left": return this.__537(); case "right": return this.__538(); case "front": return this.__539(); case "back": return this.__540(); case "isLookingAt": return this.__541(); case "isDir": return this.__542(); case "startPath": return this.__543(); case "stopPath": return this.__544(); case "pausePath": return this.__545(); case "resumePath": return this.__546(); case "continuePath": return this.__547(); case "startGoal": return this.__548(); case "stopGoal": return this.__549(); case "isGoal": return this.__550(); case "toState": return this.__551(); case "firstState": return this.__552(); case "lastState": return this.__553(); case "nextState": return this.__554(); case "prevState": return this.__555(); case "isState": return this.__556(); case "isScene": return this.__557(); case "isOldScene": return this.__558(); case "jump": return this.__559(); case "jumpBack": return this.__560(); case "showBackground": return this.__561(); case "hideBackground": return this.__562(); case "showSceneMask": return this.__563(); case "hideSceneMask": return this.__564(); case "setSceneMaskOpacity": return this.__565(); case "setSceneShaders": return this.__566(); case "setDoorTitle": return this.__567(); case "showLabel": return this.__568(); case "hideLabel": return this.__569(); case "setLabelTitle": return this.__570(); case "setLabelText": return this.__571(); case "replaceLabelText": return this.__572(); case "resetObjects": return this.__573(); case "revive": return this.__574(); case "reviveNow": return this.__575(); case "kill": return this.__576(); case "killNow": return this.__577(); case "setColor": return this.__578(); case "setTitle": return this.__579(); case "setIcon": return this.__580(); case "show": return this.__581(); case "hide": return this.__582(); case "isVisible": return this.__583(); case "setDefaultAnims": return this.__584(); case "setDefaultStop": return this.__585(); case "setDefaultWalk": return this.__586(); case "setDefaultTalk": return this.__587(); case "setFlag": return this.__588(); case "hasFlag": return this.__589(); case "setHeight": return this.__590(); case "setSheet": return this.__591(); case "setPath": return this.__592(); case "said": return this.__593(); case "hasChoice": return this.__594(); case "showChoice": return this.__595(); case "hideChoice": return this.__596(); case "talk": return this.__597(); case "shutup": return this.__598(); case "isSubChoice": return this.__599(); case "isTalking": return this.__600(); case "control": return this.__601(); case "switch": return this.__602(); case "setPlayerList": return this.__603(); case "isPlayer": return this.__604(); case "setPlayerScene": return this.__605(); case "transfer": return this.__606(); case "take": return this.__607(true); case "silentTake": return this.__607(false); case "replace": return this.__608(true); case "silentReplace": return this.__608(false); case "dump": return this.__609(); case "has": return this.__610(); case "enableScrolling": return this.__611(); case "disableScrolling": return this.__612(); case "playSound": return this.__613(); case "stopSound": return this.__614(); case "hasSound": return this.__615(); case "playSong": return this.__616(); case "crossfadeSong": return this.__617(); case "crossfadeLastSong": return this.__618(); case "stopSong": return this.__619(); case "setSongVolume": return this.__620(); case "lock": return this.__621(); case "unlock": return this.__622(); case "isLocked": return this.__623(); case "showCursor": return this.__624(); case "hideCursor": return this.__625(); case "isKey": return this.__626(); case "showMenu": return this.__627(); case "showUserButton": return this.__628(); case "hideUserButton": return this.__629(); case "lockSaveMenu": return this.__630(); case "unlockSaveMenu": return this.__631(); case "lockInventory": return this.__632(); case "unlockInventory": return this.__633(); case "showInventoryIcon": return this.__634(); case "hideInventoryIcon": return this.__635(); case "showInventory": return this.__636(); case "hideInventory": return this.__637(); case "audioLanguage": return this.__638(); case "textLanguage": return this.__639(); case "isEarlyAccess": return this.__640(); case "hasSymbol": return this.__641(); case "isAllowedDomain": return this.__642(); case "setShaders": return this.__643(); case "clearGameValues": return this.__644(); case "writeGameValue": return this.__645(); case "readGameValue": return this.__646(); case "load": return this.__647(); case "save": return this.__648(); case "loadChapter": return this.__649(); case "quit": return this.__650(); case "openUrl": return this.__651(); case "popup": return this.__652(); case "isWindows": return this.__653(); case "isMac": return this.__654(); case "isLinux": return this.__655(); case "isIOS": return this.__656(); case "isAndroid": return this.__657(); case "isUWP": return this.__658(); case "isWeb": return this.__659(); case "isMobile": return this.__660(); case "alert": return this.__661(); case "log": return this.__662(); case "isDebug": return this.__663(); case "callback": return this.__664(); case "analyticsEnter": return this.__665(0); case "analyticsExit": return this.__665(1); case "analyticsCustom": return this.__665(2); case "steamworksResetAchievements": return this.__666(); case "steamworksLockAchievement": return this.__667(); case "steamworksUnlockAchievement": return this.__668(); case "steamworksHasAchievement": return this.__669(); case "kongregateScore": return this.__670(); case "showAds": return this.__671(); default: return true; } }
+
+    public string __489(int index)
+    {
+        // Out-of-range indexes yield "" instead of throwing. Handlers rely on this to treat
+        // missing arguments as empty.
+        if (index < 0 || index >= this._720)
+        {
+            return "";
+        }
+        string arg = this._60[index];
+        // Every argument passes through __246 before use. The stored _60 entry is copied into a
+        // local so the array itself is not rewritten.
+        return G._140.__246(ref arg);
+    }
+
+    public Scene __249(int index)
+    {
+        string text = this.__489(index);
+        // An empty argument means the current scene.
+        return (text.Length != 0) ? G._140.__235(text) : G._140.__249();
+    }
+
+    public SceneObj __490(int index)
+    {
+        Scene scene = null;
+        SceneObj result = null;
+        return this.__491(this.__489(index), ref scene, ref result) ? result : null;
+    }
+
+    public bool __491(string uid, ref Scene scene, ref SceneObj sceneObj)
+    {
+        string scnNam = "";
+        string objName = "";
+        // The id is split into a scene name and an object name, and an empty scene name falls back
+        // to the current scene. The result is true only when both the scene and the object are
+        // found.
+        G.__106(uid, ref scnNam, ref objName);
+        scene = ((scnNam.Length != 0) ? G._140.__235(scnNam) : G._140.__249());
+        if (scene == null)
+        {
+            return false;
+        }
+        sceneObj = scene.__237(objName);
+        return sceneObj != null;
+    }
+
+    public bool __492()
+    {
+        // All arguments from index 1 onward are concatenated without separators. Example: "a",
+        // "b", "c" give "abc".
+        string text = this.__489(1);
+        for (int i = 2; i < this._720; i++)
+        {
+            text += this.__489(i);
+        }
+
+        string cVarName = this.__489(0);
+        Variable variable = G._140.__245(cVarName);
+        if (variable == null)
+        {
+            // A new variable is created only when __110 accepts the name. __110 may also rewrite
+            // the name, and the stored key uses the rewritten form.
+            if (G.__110(ref cVarName))
+            {
+                variable = new Variable();
+                variable._358 = cVarName;
+                variable._376 = text;
+                G._140._283.Add(cVarName, variable);
+            }
+            else
+            {
+                return false;
+            }
+        }
+        else
+        {
+            variable._376 = text;
+        }
+
+        return true;
+    }
+
+    public bool __493()
+    {
+        string cVarName = this.__489(0);
+        Variable variable = G._140.__245(cVarName);
+        if (variable == null)
+        {
+            // A variable that does not exist matches only an empty candidate value.
+            for (int i = 1; i < this._720; i++)
+            {
+                if (this.__489(i).Length == 0)
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
+        for (int i = 1; i < this._720; i++)
+        {
+            if (this.__489(i) == variable._376)
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public bool __494()
+    {
+        string cVarName = this.__489(0);
+        Variable variable = G._140.__245(cVarName);
+        if (variable == null)
+        {
+            // A new variable takes the raw argument text, unparsed. An existing one is parsed with
+            // __113, added to, and stored back as text.
+            if (G.__110(ref cVarName))
+            {
+                variable = new Variable();
+                variable._358 = cVarName;
+                variable._376 = this.__489(1);
+                G._140._283.Add(cVarName, variable);
+            }
+            else
+            {
+                return false;
+            }
+        }
+        else
+        {
+            variable._376 = (G.__113(variable._376) + G.__113(this.__489(1))).ToString();
+        }
+
+        return true;
+    }
+
+    public bool __495()
+    {
+        string cVarName = this.__489(0);
+        Variable variable = G._140.__245(cVarName);
+        if (variable == null)
+        {
+            // As in add, a missing variable takes the operand unchanged, not its negation.
+            if (G.__110(ref cVarName))
+            {
+                variable = new Variable();
+                variable._358 = cVarName;
+                variable._376 = this.__489(1);
+                G._140._283.Add(cVarName, variable);
+            }
+            else
+            {
+                return false;
+            }
+        }
+        else
+        {
+            variable._376 = (G.__113(variable._376) - G.__113(this.__489(1))).ToString();
+        }
+
+        return true;
+    }
+
+    public bool __496()
+    {
+        string cVarName = this.__489(0);
+        Variable variable = G._140.__245(cVarName);
+        if (variable == null)
+        {
+            // A missing variable starts at "0" rather than being multiplied.
+            if (G.__110(ref cVarName))
+            {
+                variable = new Variable();
+                variable._358 = cVarName;
+                variable._376 = "0";
+                G._140._283.Add(cVarName, variable);
+            }
+            else
+            {
+                return false;
+            }
+        }
+        else
+        {
+            variable._376 = (G.__113(variable._376) * G.__113(this.__489(1))).ToString();
+        }
+
+        return true;
+    }
+
+    public bool __497()
+    {
+        string cVarName = this.__489(0);
+        Variable variable = G._140.__245(cVarName);
+        if (variable == null)
+        {
+            if (G.__110(ref cVarName))
+            {
+                variable = new Variable();
+                variable._358 = cVarName;
+                variable._376 = "0";
+                G._140._283.Add(cVarName, variable);
+            }
+            else
+            {
+                return false;
+            }
+        }
+        else
+        {
+            int num = G.__113(this.__489(1));
+            // Division by zero stores "0". Otherwise C# integer division truncates toward zero: 7
+            // / 2 gives "3" and -7 / 2 gives "-3".
+            variable._376 = ((num == 0) ? "0" : (G.__113(variable._376) / num).ToString());
+        }
+
+        return true;
+    }
+
+    public bool __498()
+    {
+        string cVarName = this.__489(0);
+        Variable variable = G._140.__245(cVarName);
+        if (variable == null)
+        {
+            if (G.__110(ref cVarName))
+            {
+                variable = new Variable();
+                variable._358 = cVarName;
+                variable._376 = "0";
+                G._140._283.Add(cVarName, variable);
+            }
+            else
+            {
+                return false;
+            }
+        }
+        else
+        {
+            int num = G.__113(this.__489(1));
+            // Modulo by zero stores "0". Otherwise the C# remainder keeps the sign of the
+            // dividend: -7 % 3 gives "-1".
+            variable._376 = ((num == 0) ? "0" : (G.__113(variable._376) % num).ToString());
+        }
+
+        return true;
+    }
+
+    public bool __499()
+    {
+        string cVarName = this.__489(0);
+        Variable variable = G._140.__245(cVarName);
+        if (variable == null)
+        {
+            if (G.__110(ref cVarName))
+            {
+                variable = new Variable();
+                variable._358 = cVarName;
+                variable._376 = this.__489(1);
+                G._140._283.Add(cVarName, variable);
+            }
+            else
+            {
+                return false;
+            }
+        }
+        else
+        {
+            variable._376 += this.__489(1);
+        }
+
+        return true;
+    }
+
+    public bool __500()
+    {
+        // The value is drawn through __129 with bounds taken from arguments 1 and 2, before the
+        // variable is looked up.
+        string text = G.__129(G.__113(this.__489(1)), G.__113(this.__489(2))).ToString();
+        string cVarName = this.__489(0);
+        Variable variable = G._140.__245(cVarName);
+        if (variable == null)
+        {
+            if (G.__110(ref cVarName))
+            {
+                variable = new Variable();
+                variable._358 = cVarName;
+                variable._376 = text;
+                G._140._283.Add(cVarName, variable);
+            }
+            else
+            {
+                return false;
+            }
+        }
+        else
+        {
+            variable._376 = text;
+        }
+
+        return true;
+    }
+
+    public bool __501()
+    {
+        string text = this.__489(0);
+        // True when argument 0 equals any later argument as plain text. With only one argument the
+        // result is false.
+        for (int i = 1; i < this._720; i++)
+        {
+            if (this.__489(i) == text)
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public bool __502()
+    {
+        int num = G.__113(this.__489(0));
+        // Each comparison is true if argument 0 stands in that relation to any one of the rest.
+        // Example: less 5 3 9 is true because 5 < 9.
+        for (int i = 1; i < this._720; i++)
+        {
+            if (num < G.__113(this.__489(i)))
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public bool __503()
+    {
+        int num = G.__113(this.__489(0));
+        for (int i = 1; i < this._720; i++)
+        {
+            if (num <= G.__113(this.__489(i)))
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public bool __504()
+    {
+        int num = G.__113(this.__489(0));
+        for (int i = 1; i < this._720; i++)
+        {
+            if (num > G.__113(this.__489(i)))
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public bool __505()
+    {
+        int num = G.__113(this.__489(0));
+        for (int i = 1; i < this._720; i++)
+        {
+            if (num >= G.__113(this.__489(i)))
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public bool __506() => G._140._268.__42(G.__113(this.__489(0)));
+
+    /// <summary>
+    /// Only a DESTINY box that has started can be resolved. Otherwise the ids of unfinished
+    /// prerequisites (_553 false) are logged as a comma list and the command fails.
+    /// </summary>
+    public bool __507()
+    {
+        Box box = G._140._268.__399(G.__113(this.__489(0)));
+        if (box == null || box._20 != Box.TYPE.DESTINY)
+        {
+            return false;
+        }
+
+        if (!box._361)
+        {
+            string text = "";
+            for (int i = 0; i < box._548.Length; i++)
+            {
+                if (!box._548[i]._553)
+                {
+                    text = text + box._548[i]._37 + ",";
+                }
+            }
+
+            G.__163("destiny failed (box not started) #" + box._37 + "/" + text);
+            return false;
+        }
+
+        G._140.__213("destiny ok #" + box._37);
+        // The outcome is the box given by argument 1, or a random entry of _549 when it is absent
+        // or unknown.
+        Box box2 = (this._720 <= 1) ? null : G._140._268.__399(G.__113(this.__489(1)));
+        if (box2 == null)
+        {
+            box2 = box._549[G.__129(box._549.Length)];
+        }
+
+        // __42 runs before _549 is cut down to the single chosen box, so the box keeps only that
+        // one branch afterwards.
+        box.__42();
+        box._549 = new Box[1];
+        box._549[0] = box2;
+        return true;
+    }
+
+    public bool __508()
+    {
+        for (int i = 0; i < this._720; i++)
+        {
+            if (G._140._268.__262(G.__113(this.__489(i))))
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public bool __509()
+    {
+        for (int i = 0; i < this._720; i++)
+        {
+            if (G._140._268.__400(G.__113(this.__489(i))))
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public bool __510()
+    {
+        for (int i = 0; i < this._720; i++)
+        {
+            if (G._140._268.__401(this.__489(i)))
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public bool __511()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        // With only the target argument, the delay is 0 ms.
+        int num = (this._720 == 1) ? 0 : G.__113(this.__489(1));
+        Delay item = new Delay(1, (float)num / 1000f, this.__489(0));
+        scene._586.Add(item);
+        return true;
+    }
+
+    public bool __512()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        Player player = G._140.__239(this.__489(0));
+        if (player == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(1));
+        // Fails when the target is the player's own scene object.
+        if (sceneObj == null || sceneObj == player._523)
+        {
+            return false;
+        }
+
+        SubObj subObj = sceneObj._497.__371(this.__489(2));
+        // If __469 finds no cell to approach, the player stops and the selection happens
+        // immediately. Otherwise the player walks to that cell carrying a type 2 message, which
+        // applies the selection on arrival.
+        SceneCell sceneCell = player._523.__469(sceneObj._497);
+        if (sceneCell == null)
+        {
+            player._523.Stop();
+            G._140.__266(sceneObj._497, subObj);
+        }
+        else
+        {
+            Message message = new Message();
+            message._20 = 2;
+            message._462 = player;
+            message._523 = sceneObj;
+            message.m_subObj = subObj;
+            message._47 = player._497.__372(sceneCell._612);
+            message._463 = sceneCell._613;
+            message._464 = -2;
+            message._360 = 1;
+            player._523.__475(sceneCell.__446(), sceneCell.__447(), message, false);
+        }
+
+        return true;
+    }
+
+    public bool __513()
+    {
+        Player player = G._140.__250();
+        if (player == null)
+        {
+            return false;
+        }
+
+        string method = this.__489(0);
+        string param = this.__489(1);
+        player.__389(method, param);
+        return true;
+    }
+
+    public bool __514()
+    {
+        G._140._322 = false;
+        G._140._321 = this.__489(0);
+        // The default total is 2 s, split evenly into two halves. Example: 3000 ms gives 1.5 s for
+        // each phase.
+        G._140._317 = ((this._720 == 1) ? 2f : ((float)G.__113(this.__489(1)) / 1000f));
+        G._140._318 = G._140._317 / 2f;
+        G._140._319 = G._140._317 / 2f;
+        G._140._320 = 0f;
+        G._140.m_fade = 1;
+        return true;
+    }
+
+    public bool __515()
+    {
+        G._140._326 = this.__489(0);
+        // Defaults: strength 1, duration 1 s, 1000 and 0 for the last two settings. The elapsed
+        // time _330 is reset.
+        G._140.m_shake = ((this._720 <= 1) ? 1 : G.__113(this.__489(1)));
+        G._140._327 = ((this._720 <= 2) ? 1f : ((float)G.__113(this.__489(2)) / 1000f));
+        G._140._328 = ((this._720 <= 3) ? 1000f : G.__113(this.__489(3)));
+        G._140._329 = ((this._720 <= 4) ? 0f : G.__113(this.__489(4)));
+        G._140._330 = 0f;
+        return true;
+    }
+
+    public bool __516()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        scene._582 = ((this._720 > 0) ? G.__113(this.__489(0)) : (-1));
+        // Argument 1 is stored as an absolute value and defaults to 16. A missing argument 0
+        // stores -1.
+        scene._583 = ((this._720 > 1) ? System.Math.Abs(G.__113(this.__489(1))) : 16);
+        return true;
+    }
+
+    public bool __517()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null)
+        {
+            return false;
+        }
+
+        // The zoom is given as a percentage: 250 means 2.5. Values outside 1 to 4, or a missing
+        // argument, keep the scene's current zoom _709.
+        float num = (this._720 >= 4) ? ((float)G.__113(this.__489(3)) / 100f) : 0f;
+        if (num < 1f || num > 4f)
+        {
+            num = scene._709;
+        }
+
+        scene._573 = true;
+        scene._574 = scene.__424();
+        scene._575 = scene.__429(sceneObj.__446(), plus: false);
+        scene._576 = scene._709;
+        scene._577 = num;
+        scene._578 = this.__489(1);
+        scene._579 = ((this._720 >= 3) ? ((float)G.__113(this.__489(2)) / 1000f) : 0f);
+        scene._580 = 0f;
+        scene._581 = sceneObj;
+        scene.__425();
+        return true;
+    }
+
+    public bool __518()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        // Only objects with _643 equal to 1 can be posted.
+        if (sceneObj == null || sceneObj._643 != 1)
+        {
+            return false;
+        }
+
+        SceneCell sceneCell = sceneObj.__466(this.__489(2));
+        bool flag = false;
+        bool flag2 = false;
+        Anim anim = null;
+        if (this._720 >= 4)
+        {
+            anim = sceneObj._497.__372(this.__489(3));
+            if (anim != null)
+            {
+                flag = true;
+            }
+        }
+
+        if (anim == null)
+        {
+            anim = sceneObj.__457();
+        }
+        else
+        {
+            flag2 = true;
+        }
+
+        int num = (this._720 < 5) ? (-1) : G.__124(this.__489(4));
+        string cFrame = this.__489(5);
+        int num2 = -2;
+        if (anim != null && cFrame.Length > 0)
+        {
+            num2 = G.__113(cFrame);
+            // A frame below 0 or above anim._18 is clamped to _18. When no frame is given, the
+            // value stays -2.
+            if (num2 < 0 || num2 > anim._18)
+            {
+                num2 = anim._18;
+            }
+        }
+
+        if (sceneCell == null && anim == null)
+        {
+            return false;
+        }
+
+        Message message = new Message();
+        message._20 = 8;
+        message._523 = sceneObj;
+        message.m_post = this.__489(1);
+        message._47 = anim;
+        message._463 = num;
+        message._464 = num2;
+        // With no target cell, the animation, direction and message apply immediately through
+        // _690. When walking, a fallback animation is discarded so it cannot override the arrival
+        // pose.
+        if (sceneCell == null)
+        {
+            message._360 = 2;
+            if (flag2)
+            {
+                sceneObj.__456(anim);
+            }
+
+            if (num != -1)
+            {
+                sceneObj.__458(num);
+            }
+
+            sceneObj._690 = message;
+        }
+        else
+        {
+            message._360 = 1;
+            if (!flag)
+            {
+                message._47 = null;
+                message._463 = -1;
+                message._464 = -2;
+            }
+
+            sceneObj.__475(sceneCell.__446(), sceneCell.__447(), message, false);
+        }
+
+        return true;
+    }
+
+    public bool __519()
+    {
+        if (G._140._350 == null)
+        {
+            return false;
+        }
+
+        for (int i = 0; i < this._720; i++)
+        {
+            if (G.Compare(this.__489(i), G._140._350._358) == 0)
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public bool __520()
+    {
+        if (this._720 != 1)
+        {
+            return false;
+        }
+
+        string aRGVAL_SCNOBJ_HOVER = "";
+        Scene scene = G._140.__249();
+        if (scene != null)
+        {
+            SceneObj sceneObj = scene.__410(G._140._149._369, G._140._149._370, true);
+            if (sceneObj != null)
+            {
+                aRGVAL_SCNOBJ_HOVER = sceneObj._497._0;
+            }
+        }
+
+        string cVarName = this.__489(0);
+        Variable variable = G._140.__245(cVarName);
+        if (variable == null)
+        {
+            if (G.__110(ref cVarName))
+            {
+                variable = new Variable();
+                variable._358 = cVarName;
+                variable._376 = aRGVAL_SCNOBJ_HOVER;
+                G._140._283.Add(cVarName, variable);
+            }
+        }
+        else
+        {
+            variable._376 = aRGVAL_SCNOBJ_HOVER;
+        }
+
+        return true;
+    }
+
+    public bool __521()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        for (int i = 0; i < this._720; i++)
+        {
+            SceneObj sceneObj = scene.__237(this.__489(i));
+            if (sceneObj != null)
+            {
+                sceneObj.__476(view: false);
+            }
+        }
+
+        return true;
+    }
+
+    public bool __522()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null)
+        {
+            return false;
+        }
+
+        SceneCell sceneCell = sceneObj.__466(this.__489(1));
+        if (sceneCell == null)
+        {
+            return false;
+        }
+
+        // Argument 3 is either a scene object to face or, when no object has that name, a number
+        // parsed by __124.
+        string text = this.__489(3);
+        int dlgSen = -1;
+        SceneObj sceneObj2 = scene.__237(text);
+        if (sceneObj2 == null)
+        {
+            dlgSen = G.__124(text);
+        }
+
+        Message message = null;
+        Goal goal = scene.__409(this.__489(2));
+        Dialog dialog = G._140.__238(this.__489(4));
+        // A message is attached only when there is something to trigger on arrival: a running
+        // goal, a dialog, a face target or a number. Otherwise the walk goes ahead with a null
+        // message.
+        if ((goal != null && goal._360 != -1) || dialog != null || sceneObj2 != null || dlgSen != -1)
+        {
+            message = new Message();
+            message._20 = 9;
+            message._523 = sceneObj2;
+            message._463 = dlgSen;
+            if (goal != null && goal._360 != -1)
+            {
+                message._465 = goal;
+                message._466 = goal._360;
+            }
+
+            if (dialog != null)
+            {
+                message._34 = dialog._0;
+                message._440 = G.__113(this.__489(5));
+            }
+
+            message._360 = 1;
+        }
+
+        sceneObj.__475(sceneCell.__446(), sceneCell.__447(), message, false);
+        return true;
+    }
+
+    public bool __523()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        SceneObj target = scene.__237(this.__489(1));
+        if (sceneObj == null)
+        {
+            return false;
+        }
+
+        // An existing chase is stopped before the new target and its two distances are assigned. A
+        // missing target object is stored as null.
+        if (sceneObj._685 != null)
+        {
+            sceneObj.Stop();
+        }
+
+        sceneObj._685 = target;
+        sceneObj._686 = G.__113(this.__489(2));
+        sceneObj._687 = G.__113(this.__489(3));
+        return true;
+    }
+
+    public bool __524()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null)
+        {
+            return false;
+        }
+
+        // The offsets are in cells of 16000 units each, added to the value __123 returns for the
+        // current position.
+        sceneObj._697 = G.__123(sceneObj._697) + G.__113(this.__489(1)) * 16000;
+        sceneObj._698 = G.__123(sceneObj._698) + G.__113(this.__489(2)) * 16000;
+        sceneObj.__483();
+        return true;
+    }
+
+    public bool __525()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null)
+        {
+            return false;
+        }
+
+        SceneCell sceneCell = sceneObj.__466(this.__489(1));
+        if (sceneCell == null)
+        {
+            return false;
+        }
+
+        // Cell coordinates are stored with a factor of 1000, the same scale used by the pixel
+        // command below.
+        sceneObj._697 = sceneCell.__446() * 1000;
+        sceneObj._698 = sceneCell.__447() * 1000;
+        sceneObj.__483();
+        G._140._149.__303();
+        return true;
+    }
+
+    public bool __526()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null)
+        {
+            return false;
+        }
+
+        // Placement is at the centre of the cell: 16000 units per cell plus half a cell. Example:
+        // cell 3 gives 56000.
+        sceneObj._697 = G.__113(this.__489(1)) * 16000 + 8000;
+        sceneObj._698 = G.__113(this.__489(2)) * 16000 + 8000;
+        sceneObj.__483();
+        G._140._149.__303();
+        return true;
+    }
+
+    public bool __527()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null)
+        {
+            return false;
+        }
+
+        sceneObj._697 = G.__113(this.__489(1)) * 1000;
+        sceneObj._698 = G.__113(this.__489(2)) * 1000;
+        sceneObj.__483();
+        G._140._149.__303();
+        return true;
+    }
+
+    public bool __528()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null)
+        {
+            return false;
+        }
+
+        // Writes the cell X and Y into the variables named by arguments 1 and 2. A name that __110
+        // rejects is skipped silently.
+        for (int i = 0; i < 2; i++)
+        {
+            string text = (i == 0) ? sceneObj.__453().ToString() : sceneObj.__454().ToString();
+            string cVarName = this.__489(i + 1);
+            Variable variable = G._140.__245(cVarName);
+            if (variable == null)
+            {
+                if (G.__110(ref cVarName))
+                {
+                    variable = new Variable();
+                    variable._358 = cVarName;
+                    variable._376 = text;
+                    G._140._283.Add(cVarName, variable);
+                }
+            }
+            else
+            {
+                variable._376 = text;
+            }
+        }
+
+        return true;
+    }
+
+    public bool __529()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null)
+        {
+            return false;
+        }
+
+        for (int i = 0; i < 2; i++)
+        {
+            string text = (i == 0) ? sceneObj.__446().ToString() : sceneObj.__447().ToString();
+            string cVarName = this.__489(i + 1);
+            Variable variable = G._140.__245(cVarName);
+            if (variable == null)
+            {
+                if (G.__110(ref cVarName))
+                {
+                    variable = new Variable();
+                    variable._358 = cVarName;
+                    variable._376 = text;
+                    G._140._283.Add(cVarName, variable);
+                }
+            }
+            else
+            {
+                variable._376 = text;
+            }
+        }
+
+        return true;
+    }
+
+    public bool __530()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null || sceneObj._643 != 1)
+        {
+            return false;
+        }
+
+        for (int i = 1; i < this._720; i++)
+        {
+            SceneCell sceneCell = sceneObj.__466(this.__489(i));
+            // True when the object stands on any listed cell, comparing its cell column and row
+            // with _601 and _74.
+            if (sceneCell != null && sceneObj.__453() == sceneCell._601 && sceneObj.__454() == sceneCell._74)
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public bool __531()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null || sceneObj._643 != 1)
+        {
+            return false;
+        }
+
+        // The flag is read from the cell the object stands on. With no cell there, the result is
+        // false.
+        SceneCell sceneCell = sceneObj.__464(sceneObj.__446(), sceneObj.__447());
+        if (sceneCell == null)
+        {
+            return false;
+        }
+
+        for (int i = 1; i < this._720; i++)
+        {
+            if (sceneCell._607 == this.__489(i))
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public bool __532()
+    {
+        int num = G.__113(this.__489(2));
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null || sceneObj._643 != 1)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj2 = scene.__237(this.__489(1));
+        if (sceneObj2 == null || sceneObj2._643 != 1)
+        {
+            return false;
+        }
+
+        // Both objects must be within num cells on each axis, so the area tested is a square.
+        // Example: with num 1, cells (2,2) and (3,3) count as the same cell.
+        if (System.Math.Abs(sceneObj.__453() - sceneObj2.__453()) > num)
+        {
+            return false;
+        }
+
+        if (System.Math.Abs(sceneObj.__454() - sceneObj2.__454()) > num)
+        {
+            return false;
+        }
+
+        return true;
+    }
+
+    public bool __533(bool withLock)
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        // Objects with a pending message (_690) refuse new animations and facing changes.
+        if (sceneObj == null || sceneObj._690 != null)
+        {
+            return false;
+        }
+
+        Anim anim = sceneObj._497.__372(this.__489(1));
+        if (anim != null)
+        {
+            sceneObj.__456(anim);
+            if (this._720 >= 4)
+            {
+                // The lock _313 is set only when a goal or dialog argument is given for the
+                // animation to report back to.
+                if (withLock)
+                {
+                    G._140._313 = true;
+                }
+
+                sceneObj.m_animGoal = scene.__409(this.__489(3));
+            }
+
+            if (this._720 >= 5)
+            {
+                if (withLock)
+                {
+                    G._140._313 = true;
+                }
+
+                sceneObj.m_animDialog = this.__489(4);
+                if (this._720 >= 6)
+                {
+                    sceneObj.m_animSentence = G.__113(this.__489(5));
+                }
+            }
+        }
+
+        string str = this.__489(2);
+        if (str.Length > 0)
+        {
+            // The direction argument applies even when the animation name is unknown.
+            sceneObj.__458(G.__124(str));
+        }
+
+        return true;
+    }
+
+    public bool __534()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null)
+        {
+            return false;
+        }
+
+        Anim anim = sceneObj.__457();
+        if (anim == null)
+        {
+            return false;
+        }
+
+        for (int i = 1; i < this._720; i++)
+        {
+            if (G.Compare(anim._358, this.__489(i)) == 0)
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public bool __535()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null)
+        {
+            return false;
+        }
+
+        Frame frame = sceneObj.__463();
+        if (frame == null)
+        {
+            return false;
+        }
+
+        for (int i = 1; i < this._720; i++)
+        {
+            if (frame._5 == G.__113(this.__489(i)))
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public bool __536()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null || sceneObj._690 != null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj2 = scene.__237(this.__489(1));
+        if (sceneObj2 == null)
+        {
+            return false;
+        }
+
+        sceneObj.__461(sceneObj2);
+        return true;
+    }
+
+    public bool __537()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null || sceneObj._690 != null)
+        {
+            return false;
+        }
+
+        sceneObj.__458(0);
+        return true;
+    }
+
+    public bool __538()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null || sceneObj._690 != null)
+        {
+            return false;
+        }
+
+        sceneObj.__458(1);
+        return true;
+    }
+
+    public bool __539()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null || sceneObj._690 != null)
+        {
+            return false;
+        }
+
+        sceneObj.__458(2);
+        return true;
+    }
+
+    public bool __540()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null || sceneObj._690 != null)
+        {
+            return false;
+        }
+
+        sceneObj.__458(3);
+        return true;
+    }
+
+    public bool __541()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null)
+        {
+            return false;
+        }
+
+        SceneObj tgSceObj = scene.__237(this.__489(1));
+        if (tgSceObj == null)
+        {
+            return false;
+        }
+
+        int pos = -1;
+        if (this._720 >= 3)
+        {
+            string text = this.__489(2);
+            if (G.Compare(text, "LEFT") == 0)
+            {
+                pos = 0;
+            }
+            else if (G.Compare(text, "RIGHT") == 0)
+            {
+                pos = 1;
+            }
+        }
+
+        return sceneObj.__462(tgSceObj, pos);
+    }
+
+    public bool __542()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null)
+        {
+            return false;
+        }
+
+        AnimDir animDir = sceneObj.__459();
+        if (animDir == null)
+        {
+            return false;
+        }
+
+        string text = animDir.__326();
+        for (int i = 1; i < this._720; i++)
+        {
+            if (G.Compare(text, this.__489(i)) == 0)
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public bool __543()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null || sceneObj._56 == null || sceneObj._56[sceneObj._661] == null)
+        {
+            return false;
+        }
+
+        // Without a start argument, -1 goes to Start. The object snaps to the path's current spot,
+        // scaled by 1000, and is marked running.
+        int num = (this._720 < 2) ? (-1) : G.__113(this.__489(1));
+        SpotPath spotPath = sceneObj._56[sceneObj._661];
+        spotPath.Start(num);
+        sceneObj._697 = spotPath._703[spotPath._5]._369 * 1000;
+        sceneObj._698 = spotPath._703[spotPath._5]._370 * 1000;
+        sceneObj._662 = true;
+        return true;
+    }
+
+    public bool __544()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null || sceneObj._56 == null || sceneObj._56[sceneObj._661] == null)
+        {
+            return false;
+        }
+
+        SpotPath spotPath = sceneObj._56[sceneObj._661];
+        spotPath.Stop();
+        // Stopping also snaps the object to the spot the path rests on.
+        sceneObj._697 = spotPath._703[spotPath._5]._369 * 1000;
+        sceneObj._698 = spotPath._703[spotPath._5]._370 * 1000;
+        sceneObj._662 = false;
+        return true;
+    }
+
+    public bool __545()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null || sceneObj._56 == null || sceneObj._56[sceneObj._661] == null)
+        {
+            return false;
+        }
+
+        sceneObj._56[sceneObj._661].Pause();
+        return true;
+    }
+
+    public bool __546()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null || sceneObj._56 == null || sceneObj._56[sceneObj._661] == null)
+        {
+            return false;
+        }
+
+        sceneObj._56[sceneObj._661].__485();
+        return true;
+    }
+
+    public bool __547()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        SceneObj sceneObj = scene.__237(this.__489(0));
+        if (sceneObj == null || sceneObj._56 == null || sceneObj._56[sceneObj._661] == null)
+        {
+            return false;
+        }
+
+        sceneObj._56[sceneObj._661].__486();
+        return true;
+    }
+
+    public bool __548()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        Goal goal = scene.__409(this.__489(0));
+        if (goal == null)
+        {
+            return false;
+        }
+
+        goal.__277(this.__489(1));
+        return true;
+    }
+
+    public bool __549()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        Goal goal = scene.__409(this.__489(0));
+        if (goal == null)
+        {
+            return false;
+        }
+
+        goal.__278();
+        return true;
+    }
+
+    public bool __550()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        for (int i = 0; i < this._720; i++)
+        {
+            Goal goal = scene.__409(this.__489(i));
+            if (goal != null && goal._360 != -1)
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public bool __551()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        Goal goal = (this._720 == 0) ? null : scene.__409(this.__489(0));
+        if (goal == null)
+        {
+            goal = this._53._465;
+        }
+
+        if (goal == null || goal._360 == -1)
+        {
+            return false;
+        }
+
+        string text = this.__489(1);
+        // An empty state name means the goal's first state.
+        if (text == "" && goal._359.Length != 0)
+        {
+            text = goal._359[0]._358;
+        }
+
+        int num = goal.__276(text);
+        if (num == -1)
+        {
+            return false;
+        }
+
+        int num2 = (this._720 < 3) ? 0 : G.__113(this.__489(2));
+        if (num2 == 0)
+        {
+            goal.__279(num);
+        }
+        else
+        {
+            Delay item = new Delay(2, (float)num2 / 1000f, goal._358)
+            {
+                _599 = goal._360,
+                _600 = num
+            };
+            scene._586.Add(item);
+        }
+
+        return true;
+    }
+
+    public bool __552()
+    {
+        Scene scene = G._140.__249();
+        if (scene == null)
+        {
+            return false;
+        }
+
+        Goal goal = (this._720 == 0) ? null : scene.__409(this.__489(0));
+        if (goal == null)
+        {
+            goal = this._53._465;
+        }
+
+        if (goal == null || goal._360 == -1)
+        {
+            return false;
+        }
+
+        int num = (this._720 >= 2) ? G.__113(this.__489(1)) : 0;
+        if (num == 0)
+        {
+            goal.__279(0);
+        }
+        else
+        {
+            Delay item = new Delay(2, (float)num / 1000f, goal._358)
+            {
+                _599 = goal._360,
+                _600 = 0
+            };
+            scene._586.Add(item);
+        }
+
+        return true;
+    }
+    /// <summary>
+    /// Control-flow keywords for script blocks. These numeric values are part of the stored data
+    /// and must not be renumbered.
+    /// </summary>
+    public enum COMMAND
+    {
+        ELSE = 0,
+        ELSEIF = 1,
+        ELSEIFNOT = 2,
+        END = 3,
+        IF = 4,
+        IFNOT = 5,
+        RETURN = 6,
+        WHILE = 7,
+        WHILENOT = 8,
+        GOTO = 9
+    }
+}

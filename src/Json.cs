@@ -1,0 +1,261 @@
+using System;
+using System.IO;
+
+public class Json
+{
+    
+    /// <summary>
+    /// Writes each char as a single byte. Chars above 0xFF lose their high bits, so only 8-bit text
+    /// survives intact.
+    /// </summary>
+    public static void Write(Stream stream, String val)
+    {
+        for (int i = 0; i < val.Length; i++)
+        {
+            stream.WriteByte((byte)val[i]);
+        }
+    }
+
+    /// <summary>
+    /// Reads the rest of the stream from its current position and widens each byte to a char. The
+    /// int cast limits this to streams under 2 GB, and a single Read call is assumed to fill the
+    /// buffer.
+    /// </summary>
+    public static JsonBuffer __304(Stream stream)
+    {
+        int sz = (int)(stream.Length - stream.Position);
+        byte[] data = new byte[sz];
+        stream.Read(data, 0, sz);
+        JsonBuffer ret = new JsonBuffer(sz);
+        for (int i = 0; i < sz; i++)
+        {
+            ret.data[i] = (char)(data[i]);
+        }
+        return ret;
+    }
+
+    public static JsonBuffer __304(Asset asset)
+    {
+        int sz = asset.__13();
+        JsonBuffer ret = new JsonBuffer(sz);
+        // An empty asset gives an empty buffer of size 0.
+        if (sz > 0)
+        {
+            byte[] data = new byte[sz];
+            asset.__15(data, sz);
+            for (int i = 0; i < sz; i++)
+            {
+                ret.data[i] = (char)(data[i]);
+            }
+        }
+        return ret;
+    }
+
+    /// <summary>
+    /// Escapes quote, backslash and the control characters \b \f \n \r \t as two-character
+    /// sequences. A first pass counts them so the output array is sized exactly. For example, a"b
+    /// becomes a\"b, growing from 3 to 4 chars.
+    /// </summary>
+    public static String __305(String src)
+    {
+        if (src.Length == 0) return "";
+        int count = 0;
+        for (int i = 0; i < src.Length; i++)
+        {
+            char c = src[i];
+            switch (c)
+            {
+                case '\b':
+                case '\t':
+                case '\n':
+                case '\f':
+                case '\r':
+                case ('"'):
+                case ('\\'):
+                    count++;
+                    break;
+            }
+        }
+        char[] data = new char[src.Length + count];
+        int index = 0;
+        // index advances once more inside each escape case, so every escape takes two slots.
+        for (int i = 0; i < src.Length; i++, index++)
+        {
+            char c = src[i];
+            switch (c)
+            {
+                case ('"'):
+                    data[index++] = '\\';
+                    data[index] = '\"';
+                    break;
+                case ('\\'):
+                    data[index++] = '\\';
+                    data[index] = '\\';
+                    break;
+                case '\b':
+                    data[index++] = '\\';
+                    data[index] = 'b';
+                    break;
+                case '\f':
+                    data[index++] = '\\';
+                    data[index] = 'f';
+                    break;
+                case '\n':
+                    data[index++] = '\\';
+                    data[index] = 'n';
+                    break;
+                case '\r':
+                    data[index++] = '\\';
+                    data[index] = 'r';
+                    break;
+                case '\t':
+                    data[index++] = '\\';
+                    data[index] = 't';
+                    break;
+                default:
+                    data[index] = src[i];
+                    break;
+            }
+        }
+        return new String(data);
+    }
+
+    /// <summary>
+    /// Unescapes a backslash followed by quote or backslash, copying the following char. The case
+    /// list holds the literal control characters rather than the letters b, f, n, r, t, so a
+    /// sequence like \n written as backslash and the letter n stays unchanged.
+    /// </summary>
+    public static String __306(String src)
+    {
+        if (src.Length == 0) return "";
+        int count = 0;
+        for (int i = 0; i < src.Length; i++)
+        {
+            if (src[i] == '\\')
+            {
+                // A trailing backslash makes src[i + 1] read past the end and throw.
+                char c = src[i + 1];
+                switch (c)
+                {
+                    case '\b':
+                    case '\t':
+                    case '\n':
+                    case '\f':
+                    case '\r':
+                    case ('"'):
+                    case ('\\'):
+                        count++;
+                        i++;
+                        break;
+                }
+            }
+        }
+        char[] data = new char[src.Length - count];
+        int index = 0;
+        for (int i = 0; i < src.Length; i++, index++)
+        {
+            if (src[i] == '\\')
+            {
+                char c = src[i + 1];
+                switch (c)
+                {
+                    case '\b':
+                    case '\t':
+                    case '\n':
+                    case '\f':
+                    case '\r':
+                    case ('"'):
+                    case ('\\'):
+                        data[index] = src[i + 1];
+                        i++;
+                        break;
+                    default:
+                        data[index] = src[i];
+                        break;
+                }
+            }
+            else
+            {
+                data[index] = src[i];
+            }
+        }
+        return new String(data);
+    }
+
+    public static JsonValue __307(ref String data)
+    {
+        JsonBuffer buf = new JsonBuffer(data.Length);
+        for (int i = 0; i < data.Length; i++)
+        {
+            buf.data[i] = data[i];
+        }
+        return __307(buf);
+    }
+
+    public static JsonValue __307(Byte[] data)
+    {
+        if (data == null) return null;
+        JsonBuffer buf = new JsonBuffer(data.Length);
+        for (int i = 0; i < data.Length; i++)
+        {
+            buf.data[i] = (char)data[i];
+        }
+        return __307(buf);
+    }
+
+    public static JsonValue __307(Stream stream)
+    {
+        if (stream == null) return null;
+        return __307(__304(stream));
+    }
+
+    /// <summary>
+    /// Skips leading chars up to the first '{' or '[' and parses from there. It returns null when
+    /// neither appears or when parsing fails.
+    /// </summary>
+    public static JsonValue __307(JsonBuffer content)
+    {
+        JsonBuffer p = content;
+        while (!p.__356())
+        {
+            if (p.__355(0) == '{')
+            {
+                p.Add(1);
+                JsonObj obj = new JsonObj();
+                if (JsonValue.__349(p, obj) == -1) return null;
+                return obj;
+            }
+            else if (p.__355(0) == '[')
+            {
+                p.Add(1);
+                JsonArray arr = new JsonArray();
+                if (JsonValue.__350(p, arr, "", true) == -1) return null;
+                return arr;
+            }
+            p.Add(1);
+        }
+        return null;
+    }
+
+    public static JsonObj __308()
+    {
+        return new JsonObj();
+    }
+
+    public static JsonArray __309()
+    {
+        return new JsonArray();
+    }
+
+    public static JsonObj __310(JsonValue json)
+    {
+        if (json == null) return null;
+        return json.__310();
+    }
+
+    public static JsonArray __311(JsonValue json)
+    {
+        if (json == null) return null;
+        return json.__311();
+    }
+}

@@ -1,0 +1,2090 @@
+using System.Collections.Generic;
+
+using UnityEngine;
+
+public class SceneObj
+{
+  public Scene m_scene;
+  public Obj m_obj;
+  public int m_id;
+  public int m_startX;
+  public int m_startY;
+  public int m_zOffset;
+  public bool m_fixedZ;
+  public int m_speedX;
+  public int m_speedY;
+  public BLEND m_blend;
+  public bool m_fixedX;
+  public PLACEMENT m_placement;
+  public SpotPath[] m_spotPaths;
+  public Sheet[] m_sheets;
+  public int[] m_scaleLimits;
+  public float[] m_scaleValues;
+  public int[] m_zoomLimits;
+  public float[] m_zoomValues;
+  public bool m_dataLoaded;
+  public int m_loadedX;
+  public int m_loadedY;
+  public int m_loadedCol;
+  public int m_loadedRow;
+  public string m_flag;
+  public int m_visible;
+  public string m_animStop;
+  public string m_animWalk;
+  public string m_animTalk;
+  public int m_pathIndex;
+  public bool m_pathStarted;
+  public int m_sheetIndex;
+  public Anim m_anim;
+  public Goal m_animGoal;
+  public string m_animDialog;
+  public int m_animSentence;
+  public int m_dir;
+  public int m_frame;
+  public float m_frameTime;
+  public int m_loops;
+  public int m_partialLoops;
+  public int m_randomFrameIndex;
+  public Rectangle m_rcView;
+  public Rectangle m_rcPaint;
+  public float m_trailTime;
+  public int m_z;
+  public int m_reserved;
+  public float m_scale;
+  public int m_textLineCount;
+  public Point m_textPos;
+  public float m_textTime;
+  public float m_textDuration;
+  public int m_textPrevDir;
+  public bool m_textKeepAnim;
+  public bool m_textWaitAnim;
+  public SceneObj m_chase;
+  public int m_chaseCol;
+  public int m_chaseRow;
+  public Message m_message;
+  public int[] m_turnDirs;
+  public float m_turnTime;
+  public bool m_walkAfterTurn;
+  public bool m_byUser;
+  public int m_walking;
+  public int m_posX;
+  public int m_posY;
+  public int m_col;
+  public int m_row;
+  public string m_flagTrigger;
+  public float m_rotation;
+
+  public int[] m_randomFrames = new int[7];
+  public List<Frame> m_trailFrames = new List<Frame>();
+  public List<Rectangle> m_trailRects = new List<Rectangle>();
+  public int m_textLine = -1;
+  public BreakTextInfo m_textInfo = new BreakTextInfo();
+  public bool m_textScrolled = true;
+  public int m_chaseLastCol = -1;
+  public int m_chaseLastRow = -1;
+  public int m_turnStep = -1;
+
+  public void Reset()
+  {
+    Deinit(null);
+    m_dataLoaded = false;
+    m_animStop = "STOP";
+    m_animWalk = "WALK";
+    m_animTalk = "TALK";
+    m_flag = "";
+    m_visible = -1;
+    m_pathIndex = 0;
+    m_pathStarted = false;
+    m_sheetIndex = 0;
+    m_anim = null;
+    m_animGoal = null;
+    m_animDialog = "";
+    m_animSentence = 0;
+    m_dir = 1;
+    m_frame = 0;
+    m_frameTime = 0;
+    m_loops = 0;
+    m_partialLoops = 0;
+    m_textLine = -1;
+    m_chase = null;
+    m_chaseCol = 0;
+    m_chaseRow = 0;
+    m_chaseLastCol = -1;
+    m_chaseLastRow = -1;
+    if (m_obj == null)
+      return;
+    UseAnim(m_animStop);
+  }
+
+  public void SerializeWorld(JsonObj json)
+  {
+    json.Set("id", m_id);
+    json.Set("defStop", m_animStop);
+    json.Set("defWalk", m_animWalk);
+    json.Set("defTalk", m_animTalk);
+    json.Set("flag", m_flag);
+    json.Set("visible", m_visible);
+    json.Set("path", m_pathIndex);
+    json.Set("pathStarted", m_pathStarted);
+    json.Set("sheet", m_sheetIndex);
+    if (m_anim == null)
+      json.Set("anim", m_animStop);
+    else if (m_anim._358 == m_animWalk || m_anim._358 == m_animTalk)
+      json.Set("anim", m_animStop);
+    else
+      json.Set("anim", m_anim._358);
+    json.Set("animGoal", m_animGoal == null ? "" : m_animGoal._358);
+    json.Set("animDialog", m_animDialog);
+    json.Set("animSentence", m_animSentence);
+    json.Set("dir", m_dir);
+    json.Set("chase", m_chase != null ? m_chase.m_obj._0 : "");
+    json.Set("chaseCol", m_chaseCol);
+    json.Set("chaseRow", m_chaseRow);
+
+    // Position is written only for the active scene; other scenes start from their start point on
+    // load.
+    if ((object)G._140.GetScene() == (object)m_scene)
+    {
+      JsonObj position = json.CreateObj("position");
+      position.Set("x", GetX());
+      position.Set("y", GetY());
+      position.Set("col", m_col);
+      position.Set("row", m_row);
+    }
+  }
+
+  public void SerializeSave(Asset asset)
+  {
+    m_animStop = asset.ReadString();
+    m_animWalk = asset.ReadString();
+    m_animTalk = asset.ReadString();
+    m_flag = asset.ReadString();
+    m_visible = asset.ReadInt();
+    m_pathIndex = asset.ReadInt();
+    m_pathStarted = asset.ReadBool();
+    m_sheetIndex = asset.ReadInt();
+    UseAnim(asset.ReadString());
+    m_animGoal = m_scene.FindGoal(asset.ReadString());
+    m_animDialog = asset.ReadString();
+    m_animSentence = asset.ReadSmallInt();
+    SetDir(asset.ReadInt());
+    m_chase = G._140.FindObj(m_scene._0, asset.ReadString());
+    m_chaseCol = asset.ReadSmallInt();
+    m_chaseRow = asset.ReadSmallInt();
+    // A saved position is used once by the next Init, then cleared.
+    m_dataLoaded = asset.ReadBool();
+    if (m_dataLoaded)
+    {
+      m_loadedX = asset.ReadSmallInt();
+      m_loadedY = asset.ReadSmallInt();
+      m_loadedCol = asset.ReadSmallInt();
+      m_loadedRow = asset.ReadSmallInt();
+    }
+  }
+
+  public void UnserializeWorld(JsonObj json)
+  {
+    m_animStop = json.GetString("defStop");
+    m_animWalk = json.GetString("defWalk");
+    m_animTalk = json.GetString("defTalk");
+    m_flag = json.GetString("flag");
+    m_visible = json.GetInt("visible");
+    m_pathIndex = json.GetInt("path");
+    m_pathStarted = json.GetBool("pathStarted");
+    m_sheetIndex = json.GetInt("sheet");
+    UseAnim(json.GetString("anim"));
+    m_animGoal = m_scene.FindGoal(json.GetString("animGoal"));
+    m_animDialog = json.GetString("animDialog");
+    m_animSentence = json.GetInt("animSentence");
+    SetDir(json.GetInt("dir"));
+    m_chase = G._140.FindObj(m_scene._0, json.GetString("chase"));
+    m_chaseCol = json.GetInt("chaseCol");
+    m_chaseRow = json.GetInt("chaseRow");
+
+    JsonObj position = json.GetObj("position", false);
+    if (position != null)
+    {
+      m_dataLoaded = true;
+      m_loadedX = position.GetInt("x");
+      m_loadedY = position.GetInt("y");
+      m_loadedCol = position.GetInt("col");
+      m_loadedRow = position.GetInt("row");
+    }
+  }
+
+  public void Init(Asset asset)
+  {
+    if (m_obj == null)
+      return;
+
+    m_trailTime = 0;
+    m_trailFrames.Clear();
+    m_trailRects.Clear();
+
+    // Objects with _496 always start hidden.
+    if (m_obj._496 && m_visible != 0)
+      m_visible = 0;
+
+    m_obj.Init(asset, m_scene);
+
+    // parse position
+    if (m_dataLoaded)
+    {
+      m_dataLoaded = false;
+      // Positions are in thousandths of a pixel and tiles are 16 pixels, so 16000 units per tile;
+      // x 40 gives 40000 and column 2.
+      m_posX = m_loadedX * 1000;
+      m_posY = m_loadedY * 1000;
+      m_col = m_loadedCol;
+      m_row = m_loadedRow;
+    }
+    else
+    {
+      m_posX = m_startX * 1000;
+      m_posY = m_startY * 1000;
+      m_col = m_posX / 16000;
+      m_row = m_posY / 16000;
+    }
+
+    // get flag
+    m_flagTrigger = GetFlagTriggerName(m_posX / 1000, m_posY / 1000);
+
+    if (m_spotPaths != null)
+    {
+      m_pathStarted = false;
+      for (int i = 0; i < 8; i++)
+      {
+        if (m_spotPaths[i] != null)
+        {
+          m_spotPaths[i]._5 = 0;
+          m_spotPaths[i]._705 = 0;
+          m_spotPaths[i]._706 = false;
+          m_spotPaths[i]._707 = -1;
+          m_spotPaths[i]._708 = 0;
+        }
+      }
+
+      // An active route overrides any saved position with its first spot.
+      if (m_spotPaths[m_pathIndex] != null && m_spotPaths[m_pathIndex]._703.Length > 0)
+      {
+        m_posX = m_spotPaths[m_pathIndex]._703[0]._369 * 1000;
+        m_posY = m_spotPaths[m_pathIndex]._703[0]._370 * 1000;
+
+        m_col = m_posX / 16000;
+        m_row = m_posY / 16000;
+      }
+    }
+
+    if (m_sheets != null)
+    {
+      for (int i = 0; i < 8; i++)
+      {
+        if (m_sheets[i] == null)
+          continue;
+
+        if (m_sheets[i]._712 != null) m_sheets[i]._712.Init();
+        if (m_sheets[i]._713 != null) m_sheets[i]._713.Init();
+      }
+    }
+  }
+
+  public void Deinit(Scene nextScene = null)
+  {
+    if (m_obj == null)
+      return;
+
+    // unload anim
+    ClearAnimRenderer();
+
+    if (m_sheets != null)
+    {
+      for (int i = 0; i < 8; i++)
+      {
+        if (m_sheets[i] == null)
+          continue;
+
+        if (m_sheets[i]._712 != null) m_sheets[i]._712.Deinit();
+        if (m_sheets[i]._713 != null) m_sheets[i]._713.Deinit();
+      }
+    }
+
+    m_walking = 0;
+    m_obj.Deinit(m_scene, nextScene);
+
+    m_message = null;
+    m_chaseLastCol = -1;
+    m_chaseLastRow = -1;
+  }
+
+  public int GetTileX() { return m_posX / 16000; }
+  public int GetTileY() { return m_posY / 16000; }
+  public int GetX() { return m_posX / 1000; }
+  public int GetY() { return m_posY / 1000; }
+  public int GetZ() { return m_z + m_zOffset; }
+
+  public void UseAnim(string name) { UseAnim(m_obj.FindAnim(name)); }
+  public void UseAnim(Anim anim)
+  {
+    ClearAnimRenderer();
+
+    // reset anim variables
+    bool same = (object)m_anim == (object)anim;
+
+    // Overlays of the old anim are unloaded only when switching to another anim.
+    if (m_anim != null && (object)m_anim._491 != null && !same)
+      for (int i = 0; i < m_anim._491.Count; i++)
+        m_anim._491[i].Deinit();
+
+    G._140._313 = false;
+    m_animGoal = null;
+    m_animDialog = "";
+    m_animSentence = 0;
+
+    m_anim = anim;
+
+    if (m_anim == null)
+    {
+      m_dir = 1;
+      m_frame = 0;
+      m_frameTime = 0;
+      m_loops = 0;
+      m_partialLoops = 0;
+      m_randomFrames[0] = -1;
+      m_randomFrameIndex = -1;
+
+      SelectRandomFrame();
+
+      return;
+    }
+
+    // update overlays
+    bool needsInit = m_anim._491 != null && m_anim._491.Count > 0 && m_anim._491[0]._62 == null;
+    if (m_anim._491 != null && (!same || needsInit))
+    {
+      Asset asset = G.GetAsset(G._109, false);
+      if (asset != null)
+        for (int i = 0; i < m_anim._491.Count; i++)
+          m_anim._491[i].Init(asset);
+    }
+
+    SetDir(m_dir);
+  }
+  public Anim GetAnim() { return m_anim; }
+  public void SetDir(int dir)
+  {
+    if (m_anim == null || dir == -1)
+      return;
+
+    ClearAnimRenderer();
+
+    // Keeps the facing if the anim lacks it, else uses the anim's first direction.
+    if (m_anim.HasDir(dir)) m_dir = dir;
+    else if (!m_anim.HasDir(m_dir)) m_dir = m_anim._505._37;
+
+    m_frame = 0;
+    m_frameTime = 0;
+    m_loops = 0;
+    m_partialLoops = 0;
+    m_randomFrames[0] = -1;
+    m_randomFrameIndex = -1;
+
+    SelectRandomFrame();
+  }
+
+  public AnimDir GetAnimDir()
+  {
+    if (m_anim == null)
+      return null;
+
+    if (m_dir == -1)
+      return null;
+
+    return m_anim._504[m_dir];
+  }
+
+  public void SetDir(SceneObj sceneObj)
+  {
+    if (m_anim == null || sceneObj == null)
+      return;
+
+    // Faces left (0) when right of the other object, otherwise right (1).
+    SetDir(m_posX > sceneObj.m_posX ? 0 : 1);
+  }
+
+  public void SetDir(SceneLabel sceneLabel)
+  {
+    if (m_anim == null || sceneLabel == null)
+      return;
+
+    SetDir(GetX() > sceneLabel.GetX() ? 0 : 1);
+  }
+
+  public bool IsSeeing(SceneObj sceneObj, int dir = -1)
+  {
+    if (m_anim == null || sceneObj == null)
+      return false;
+
+    switch (m_dir)
+    {
+      case 0:
+        if (dir == -1 || dir == 0)
+          if (sceneObj.GetTileX() < GetTileX())
+            return true;
+        break;
+      case 1:
+        if (dir == -1 || dir == 1)
+          if (sceneObj.GetTileX() > GetTileX())
+            return true;
+        break;
+    }
+
+    return false;
+  }
+
+  public Frame GetFrame()
+  {
+    if (m_anim == null)
+      return null;
+
+    if (m_dir == -1 || m_dir >= m_anim._504.Length)
+      return null;
+
+    if (m_frame >= m_anim._504[m_dir].GetFramesCount())
+      return null;
+
+    return m_anim._504[m_dir]._506[m_frame];
+  }
+
+  public void ClearAnimRenderer()
+  {
+    Frame frame = GetFrame();
+    if (frame != null) frame.m_sprite.ClearRenderer();
+  }
+
+  public SceneCell GetSceneCell(int x, int y)
+  {
+    if (m_sheets == null || m_sheets[m_sheetIndex] == null)
+      return null;
+
+    // Converts pixels to tile indices; cells are keyed by row * _563 + column.
+    x /= 16;
+    y /= 16;
+
+    SceneCell cell;
+    if (m_sheets[m_sheetIndex].m_mapCellByIndex.TryGetValue(y * m_scene._563 + x, out cell))
+      return cell;
+    else
+      return null;
+  }
+
+  public SceneCell GetSceneCellByTile(int col, int row)
+  {
+    if (m_sheets == null || m_sheets[m_sheetIndex] == null)
+      return null;
+
+    SceneCell cell;
+    if (m_sheets[m_sheetIndex].m_mapCellByIndex.TryGetValue(row * m_scene._563 + col, out cell))
+      return cell;
+    else
+      return null;
+  }
+
+  public SceneCell GetSceneCellByName(string name)
+  {
+    if (m_sheets == null || m_sheets[m_sheetIndex] == null)
+      return null;
+
+    SceneCell cell;
+    if (m_sheets[m_sheetIndex]._710.TryGetValue(name, out cell))
+      return cell;
+    else
+      return null;
+  }
+
+  public string GetFlagTriggerName(int x, int y)
+  {
+    if (m_sheets == null || m_sheets[m_sheetIndex] == null)
+      return "";
+
+    x /= 16;
+    y /= 16;
+
+    for (int i = 0; i < m_sheets[m_sheetIndex]._711.Length; i++)
+      if (m_sheets[m_sheetIndex]._711[i]._601 == x && m_sheets[m_sheetIndex]._711[i]._74 == y)
+        return m_sheets[m_sheetIndex]._711[i]._358;
+
+    return "";
+  }
+
+  public SceneCell GetSceneCellAt(int x, int y)
+  {
+    if (m_sheets == null || m_sheets[m_sheetIndex] == null)
+      return null;
+
+    // Finds the closest cell with _603 set, comparing cell positions.
+    int minD = 268435455, d;
+    SceneCell cellNearest = null, cell;
+    for (int i = 0; i < m_sheets[m_sheetIndex]._526.Length; i++)
+    {
+      cell = m_sheets[m_sheetIndex]._526[i];
+      if (!cell._603) continue;
+
+      int cx = cell.GetX(), cy = cell.GetY();
+
+      d = G.Distance(x, y, cx, cy);
+      if (d < minD)
+      {
+        minD = d;
+        cellNearest = cell;
+      }
+    }
+
+    return cellNearest;
+  }
+
+  public SceneCell GetSceneCellFromObj(Obj obj)
+  {
+    if (m_sheets == null || m_sheets[m_sheetIndex] == null)
+      return null;
+
+    for (int i = 0; i < m_sheets[m_sheetIndex]._526.Length; i++)
+      if (G.Compare(m_sheets[m_sheetIndex]._526[i]._610, obj._0) == 0) return m_sheets[m_sheetIndex]._526[i];
+
+    return null;
+  }
+  public SceneCell GetSceneCellFromLabel(SceneLabel label)
+  {
+    if (m_sheets == null || m_sheets[m_sheetIndex] == null)
+      return null;
+
+    for (int i = 0; i < m_sheets[m_sheetIndex]._526.Length; i++)
+      if (G.Compare(m_sheets[m_sheetIndex]._526[i]._614, label._358) == 0) return m_sheets[m_sheetIndex]._526[i];
+
+    return null;
+  }
+  public SceneCell GetSceneCellFromDoor(SceneDoor door)
+  {
+    if (m_sheets == null || m_sheets[m_sheetIndex] == null)
+      return null;
+
+    for (int i = 0; i < m_sheets[m_sheetIndex]._526.Length; i++)
+      if (G.Compare(m_sheets[m_sheetIndex]._526[i]._618, door._358) == 0) return m_sheets[m_sheetIndex]._526[i];
+
+    return null;
+  }
+  public SceneCell GetSceneCellFromObjCursor(Obj obj, Obj cursor)
+  {
+    if (m_sheets == null || m_sheets[m_sheetIndex] == null)
+      return null;
+
+    for (int i = 0; i < m_sheets[m_sheetIndex]._526.Length; i++)
+      if (G.Compare(m_sheets[m_sheetIndex]._526[i]._622, cursor._0) == 0 && G.Compare(m_sheets[m_sheetIndex]._526[i]._623, obj._0) == 0)
+        return m_sheets[m_sheetIndex]._526[i];
+
+    return null;
+  }
+  public SceneCell GetSceneCellFromLabelCursor(SceneLabel label, Obj cursor)
+  {
+    if (m_sheets == null || m_sheets[m_sheetIndex] == null)
+      return null;
+
+    for (int i = 0; i < m_sheets[m_sheetIndex]._526.Length; i++)
+      if (G.Compare(m_sheets[m_sheetIndex]._526[i]._627, cursor._0) == 0 && G.Compare(m_sheets[m_sheetIndex]._526[i]._628, label._358) == 0)
+        return m_sheets[m_sheetIndex]._526[i];
+
+    return null;
+  }
+
+  public SceneCell GetSceneCellFromCursor(Obj obj)
+  {
+    if (m_sheets == null || m_sheets[m_sheetIndex] == null)
+      return null;
+
+    for (int i = 0; i < m_sheets[m_sheetIndex]._526.Length; i++)
+      if (G.Compare(m_sheets[m_sheetIndex]._526[i]._632, obj._0) == 0) return m_sheets[m_sheetIndex]._526[i];
+
+    return null;
+  }
+
+  public void GetSpeed(out float speedX, out float speedY)
+  {
+    speedX = m_speedX;
+    speedY = m_speedY;
+
+    SceneCell cell = GetSceneCell(GetX(), GetY());
+    if (cell != null)
+    {
+      speedX *= cell._608;
+      speedY *= cell._609;
+    }
+  }
+
+  public float GetScale(int y)
+  {
+    float f = 1.0f;
+
+    if (m_scaleLimits.Length >= 2)
+    {
+      // Depth scale is linear between breakpoints and clamped to (0, 1]; values at or below 0
+      // become 0.00001 so the sprite never vanishes completely.
+      if (y <= m_scaleLimits[0])
+        f = m_scaleValues[0];
+      else if (y >= m_scaleLimits[m_scaleLimits.Length - 1])
+        f = m_scaleValues[m_scaleValues.Length - 1];
+      else
+      {
+        for (int i = 0; i < m_scaleLimits.Length - 1; i++)
+        {
+          int y1 = m_scaleLimits[i];
+          int y2 = m_scaleLimits[i + 1];
+
+          if (y >= y1 && y <= y2)
+          {
+            // to avoid zooming too fast, discount 8 pixels from limits.
+            y1 += 8;
+            y2 -= 8;
+
+            if (y < y1) y = y1;
+            else if (y > y2) y = y2;
+
+            float percent = 0.5f;
+            if (y1 != y2) percent = (float)(y - y1) / (y2 - y1);
+
+            f = G.Interpolate(percent, m_scaleValues[i], m_scaleValues[i + 1]);
+            break;
+          }
+        }
+      }
+    }
+
+    if (f <= 0.0f)
+      return 0.00001f;
+    else if (f > 1.0f)
+      return 1.0f;
+    else
+      return f;
+  }
+
+  public float GetScaleZ(int y)
+  {
+    float f = 1.0f;
+
+    // While on a route, spots with their own zoom override the table, blended by distance to the
+    // next spot.
+    if (m_pathStarted)
+    {
+      SpotPath spotPath = m_spotPaths[m_pathIndex];
+
+      Spot spotCur = spotPath._703[spotPath._5];
+      Spot spotNext = (spotPath._5 + 1 < spotPath._703.Length)
+        ? spotPath._703[spotPath._5 + 1] : spotCur;
+
+      if (spotCur._709 != 0.0f && spotNext._709 != 0.0f)
+      {
+        float d = G.DistanceF(spotCur._369, spotCur._370, spotNext._369, spotNext._370);
+
+        if (d == 0.0f)
+          return spotCur._709;
+
+        float dP = G.DistanceF(GetX(), GetY(), spotNext._369, spotNext._370);
+        float p = 1.0f - G.Clamp(dP / d);
+
+        return G.Interpolate(p, spotCur._709, spotNext._709);
+      }
+    }
+
+    if (m_zoomLimits.Length >= 2)
+    {
+      if (y <= m_zoomLimits[0])
+        f = m_zoomValues[0];
+      else if (y >= m_zoomLimits[m_zoomLimits.Length - 1])
+        f = m_zoomValues[m_zoomValues.Length - 1];
+      else
+      {
+        for (int i = 0; i < m_zoomLimits.Length - 1; i++)
+        {
+          int y1 = m_zoomLimits[i];
+          int y2 = m_zoomLimits[i + 1];
+
+          if (y >= y1 && y <= y2)
+          {
+            // to avoid zooming too fast, discount 8 pixels from limits.
+            y1 += 8;
+            y2 -= 8;
+
+            if (y < y1) y = y1;
+            else if (y > y2) y = y2;
+
+            float percent = 0.5f;
+            if (y1 != y2) percent = (float)(y - y1) / (y2 - y1);
+
+            f = G.Interpolate(percent, m_zoomValues[i], m_zoomValues[i + 1]);
+            break;
+          }
+        }
+      }
+    }
+
+    // Zoom is clamped to 1..4.
+    if (f < 1.0f) return 1.0f;
+    else if (f > 4.0f) return 4.0f;
+    else return f;
+  }
+
+  public void Touch(int x, int y, Message msg = null, bool byUser = true)
+  {
+    // Already walking keeps the WALK anim and its frame instead of restarting it.
+    bool same = (m_anim != null && m_anim._358 == m_animWalk);
+    ResetWalking(same);
+
+    if (m_sheets == null || m_sheets[m_sheetIndex] == null || m_sheets[m_sheetIndex]._712 == null)
+      return;
+
+    Sheet sheet = m_sheets[m_sheetIndex];
+
+    SceneCell cell = GetSceneCellAt(x, y);
+    if (cell == null) return;
+
+    // Clicking its own tile counts as arrived at once, so Stop runs any queued action directly.
+    bool controlled = (GetTileX() == cell._601 && GetTileY() == cell._74);
+    bool toStop = false;
+
+    m_turnStep = -1;
+    m_byUser = byUser;
+
+    if (controlled)
+      m_walking = 1;
+    else
+      m_walking = sheet._712.FindPath(m_posX, m_posY, m_col, m_row, cell.GetX(), cell.GetY());
+
+    if (m_walking == 1)
+    {
+      StopRotReduction();
+
+      if (!same)
+      {
+        toStop = true;
+        Anim walkAnim = m_obj.FindAnim(m_animWalk);
+
+        if (walkAnim == null || walkAnim._18 == 0)
+        {
+          m_walkAfterTurn = false;
+          UseAnim(m_animStop);
+        }
+        else
+        {
+          m_walkAfterTurn = true;
+          UseAnim(m_animWalk);
+        }
+      }
+
+      m_message = msg;
+
+      if (!controlled)
+      {
+        sheet._712.MoveScanline(m_posX, m_posY, 0);
+        m_rotation = G.GetRotation(m_posX, m_posY, sheet._712._534, sheet._712._535);
+        if (m_rotation == -1.0f) m_rotation = 0.0f;
+      }
+
+      if (controlled)
+      {
+        toStop = false;
+        Stop();
+      }
+
+      if (toStop && m_obj._480)
+      {
+        // turn step by step towards the walking direction
+        AnimDir curAnimDir = GetAnimDir();
+        Anim stopAnim = m_obj.FindAnim(m_animStop);
+
+        if (curAnimDir != null && stopAnim != null && stopAnim._18 > 0)
+        {
+          int dirStart = curAnimDir._37;
+
+          int rotDir = G.GetDirFromRotation14(m_rotation);
+          if (rotDir == -1 || !stopAnim.HasDir(rotDir))
+            rotDir = G.GetDirFromRotation6(m_rotation, dirStart);
+
+          // Both turning ways are computed and the shorter taken; on a tie, turning from 1 to 0
+          // takes the forward path.
+          List<AnimDir> dirMin = stopAnim.GetPaths(dirStart, rotDir);
+          List<AnimDir> dirMax = stopAnim.GetPathsReverse(dirStart, rotDir);
+
+          if (dirMin.Count != 0 && dirMax.Count != 0)
+          {
+            List<AnimDir> dirTmp = dirMax;
+            if (dirMin.Count < dirMax.Count) dirTmp = dirMin;
+            else if (dirMin.Count > dirMax.Count) dirTmp = dirMax;
+            else if (dirStart == 1 && rotDir == 0) dirTmp = dirMin;
+
+            // The first and last entries are the start and target facings, so only the ones
+            // between are stepped through.
+            int pathLength = dirTmp.Count - 2;
+            if (pathLength > 0)
+            {
+              m_turnDirs = new int[pathLength];
+              for (int i = 0; i < pathLength; i++)
+                m_turnDirs[i] = dirTmp[i + 1]._37;
+              m_turnStep = 0;
+              m_turnTime = 0.0f;
+
+              // switch to "stop" anim
+              UseAnim(m_animStop);
+              SetDir(m_turnDirs[0]);
+            }
+          }
+        }
+      }
+
+      m_flagTrigger = "";
+
+      if (!controlled)
+      {
+        G._140.GetScene().HandleTriggerText(9, m_obj._0, "ENTER", false, false, null);
+        SceneObj_UpdatePath();
+      }
+    }
+    else
+      ResetWalking(false);
+  }
+
+  public void Stop()
+  {
+    if (m_walking == 0)
+      return;
+    m_walking = 0;
+
+    UseAnim(m_animStop);
+
+    // Stage 1 of a message runs on arrival: without an anim the action fires now, otherwise stage
+    // 2 waits in Update for the anim.
+    if (m_message != null && m_message._360 == 1)
+    {
+      Scene curScene = G._140.GetScene();
+      if (curScene == null) { m_message = null; return; }
+
+      Message msg = m_message;
+      switch (m_message._20)
+      {
+        case 1:
+          if (msg._47 == null)
+          {
+            m_message = null;
+            if (msg._463 == -1) SetDir(msg._523);
+            else SetDir(msg._463);
+            G._140.__265(msg._523.m_obj, msg.m_subObj);
+          }
+          else
+          {
+            msg._360++;
+            UseAnim(msg._47);
+            if (msg._463 == -1) SetDir(msg._523);
+            else SetDir(msg._463);
+          }
+
+          break;
+
+        case 2:
+          if (msg._47 == null)
+          {
+            m_message = null;
+            if (msg._463 == -1) SetDir(msg._523);
+            else SetDir(msg._463);
+            G._140.__266(msg._523.m_obj, msg.m_subObj);
+          }
+          else
+          {
+            msg._360++;
+            UseAnim(msg._47);
+            if (msg._463 == -1) SetDir(msg._523);
+            else SetDir(msg._463);
+          }
+
+          break;
+
+        case 3:
+          if (msg._47 == null)
+          {
+            m_message = null;
+            if (msg._463 == -1) SetDir(msg._523);
+            else SetDir(msg._463);
+
+            G._140.GiveObj(msg.m_objA, msg.m_objB, msg.m_subObj, msg.m_twice);
+          }
+          else
+          {
+            msg._360++;
+            UseAnim(msg._47);
+            if (msg._463 == -1) SetDir(msg._523);
+            else SetDir(msg._463);
+          }
+
+          break;
+
+        case 4:
+          if (msg._47 == null)
+          {
+            m_message = null;
+            if (msg._463 == -1) SetDir(msg.m_label);
+            else SetDir(msg._463);
+            curScene.GiveObjToLabel(msg.m_objA, msg.m_label);
+          }
+          else
+          {
+            msg._360++;
+            UseAnim(msg._47);
+            if (msg._463 == -1) SetDir(msg.m_label);
+            else SetDir(msg._463);
+          }
+
+          break;
+
+        case 5:
+          if (msg._47 == null)
+          {
+            m_message = null;
+            if (msg._463 != -1) SetDir(msg._463);
+            G._140.GiveMoney(msg.m_objA);
+          }
+          else
+          {
+            msg._360++;
+            UseAnim(msg._47);
+            if (msg._463 != -1) SetDir(msg._463);
+          }
+
+          break;
+
+        case 6:
+          if (msg._47 == null)
+          {
+            m_message = null;
+            if (msg._463 == -1) SetDir(msg.m_label);
+            else SetDir(msg._463);
+            curScene.TakeObjFromLabel(msg.m_label);
+          }
+          else
+          {
+            msg._360++;
+            UseAnim(msg._47);
+            if (msg._463 == -1) SetDir(msg.m_label);
+            else SetDir(msg._463);
+          }
+
+          break;
+
+        case 7:
+          if (msg._47 == null)
+          {
+            m_message = null;
+            if (msg._463 != -1) SetDir(msg._463);
+            curScene.AddDoor(msg.m_door);
+          }
+          else
+          {
+            msg._360++;
+            UseAnim(msg._47);
+            if (msg._463 != -1) SetDir(msg._463);
+          }
+
+          break;
+
+        case 8:
+          if (msg._47 == null)
+          {
+            m_message = null;
+            if (msg._463 != -1) SetDir(msg._463);
+            curScene.AddCharacter(msg._523.m_obj, msg.m_post);
+          }
+          else
+          {
+            msg._360++;
+            UseAnim(msg._47);
+            if (msg._463 != -1) SetDir(msg._463);
+          }
+
+          break;
+
+        case 9:
+          if (msg._47 == null)
+          {
+            m_message = null;
+            if (msg._463 != -1) SetDir(msg._463);
+            else if (msg._523 != null) SetDir(msg._523);
+
+            // The goal runs only if still at the status it had when queued.
+            if (msg._465 != null && msg._465._360 == msg._466)
+              msg._465.Execute();
+
+            if (msg._34 != "") G._140.StartDialog(msg._34, msg._440);
+          }
+          else
+          {
+            msg._360++;
+            UseAnim(msg._47);
+            if (msg._463 != -1) SetDir(msg._463);
+            else if (msg._523 != null) SetDir(msg._523);
+          }
+
+          break;
+      }
+    }
+  }
+
+  public void ResetWalking(bool keepCurAnim = false)
+  {
+    m_walking = 0;
+    m_message = null;
+    if (!keepCurAnim) UseAnim(m_animStop);
+  }
+
+  public void StopRotReduction()
+  {
+    // Ends the current speech; does nothing when none is shown.
+    if (m_textLine == -1)
+      return;
+
+    m_textLine = -1;
+    m_textLineCount = 0;
+    m_textInfo.Clear();
+    m_textTime = 0.0f;
+    m_textDuration = 0.0f;
+
+    if (m_obj != null)
+    {
+      if (m_textKeepAnim) // no stop animation
+      {
+        if (m_walking == 1) // currently walking
+          UseAnim(m_animWalk);
+      }
+      else
+      {
+        bool stayAsStop = false;
+        if (m_walking == 1) // currently walking
+          UseAnim(m_animWalk);
+        else if (this.GetAnim() == null || this.GetAnim()._358 != m_animStop)
+          UseAnim(m_animStop);
+        else
+          stayAsStop = true;
+
+        // Restores the pre-speech facing unless the object already stood in STOP.
+        if (m_textPrevDir != -1 && !stayAsStop)
+          SetDir(m_textPrevDir);
+      }
+    }
+
+    G._140.ClearTextNarration();
+  }
+
+  public int StartRotReduction(Sentence sentence, int indexParagraph)
+  {
+    if (m_textLine != -1)
+      return 0;
+
+    int maxTextWidth = 0;
+    if (m_obj == null || m_obj._485) maxTextWidth = G.m_rcViewUI.width * 2 / 3;
+    else maxTextWidth = G.m_rcViewUI.width / 2;
+
+    // select anim
+    if (m_obj != null)
+    {
+      AnimDir dirAnim = GetAnimDir();
+      m_textPrevDir = (dirAnim == null) ? -1 : dirAnim._37;
+      m_textWaitAnim = false;
+      m_textKeepAnim = false;
+
+      Anim textAnim = null;
+
+      if (sentence._47 != "")
+      {
+        textAnim = m_obj.FindAnim(sentence._47);
+        if (textAnim != null && textAnim._18 > 0)
+          if (textAnim._499 != -1 && textAnim._502 != -1) m_textWaitAnim = true;
+      }
+
+      // A custom sentence anim missing or frameless falls back to TALK, and only a usable custom
+      // anim may keep its pose.
+      if (textAnim == null || textAnim._18 == 0)
+        textAnim = m_obj.FindAnim(m_animTalk);
+      else
+        m_textKeepAnim = sentence._48;
+
+      if (textAnim == null || textAnim._18 == 0)
+      {
+        if (this.GetAnim() == null || this.GetAnim()._358 != m_animStop)
+          UseAnim(m_animStop);
+      }
+      else
+        UseAnim(textAnim._358);
+
+      SceneObj target = m_scene.FindObj(sentence._45);
+      if (target != null)
+        SetDir(target);
+      else if (sentence._44 != -1)
+        SetDir(sentence._44);
+
+      // With _46 the facing picked for the speech stays after it ends.
+      if (sentence._46 && m_dir != -1)
+        m_textPrevDir = m_dir;
+
+      SceneObj_ViewRectangles();
+    }
+
+    string[] text = sentence._6.GetParagraphs();
+
+    if (indexParagraph >= text.Length)
+      indexParagraph = 0;
+
+    // Without _38 and with _49 a random paragraph is chosen, overriding the index passed in.
+    if (!sentence._38 && sentence._49)
+      indexParagraph = G.Random(text.Length);
+
+    m_textLine = 0;
+    m_textLineCount = 0;
+
+    G.__132(m_textInfo, text[indexParagraph], G._140.GetFont(), maxTextWidth, -1.0f, true);
+
+    SceneObj_AdjustFlagAndSpeed();
+
+    if (sentence._52 == null) G._140.ShowSubtitle("");
+    else G._140.ShowSubtitle(sentence._52.__64(indexParagraph));
+
+    return indexParagraph;
+  }
+
+  public void SceneObj_AdjustFlagAndSpeed()
+  {
+    if (m_textLine == -1)
+      return;
+
+    G._140._286._444 = G._140._26;
+
+    // Skips past the lines just shown; running past the end stops the speech.
+    m_textLine += m_textLineCount;
+
+    if (m_textLine >= m_textInfo.__51())
+    {
+      StopRotReduction();
+      return;
+    }
+
+    int ascii = 0;
+    int length = 0;
+    m_textLineCount = 0;
+
+    for (int i = m_textLine; i < m_textInfo.__51(); i++)
+    {
+      // Empty lines split pages: leading ones are skipped, a later one ends the page.
+      if (m_textInfo._144[i] == "")
+      {
+        if (m_textLineCount != 0) break;
+        else m_textLine++;
+        continue;
+      }
+
+      m_textLineCount++;
+      length += m_textInfo._145[i];
+      ascii += m_textInfo._144[i].Length;
+    }
+
+    m_textScrolled = false;
+    m_textPos.x = GetX();
+    m_textPos.y = m_scene.ScreenYToSceneY(m_rcView.y - 20);
+    m_textTime = 0.0f;
+
+    // CJK text is timed by character count, other scripts by the summed line widths from _145.
+    if (G._140.GetAlphabetType() == Localization.ALPHABET.CJK)
+      m_textDuration = Localization.__357(ascii);
+    else
+      m_textDuration = Localization.__357(length);
+  }
+
+  public bool SceneObj_IsReducingRot()
+  {
+    return (m_textLine != -1);
+  }
+
+  public void Update()
+  {
+    bool sceneObjDirty = false;
+
+    if (SceneObj_IsReducingRot())
+    {
+      m_textTime += G._140._357;
+      // A duration of -1 keeps the line until something else ends it.
+      if (m_textTime >= m_textDuration && m_textDuration != -1)
+      {
+        // Does not advance past the last line while _344 is set, nor while the talk anim must
+        // finish first.
+        if (!(G._140._344 != null && m_textLine + m_textLineCount >= m_textInfo.__51()))
+          if (!m_textWaitAnim)
+          {
+            SceneObj_AdjustFlagAndSpeed();
+            sceneObjDirty = true;
+          }
+      }
+    }
+
+    SceneObj_UpdateSpotPath();
+
+    if (m_walking == 1 && !SceneObj_IsReducingRot())
+    {
+      // A turn in progress blocks walking until every intermediate direction has shown for _481
+      // time each.
+      if (m_turnStep != -1)
+      {
+        m_turnTime += G._140._357;
+        if (m_turnTime >= m_obj._481)
+        {
+          m_turnTime = 0.0f;
+
+          m_turnStep++;
+          if (m_turnStep >= m_turnDirs.Length)
+          {
+            m_turnStep = -1;
+
+            if (m_walkAfterTurn)
+              UseAnim(m_animWalk);
+          }
+          else
+            SetDir(m_turnDirs[m_turnStep]);
+        }
+
+        if (m_turnStep != -1)
+          return;
+      }
+
+      SceneObj_UpdatePath();
+    }
+
+    if (m_chase != null && !SceneObj_IsReducingRot())
+    {
+      int x = m_chase.GetTileX();
+      int y = m_chase.GetTileY();
+
+      // The chaser re-paths only when the target changes tile, aiming at the cell centre offset by
+      // chaseCol/chaseRow.
+      if (m_chaseLastCol != x || m_chaseLastRow != y)
+      {
+        m_chaseLastCol = x;
+        m_chaseLastRow = y;
+
+        int px = x + m_chaseCol;
+        int py = y + m_chaseRow;
+
+        px = px * 16 + 8;
+        py = py * 16 + 8;
+
+        Message msg = new Message();
+        msg._20 = 9;
+        msg._523 = m_chase;
+        msg._360 = 1;
+
+        Touch(px, py, msg, false);
+      }
+    }
+
+    Anim anim = GetAnim();
+    AnimDir animDir = GetAnimDir();
+    if (anim == null || animDir == null) return;
+
+    // update animation
+
+    bool needAdvance = false;
+    m_frameTime += G._140._357;
+
+    // Frames advance at _17 per second; the leftover time is dropped, not carried.
+    if (m_frameTime >= 1.0f / anim._17)
+    {
+      m_frameTime = 0.0f;
+      needAdvance = true;
+
+      ClearAnimRenderer();
+    }
+
+    int cachedFrame = m_frame;
+    bool needReset = false;
+
+    if (needAdvance)
+    {
+      if (anim._503 != PROFILE.NONE)
+      {
+        SelectRandomFrame();
+      }
+      else
+      {
+        m_frame++;
+        cachedFrame = m_frame;
+
+        //copy these values
+        Goal animGoal = m_animGoal;
+        string animDialog = m_animDialog;
+        int animSentence = m_animSentence;
+
+        // _501 of -1 means the partial loop runs to the last frame; _502 sets how often frames
+        // _500..loopCount repeat (-1 forever, 0 once); m_partialLoops of -1 marks that phase done.
+        int loopCount = (anim._501 == -1) ? animDir.GetFramesCount() - 1 : anim._501;
+
+        if (m_frame > loopCount && m_partialLoops != -1)
+        {
+          if (anim._502 == -1)
+          {
+            m_frame = anim._500;
+          }
+          else if (anim._502 > 0)
+          {
+            m_partialLoops++;
+            if (m_partialLoops <= anim._502) m_frame = anim._500;
+            else m_partialLoops = -1;
+          }
+          else
+          {
+            m_partialLoops = -1;
+          }
+        }
+
+        if (m_frame >= animDir.GetFramesCount())
+        {
+          // _499 counts whole-anim repeats the same way (-1 forever); when used up, the anim ends
+          // and falls back to STOP.
+          if (anim._499 == -1)
+          {
+            m_frame = 0;
+            m_partialLoops = 0;
+          }
+          else if (anim._499 > 0)
+          {
+            m_loops++;
+            if (m_loops <= anim._499) { m_frame = 0; m_partialLoops = 0; }
+            else needReset = true;
+          }
+          else
+          {
+            needReset = true;
+          }
+        }
+
+        if (needReset)
+        {
+          UseAnim(m_animStop);
+
+          // Advances the speech lines that waited for this anim, unless the text timer already did
+          // so this frame.
+          if (!sceneObjDirty && SceneObj_IsReducingRot())
+          {
+            if (!(G._140._344 != null && m_textLine + m_textLineCount >= m_textInfo.__51()))
+              SceneObj_AdjustFlagAndSpeed();
+          }
+
+          if (animGoal != null)
+          {
+            G._140._313 = false;
+            m_animGoal = null;
+            animGoal.Execute();
+          }
+
+          if (animDialog != "")
+          {
+            G._140._313 = false;
+            m_animDialog = "";
+            m_animSentence = 0;
+            G._140.StartDialog(animDialog, animSentence);
+          }
+        }
+      }
+    }
+
+    SceneObj_ViewRectangles();
+
+    // process messages
+
+    if (m_message != null && m_message._360 == 2 && G._140.GetScene() != null)
+    {
+      bool execute = false;
+
+      // _464 says when an arrival action fires: -2 once (at frame _498 if set), -1 at the anim's
+      // end, otherwise at that frame number.
+      switch (m_message._464)
+      {
+        case -2: // repeat anim one time
+          if (m_message._47._498 == -1)
+          {
+            if (cachedFrame >= animDir.GetFramesCount() && needReset)
+              execute = true;
+          }
+          else
+          {
+            if (cachedFrame >= m_message._47._498)
+              execute = true;
+          }
+          break;
+
+        case -1: // repeat anim to finish
+          if (cachedFrame >= animDir.GetFramesCount() && needReset)
+            execute = true;
+          break;
+
+        default: // wait a number of frames
+          if (cachedFrame >= m_message._464)
+            execute = true;
+          break;
+      }
+
+      if (execute)
+      {
+        // must copy these values because handling the message
+        // may reset it
+
+        Scene curScene = G._140.GetScene();
+
+        int code = m_message._20;
+        SceneObj sceneObj = m_message._523;
+        SubObj subObj = m_message.m_subObj;
+        Obj objA = m_message.m_objA;
+        Obj objB = m_message.m_objB;
+        bool twice = m_message.m_twice;
+        SceneLabel label = m_message.m_label;
+        SceneDoor door = m_message.m_door;
+        string post = m_message.m_post;
+        string dialog = m_message._34;
+        int startIndex = m_message._440;
+        Goal goal = m_message._465;
+        int goalStatus = m_message._466;
+
+        // Cleared before dispatch because the handlers may set a new message on this object.
+        m_message = null;
+
+        switch (code)
+        {
+          case 1: G._140.__265(sceneObj.m_obj, subObj); break;
+          case 2: G._140.__266(sceneObj.m_obj, subObj); break;
+          case 3: G._140.GiveObj(objA, objB, subObj, twice); break;
+          case 4: curScene.GiveObjToLabel(objA, label); break;
+          case 5: G._140.GiveMoney(objA); break;
+          case 6: curScene.TakeObjFromLabel(label); break;
+          case 7: curScene.AddDoor(door); break;
+          case 8: curScene.AddCharacter(sceneObj.m_obj, post); break;
+          case 9:
+            if (goal != null && goal._360 == goalStatus)
+              goal.Execute();
+
+            if (dialog != "")
+              G._140.StartDialog(dialog, startIndex);
+            break;
+        }
+      }
+    }
+
+    // motion trail
+
+    if (m_obj._477 && (G._140._26 - m_trailTime) > m_obj._478)
+    {
+      Frame frame = GetFrame();
+
+      if (frame != null)
+      {
+        m_trailFrames.Insert(0, frame);
+
+        Rectangle rectTmp = m_rcPaint;
+        // Stored rectangles are shifted by scene width so they stay right if the bounds change;
+        // Paint shifts them back.
+        rectTmp.x += m_scene.GetBoundsWidth() * 10;
+        m_trailRects.Insert(0, rectTmp);
+
+        if (m_trailFrames.Count > m_obj._479)
+        {
+          m_trailFrames.RemoveRange(m_obj._479, m_trailFrames.Count - m_obj._479);
+        }
+
+        m_trailTime = G._140._26;
+      }
+    }
+  }
+
+  public void SceneObj_UpdatePath()
+  {
+    if (m_turnStep != -1)
+      return;
+
+    Sheet sheet = m_sheets[m_sheetIndex];
+
+    // move the obj
+
+    float speedX, speedY;
+    GetSpeed(out speedX, out speedY);
+    m_scale = GetScale(GetY());
+
+    int scanX = sheet._712._534;
+    int scanY = sheet._712._535;
+
+    int screenX = m_posX, screenY = m_posY;
+
+    float sin = UnityEngine.Mathf.Abs(UnityEngine.Mathf.Sin(m_rotation));
+    float cos = UnityEngine.Mathf.Abs(UnityEngine.Mathf.Cos(m_rotation));
+    float ttl = sin + cos;
+
+    bool tooClose = UnityEngine.Mathf.Approximately(ttl, 0.0f);
+    float sinO = tooClose ? 0.0f : sin / ttl;
+    float cosO = tooClose ? 0.0f : cos / ttl;
+
+    // Speed is split along the heading by |sin| and |cos| normalised to sum 1, then scaled by
+    // depth and frame time. Positions are in thousandths of a pixel, so speedX 100, speedY 100,
+    // scale 1, frame 0.016 gives step 1600.
+    int step = (int)((speedX * sinO + speedY * cosO) * m_scale * G._140._357 * 1000.0f);
+    // Capped just under one tile (16000 units) so a single frame never skips a whole cell.
+    if (step >= 15999) step = 15998;
+
+    // The scanline state is read before the step; on a crash the object snaps back to the scan
+    // point saved above.
+    bool crashed = sheet._712.MoveScanline(m_posX, m_posY, step);
+
+    m_posX += (int)(UnityEngine.Mathf.Sin(m_rotation) * step);
+    m_posY += (int)(UnityEngine.Mathf.Cos(m_rotation) * step);
+
+    if (crashed)
+    {
+      m_posX = scanX;
+      m_posY = scanY;
+
+      m_col = m_posX / 16000;
+      m_row = m_posY / 16000;
+
+      m_rotation = G.GetRotation(m_posX, m_posY, sheet._712._534, sheet._712._535);
+      if (m_rotation == -1.0f) m_rotation = 0.0f;
+    }
+
+    // Arrived only once the scanline has consumed its whole path and the object sits on the target
+    // tile.
+    bool arrived = (sheet._712._533 == sheet._712._532 && GetTileX() == sheet._712._534 / 16000 && GetTileY() == sheet._712._535 / 16000);
+    // While following a walker, never arrive, so the chaser keeps its action pending until the
+    // leader stops.
+    if (m_chase != null && m_chase.m_walking != 0)
+      arrived = false;
+
+    if (arrived)
+    {
+      m_col = m_posX / 16000;
+      m_row = m_posY / 16000;
+
+      SceneCell cell = GetSceneCellByTile(m_col, m_row);
+      if (cell != null)
+      {
+        // Arrival cells of these kinds snap the position through G.__123.
+        if (cell.__448() || cell._602)
+        {
+          m_posX = G.__123(m_posX);
+          m_posY = G.__123(m_posY);
+        }
+      }
+
+      Stop();
+      G._140.GetScene().HandleTriggerText(9, m_obj._0, "EXIT", false, false, null);
+    }
+    else
+    {
+      SceneCell cell = GetSceneCell(GetX(), GetY());
+
+      if (cell != null && cell._605 != "" && m_anim != null)
+      {
+        string data = cell._605;
+        // Cell anim names starting with '*' refer to this object's default anims; any other '*'
+        // name just loses the star.
+        if (data[0] == '*')
+        {
+          if (data == "*STOP") data = m_animStop;
+          else if (data == "*WALK") data = m_animWalk;
+          else if (data == "*TALK") data = m_animTalk;
+          else data = data.Substring(1);
+        }
+
+        if (data != m_anim._358)
+          UseAnim(data);
+      }
+
+      // rotation
+
+      float rot = m_rotation;
+      if (rot != -1.0f)
+      {
+        int dir = G.GetDirFromRotation14(rot);
+
+        // if dir is not present on current animation, using 6 dir instead of 14
+        if (dir != m_dir && m_anim != null && !m_anim.HasDir(dir)) dir = G.GetDirFromRotation6(rot, m_dir);
+
+        if (dir != m_dir && m_anim.HasDir(dir))
+        {
+          // A cell can forbid some facings; a cell-less position allows any.
+          if (cell == null || cell._606[dir])
+          {
+            SetDir(dir);
+          }
+        }
+      }
+    }
+
+    // A flag trigger vetoed the move: walking stops and the object returns to this frame's start
+    // position.
+    if (!SceneObj_CheckFlagAndSpeed())
+    {
+      // back to original position
+      ResetWalking(false);
+
+      m_posX = G.__123(screenX);
+      m_posY = G.__123(screenY);
+
+      m_col = m_posX / 16000;
+      m_row = m_posY / 16000;
+
+      m_rotation = 0.0f;
+      m_flagTrigger = "";
+    }
+  }
+
+  public void SceneObj_UpdateSpotPath()
+  {
+    if (m_spotPaths == null || m_spotPaths[m_pathIndex] == null || !m_pathStarted)
+      return;
+
+    SpotPath spotPath = m_spotPaths[m_pathIndex];
+
+    if (m_obj == null || spotPath._703.Length < 2 || spotPath._5 >= spotPath._703.Length ||
+      spotPath._706)
+      return;
+
+    Spot spot = spotPath._703[spotPath._5];
+    // _705 of -1 freezes the route; a positive value is a pause that counts up in _704.
+    if (spotPath._705 == -1.0f) return;
+
+    if (spotPath._705 > 0.0f)
+    {
+      spotPath._704 += G._140._357;
+      if (spotPath._704 < spotPath._705)
+        return;
+
+      spotPath._705 = 0.0f;
+    }
+
+    // Distance to cover this frame in pixels; the loop consumes it across as many spots as it
+    // reaches.
+    float loop = spot._75 * G._140._357;
+    float x = m_posX / 1000.0f;
+    float y = m_posY / 1000.0f;
+    int i = spotPath._5;
+
+    while (loop > 0.0f)
+    {
+      i++;
+
+      // Passing the last spot jumps back to the first and counts a lap; _707 of -1 means loop
+      // forever, otherwise the route stops after _707 laps.
+      if (i >= spotPath._703.Length)
+      {
+        x = spotPath._703[0]._369;
+        y = spotPath._703[0]._370;
+
+        spotPath._5 = 0;
+        spotPath._708++;
+
+        if (spotPath._707 == -1 || spotPath._708 < spotPath._707)
+          break;
+
+        spotPath.Stop();
+        m_pathStarted = false;
+        break;
+      }
+
+      Spot next = spotPath._703[i];
+      float rot = G.GetRotation((int)x, (int)y, next._369, next._370);
+      float dist = G.DistanceF((int)x, (int)y, next._369, next._370);
+
+      if (loop < dist)
+      {
+        x += UnityEngine.Mathf.Sin(rot) * loop;
+        y += UnityEngine.Mathf.Cos(rot) * loop;
+
+        loop = 0.0f;
+      }
+      else
+      {
+        x += UnityEngine.Mathf.Sin(rot) * dist;
+        y += UnityEngine.Mathf.Cos(rot) * dist;
+
+        loop -= dist;
+
+        spotPath._5++;
+
+        bool pause = false;
+
+        // A spot wait time ends this frame's movement and starts a pause at that spot.
+        float wt = spotPath._703[spotPath._5]._301;
+        if (wt != 0.0f)
+        {
+          spotPath._705 = wt;
+          spotPath._704 = 0.0f;
+          pause = true;
+        }
+
+        // Spots named other than "SPOT" fire a trigger on arrival; the trigger may halt the route
+        // via _706.
+        if (next._358 != "SPOT")
+        {
+          m_scene.HandleTriggerText(12, m_obj._0, next._358, false, false, null);
+          if (spotPath._706) break;
+        }
+
+        if (pause)
+          break;
+      }
+    }
+
+    // Float pixels go back to thousandths, truncating towards zero.
+    m_posX = (int)(x * 1000.0f);
+    m_posY = (int)(y * 1000.0f);
+  }
+
+  public bool SceneObj_CheckFlagAndSpeed()
+  {
+    // Triggers fire only on a change of flag name: the old flag gets exit (11) before the new gets
+    // enter (10).
+    string cache = m_flagTrigger;
+
+    m_flagTrigger = GetFlagTriggerName(GetX(), GetY());
+    if (m_flagTrigger == cache) // nothing has changed?
+    {
+      return true;
+    }
+
+    Scene curScene = G._140.GetScene();
+    if (curScene == null)
+    {
+      return true; // no current scene, walk
+    }
+
+    if (cache != "")
+    {
+      // exit flag
+      curScene.HandleTriggerText(11, m_obj._0, cache, false, false, null);
+    }
+
+    bool prevent = false;
+
+    if (m_flagTrigger != "")
+    {
+      // enter flag
+      Variable returnValue = new Variable();
+      curScene.HandleTriggerText(10, m_obj._0, m_flagTrigger, false, false, returnValue);
+
+      // Any enter-trigger return other than "0" blocks the move.
+      if (returnValue._376 != "0")
+      {
+        prevent = true;
+      }
+    }
+
+    return !prevent;
+  }
+
+  public void SceneObj_ViewRectangles()
+  {
+    if (m_obj == null)
+      return;
+
+    Rectangle anim, flag;
+    Frame frame = GetFrame();
+
+    if (frame == null)
+    {
+      anim.x = anim.y = anim.width = anim.height = 0;
+      flag.x = flag.y = flag.width = flag.height = 0;
+    }
+    else
+    {
+      anim = frame.m_rcView;
+      flag = anim;
+    }
+
+    int y = GetY();
+    // With fixed Z the depth stays at the start row, so scale and draw order never change as it
+    // moves.
+    m_z = m_fixedZ ? m_startY : y;
+
+    int x = m_scene.SceneXToScreenX(GetX(), !m_fixedX);
+    int z = m_scene.SceneYToScreenY(y);
+
+    m_scale = GetScale(m_z);
+
+    m_rcView.x = x + (int)UnityEngine.Mathf.Round((anim.x - m_obj._471) * m_scale);
+    m_rcView.y = z + (int)UnityEngine.Mathf.Round((anim.y - m_obj._472) * m_scale);
+    m_rcView.width = (int)UnityEngine.Mathf.Round(anim.width * m_scale);
+    m_rcView.height = (int)UnityEngine.Mathf.Round(anim.height * m_scale);
+
+    // The paint rectangle is kept in tenths of a pixel to keep sub-pixel scaling; Paint divides by
+    // 10 for clipping.
+    m_rcPaint.x = (int) ( x * 10 + (flag.x - m_obj._471) * m_scale * 10 );
+    m_rcPaint.y = (int) ( z * 10 + (flag.y - m_obj._472) * m_scale * 10 );
+
+    m_rcPaint.width = (int)(flag.width * m_scale * 10);
+    m_rcPaint.height = (int)(flag.height * m_scale * 10);
+  }
+
+  public void SelectRandomFrame()
+  {
+    AnimDir dir = GetAnimDir();
+    if (dir == null || dir.GetFramesCount() == 0)
+      return;
+
+    // Moves to the next precomputed pick; a -1 there means the sequence ran out and a new one is
+    // generated below.
+    m_randomFrameIndex++;
+    int selFrame = m_randomFrames[m_randomFrameIndex];
+
+    if (selFrame != -1)
+    {
+      m_frame = (selFrame < dir.GetFramesCount()) ? selFrame : 0;
+      return;
+    }
+
+    int count = 0;
+    switch (m_anim._503)
+    {
+      case PROFILE.ARROGANT: case PROFILE.CALM: case PROFILE.MODEST:
+        count = G.Random(4, 6);
+        break;
+      case PROFILE.NEUTRAL: case PROFILE.PROUD: case PROFILE.SHY:
+        count = G.Random(2, 5);
+        break;
+      case PROFILE.ANGRY: case PROFILE.HYSTERIC: case PROFILE.NERVOUS:
+        count = G.Random(1, 3);
+        break;
+    }
+
+    // Frames split into three equal bands of max frames each; e.g. 10 frames gives max 3, bands
+    // 0-2, 3-5, 6-8, and frame 9 is never picked. Under 3 frames max is 0 and no frame is chosen.
+    int max = dir.GetFramesCount() / 3;
+    if (max == 0) return;
+
+    // mode is the band of the current frame; only band 0 moves to band 1 or 2, any other band
+    // moves back to band 0 (modeNext stays 0).
+    int mode = m_frame / max;
+    int modeNext = 0;
+
+    if (mode == 0)
+    {
+      switch (m_anim._503)
+      {
+        case PROFILE.MODEST: case PROFILE.NERVOUS: case PROFILE.SHY:
+          modeNext = G.Random(6) == 0 ? 2 : 1;
+          break;
+        case PROFILE.NEUTRAL: case PROFILE.CALM: case PROFILE.HYSTERIC:
+          modeNext = G.Random(2) == 0 ? 1 : 2;
+          break;
+        case PROFILE.ANGRY: case PROFILE.ARROGANT: case PROFILE.PROUD:
+          modeNext = G.Random(6) == 0 ? 1 : 2;
+          break;
+      }
+    }
+
+    m_randomFrameIndex = 0;
+    // The -1 written just past the last pick ends the sequence, so the next SelectRandomFrame call
+    // builds a new one. count is at most 5 and the array holds 7 slots.
+    m_randomFrames[count] = -1;
+
+    for (int i = 0; i < count; i++)
+    {
+      int select = 0;
+      do
+      {
+        select = modeNext * max + G.Random(max);
+      } while (i > 0 && select == m_randomFrames[i - 1] || (m_anim._503 == PROFILE.NEUTRAL && i > 0 && m_randomFrames[i - 1] % max == select % max));
+
+      m_randomFrames[i] = select;
+    }
+
+    m_frame = (m_randomFrames[m_randomFrameIndex] == -1) ? 0 : m_randomFrames[m_randomFrameIndex];
+  }
+
+  public void Paint()
+  {
+    if (m_visible != 1 || m_obj._483)
+      return;
+
+    Frame frame = GetFrame();
+
+    if (m_obj._477)
+    {
+      for (int i = 0; i < m_trailFrames.Count; i++)
+      {
+        float percent = 1.0f - (float)(i + 1) / (float)m_obj._479;
+
+        Frame f = m_trailFrames[i];
+        Rectangle flag = m_trailRects[i];
+        flag.x -= m_scene.GetBoundsWidth() * 10;
+
+        if (f != null && f.m_sprite != null && !m_scene.Contains(flag.x / 10, flag.width / 10))
+        {
+          f.m_sprite.UpdateSpriteRenderer();
+
+          if (m_obj._470) G._129.__297(f, flag, percent, m_blend);
+          else if (m_blend == BLEND.SOFTLIGHT)
+          {
+            G._138.mainTexture = (Texture) f.m_sprite._10;
+            G._129.__287(flag);
+            G._129.__288(f.m_source, f.m_sprite._14, f.m_sprite._15, f._511, f._512);
+            G._129.__299(G._138, percent, BLEND.DEFAULT);
+            G._129.__289();
+            G._138.mainTexture = null;
+          }
+          else if (f.m_layer == -1) G._129.__295(f, flag, percent, m_blend);
+          else G._129.__296(m_obj._139, f, flag, percent, m_blend);
+
+          // Only trail frames are cleared here; the current frame's renderer is kept for the draw
+          // below.
+          if ((object)f != (object)frame)
+            f.m_sprite.ClearRenderer();
+        }
+      }
+    }
+
+    if (frame != null && frame.m_sprite != null && !m_scene.Contains(m_rcPaint.x / 10, m_rcPaint.width / 10))
+    {
+      frame.m_sprite.UpdateSpriteRenderer();
+
+      if (m_obj._470) G._129.__297(frame, m_rcPaint, 1.0f, m_blend);
+      else if (m_blend == BLEND.SOFTLIGHT)
+      {
+        G._138.mainTexture = (Texture) frame.m_sprite._10;
+        G._129.__287(m_rcPaint);
+        G._129.__288(frame.m_source, frame.m_sprite._14, frame.m_sprite._15, frame._511, frame._512);
+        G._129.__299(G._138, 1.0f, BLEND.DEFAULT);
+        G._129.__289();
+        G._138.mainTexture = null;
+      }
+      else if (frame.m_layer == -1) G._129.__295(frame, m_rcPaint, 1.0f, m_blend);
+      else G._129.__296(m_obj._139, frame, m_rcPaint, 1.0f, m_blend);
+    }
+  }
+
+  public void PaintText()
+  {
+    if (m_textLine == -1 || (int) G._140._291 == 0 || !G._140._151)
+      return;
+
+    // get real lines count
+
+    int linesCount = 0;
+    for (int i = 0; i < m_textLineCount; i++)
+    {
+      int index = m_textLine + i;
+      if (m_textInfo._147[index].y != 0)
+        linesCount++;
+    }
+
+    if (linesCount == 0)
+      return;
+
+    string[] lines = new string[linesCount];
+    Point[] origins = new Point[linesCount];
+
+    int borderX = G._140.GetFont()._82;
+    int borderY = G._140.GetFont()._81 / 2;
+
+    int cx = 0, cy = 0;
+
+    if (m_obj == null || m_obj._485)
+    {
+      cx = G.m_rcViewUI.x + G.m_rcViewUI.width / 2;
+      cy = G.m_rcViewUI.__82();
+    }
+    else
+    {
+      cx = m_scene.__420(m_textPos.x);
+      cy = m_scene.__421(m_textPos.y);
+    }
+
+    // Keeps the text above the UI bottom edge by half a line.
+    if (cy > G.m_rcViewUI.__82() - borderY)
+      cy = G.m_rcViewUI.__82() - borderY;
+
+    int totalMin = m_scene._14, totalMax = 0;
+
+    for (int i = 0; i < m_textLineCount; i++)
+    {
+      int index = m_textLine + i;
+      if (m_textInfo._147[index].y != 0)
+      {
+        int xMin = m_scene.__422(cx - m_textInfo._147[index].x / 2 + m_textInfo._146[index].x);
+        if (xMin < totalMin) totalMin = xMin;
+        xMin = m_scene.__422(cx - m_textInfo._147[index].x / 2 + m_textInfo._146[index].__81());
+        if (xMin > totalMax) totalMax = xMin;
+      }
+    }
+
+    int totalMinScene = m_scene.SceneXToScreenX(totalMin, true);
+    int totalMaxScene = m_scene.SceneXToScreenX(totalMax, true);
+
+    // Scrolls the scene once per page so the whole text is visible.
+    if (!m_textScrolled)
+    {
+      m_textScrolled = true;
+
+      if (totalMinScene < G.m_rcViewUI.x)
+        m_scene.ScrollToX(totalMin, true);
+      else if (totalMaxScene > G.m_rcViewUI.__81())
+        m_scene.ScrollToX(totalMax, false);
+    }
+
+    int posY = cy;
+    if (cy - m_textInfo._147[m_textLine].y < G.m_rcViewUI.y)
+      posY += G.m_rcViewUI.y - (cy - m_textInfo._147[m_textLine].y);
+
+    int localMin = 0;
+    int localMax = 0;
+
+    for (int i = 0; i < m_textLineCount; i++)
+    {
+      int index = m_textLine + i;
+      if (m_textInfo._147[index].y != 0)
+      {
+        int px = cx - m_textInfo._147[index].x / 2 + m_textInfo._146[index].x;
+
+        // Lines that cross either edge shift the whole block by the largest overflow.
+        if (px < borderX)
+        {
+          px = borderX - px;
+          if (px > localMin) localMin = px;
+        }
+        else if (px + m_textInfo._146[index].width > G.m_rcViewUI.__81() - borderX)
+        {
+          px = px + m_textInfo._146[index].width - (G.m_rcViewUI.__81() - borderX);
+          if (px > localMax) localMax = px;
+        }
+      }
+    }
+
+    int lineIndex = 0;
+    for (int i = 0; i < m_textLineCount; i++)
+    {
+      int index = m_textLine + i;
+      if (m_textInfo._147[index].y != 0)
+      {
+        int px = cx - m_textInfo._147[index].x / 2 + m_textInfo._146[index].x;
+
+        px += localMin;
+        px -= localMax;
+
+        int py = posY - m_textInfo._147[index].y + m_textInfo._146[index].y;
+
+        lines[lineIndex] = m_textInfo._144[index];
+        origins[lineIndex] = new Point(px, py);
+        lineIndex++;
+      }
+    }
+
+    if (m_obj == null)
+      G._140.GetFont().__71(G._140._209, lines, origins, G._140._236, -1.0f);
+    else
+      G._140.GetFont().__71(m_obj._484, lines, origins, G._140._236, -1.0f);
+  }
+}

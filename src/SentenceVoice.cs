@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+
+public class SentenceVoice
+{
+	public List<string>[] m_files;
+
+	/// <summary>
+	/// One file list per entry of G._140._230, so the array length follows that table.
+	/// </summary>
+	public SentenceVoice()
+	{
+		m_files = new List<string>[G._140._230.Length];
+		for (int i = 0; i < m_files.Length; i++)
+		{
+			m_files[i] = new List<string>();
+		}
+	}
+
+	/// <summary>
+	/// Returns "" when the current slot or the index is out of range.
+	/// </summary>
+	public string GetFile(int index)
+	{
+		if (G._140._290 >= m_files.Length)
+		{
+			return "";
+		}
+		if (index < 0 || index >= m_files[G._140._290].Count)
+		{
+			return "";
+		}
+		return m_files[G._140._290][index];
+	}
+}
