@@ -99,7 +99,7 @@ public class CinematicPlayer
 		// nothing plays.
 		Stop();
 		m_sound.Stop();
-		Cinematic cinematic = G._140.__241(box._8);
+		Cinematic cinematic = G._140.__241(box.m_cinematic);
 		if (cinematic == null)
 		{
 			Complete(box);
@@ -234,8 +234,8 @@ public class CinematicPlayer
 
 	public void Complete(Box box)
 	{
-		box._553 = true;
-		G._140.__270(box._543);
+		box.m_success = true;
+		G._140.__270(box.m_name);
 	}
 
 	/// <summary>
@@ -253,7 +253,7 @@ public class CinematicPlayer
 			m_waitAsset = false;
 			Box nextBox = m_nextBox;
 			m_nextBox = null;
-			Begin(G._140.__241(nextBox._8), nextBox);
+			Begin(G._140.__241(nextBox.m_cinematic), nextBox);
 		}
 		if (m_waitSound)
 		{
@@ -272,14 +272,14 @@ public class CinematicPlayer
 			return;
 		}
 		// The clock follows the sound's playback position when available, so frames stay synced to
-		// audio. Otherwise it adds G._140._357 each update.
+		// audio. Otherwise it adds G._140.m_speed each update.
 		if (m_sound._722 != null && m_sound.__678())
 		{
 			m_time = m_sound._722.time;
 		}
 		else
 		{
-			m_time += G._140._357;
+			m_time += G._140.m_speed;
 		}
 		// Example: duration 10 s, 250 frames, time 2.0 s gives frame 50.
 		int frame = (int)(m_time / m_duration * (float)m_frameCount);
@@ -326,14 +326,14 @@ public class CinematicPlayer
 			{
 				// The shared material holds the texture only for this draw call.
 				G._133.mainTexture = m_texture;
-				G._129.__293(G._133, m_rect, 1f, BLEND.DEFAULT);
+				G._129.DrawMaterial(G._133, m_rect, 1f, BLEND.DEFAULT);
 				G._133.mainTexture = null;
 			}
 			else
 			{
-				G._129.__298(m_frameData, m_width, m_height, m_rect);
+				G._129.DrawData(m_frameData, m_width, m_height, m_rect);
 			}
-			G._129.__291(FXO.CINEMATIC_IMAGE);
+			G._129.DrawEffect(FXO.CINEMATIC_IMAGE);
 			if (G._140._291 != 0)
 			{
 				CinematicText cinematicText = m_cinematic.GetText(m_time, m_subtitle);
@@ -342,10 +342,10 @@ public class CinematicPlayer
 					// m_index must equal the subtitle's position in its list, so the next scan
 					// resumes from it.
 					m_subtitle = cinematicText.m_index;
-					G._140.__159().__80(cinematicText.m_term.Get(), Color.white, G.m_rcViewUI.width * 2 / 3, 24, shadow: true);
+					G._140.GetFont().__80(cinematicText.m_term.Get(), Color.white, G.m_rcViewUI.width * 2 / 3, 24, isBottom: true);
 				}
 			}
-			G._129.__291(FXO.CINEMATIC_TEXT);
+			G._129.DrawEffect(FXO.CINEMATIC_TEXT);
 		}
 	}
 }

@@ -22,8 +22,8 @@ public class Dialog
 	/// </summary>
 	public void Save(JsonObj json)
 	{
-		json.__317("uid", m_uid);
-		JsonArray jsonArray = json.__325("sentences");
+		json.AddString("uid", m_uid);
+		JsonArray jsonArray = json.AddArray("sentences");
 		m_root.Save(jsonArray);
 	}
 
@@ -38,18 +38,18 @@ public class Dialog
 	/// </summary>
 	public void LoadJson(JsonObj json)
 	{
-		JsonArray jsonArray = json.__328("sentences", false);
+		JsonArray jsonArray = json.GetArray("sentences", false);
 		if (jsonArray == null)
 		{
 			return;
 		}
-		for (int i = 0; i < jsonArray.__51(); i++)
+		for (int i = 0; i < jsonArray.Count(); i++)
 		{
-			JsonObj entry = jsonArray.__327(i);
+			JsonObj entry = jsonArray.GetObj(i);
 			if (entry != null && m_sentences.TryGetValue(entry.GetInt("id"), out var sentence))
 			{
-				sentence.m_visible = entry.__336("visible");
-				sentence.m_visited = entry.__336("visited");
+				sentence.m_visible = entry.GetBool("visible");
+				sentence.m_visited = entry.GetBool("visited");
 			}
 		}
 	}
@@ -82,7 +82,7 @@ public class Dialog
 			if (sentence != null && !sentence.IsPuzzlePending() && !sentence.m_visited)
 			{
 				sentence.m_visible = true;
-				G._140._268.__42(sentence.m_onShow);
+				G._140._268.Succeed(sentence.m_onShow);
 			}
 		}
 	}

@@ -47,7 +47,7 @@ public class EffectItem_BCS : EffectItem
 		m_material.SetFloat("_brightness", m_brightness);
 		m_material.SetFloat("_contrast", m_contrast);
 		m_material.SetFloat("_saturation", m_saturation);
-		G._129.__299(m_material, opacity, blend);
+		G._129.Draw(m_material, opacity, blend);
 		m_material.mainTexture = null;
 	}
 }

@@ -60,7 +60,7 @@ public class EffectItem_Colorization : EffectItem
 		m_material.SetFloat("_smoothLen", m_smoothLen);
 		m_material.SetFloat("_grainGain", m_grainGain);
 		m_material.SetFloat("_grainSpeed", m_grainSpeed);
-		G._129.__299(m_material, opacity, blend);
+		G._129.Draw(m_material, opacity, blend);
 		m_material.mainTexture = null;
 	}
 }

@@ -5,31 +5,31 @@ public class EffectItem_Fire : EffectItem
 	public Material		_62;
 	public float		_75;
 
-	public		EffectItem_Fire(Effect parent) { _35 = parent; }
-	public override void __67(Asset asset)
+	public		EffectItem_Fire(Effect parent) { m_parent = parent; }
+	public override void Load(Asset asset)
 	{
-		base.__67(asset);
+		base.Load(asset);
 
 		_62		= G.__136(SHADER.FIRE);
 		// The speed is read once at load, so later changes to the asset value take effect only
 		// after reloading.
-		_75		= G.__114(_60["speed"]);
+		_75		= G.__114(m_params["speed"]);
 	}
-	public override void __68()
+	public override void Unload()
 	{
 		G.__149(_62);
 		_62		= null;
 
-		base.__68();
+		base.Unload();
 	}
-	public override void __71(Texture texture, float opacity, BLEND blend)
+	public override void Draw(Texture texture, float opacity, BLEND blend)
 	{
 		_62.mainTexture	= (Texture)texture;
-		// _61 and the screen ratio are set on every draw because they can change between frames.
-		_62.SetFloat("_fusion", _61);
+		// m_fusion and the screen ratio are set on every draw because they can change between frames.
+		_62.SetFloat("_fusion", m_fusion);
 		_62.SetFloat("_ratio", G._140._196);
 		_62.SetFloat("_speed", _75);
-		G._129.__299(_62, opacity, blend);
+		G._129.Draw(_62, opacity, blend);
 		_62.mainTexture	= null;
 	}
 }

@@ -31,7 +31,7 @@ public class EffectItem_Grayscale : EffectItem
 	public override void Draw(Texture texture, float opacity, BLEND blend)
 	{
 		m_material.mainTexture = texture;
-		G._129.__299(m_material, opacity, blend);
+		G._129.Draw(m_material, opacity, blend);
 		m_material.mainTexture = null;
 	}
 }

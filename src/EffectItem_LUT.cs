@@ -7,34 +7,34 @@ public class EffectItem_LUT : EffectItem
 	public int 		_5;
 	public float	_74;
 
-	public		EffectItem_LUT(Effect parent) { _35 = parent; }
-	public override void __67(Asset asset)
+	public		EffectItem_LUT(Effect parent) { m_parent = parent; }
+	public override void Load(Asset asset)
 	{
-		base.__67(asset);
+		base.Load(asset);
 
 		_62		= G.__136(SHADER.LUT);
 		_73		= G.__136(SHADER.GRAYSCALE);
-		_5		= G._140._217[_60["Style"]];
+		_5		= G._140._217[m_params["Style"]];
 		// Style 1 maps to row 1.0, and each step up moves one 1/255 row down the LUT strip. Style
-		// 0 gives a value above 1 but is never used, since __71 draws grayscale for it.
+		// 0 gives a value above 1 but is never used, since Draw draws grayscale for it.
 		_74		= 1.0f - (_5 - 1) / 255.0f;
 	}
-	public override void __68()
+	public override void Unload()
 	{
 		G.__149(_62);
 		G.__149(_73);
 		_62		= null;
 		_73		= null;
 
-		base.__68();
+		base.Unload();
 	}
-	public override void __71(Texture texture, float opacity, BLEND blend)
+	public override void Draw(Texture texture, float opacity, BLEND blend)
 	{
 		// Style 0 takes the grayscale pass with default blend and ignores the caller's blend mode.
 		if (_5 == 0)
 		{
 			_73.mainTexture	= (Texture)texture;
-			G._129.__299(_73, opacity, BLEND.DEFAULT);
+			G._129.Draw(_73, opacity, BLEND.DEFAULT);
 			// The texture is cleared after drawing so the material keeps no reference to a frame
 			// texture between calls.
 			_73.mainTexture	= null;
@@ -44,7 +44,7 @@ public class EffectItem_LUT : EffectItem
 			_62.mainTexture	= (Texture)texture;
 			_62.SetTexture("_LutTex", (Texture)G._140._216);
 			_62.SetFloat("_row", _74);
-			G._129.__299(_62, opacity, blend);
+			G._129.Draw(_62, opacity, blend);
 			_62.mainTexture	= null;
 		}
 	}

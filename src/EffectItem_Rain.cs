@@ -7,36 +7,36 @@ public class EffectItem_Rain : EffectItem
 	public float		_77;
 	public Color		_78;
 
-	public			EffectItem_Rain(Effect parent) { _35 = parent; }
-	public override void __67(Asset asset)
+	public			EffectItem_Rain(Effect parent) { m_parent = parent; }
+	public override void Load(Asset asset)
 	{
-		base.__67(asset);
+		base.Load(asset);
 
 		_62		= G.__136(SHADER.RAIN);
 
 		// Count is clamped to 0..100 and distance to 1..1000. The distance floor of 1 keeps it
 		// from ever being zero in the shader.
-		_76		= G.Clamp(G.__113(_60["count"]), 0, 100);
-		_77		= G.Clamp(G.__113(_60["distance"]), 1, 1000);
-		_78		= G.__134(_60["color"]);
+		_76		= G.Clamp(G.__113(m_params["count"]), 0, 100);
+		_77		= G.Clamp(G.__113(m_params["distance"]), 1, 1000);
+		_78		= G.__134(m_params["color"]);
 	}
-	public override void __68()
+	public override void Unload()
 	{
 		G.__149(_62);
 		_62		= null;
 
-		base.__68();
+		base.Unload();
 	}
-	public override void __71(Texture texture, float opacity, BLEND blend)
+	public override void Draw(Texture texture, float opacity, BLEND blend)
 	{
 		_62.mainTexture	= (Texture)texture;
 		// The shared noise texture comes from G._126 and is not released by this item.
 		_62.SetTexture("_noiseTex", (Texture)G._126._10);
-		_62.SetFloat("_fusion", _61);
+		_62.SetFloat("_fusion", m_fusion);
 		_62.SetInt("_count", _76);
 		_62.SetFloat("_distance", _77);
 		_62.SetColor("_lightColor", _78);
-		G._129.__299(_62, opacity, blend);
+		G._129.Draw(_62, opacity, blend);
 		_62.mainTexture	= null;
 	}
 }

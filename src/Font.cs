@@ -442,7 +442,7 @@ public class FontType
 
 			// The backing box is drawn before the text so the glyphs appear on top of it.
 			G._137.color	= new Color(0, 0, 0, 0.75f);
-			G._129.__293(G._137, rc, 1.0f, BLEND.DEFAULT);
+			G._129.DrawMaterial(G._137, rc, 1.0f, BLEND.DEFAULT);
 		}
 
 		for (int ii = 0; ii < _87.Length; ii++)
@@ -453,8 +453,8 @@ public class FontType
 				fontInfo.material.color	= new Color(color.r, color.g, color.b, 1.0f);
 				if (fontInfo.meshes[fontInfo.iMesh] != null)
 				{
-					G._129.__284();
-					G._129.__300(fontInfo.meshes[fontInfo.iMesh], fontInfo.material, 1, BLEND.DEFAULT);
+					G._129.ResetMatrix();
+					G._129.DrawMesh(fontInfo.meshes[fontInfo.iMesh], fontInfo.material, 1, BLEND.DEFAULT);
 				}
 			}
 		}
@@ -481,23 +481,23 @@ public class FontType
 		if (isBottom == true)
 		{
 			yLoc				= G.m_rcViewUI.__82() - vertMargin;
-			for (int jj = 0; jj < info.__51(); jj++)
-				yLoc			-= info._146[jj].height;
-			for (int jj = 0; jj < info.__51(); jj++)
+			for (int jj = 0; jj < info.LineCount(); jj++)
+				yLoc			-= info.LineBounds[jj].height;
+			for (int jj = 0; jj < info.LineCount(); jj++)
 			{
-				int		xLoc	= G.m_rcViewUI.x + G.m_rcViewUI.width / 2 - info._146[jj].width / 2;
-				__71(info._144[jj], xLoc, yLoc, color, G._140._236);
-				yLoc			+= info._146[jj].height;
+				int		xLoc	= G.m_rcViewUI.x + G.m_rcViewUI.width / 2 - info.LineBounds[jj].width / 2;
+				__71(info.Lines[jj], xLoc, yLoc, color, G._140._236);
+				yLoc			+= info.LineBounds[jj].height;
 			}
 		}
 		else
 		{
 			yLoc				= G.m_rcViewUI.y + vertMargin;
-			for (int jj = 0; jj < info.__51(); jj++)
+			for (int jj = 0; jj < info.LineCount(); jj++)
 			{
-				int		xLoc	= G.m_rcViewUI.x + G.m_rcViewUI.width / 2 - info._146[jj].width / 2;
-				__71(info._144[jj], xLoc, yLoc, color, G._140._236);
-				yLoc			+= info._146[jj].height;
+				int		xLoc	= G.m_rcViewUI.x + G.m_rcViewUI.width / 2 - info.LineBounds[jj].width / 2;
+				__71(info.Lines[jj], xLoc, yLoc, color, G._140._236);
+				yLoc			+= info.LineBounds[jj].height;
 			}
 		}
 	}

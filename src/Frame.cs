@@ -13,7 +13,7 @@ public class Frame {
     public bool _509;
     public Mask _510;
     public Sprite m_sprite = null;
-    public Rectangle m_source = null;
+    public Rectangle m_source;
     public int m_layer = -1;
     public bool _511;
     public bool _512;

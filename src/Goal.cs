@@ -32,6 +32,13 @@ public class Goal
         m_selectedStateIndex = -1;
     }
 
+    // Scene.Start: every goal of the scene starts stopped, until a script starts it
+    public void Start()
+    {
+        m_own = false;
+        m_selectedStateIndex = -1;
+    }
+
     // ステート数を返す
     public int GetStateCount()
     {
@@ -46,7 +53,7 @@ public class Goal
         {
             return("");
         }
-        return(m_states[m_selectedStateIndex].m_name);
+        return(m_states[m_selectedStateIndex]._358);
     }
 
     // 指定された名前のステートが何番目にあるか返す（見つからなければ -1）
@@ -54,7 +61,7 @@ public class Goal
     {
         for(int i=0; i<m_states.Length; i++)
         {
-            if(G.Compare(m_states[i].m_name, name) == 0)
+            if(G.Compare(m_states[i]._358, name) == 0)
             {
                 return(i);
             }
@@ -88,7 +95,7 @@ public class Goal
         m_selectedStateIndex = index;
 
         // 新しいステートでのタイマーをスタートする
-        m_states[m_selectedStateIndex].m_stateTimer.Reset();
+        m_states[m_selectedStateIndex]._361.__487();
     }
     
     // 終了状態にする
@@ -123,7 +130,7 @@ public class Goal
         // m_own is held only while the outgoing state's timer is reset. Any Initial, End or
         // ChangeState reached from that reset returns early instead of re-entering.
         m_own = true;
-        m_states[m_selectedStateIndex].m_timer.Reset();
+        m_states[m_selectedStateIndex]._42.__487();
         m_own = false;
 
         m_selectedStateIndex = index;
@@ -131,7 +138,7 @@ public class Goal
         // An index of -1 ends the goal, and there is no state whose timer could restart.
         if(m_selectedStateIndex != -1)
         {
-            m_states[m_selectedStateIndex].m_stateTimer.Reset();
+            m_states[m_selectedStateIndex]._361.__487();
         }
     }
 
@@ -174,7 +181,7 @@ public class Goal
         Scene scene = G._140.__249();
         if(scene != null)
         {
-            scene.NotifyStateChanged(this);
+            scene.RemoveDelays(this);
         }
     }
 }

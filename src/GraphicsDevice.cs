@@ -173,8 +173,8 @@ public class GraphicsDevice
 		float u0 = (float)(rc.x) / (float)width;
 		// V is flipped because texture rows count from the top while UV v counts from the bottom.
 		float v0 = 1 - (float)(rc.y) / (float)height;
-		float u1 = (float)(rc.right()) / (float)width;
-		float v1 = 1 - (float)(rc.bottom()) / (float)height;
+		float u1 = (float)(rc.__81()) / (float)width;
+		float v1 = 1 - (float)(rc.__82()) / (float)height;
 		
 		// The rotated cases swap u and v roles so that a region stored sideways in the atlas comes
 		// out upright. Flipped mirrors the result horizontally.
@@ -351,7 +351,7 @@ public class GraphicsDevice
 	{
 		Fx fx = G._140.__243();
 
-		for (int i = 0; i < fx.GetEffectCount(); i++)
+		for (int i = 0; i < fx.Count(); i++)
 		{
 			Effect e = fx.Get(i);
 			if (e.IsSame(fxo) == false)
@@ -449,8 +449,8 @@ public class GraphicsDevice
 			// 分割した各スプライトの描画サイズを求める
 			int layout_x = (1024 * rc.width);
 			int layout_y = (1024 * rc.height);
-			layout_x /= sprite._14;
-			layout_y /= sprite._15;
+			layout_x /= sprite.m_width;
+			layout_y /= sprite.m_height;
 
 			for (int j = 0; j < sprite._564; j++)
 			{
@@ -582,21 +582,21 @@ public class GraphicsDevice
 					// triangle's first value.
 					if (toggle == 0)
 					{
-						G.__102(mesh._738, ref k, out xa, out ua);
-						G.__102(mesh._738, ref k, out va, out xb);
-						G.__102(mesh._738, ref k, out ub, out vb);
-						G.__102(mesh._738, ref k, out xc, out uc);
-						G.__102(mesh._738, ref k, out vc, out uv);
+						G.Byte2(mesh._738, ref k, out xa, out ua);
+						G.Byte2(mesh._738, ref k, out va, out xb);
+						G.Byte2(mesh._738, ref k, out ub, out vb);
+						G.Byte2(mesh._738, ref k, out xc, out uc);
+						G.Byte2(mesh._738, ref k, out vc, out uv);
 						toggle = 1;
 					}
 					else
 					{
 						xa = uv;
 
-						G.__102(mesh._738, ref k, out ua, out va);
-						G.__102(mesh._738, ref k, out xb, out ub);
-						G.__102(mesh._738, ref k, out vb, out xc);
-						G.__102(mesh._738, ref k, out uc, out vc);
+						G.Byte2(mesh._738, ref k, out ua, out va);
+						G.Byte2(mesh._738, ref k, out xb, out ub);
+						G.Byte2(mesh._738, ref k, out vb, out xc);
+						G.Byte2(mesh._738, ref k, out uc, out vc);
 
 						toggle = 0;
 					}
@@ -845,9 +845,9 @@ public class GraphicsDevice
     // 枠線を描画する
 	public void DrawRect(Rectangle rc, Color color, int size= 1)
 	{
-		DrawLine(rc.x, rc.y, rc.right(), rc.y, color, size);
-		DrawLine(rc.x, rc.bottom(), rc.right(), rc.bottom(), color, size);
-		DrawLine(rc.x, rc.y, rc.x, rc.bottom(), color, size);
-		DrawLine(rc.right(), rc.y, rc.right(), rc.bottom(), color, size);
+		DrawLine(rc.x, rc.y, rc.__81(), rc.y, color, size);
+		DrawLine(rc.x, rc.__82(), rc.__81(), rc.__82(), color, size);
+		DrawLine(rc.x, rc.y, rc.x, rc.__82(), color, size);
+		DrawLine(rc.__81(), rc.y, rc.__81(), rc.__82(), color, size);
 	}
 }

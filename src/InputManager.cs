@@ -189,8 +189,8 @@ public class InputManager
                 _370 = _372;
             }
             else {
-                int tmp = scene.__414(scene.__422(_371), true),
-                    tmp2 = scene.__415(scene.__423(_372));
+                int tmp = scene.NXtoOX(scene.VXtoOX(_371), true),
+                    tmp2 = scene.NYtoOY(scene.VYtoOY(_372));
                 // Only mouse mode tracks hover, so a scene position that differs from last frame
                 // counts as movement.
                 if (tmp != _369 || tmp2 != _370) {
@@ -212,8 +212,8 @@ public class InputManager
                     _370 = _372;
                 }
                 else {
-                    _369 = scene.__414(scene.__422(_371), true);
-                    _370 = scene.__415(scene.__423(_372));
+                    _369 = scene.NXtoOX(scene.VXtoOX(_371), true);
+                    _370 = scene.NYtoOY(scene.VYtoOY(_372));
                 }
             }
             else
@@ -256,7 +256,7 @@ public class InputManager
         if (MessageBox._467.__34()) return;
         if (isKeyDown)
         {
-            G._140._286._43.__479();
+            G._140._286._43.SceneObj_AdjustFlagAndSpeed();
             G._140._286._442 = -1;
         }
 
@@ -278,12 +278,12 @@ public class InputManager
                         __303();
                         return;
                     }
-                    else if(scene._573)
+                    else if(scene.m_gotoStart)
                     {
                         __303();
                         return;
                     }
-                    else if (pl._523._696 == (byte)1 && !pl._523.__480() && pl._523._691 == -1)
+                    else if (pl._523.m_walking == (byte)1 && !pl._523.SceneObj_IsReducingRot() && pl._523.m_turnStep == -1)
                     {
                         __303();
                         return;
@@ -315,10 +315,10 @@ public class InputManager
 
         Point pt = new Point(_369, _370);
         // Converts the pointer position in place through _636 before the cell lookup.
-        pl._523._636.__419(ref pt);
-        SceneCell c = pl._523.__468(pt.x, pt.y);
+        pl._523.m_scene.OToN(ref pt);
+        SceneCell c = pl._523.GetSceneCellAt(pt.x, pt.y);
         if (c == null) return;
-        router.__396(pl._523._697, pl._523._698, pl._523._699, pl._523._700, c.__446(), c.__447());
+        router.FindPath(pl._523.m_posX, pl._523.m_posY, pl._523.m_col, pl._523.m_row, c.__446(), c.__447());
     }
 
     /// <summary>
@@ -338,10 +338,10 @@ public class InputManager
             if (!b) MessageBox._467.__359(_371, _372);
             return;
         }
-        else if (G._140._287.__34())
+        else if (G._140._287.IsActive())
         {
-            if (!b && !G._140.__220() && G._140._287._8._4)
-                G._140._287.__41();
+            if (!b && !G._140.__220() && G._140._287.m_cinematic.m_flag)
+                G._140._287.Finish();
             return;
         }
         else
@@ -363,7 +363,7 @@ public class InputManager
         // The hover checks __388 may switch the scene or player, so both are fetched again
         // afterwards and the method exits if either is gone.
         if (!b) {
-            isMouseChecked = scene.__388();
+            isMouseChecked = scene.CheckGravity();
             scene = G._140.__249();     if (scene == null) return;
         }
         Player pl = G._140.__250();     if (pl == null) return;
@@ -528,22 +528,22 @@ public class InputManager
 
         // Labels flagged true are checked before objects so they take precedence. Other labels are
         // checked only after no object was hit.
-        SceneLabel lb = scene.__412(_369, _370, true);
+        SceneLabel lb = scene.HitTestLabel(_369, _370, true);
         SceneObj   spec = null;
         SubObj     subObjSpec = null;
 
         // Obj specified.
         if (lb == null)
         {
-            spec = scene.__410(_369, _370, G._140._306 == null);
+            spec = scene.HitTestSceneObj(_369, _370, G._140._306 == null);
             if (spec != null)
             {
-                subObjSpec = scene.__411(spec, _369, _370);
+                subObjSpec = scene.GetPixel(spec, _369, _370);
                 if (spec == sceneObj)
                 {
                     if (G._140._306 != null)
                     {
-                        CallUseEvent(pl, G._140._306, spec._497, spec, subObjSpec, false, null);
+                        CallUseEvent(pl, G._140._306, spec.m_obj, spec, subObjSpec, false, null);
                         return;
                     }
                 }
@@ -551,12 +551,12 @@ public class InputManager
                 {
                     if(G._140._306 == null)
                     {
-                        SceneCell c2 = sceneObj.__469(spec._497);
+                        SceneCell c2 = sceneObj.GetSceneCellFromObj(spec.m_obj);
                         // When no walk cell is found, the look runs at once without walking.
                         if (c2 == null)
                         {
-                            sceneObj.__476(false);
-                            G._140.__265(spec._497, subObjSpec);
+                            sceneObj.ResetWalking(false);
+                            G._140.__265(spec.m_obj, subObjSpec);
                             return;
                         }
 
@@ -574,12 +574,12 @@ public class InputManager
                         }
                         msg._464 = -2;
                         msg._360 = 1;
-                        sceneObj.__475(c2.__446(), c2.__447(), msg, true);
+                        sceneObj.Touch(c2.__446(), c2.__447(), msg, true);
                         return;
                     }
                     else
                     {
-                        CallUseEvent(pl, G._140._306, spec._497, spec, subObjSpec, false, null);
+                        CallUseEvent(pl, G._140._306, spec.m_obj, spec, subObjSpec, false, null);
                         return;
                     }
                 }
@@ -590,17 +590,17 @@ public class InputManager
         // Label specified.
         if (lb == null)
         {
-            lb = scene.__412(_369, _370, false);
+            lb = scene.HitTestLabel(_369, _370, false);
         }
         if (lb != null)
         {
             if (G._140._306 == null)
             {
-                SceneCell c = sceneObj.__469(lb);
+                SceneCell c = sceneObj.GetSceneCellFromLabel(lb);
                 if (c == null)
                 {
-                    sceneObj.__476(false);
-                    scene.__432(lb);
+                    sceneObj.ResetWalking(false);
+                    scene.CheckLabelClick(lb);
                     return;
                 }
 
@@ -615,7 +615,7 @@ public class InputManager
                 }
                 msg._464 = -2;
                 msg._360 = 1;
-                sceneObj.__475(c.__446(), c.__447(), msg, true);
+                sceneObj.Touch(c.__446(), c.__447(), msg, true);
             }
             else
             {
@@ -631,24 +631,24 @@ public class InputManager
             return;
         }
 
-        SceneDoor doorTap = scene.__413(_369, _370);
+        SceneDoor doorTap = scene.HitTestDoor(_369, _370);
         // Door.
         if (doorTap != null)
         {
-            SceneCell c = pl._523.__469(doorTap);
+            SceneCell c = pl._523.GetSceneCellFromDoor(doorTap);
             if (c == null)
             {
-                pl._523.__476(false);
-                scene.__434(doorTap);
+                pl._523.ResetWalking(false);
+                scene.CheckDoorOpen(doorTap);
                 return;
             }
 
-            Message m = pl._523._690;
+            Message m = pl._523.m_message;
             // A second tap on the door already targeted by the pending walk message runs the door
             // at once.
             if (m != null && m._20 == 7 && m.m_door == doorTap)
             {
-                scene.__435(doorTap);
+                scene.CheckDoorClose(doorTap);
                 return;
             }
 
@@ -663,23 +663,23 @@ public class InputManager
             }
             msg._464 = -2;
             msg._360 = 1;
-            pl._523.__475(c.__446(), c.__447(), msg, true);
+            pl._523.Touch(c.__446(), c.__447(), msg, true);
         }
         // Background.
         else
         {
             Point p = new Point(_369, _370);
-            scene.__419(ref p);
+            scene.OToN(ref p);
             // Walking happens only when the background point passes __431. Otherwise the tap is
             // ignored.
-            if (!scene.__431(p.x, p.y))
+            if (!scene.CheckBlocked(p.x, p.y))
             {
                 return;
             }
             Player pActive = G._140.__250();
             if (pActive == pl && pActive._523 == sceneObj)
             {
-                sceneObj.__475(p.x, p.y, null, true);
+                sceneObj.Touch(p.x, p.y, null, true);
             }
         }
     }
@@ -719,28 +719,28 @@ public class InputManager
         SceneCell c = null;
         if (objTrg != null)
         {
-            c = player._523.__470(objTrg, objCursor);
+            c = player._523.GetSceneCellFromObjCursor(objTrg, objCursor);
         }
         else
         {
-            c = player._523.__470(labelTrg, objCursor);
+            c = player._523.GetSceneCellFromLabelCursor(labelTrg, objCursor);
         }
 
         if (c == null)
         {
-            player._523.__476(false);
+            player._523.ResetWalking(false);
             G._140._306 = null;
 
             if (objTrg != null)
             {
-                G._140.__267(objCursor, objTrg, subObjTrg, twice);
+                G._140.GiveObj(objCursor, objTrg, subObjTrg, twice);
             }
             else
             {
                 Scene scene = G._140.__249();
                 if (scene != null)
                 {
-                    scene.__433(objCursor, labelTrg);
+                    scene.CheckMagnifyClick(objCursor, labelTrg);
                 }
             }
             return;
@@ -772,7 +772,7 @@ public class InputManager
         }
         msg._464 = -2;
         msg._360 = 1;
-        player._523.__475(c.__446(), c.__447(), msg, true);
+        player._523.Touch(c.__446(), c.__447(), msg, true);
     }
 
     /// <summary>
@@ -781,12 +781,12 @@ public class InputManager
     /// </summary>
     private void CallDetachEvent(Player player, Obj obj)
     {
-        SceneCell c = player._523.__471(obj);
+        SceneCell c = player._523.GetSceneCellFromCursor(obj);
         if (c == null)
         {
-            player._523.__476(false);
+            player._523.ResetWalking(false);
             G._140._306 = null;
-            G._140.__268(obj);
+            G._140.GiveMoney(obj);
             return;
         }
 
@@ -808,6 +808,6 @@ public class InputManager
         }
         msg._464 = -2;
         msg._360 = 1;
-        player._523.__475(c.__446(), c.__447(), msg, true);
+        player._523.Touch(c.__446(), c.__447(), msg, true);
     }
 }

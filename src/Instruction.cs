@@ -18,20 +18,20 @@ public class Instruction
     /// rejected. A nonzero second argument is a delay in milliseconds: 1500 becomes a 1.5 s Delay
     /// that targets the last index, __51() - 1, instead of changing state now.
     /// </summary>
-    public bool __553() { Scene scene = G._140.__249(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.__409(this.__489(0)); if (goal == null) { goal = this._53._465; } if (goal == null || goal._360 == -1) { return false; } int num = (this._720 >= 2) ? G.__113(this.__489(1)) : 0; if (num == 0) { goal.__279(goal.__51() - 1); } else { Delay item = new Delay(2, (float)num / 1000f, goal._358) { _599 = goal._360, _600 = goal.__51() - 1 }; scene._586.Add(item); } return true; }
+    public bool __553() { Scene scene = G._140.__249(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.GetGoal(this.__489(0)); if (goal == null) { goal = this._53._465; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this._720 >= 2) ? G.__113(this.__489(1)) : 0; if (num == 0) { goal.ChangeState(goal.GetStateCount() - 1); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { _599 = goal.m_selectedStateIndex, _600 = goal.GetStateCount() - 1 }; scene.m_gotoGoals.Add(item); } return true; }
 
     /// <summary>
     /// Same goal lookup as the method above. When delayed, the target is the index after the
     /// current one, or -1 once _360 + 1 reaches __51(). With 4 states and _360 = 3 the queued
     /// target is -1, while the immediate path calls __280.
     /// </summary>
-    public bool __554() { Scene scene = G._140.__249(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.__409(this.__489(0)); if (goal == null) { goal = this._53._465; } if (goal == null || goal._360 == -1) { return false; } int num = (this._720 >= 2) ? G.__113(this.__489(1)) : 0; if (num == 0) { goal.__280(); } else { Delay item = new Delay(2, (float)num / 1000f, goal._358) { _599 = goal._360, _600 = ((goal._360 + 1 < goal.__51()) ? (goal._360 + 1) : (-1)) }; scene._586.Add(item); } return true; }
+    public bool __554() { Scene scene = G._140.__249(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.GetGoal(this.__489(0)); if (goal == null) { goal = this._53._465; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this._720 >= 2) ? G.__113(this.__489(1)) : 0; if (num == 0) { goal.NextState(); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { _599 = goal.m_selectedStateIndex, _600 = ((goal.m_selectedStateIndex + 1 < goal.GetStateCount()) ? (goal.m_selectedStateIndex + 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
 
     /// <summary>
     /// Mirror of the method above. The delayed target is _360 - 1, or -1 when the current index is
     /// 0, so a queued step never goes below the first state.
     /// </summary>
-    public bool __555() { Scene scene = G._140.__249(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.__409(this.__489(0)); if (goal == null) { goal = this._53._465; } if (goal == null || goal._360 == -1) { return false; } int num = (this._720 >= 2) ? G.__113(this.__489(1)) : 0; if (num == 0) { goal.__281(); } else { Delay item = new Delay(2, (float)num / 1000f, goal._358) { _599 = goal._360, _600 = ((goal._360 - 1 >= 0) ? (goal._360 - 1) : (-1)) }; scene._586.Add(item); } return true; }
+    public bool __555() { Scene scene = G._140.__249(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.GetGoal(this.__489(0)); if (goal == null) { goal = this._53._465; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this._720 >= 2) ? G.__113(this.__489(1)) : 0; if (num == 0) { goal.PrevState(); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { _599 = goal.m_selectedStateIndex, _600 = ((goal.m_selectedStateIndex - 1 >= 0) ? (goal.m_selectedStateIndex - 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
 
     /// <summary>
     /// An empty first argument skips the scene lookup and falls back to the script's own goal.
@@ -39,18 +39,18 @@ public class Instruction
     /// __276, to the goal's current index. With one argument there is nothing to match, so the
     /// result is false.
     /// </summary>
-    public bool __556() { Scene scene = G._140.__249(); if (scene == null) { return false; } string text = this.__489(0); Goal goal = (text.Length == 0) ? null : scene.__409(text); if (goal == null) { goal = this._53._465; } if (goal == null) { return false; } for (int i = 1; i < this._720; i++) { int num = goal.__276(this.__489(i)); if (goal._360 == num) { return true; } } return false; }
+    public bool __556() { Scene scene = G._140.__249(); if (scene == null) { return false; } string text = this.__489(0); Goal goal = (text.Length == 0) ? null : scene.GetGoal(text); if (goal == null) { goal = this._53._465; } if (goal == null) { return false; } for (int i = 1; i < this._720; i++) { int num = goal.GetStateIndex(this.__489(i)); if (goal.m_selectedStateIndex == num) { return true; } } return false; }
 
     /// <summary>
     /// _303 is an index into _269, with -1 meaning unset, which always yields false. The test is
     /// true if any argument equals that entry's name under G.Compare.
     /// </summary>
-    public bool __557() { if (this._720 == 0 || G._140._303 == -1) { return false; } for (int i = 0; i < this._720; i++) { if (G.Compare(this.__489(i), G._140._269[G._140._303]._0) == 0) { return true; } } return false; }
+    public bool __557() { if (this._720 == 0 || G._140._303 == -1) { return false; } for (int i = 0; i < this._720; i++) { if (G.Compare(this.__489(i), G._140._269[G._140._303].m_uid) == 0) { return true; } } return false; }
 
     /// <summary>
     /// Same test as the method above, but against the _304 index instead of _303.
     /// </summary>
-    public bool __558() { if (this._720 == 0 || G._140._304 == -1) { return false; } for (int i = 0; i < this._720; i++) { if (G.Compare(this.__489(i), G._140._269[G._140._304]._0) == 0) { return true; } } return false; }
+    public bool __558() { if (this._720 == 0 || G._140._304 == -1) { return false; } for (int i = 0; i < this._720; i++) { if (G.Compare(this.__489(i), G._140._269[G._140._304].m_uid) == 0) { return true; } } return false; }
 
     /// <summary>
     /// The jump fails when __235 finds no scene by that name. If __488 is false, the switch through
@@ -63,11 +63,11 @@ public class Instruction
     /// Jumps to the scene stored at index _304 of _269 and fails while that index is -1. The fade
     /// duration comes from the first argument here, because there is no scene-name argument.
     /// </summary>
-    public bool __560() { if (G._140._304 == -1) { return false; } string text = G._140._269[G._140._304]._0; if (!this._53.__488()) { G._140.__254(text, false, false); } else { G._140._322 = true; G._140._323 = true; G._140._324 = false; G._140._325 = false; G._140._321 = text; G._140._317 = (float)G.__113(this.__489(0)) / 1000f; G._140._318 = 0f; G._140._319 = G._140._317 / 2f; G._140._320 = 0f; G._140.m_fade = 1; } return true; }
+    public bool __560() { if (G._140._304 == -1) { return false; } string text = G._140._269[G._140._304].m_uid; if (!this._53.__488()) { G._140.__254(text, false, false); } else { G._140._322 = true; G._140._323 = true; G._140._324 = false; G._140._325 = false; G._140._321 = text; G._140._317 = (float)G.__113(this.__489(0)) / 1000f; G._140._318 = 0f; G._140._319 = G._140._317 / 2f; G._140._320 = 0f; G._140.m_fade = 1; } return true; }
 
-    public bool __561() { Scene scene = this.__249(0); if (scene == null) { return false; } scene._555.__683(value: true); return true; }
+    public bool __561() { Scene scene = this.__249(0); if (scene == null) { return false; } scene.m_layerBack.Show(value: true); return true; }
 
-    public bool __562() { Scene scene = this.__249(0); if (scene == null) { return false; } scene._555.__683(value: false); return true; }
+    public bool __562() { Scene scene = this.__249(0); if (scene == null) { return false; } scene.m_layerBack.Show(value: false); return true; }
 
     /// <summary>
     /// Mask letters "A" to "D" map to slots 0 to 3, and any other text fails the command. The fade
@@ -75,55 +75,55 @@ public class Instruction
     /// mask appears at once and _587 is cleared. _587 = 1 marks a fade in progress, _588 is the
     /// elapsed time and _589 is the total in seconds.
     /// </summary>
-    public bool __563() { Scene scene = this.__249(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.__489(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene._556[sceneMask] == null) { return false; } float num = (this._720 >= 3) ? ((float)G.__113(this.__489(2)) / 1000f) : 0f; if (num == 0f || scene != G._140.__249()) { scene._556[sceneMask].__683(value: true); scene._587[sceneMask] = 0f; } else { scene._556[sceneMask].__683(value: true); scene._587[sceneMask] = 1f; scene._588[sceneMask] = 0f; scene._589[sceneMask] = num; } return true; }
+    public bool __563() { Scene scene = this.__249(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.__489(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float num = (this._720 >= 3) ? ((float)G.__113(this.__489(2)) / 1000f) : 0f; if (num == 0f || scene != G._140.__249()) { scene.m_masks[sceneMask].Show(value: true); scene.m_gotoMaskOpacityCounters[sceneMask] = 0f; } else { scene.m_masks[sceneMask].Show(value: true); scene.m_gotoMaskOpacityCounters[sceneMask] = 1f; scene.m_gotoMaskOpacityCounterSpeeds[sceneMask] = 0f; scene.m_gotoMaskOpacityAdditions[sceneMask] = num; } return true; }
 
     /// <summary>
     /// Hiding with a fade leaves the mask enabled and sets _587 to -1, so the disabling happens
-    /// through that fade state. Only the instant path calls __683(false) directly.
+    /// through that fade state. Only the instant path calls Show(false) directly.
     /// </summary>
-    public bool __564() { Scene scene = this.__249(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.__489(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene._556[sceneMask] == null) { return false; } float num = (this._720 >= 3) ? ((float)G.__113(this.__489(2)) / 1000f) : 0f; if (num == 0f || scene != G._140.__249()) { scene._556[sceneMask].__683(value: false); scene._587[sceneMask] = 0f; } else { scene._587[sceneMask] = -1f; scene._588[sceneMask] = 0f; scene._589[sceneMask] = num; } return true; }
+    public bool __564() { Scene scene = this.__249(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.__489(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float num = (this._720 >= 3) ? ((float)G.__113(this.__489(2)) / 1000f) : 0f; if (num == 0f || scene != G._140.__249()) { scene.m_masks[sceneMask].Show(value: false); scene.m_gotoMaskOpacityCounters[sceneMask] = 0f; } else { scene.m_gotoMaskOpacityCounters[sceneMask] = -1f; scene.m_gotoMaskOpacityCounterSpeeds[sceneMask] = 0f; scene.m_gotoMaskOpacityAdditions[sceneMask] = num; } return true; }
 
     /// <summary>
     /// Opacity is given as a percentage, and the result of G.Clamp on the value divided by 100 is
     /// stored. Example: 40 becomes 0.4. When the third argument is missing, the opacity is 1.
     /// </summary>
-    public bool __565() { Scene scene = this.__249(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.__489(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene._556[sceneMask] == null) { return false; } float num = (this._720 >= 3) ? G.Clamp((float)G.__113(this.__489(2)) / 100f) : 1f; scene._590[sceneMask] = num; return true; }
+    public bool __565() { Scene scene = this.__249(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.__489(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float num = (this._720 >= 3) ? G.Clamp((float)G.__113(this.__489(2)) / 100f) : 1f; scene.m_gotoMaskOpacityToValues[sceneMask] = num; return true; }
 
     /// <summary>
     /// Argument 0 selects the scene, so shader names start at index 1. If nothing ends up in the
     /// list, it is refilled from the scene's _220, so the list is never left empty.
     /// </summary>
-    public bool __566() { Scene scene = this.__249(0); if (scene == null) { return false; } scene._356.Clear(); for (int i = 1; i < this._720; i++) { scene._356.Add(G._140.__242(this.__489(i))); } if (scene._356.__51() == 0) { scene._356.Copy(scene._220); } return true; }
+    public bool __566() { Scene scene = this.__249(0); if (scene == null) { return false; } scene.m_shaders.Clear(); for (int i = 1; i < this._720; i++) { scene.m_shaders.Add(G._140.GetShader(this.__489(i))); } if (scene.m_shaders.Count() == 0) { scene.m_shaders.Copy(scene.m_scriptShaders); } return true; }
 
     /// <summary>
     /// A missing third argument sets the door title index to 0.
     /// </summary>
-    public bool __567() { Scene scene = this.__249(0); if (scene == null) { return false; } SceneDoor sceneDoor = scene.__407(this.__489(1)); if (sceneDoor == null) { return false; } sceneDoor._486.m_sub = ((this._720 >= 3) ? G.__113(this.__489(2)) : 0); return true; }
+    public bool __567() { Scene scene = this.__249(0); if (scene == null) { return false; } SceneDoor sceneDoor = scene.GetDoor(this.__489(1)); if (sceneDoor == null) { return false; } sceneDoor._486.m_sub = ((this._720 >= 3) ? G.__113(this.__489(2)) : 0); return true; }
 
-    public bool __568() { Scene scene = this.__249(0); if (scene == null) { return false; } for (int i = 1; i < this._720; i++) { SceneLabel sceneLabel = scene.__408(this.__489(i)); if (sceneLabel != null) { sceneLabel._643 = true; } } return true; }
+    public bool __568() { Scene scene = this.__249(0); if (scene == null) { return false; } for (int i = 1; i < this._720; i++) { SceneLabel sceneLabel = scene.GetLabel(this.__489(i)); if (sceneLabel != null) { sceneLabel._643 = true; } } return true; }
 
-    public bool __569() { Scene scene = this.__249(0); if (scene == null) { return false; } for (int i = 1; i < this._720; i++) { SceneLabel sceneLabel = scene.__408(this.__489(i)); if (sceneLabel != null) { sceneLabel._643 = false; } } return true; }
+    public bool __569() { Scene scene = this.__249(0); if (scene == null) { return false; } for (int i = 1; i < this._720; i++) { SceneLabel sceneLabel = scene.GetLabel(this.__489(i)); if (sceneLabel != null) { sceneLabel._643 = false; } } return true; }
 
     /// <summary>
     /// The title index is read from argument 2. A missing argument gives whatever __113 returns for
     /// "".
     /// </summary>
-    public bool __570() { Scene scene = this.__249(0); if (scene == null) { return false; } SceneLabel sceneLabel = scene.__408(this.__489(1)); if (sceneLabel == null) { return false; } sceneLabel._486.m_sub = G.__113(this.__489(2)); return true; }
+    public bool __570() { Scene scene = this.__249(0); if (scene == null) { return false; } SceneLabel sceneLabel = scene.GetLabel(this.__489(1)); if (sceneLabel == null) { return false; } sceneLabel._486.m_sub = G.__113(this.__489(2)); return true; }
 
     /// <summary>
     /// __451 is called after changing the text index, and again in the next method after replacing
     /// the text, so the label reflects its new content.
     /// </summary>
-    public bool __571() { Scene scene = this.__249(0); if (scene == null) { return false; } SceneLabel sceneLabel = scene.__408(this.__489(1)); if (sceneLabel == null) { return false; } sceneLabel._6.m_sub = G.__113(this.__489(2)); sceneLabel.__451(); return true; }
+    public bool __571() { Scene scene = this.__249(0); if (scene == null) { return false; } SceneLabel sceneLabel = scene.GetLabel(this.__489(1)); if (sceneLabel == null) { return false; } sceneLabel._6.m_sub = G.__113(this.__489(2)); sceneLabel.__451(); return true; }
 
-    public bool __572() { Scene scene = this.__249(0); if (scene == null) { return false; } SceneLabel sceneLabel = scene.__408(this.__489(1)); if (sceneLabel == null) { return false; } sceneLabel._641 = this.__489(2); sceneLabel.__451(); return true; }
+    public bool __572() { Scene scene = this.__249(0); if (scene == null) { return false; } SceneLabel sceneLabel = scene.GetLabel(this.__489(1)); if (sceneLabel == null) { return false; } sceneLabel._641 = this.__489(2); sceneLabel.__451(); return true; }
 
     /// <summary>
     /// All global objects have their title index reset first. Then, in the current scene only,
     /// every scene object gets back its flag, sheet and path values, default STOP/TALK/WALK
     /// animations, direction 1 and a stopped state, and is made visible.
     /// </summary>
-    public bool __573() { for (int i = 0; i < G._140._271.Length; i++) { G._140._271[i]._486.m_sub = 0; } Scene scene = G._140.__249(); if (scene != null) { for (int j = 0; j < scene._271.Length; j++) { SceneObj sceneObj = scene._271[j]; sceneObj._607 = ""; sceneObj._663 = 0; sceneObj._661 = 0; sceneObj._662 = false; sceneObj._658 = "STOP"; sceneObj._660 = "TALK"; sceneObj._659 = "WALK"; sceneObj.__458(1); sceneObj.__476(view: false); G._140.__257(scene._0, sceneObj._497._0, visible: true); } } return true; }
+    public bool __573() { for (int i = 0; i < G._140._271.Length; i++) { G._140._271[i]._486.m_sub = 0; } Scene scene = G._140.__249(); if (scene != null) { for (int j = 0; j < scene.m_objs.Length; j++) { SceneObj sceneObj = scene.m_objs[j]; sceneObj.m_flag = ""; sceneObj.m_sheetIndex = 0; sceneObj.m_pathIndex = 0; sceneObj.m_pathStarted = false; sceneObj.m_animStop = "STOP"; sceneObj.m_animTalk = "TALK"; sceneObj.m_animWalk = "WALK"; sceneObj.SetDir(1); sceneObj.ResetWalking(keepCurAnim: false); G._140.__257(scene.m_uid, sceneObj.m_obj._0, visible: true); } } return true; }
 
     /// <summary>
     /// Revival only clears _496. The next method does the same but also reloads the object's data
@@ -171,7 +171,7 @@ public class Instruction
     /// <summary>
     /// True as soon as any listed scene object exists with _643 equal to 1.
     /// </summary>
-    public bool __583() { string empty = string.Empty; string empty2 = string.Empty; for (int i = 0; i < this._720; i++) { G.__106(this.__489(i), ref empty, ref empty2); SceneObj sceneObj = G._140.__258(empty, empty2); if (sceneObj != null && sceneObj._643 == 1) { return true; } } return false; }
+    public bool __583() { string empty = string.Empty; string empty2 = string.Empty; for (int i = 0; i < this._720; i++) { G.__106(this.__489(i), ref empty, ref empty2); SceneObj sceneObj = G._140.FindObj(empty, empty2); if (sceneObj != null && sceneObj.m_visible == 1) { return true; } } return false; }
 
     /// <summary>
     /// An empty argument restores the default STOP, TALK or WALK animation. If the object has no
@@ -179,47 +179,47 @@ public class Instruction
     /// switched to the new default at once. This way an idle or walking character does not keep
     /// playing a stale animation.
     /// </summary>
-    public bool __584() { string str = this.__489(1); string str2 = this.__489(2); string str3 = this.__489(3); string text = (str.Length == 0) ? "STOP" : str; string text2 = (str2.Length == 0) ? "TALK" : str2; string text3 = (str3.Length == 0) ? "WALK" : str3; Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } string text4 = sceneObj._658; string text5 = sceneObj._660; string text6 = sceneObj._659; sceneObj._658 = text; sceneObj._660 = text2; sceneObj._659 = text3; if (sceneObj._690 == null && sceneObj._47 != null) { if (sceneObj._47._358 == text4 && sceneObj._658 != text4) { sceneObj.__456(sceneObj._658); } if (sceneObj._47._358 == text5 && sceneObj._660 != text5) { sceneObj.__456(sceneObj._660); } if (sceneObj._47._358 == text6 && sceneObj._659 != text6) { sceneObj.__456(sceneObj._659); } } return true; }
+    public bool __584() { string str = this.__489(1); string str2 = this.__489(2); string str3 = this.__489(3); string text = (str.Length == 0) ? "STOP" : str; string text2 = (str2.Length == 0) ? "TALK" : str2; string text3 = (str3.Length == 0) ? "WALK" : str3; Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } string text4 = sceneObj.m_animStop; string text5 = sceneObj.m_animTalk; string text6 = sceneObj.m_animWalk; sceneObj.m_animStop = text; sceneObj.m_animTalk = text2; sceneObj.m_animWalk = text3; if (sceneObj.m_message == null && sceneObj.m_anim != null) { if (sceneObj.m_anim._358 == text4 && sceneObj.m_animStop != text4) { sceneObj.UseAnim(sceneObj.m_animStop); } if (sceneObj.m_anim._358 == text5 && sceneObj.m_animTalk != text5) { sceneObj.UseAnim(sceneObj.m_animTalk); } if (sceneObj.m_anim._358 == text6 && sceneObj.m_animWalk != text6) { sceneObj.UseAnim(sceneObj.m_animWalk); } } return true; }
 
     /// <summary>
     /// Same rule as the method above, limited to the stop animation.
     /// </summary>
-    public bool __585() { string text = this.__489(1); string text2 = (text.Length == 0) ? "STOP" : text; Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } string text3 = sceneObj._658; sceneObj._658 = text2; if (sceneObj._690 == null && sceneObj._47 != null && sceneObj._47._358 == text3 && sceneObj._658 != text3) { sceneObj.__456(sceneObj._658); } return true; }
+    public bool __585() { string text = this.__489(1); string text2 = (text.Length == 0) ? "STOP" : text; Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } string text3 = sceneObj.m_animStop; sceneObj.m_animStop = text2; if (sceneObj.m_message == null && sceneObj.m_anim != null && sceneObj.m_anim._358 == text3 && sceneObj.m_animStop != text3) { sceneObj.UseAnim(sceneObj.m_animStop); } return true; }
 
-    public bool __586() { string text = this.__489(1); string text2 = (text.Length == 0) ? "WALK" : text; Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } string text3 = sceneObj._659; sceneObj._659 = text2; if (sceneObj._690 == null && sceneObj._47 != null && sceneObj._47._358 == text3 && sceneObj._659 != text3) { sceneObj.__456(sceneObj._659); } return true; }
+    public bool __586() { string text = this.__489(1); string text2 = (text.Length == 0) ? "WALK" : text; Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } string text3 = sceneObj.m_animWalk; sceneObj.m_animWalk = text2; if (sceneObj.m_message == null && sceneObj.m_anim != null && sceneObj.m_anim._358 == text3 && sceneObj.m_animWalk != text3) { sceneObj.UseAnim(sceneObj.m_animWalk); } return true; }
 
-    public bool __587() { string text = this.__489(1); string text2 = (text.Length == 0) ? "TALK" : text; Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } string text3 = sceneObj._660; sceneObj._660 = text2; if (sceneObj._690 == null && sceneObj._47 != null && sceneObj._47._358 == text3 && sceneObj._660 != text3) { sceneObj.__456(sceneObj._660); } return true; }
+    public bool __587() { string text = this.__489(1); string text2 = (text.Length == 0) ? "TALK" : text; Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } string text3 = sceneObj.m_animTalk; sceneObj.m_animTalk = text2; if (sceneObj.m_message == null && sceneObj.m_anim != null && sceneObj.m_anim._358 == text3 && sceneObj.m_animTalk != text3) { sceneObj.UseAnim(sceneObj.m_animTalk); } return true; }
 
-    public bool __588() { Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } sceneObj._607 = this.__489(1); return true; }
+    public bool __588() { Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } sceneObj.m_flag = this.__489(1); return true; }
 
     /// <summary>
     /// True when the object's flag equals any later argument. An object whose flag is "" matches an
     /// empty argument.
     /// </summary>
-    public bool __589() { Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } for (int i = 1; i < this._720; i++) { if (sceneObj._607 == this.__489(i)) { return true; } } return false; }
+    public bool __589() { Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } for (int i = 1; i < this._720; i++) { if (sceneObj.m_flag == this.__489(i)) { return true; } } return false; }
 
     /// <summary>
     /// Negative heights are ignored, yet the command still reports success.
     /// </summary>
-    public bool __590() { SceneObj sceneObj = this.__490(0); if (sceneObj == null) { return false; } int num = G.__113(this.__489(1)); if (num >= 0) { sceneObj._645 = num; } return true; }
+    public bool __590() { SceneObj sceneObj = this.__490(0); if (sceneObj == null) { return false; } int num = G.__113(this.__489(1)); if (num >= 0) { sceneObj.m_zOffset = num; } return true; }
 
     /// <summary>
     /// The sheet index must be in 0..7. Values outside that range fail without changing _663.
     /// </summary>
-    public bool __591() { SceneObj sceneObj = this.__490(0); if (sceneObj == null) { return false; } int num = G.__113(this.__489(1)); if (num < 0 || num >= 8) { return false; } sceneObj._663 = num; return true; }
+    public bool __591() { SceneObj sceneObj = this.__490(0); if (sceneObj == null) { return false; } int num = G.__113(this.__489(1)); if (num < 0 || num >= 8) { return false; } sceneObj.m_sheetIndex = num; return true; }
 
     /// <summary>
     /// The path index defaults to 0 and must be in 0..7 with a non-null slot in _56. Selecting a
     /// path also marks it as not running (_662 = false), so startPath is still needed.
     /// </summary>
-    public bool __592() { SceneObj sceneObj = this.__490(0); if (sceneObj == null || sceneObj._56 == null) { return false; } int num = (this._720 >= 2) ? G.__113(this.__489(1)) : 0; if (num < 0 || num >= 8 || sceneObj._56[num] == null) { return false; } sceneObj._661 = num; sceneObj._662 = false; return true; }
+    public bool __592() { SceneObj sceneObj = this.__490(0); if (sceneObj == null || sceneObj.m_spotPaths == null) { return false; } int num = (this._720 >= 2) ? G.__113(this.__489(1)) : 0; if (num < 0 || num >= 8 || sceneObj.m_spotPaths[num] == null) { return false; } sceneObj.m_pathIndex = num; sceneObj.m_pathStarted = false; return true; }
 
-    public bool __593() { Dialog dialog = G._140.__238(this.__489(0)); if (dialog == null) { return false; } Sentence sentence = dialog._31.__48(G.__113(this.__489(1))); if (sentence == null) { return false; } return sentence._55; }
+    public bool __593() { Dialog dialog = G._140.__238(this.__489(0)); if (dialog == null) { return false; } Sentence sentence = dialog.m_root.FindSentence(G.__113(this.__489(1))); if (sentence == null) { return false; } return sentence.m_visited; }
 
     /// <summary>
     /// A sentence that is not active (_38 false) always reports false, whatever _54 holds.
     /// </summary>
-    public bool __594() { Dialog dialog = G._140.__238(this.__489(0)); if (dialog == null) { return false; } Sentence sentence = dialog._31.__48(G.__113(this.__489(1))); if (sentence == null || !sentence._38) { return false; } return sentence._54; }
+    public bool __594() { Dialog dialog = G._140.__238(this.__489(0)); if (dialog == null) { return false; } Sentence sentence = dialog.m_root.FindSentence(G.__113(this.__489(1))); if (sentence == null || !sentence.m_isChoice) { return false; } return sentence.m_visible; }
 
     /// <summary>
     /// Showing a choice whose m_onShow links to a PUZZLE box also resolves that box through __42.
@@ -227,11 +227,11 @@ public class Instruction
     /// shown, the unfinished prerequisite ids are logged, and the result is false. Missing dialogs
     /// or sentences still return true.
     /// </summary>
-    public bool __595() { Dialog dialog = G._140.__238(this.__489(0)); if (dialog != null) { Sentence sentence = dialog._31.__48(G.__113(this.__489(1))); if (sentence != null && sentence._38) { sentence._54 = true; Box box = G._140._268.__399(sentence.m_onShow); if (box != null && box._20 == Box.TYPE.PUZZLE) { if (box._361) { box.__42(); G._140.__213("success ok from ShowChoice #" + box._37); } else { string text = ""; for (int i = 0; i < box._548.Length; i++) { if (!box._548[i]._553) { text = text + box._548[i]._37 + ","; } } G.__163("success failed from ShowChoice (box not started) #" + box._37 + "/" + text); return false; } } } } return true; }
+    public bool __595() { Dialog dialog = G._140.__238(this.__489(0)); if (dialog != null) { Sentence sentence = dialog.m_root.FindSentence(G.__113(this.__489(1))); if (sentence != null && sentence.m_isChoice) { sentence.m_visible = true; Box box = G._140._268.GetBox(sentence.m_onShow); if (box != null && box.m_type == Box.TYPE.PUZZLE) { if (box.m_entered) { box.Succeed(); G._140.__213("success ok from ShowChoice #" + box.m_id); } else { string text = ""; for (int i = 0; i < box.m_parents.Length; i++) { if (!box.m_parents[i].m_success) { text = text + box.m_parents[i].m_id + ","; } } G.__163("success failed from ShowChoice (box not started) #" + box.m_id + "/" + text); return false; } } } } return true; }
 
-    public bool __596() { Dialog dialog = G._140.__238(this.__489(0)); if (dialog != null) { Sentence sentence = dialog._31.__48(G.__113(this.__489(1))); if (sentence != null && sentence._38) { sentence._54 = false; } } return true; }
+    public bool __596() { Dialog dialog = G._140.__238(this.__489(0)); if (dialog != null) { Sentence sentence = dialog.m_root.FindSentence(G.__113(this.__489(1))); if (sentence != null && sentence.m_isChoice) { sentence.m_visible = false; } } return true; }
 
-    public bool __597() { G._140.__259(this.__489(0), G.__113(this.__489(1))); return true; }
+    public bool __597() { G._140.StartDialog(this.__489(0), G.__113(this.__489(1))); return true; }
 
     public bool __598() { G._140.__260(); return true; }
 
@@ -248,7 +248,7 @@ public class Instruction
     /// this player is the active one (__250) and the scene is loaded. __427 then runs again for
     /// that scene.
     /// </summary>
-    public bool __601() { Player player = G._140.__239(this.__489(0)); if (player == null) { return false; } player._497 = G._140.__237(this.__489(1)); player._523 = null; Scene scene = G._140.__249(); if (scene != null && player == G._140.__250() && player._497 != null) { player._523 = scene.__237(player._497); scene.__427(); } return true; }
+    public bool __601() { Player player = G._140.__239(this.__489(0)); if (player == null) { return false; } player._497 = G._140.__237(this.__489(1)); player._523 = null; Scene scene = G._140.__249(); if (scene != null && player == G._140.__250() && player._497 != null) { player._523 = scene.GetSceneObj(player._497); scene.UpdateGotoPlayer(); } return true; }
 
     public bool __602() => G._140.__255(this.__489(0));
 
@@ -293,7 +293,7 @@ public class Instruction
     /// <summary>
     /// After enabling scrolling, __427 is re-run on the current scene so the change takes effect.
     /// </summary>
-    public bool __611() { Player player = G._140.__239(this.__489(0)); if (player == null) { return false; } player._521 = true; Scene scene = G._140.__249(); if (scene != null) { scene.__427(); } return true; }
+    public bool __611() { Player player = G._140.__239(this.__489(0)); if (player == null) { return false; } player._521 = true; Scene scene = G._140.__249(); if (scene != null) { scene.UpdateGotoPlayer(); } return true; }
 
     public bool __612() { Player player = G._140.__239(this.__489(0)); if (player == null) { return false; } player._521 = false; return true; }
 
@@ -314,7 +314,7 @@ public class Instruction
     /// <summary>
     /// The volume defaults to 1 and is otherwise a clamped percentage.
     /// </summary>
-    public bool __616() { float num = (this._720 >= 2) ? G.Clamp((float)G.__113(this.__489(1)) / 100f) : 1f; return G._140.__225(this.__489(0), num); }
+    public bool __616() { float num = (this._720 >= 2) ? G.Clamp((float)G.__113(this.__489(1)) / 100f) : 1f; return G._140.PlayMusic(this.__489(0), num); }
 
     /// <summary>
     /// Crossfading to the song already playing (_345) fails without restarting it. The duration is
@@ -404,7 +404,7 @@ public class Instruction
     /// Global counterpart of the scene shader command: all arguments are names, and an empty result
     /// copies _220.
     /// </summary>
-    public bool __643() { G._140._356.Clear(); for (int i = 0; i < this._720; i++) { G._140._356.Add(G._140.__242(this.__489(i))); } if (G._140._356.__51() == 0) { G._140._356.Copy(G._140._220); } return true; }
+    public bool __643() { G._140._356.Clear(); for (int i = 0; i < this._720; i++) { G._140._356.Add(G._140.GetShader(this.__489(i))); } if (G._140._356.Count() == 0) { G._140._356.Copy(G._140._220); } return true; }
 
     public bool __644() { G._140.__207(); return true; }
 
@@ -426,7 +426,7 @@ public class Instruction
 
     public bool __649() => G._140.__210(G.__113(this.__489(0)), restart: true);
 
-    public bool __650() { AgePlugin.__1(); return true; }
+    public bool __650() { AgePlugin.Application_OpenExternalUrl(); return true; }
 
     public bool __651() { G.__165(this.__489(0)); return true; }
 
@@ -470,16 +470,16 @@ public class Instruction
     /// </summary>
     public bool __665(int mode) { if (!G._140._262) { return false; } int num = (this._720 - 1) / 2; string[] array = new string[num]; float[] array2 = new float[num]; int i = 0; for (int num2 = 1; i < num; i++) { array[i] = this.__489(num2); array2[i] = G.__114(this.__489(num2 + 1)); num2 += 2; } switch (mode) { case 0: G.__166(this.__489(0), array, array2); break; case 1: G.__167(this.__489(0), array, array2); break; case 2: G.__168(this.__489(0), array, array2); break; } return true; }
 
-    public bool __666() { if (!G._140._263) { return false; } SteamworksBehavior._467.ResetAchievements(); return true; }
+    public bool __666() { if (!G._140._263) { return false; } SteamworksBehavior.Instance.ResetAchievements(); return true; }
 
     /// <summary>
     /// With _263 set, the result is true if any listed achievement was locked.
     /// </summary>
-    public bool __667() { if (!G._140._263) { return false; } bool result = false; for (int i = 0; i < this._720; i++) { if (SteamworksBehavior._467.LockAchievement(this.__489(i))) { result = true; } } return result; }
+    public bool __667() { if (!G._140._263) { return false; } bool result = false; for (int i = 0; i < this._720; i++) { if (SteamworksBehavior.Instance.LockAchievement(this.__489(i))) { result = true; } } return result; }
 
-    public bool __668() { if (!G._140._263) { return false; } bool result = false; for (int i = 0; i < this._720; i++) { if (SteamworksBehavior._467.UnlockAchievement(this.__489(i))) { result = true; } } return result; }
+    public bool __668() { if (!G._140._263) { return false; } bool result = false; for (int i = 0; i < this._720; i++) { if (SteamworksBehavior.Instance.UnlockAchievement(this.__489(i))) { result = true; } } return result; }
 
-    public bool __669() { if (!G._140._263) { return false; } for (int i = 0; i < this._720; i++) { if (SteamworksBehavior._467.HasAchievement(this.__489(i))) { return true; } } return false; }
+    public bool __669() { if (!G._140._263) { return false; } for (int i = 0; i < this._720; i++) { if (SteamworksBehavior.Instance.HasAchievement(this.__489(i))) { return true; } } return false; }
 
     public bool __670() => false;
 
@@ -531,7 +531,7 @@ public class Instruction
         {
             return false;
         }
-        sceneObj = scene.__237(objName);
+        sceneObj = scene.GetSceneObj(objName);
         return sceneObj != null;
     }
 
@@ -770,7 +770,7 @@ public class Instruction
     {
         // The value is drawn through __129 with bounds taken from arguments 1 and 2, before the
         // variable is looked up.
-        string text = G.__129(G.__113(this.__489(1)), G.__113(this.__489(2))).ToString();
+        string text = G.Random(G.__113(this.__489(1)), G.__113(this.__489(2))).ToString();
         string cVarName = this.__489(0);
         Variable variable = G._140.__245(cVarName);
         if (variable == null)
@@ -869,7 +869,7 @@ public class Instruction
         return false;
     }
 
-    public bool __506() => G._140._268.__42(G.__113(this.__489(0)));
+    public bool __506() => G._140._268.Succeed(G.__113(this.__489(0)));
 
     /// <summary>
     /// Only a DESTINY box that has started can be resolved. Otherwise the ids of unfinished
@@ -877,41 +877,41 @@ public class Instruction
     /// </summary>
     public bool __507()
     {
-        Box box = G._140._268.__399(G.__113(this.__489(0)));
-        if (box == null || box._20 != Box.TYPE.DESTINY)
+        Box box = G._140._268.GetBox(G.__113(this.__489(0)));
+        if (box == null || box.m_type != Box.TYPE.DESTINY)
         {
             return false;
         }
 
-        if (!box._361)
+        if (!box.m_entered)
         {
             string text = "";
-            for (int i = 0; i < box._548.Length; i++)
+            for (int i = 0; i < box.m_parents.Length; i++)
             {
-                if (!box._548[i]._553)
+                if (!box.m_parents[i].m_success)
                 {
-                    text = text + box._548[i]._37 + ",";
+                    text = text + box.m_parents[i].m_id + ",";
                 }
             }
 
-            G.__163("destiny failed (box not started) #" + box._37 + "/" + text);
+            G.__163("destiny failed (box not started) #" + box.m_id + "/" + text);
             return false;
         }
 
-        G._140.__213("destiny ok #" + box._37);
+        G._140.__213("destiny ok #" + box.m_id);
         // The outcome is the box given by argument 1, or a random entry of _549 when it is absent
         // or unknown.
-        Box box2 = (this._720 <= 1) ? null : G._140._268.__399(G.__113(this.__489(1)));
+        Box box2 = (this._720 <= 1) ? null : G._140._268.GetBox(G.__113(this.__489(1)));
         if (box2 == null)
         {
-            box2 = box._549[G.__129(box._549.Length)];
+            box2 = box.m_children[G.Random(box.m_children.Length)];
         }
 
         // __42 runs before _549 is cut down to the single chosen box, so the box keeps only that
         // one branch afterwards.
-        box.__42();
-        box._549 = new Box[1];
-        box._549[0] = box2;
+        box.Succeed();
+        box.m_children = new Box[1];
+        box.m_children[0] = box2;
         return true;
     }
 
@@ -919,7 +919,7 @@ public class Instruction
     {
         for (int i = 0; i < this._720; i++)
         {
-            if (G._140._268.__262(G.__113(this.__489(i))))
+            if (G._140._268.IsSucceeded(G.__113(this.__489(i))))
             {
                 return true;
             }
@@ -932,7 +932,7 @@ public class Instruction
     {
         for (int i = 0; i < this._720; i++)
         {
-            if (G._140._268.__400(G.__113(this.__489(i))))
+            if (G._140._268.IsActive(G.__113(this.__489(i))))
             {
                 return true;
             }
@@ -945,7 +945,7 @@ public class Instruction
     {
         for (int i = 0; i < this._720; i++)
         {
-            if (G._140._268.__401(this.__489(i)))
+            if (G._140._268.IsInStep(this.__489(i)))
             {
                 return true;
             }
@@ -965,7 +965,7 @@ public class Instruction
         // With only the target argument, the delay is 0 ms.
         int num = (this._720 == 1) ? 0 : G.__113(this.__489(1));
         Delay item = new Delay(1, (float)num / 1000f, this.__489(0));
-        scene._586.Add(item);
+        scene.m_gotoGoals.Add(item);
         return true;
     }
 
@@ -983,22 +983,22 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(1));
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(1));
         // Fails when the target is the player's own scene object.
         if (sceneObj == null || sceneObj == player._523)
         {
             return false;
         }
 
-        SubObj subObj = sceneObj._497.__371(this.__489(2));
+        SubObj subObj = sceneObj.m_obj.__371(this.__489(2));
         // If __469 finds no cell to approach, the player stops and the selection happens
         // immediately. Otherwise the player walks to that cell carrying a type 2 message, which
         // applies the selection on arrival.
-        SceneCell sceneCell = player._523.__469(sceneObj._497);
+        SceneCell sceneCell = player._523.GetSceneCellFromObj(sceneObj.m_obj);
         if (sceneCell == null)
         {
             player._523.Stop();
-            G._140.__266(sceneObj._497, subObj);
+            G._140.__266(sceneObj.m_obj, subObj);
         }
         else
         {
@@ -1011,7 +1011,7 @@ public class Instruction
             message._463 = sceneCell._613;
             message._464 = -2;
             message._360 = 1;
-            player._523.__475(sceneCell.__446(), sceneCell.__447(), message, false);
+            player._523.Touch(sceneCell.__446(), sceneCell.__447(), message, false);
         }
 
         return true;
@@ -1066,10 +1066,10 @@ public class Instruction
             return false;
         }
 
-        scene._582 = ((this._720 > 0) ? G.__113(this.__489(0)) : (-1));
+        scene.m_playerSpawnIndex = ((this._720 > 0) ? G.__113(this.__489(0)) : (-1));
         // Argument 1 is stored as an absolute value and defaults to 16. A missing argument 0
         // stores -1.
-        scene._583 = ((this._720 > 1) ? System.Math.Abs(G.__113(this.__489(1))) : 16);
+        scene.m_playerSpawnOffset = ((this._720 > 1) ? System.Math.Abs(G.__113(this.__489(1))) : 16);
         return true;
     }
 
@@ -1081,7 +1081,7 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
         if (sceneObj == null)
         {
             return false;
@@ -1092,19 +1092,19 @@ public class Instruction
         float num = (this._720 >= 4) ? ((float)G.__113(this.__489(3)) / 100f) : 0f;
         if (num < 1f || num > 4f)
         {
-            num = scene._709;
+            num = scene.m_zoom;
         }
 
-        scene._573 = true;
-        scene._574 = scene.__424();
-        scene._575 = scene.__429(sceneObj.__446(), plus: false);
-        scene._576 = scene._709;
-        scene._577 = num;
-        scene._578 = this.__489(1);
-        scene._579 = ((this._720 >= 3) ? ((float)G.__113(this.__489(2)) / 1000f) : 0f);
-        scene._580 = 0f;
-        scene._581 = sceneObj;
-        scene.__425();
+        scene.m_gotoStart = true;
+        scene.m_gotoScrollFrom = scene.NScrollXToScrollX();
+        scene.m_gotoScrollTo = scene.XtoScrollX(sceneObj.GetX(), useField: false);
+        scene.m_gotoZoomFrom = scene.m_zoom;
+        scene.m_gotoZoomTo = num;
+        scene.m_gotoNextScene = this.__489(1);
+        scene.m_gotoZoomLoop = ((this._720 >= 3) ? ((float)G.__113(this.__489(2)) / 1000f) : 0f);
+        scene.m_gotoCounter = 0f;
+        scene.m_gotoZoomObj = sceneObj;
+        scene.StartGoto();
         return true;
     }
 
@@ -1116,20 +1116,20 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
         // Only objects with _643 equal to 1 can be posted.
-        if (sceneObj == null || sceneObj._643 != 1)
+        if (sceneObj == null || sceneObj.m_visible != 1)
         {
             return false;
         }
 
-        SceneCell sceneCell = sceneObj.__466(this.__489(2));
+        SceneCell sceneCell = sceneObj.GetSceneCellByName(this.__489(2));
         bool flag = false;
         bool flag2 = false;
         Anim anim = null;
         if (this._720 >= 4)
         {
-            anim = sceneObj._497.__372(this.__489(3));
+            anim = sceneObj.m_obj.__372(this.__489(3));
             if (anim != null)
             {
                 flag = true;
@@ -1138,7 +1138,7 @@ public class Instruction
 
         if (anim == null)
         {
-            anim = sceneObj.__457();
+            anim = sceneObj.GetAnim();
         }
         else
         {
@@ -1179,15 +1179,15 @@ public class Instruction
             message._360 = 2;
             if (flag2)
             {
-                sceneObj.__456(anim);
+                sceneObj.UseAnim(anim);
             }
 
             if (num != -1)
             {
-                sceneObj.__458(num);
+                sceneObj.SetDir(num);
             }
 
-            sceneObj._690 = message;
+            sceneObj.m_message = message;
         }
         else
         {
@@ -1199,7 +1199,7 @@ public class Instruction
                 message._464 = -2;
             }
 
-            sceneObj.__475(sceneCell.__446(), sceneCell.__447(), message, false);
+            sceneObj.Touch(sceneCell.__446(), sceneCell.__447(), message, false);
         }
 
         return true;
@@ -1234,10 +1234,10 @@ public class Instruction
         Scene scene = G._140.__249();
         if (scene != null)
         {
-            SceneObj sceneObj = scene.__410(G._140._149._369, G._140._149._370, true);
+            SceneObj sceneObj = scene.HitTestSceneObj(G._140._149._369, G._140._149._370, true);
             if (sceneObj != null)
             {
-                aRGVAL_SCNOBJ_HOVER = sceneObj._497._0;
+                aRGVAL_SCNOBJ_HOVER = sceneObj.m_obj._0;
             }
         }
 
@@ -1271,10 +1271,10 @@ public class Instruction
 
         for (int i = 0; i < this._720; i++)
         {
-            SceneObj sceneObj = scene.__237(this.__489(i));
+            SceneObj sceneObj = scene.GetSceneObj(this.__489(i));
             if (sceneObj != null)
             {
-                sceneObj.__476(view: false);
+                sceneObj.ResetWalking(keepCurAnim: false);
             }
         }
 
@@ -1289,13 +1289,13 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
         if (sceneObj == null)
         {
             return false;
         }
 
-        SceneCell sceneCell = sceneObj.__466(this.__489(1));
+        SceneCell sceneCell = sceneObj.GetSceneCellByName(this.__489(1));
         if (sceneCell == null)
         {
             return false;
@@ -1305,40 +1305,40 @@ public class Instruction
         // parsed by __124.
         string text = this.__489(3);
         int dlgSen = -1;
-        SceneObj sceneObj2 = scene.__237(text);
+        SceneObj sceneObj2 = scene.GetSceneObj(text);
         if (sceneObj2 == null)
         {
             dlgSen = G.__124(text);
         }
 
         Message message = null;
-        Goal goal = scene.__409(this.__489(2));
+        Goal goal = scene.GetGoal(this.__489(2));
         Dialog dialog = G._140.__238(this.__489(4));
         // A message is attached only when there is something to trigger on arrival: a running
         // goal, a dialog, a face target or a number. Otherwise the walk goes ahead with a null
         // message.
-        if ((goal != null && goal._360 != -1) || dialog != null || sceneObj2 != null || dlgSen != -1)
+        if ((goal != null && goal.m_selectedStateIndex != -1) || dialog != null || sceneObj2 != null || dlgSen != -1)
         {
             message = new Message();
             message._20 = 9;
             message._523 = sceneObj2;
             message._463 = dlgSen;
-            if (goal != null && goal._360 != -1)
+            if (goal != null && goal.m_selectedStateIndex != -1)
             {
                 message._465 = goal;
-                message._466 = goal._360;
+                message._466 = goal.m_selectedStateIndex;
             }
 
             if (dialog != null)
             {
-                message._34 = dialog._0;
+                message._34 = dialog.m_uid;
                 message._440 = G.__113(this.__489(5));
             }
 
             message._360 = 1;
         }
 
-        sceneObj.__475(sceneCell.__446(), sceneCell.__447(), message, false);
+        sceneObj.Touch(sceneCell.__446(), sceneCell.__447(), message, false);
         return true;
     }
 
@@ -1350,8 +1350,8 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
-        SceneObj target = scene.__237(this.__489(1));
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
+        SceneObj target = scene.GetSceneObj(this.__489(1));
         if (sceneObj == null)
         {
             return false;
@@ -1359,14 +1359,14 @@ public class Instruction
 
         // An existing chase is stopped before the new target and its two distances are assigned. A
         // missing target object is stored as null.
-        if (sceneObj._685 != null)
+        if (sceneObj.m_chase != null)
         {
             sceneObj.Stop();
         }
 
-        sceneObj._685 = target;
-        sceneObj._686 = G.__113(this.__489(2));
-        sceneObj._687 = G.__113(this.__489(3));
+        sceneObj.m_chase = target;
+        sceneObj.m_chaseCol = G.__113(this.__489(2));
+        sceneObj.m_chaseRow = G.__113(this.__489(3));
         return true;
     }
 
@@ -1378,7 +1378,7 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
         if (sceneObj == null)
         {
             return false;
@@ -1386,9 +1386,9 @@ public class Instruction
 
         // The offsets are in cells of 16000 units each, added to the value __123 returns for the
         // current position.
-        sceneObj._697 = G.__123(sceneObj._697) + G.__113(this.__489(1)) * 16000;
-        sceneObj._698 = G.__123(sceneObj._698) + G.__113(this.__489(2)) * 16000;
-        sceneObj.__483();
+        sceneObj.m_posX = G.__123(sceneObj.m_posX) + G.__113(this.__489(1)) * 16000;
+        sceneObj.m_posY = G.__123(sceneObj.m_posY) + G.__113(this.__489(2)) * 16000;
+        sceneObj.SceneObj_CheckFlagAndSpeed();
         return true;
     }
 
@@ -1400,13 +1400,13 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
         if (sceneObj == null)
         {
             return false;
         }
 
-        SceneCell sceneCell = sceneObj.__466(this.__489(1));
+        SceneCell sceneCell = sceneObj.GetSceneCellByName(this.__489(1));
         if (sceneCell == null)
         {
             return false;
@@ -1414,9 +1414,9 @@ public class Instruction
 
         // Cell coordinates are stored with a factor of 1000, the same scale used by the pixel
         // command below.
-        sceneObj._697 = sceneCell.__446() * 1000;
-        sceneObj._698 = sceneCell.__447() * 1000;
-        sceneObj.__483();
+        sceneObj.m_posX = sceneCell.__446() * 1000;
+        sceneObj.m_posY = sceneCell.__447() * 1000;
+        sceneObj.SceneObj_CheckFlagAndSpeed();
         G._140._149.__303();
         return true;
     }
@@ -1429,7 +1429,7 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
         if (sceneObj == null)
         {
             return false;
@@ -1437,9 +1437,9 @@ public class Instruction
 
         // Placement is at the centre of the cell: 16000 units per cell plus half a cell. Example:
         // cell 3 gives 56000.
-        sceneObj._697 = G.__113(this.__489(1)) * 16000 + 8000;
-        sceneObj._698 = G.__113(this.__489(2)) * 16000 + 8000;
-        sceneObj.__483();
+        sceneObj.m_posX = G.__113(this.__489(1)) * 16000 + 8000;
+        sceneObj.m_posY = G.__113(this.__489(2)) * 16000 + 8000;
+        sceneObj.SceneObj_CheckFlagAndSpeed();
         G._140._149.__303();
         return true;
     }
@@ -1452,15 +1452,15 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
         if (sceneObj == null)
         {
             return false;
         }
 
-        sceneObj._697 = G.__113(this.__489(1)) * 1000;
-        sceneObj._698 = G.__113(this.__489(2)) * 1000;
-        sceneObj.__483();
+        sceneObj.m_posX = G.__113(this.__489(1)) * 1000;
+        sceneObj.m_posY = G.__113(this.__489(2)) * 1000;
+        sceneObj.SceneObj_CheckFlagAndSpeed();
         G._140._149.__303();
         return true;
     }
@@ -1473,7 +1473,7 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
         if (sceneObj == null)
         {
             return false;
@@ -1483,7 +1483,7 @@ public class Instruction
         // rejects is skipped silently.
         for (int i = 0; i < 2; i++)
         {
-            string text = (i == 0) ? sceneObj.__453().ToString() : sceneObj.__454().ToString();
+            string text = (i == 0) ? sceneObj.GetTileX().ToString() : sceneObj.GetTileY().ToString();
             string cVarName = this.__489(i + 1);
             Variable variable = G._140.__245(cVarName);
             if (variable == null)
@@ -1513,7 +1513,7 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
         if (sceneObj == null)
         {
             return false;
@@ -1521,7 +1521,7 @@ public class Instruction
 
         for (int i = 0; i < 2; i++)
         {
-            string text = (i == 0) ? sceneObj.__446().ToString() : sceneObj.__447().ToString();
+            string text = (i == 0) ? sceneObj.GetX().ToString() : sceneObj.GetY().ToString();
             string cVarName = this.__489(i + 1);
             Variable variable = G._140.__245(cVarName);
             if (variable == null)
@@ -1551,18 +1551,18 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
-        if (sceneObj == null || sceneObj._643 != 1)
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
+        if (sceneObj == null || sceneObj.m_visible != 1)
         {
             return false;
         }
 
         for (int i = 1; i < this._720; i++)
         {
-            SceneCell sceneCell = sceneObj.__466(this.__489(i));
+            SceneCell sceneCell = sceneObj.GetSceneCellByName(this.__489(i));
             // True when the object stands on any listed cell, comparing its cell column and row
             // with _601 and _74.
-            if (sceneCell != null && sceneObj.__453() == sceneCell._601 && sceneObj.__454() == sceneCell._74)
+            if (sceneCell != null && sceneObj.GetTileX() == sceneCell._601 && sceneObj.GetTileY() == sceneCell._74)
             {
                 return true;
             }
@@ -1579,15 +1579,15 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
-        if (sceneObj == null || sceneObj._643 != 1)
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
+        if (sceneObj == null || sceneObj.m_visible != 1)
         {
             return false;
         }
 
         // The flag is read from the cell the object stands on. With no cell there, the result is
         // false.
-        SceneCell sceneCell = sceneObj.__464(sceneObj.__446(), sceneObj.__447());
+        SceneCell sceneCell = sceneObj.GetSceneCell(sceneObj.GetX(), sceneObj.GetY());
         if (sceneCell == null)
         {
             return false;
@@ -1613,26 +1613,26 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
-        if (sceneObj == null || sceneObj._643 != 1)
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
+        if (sceneObj == null || sceneObj.m_visible != 1)
         {
             return false;
         }
 
-        SceneObj sceneObj2 = scene.__237(this.__489(1));
-        if (sceneObj2 == null || sceneObj2._643 != 1)
+        SceneObj sceneObj2 = scene.GetSceneObj(this.__489(1));
+        if (sceneObj2 == null || sceneObj2.m_visible != 1)
         {
             return false;
         }
 
         // Both objects must be within num cells on each axis, so the area tested is a square.
         // Example: with num 1, cells (2,2) and (3,3) count as the same cell.
-        if (System.Math.Abs(sceneObj.__453() - sceneObj2.__453()) > num)
+        if (System.Math.Abs(sceneObj.GetTileX() - sceneObj2.GetTileX()) > num)
         {
             return false;
         }
 
-        if (System.Math.Abs(sceneObj.__454() - sceneObj2.__454()) > num)
+        if (System.Math.Abs(sceneObj.GetTileY() - sceneObj2.GetTileY()) > num)
         {
             return false;
         }
@@ -1648,17 +1648,17 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
         // Objects with a pending message (_690) refuse new animations and facing changes.
-        if (sceneObj == null || sceneObj._690 != null)
+        if (sceneObj == null || sceneObj.m_message != null)
         {
             return false;
         }
 
-        Anim anim = sceneObj._497.__372(this.__489(1));
+        Anim anim = sceneObj.m_obj.__372(this.__489(1));
         if (anim != null)
         {
-            sceneObj.__456(anim);
+            sceneObj.UseAnim(anim);
             if (this._720 >= 4)
             {
                 // The lock _313 is set only when a goal or dialog argument is given for the
@@ -1668,7 +1668,7 @@ public class Instruction
                     G._140._313 = true;
                 }
 
-                sceneObj.m_animGoal = scene.__409(this.__489(3));
+                sceneObj.m_animGoal = scene.GetGoal(this.__489(3));
             }
 
             if (this._720 >= 5)
@@ -1690,7 +1690,7 @@ public class Instruction
         if (str.Length > 0)
         {
             // The direction argument applies even when the animation name is unknown.
-            sceneObj.__458(G.__124(str));
+            sceneObj.SetDir(G.__124(str));
         }
 
         return true;
@@ -1704,13 +1704,13 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
         if (sceneObj == null)
         {
             return false;
         }
 
-        Anim anim = sceneObj.__457();
+        Anim anim = sceneObj.GetAnim();
         if (anim == null)
         {
             return false;
@@ -1735,13 +1735,13 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
         if (sceneObj == null)
         {
             return false;
         }
 
-        Frame frame = sceneObj.__463();
+        Frame frame = sceneObj.GetFrame();
         if (frame == null)
         {
             return false;
@@ -1766,19 +1766,19 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
-        if (sceneObj == null || sceneObj._690 != null)
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
+        if (sceneObj == null || sceneObj.m_message != null)
         {
             return false;
         }
 
-        SceneObj sceneObj2 = scene.__237(this.__489(1));
+        SceneObj sceneObj2 = scene.GetSceneObj(this.__489(1));
         if (sceneObj2 == null)
         {
             return false;
         }
 
-        sceneObj.__461(sceneObj2);
+        sceneObj.SetDir(sceneObj2);
         return true;
     }
 
@@ -1790,13 +1790,13 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
-        if (sceneObj == null || sceneObj._690 != null)
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
+        if (sceneObj == null || sceneObj.m_message != null)
         {
             return false;
         }
 
-        sceneObj.__458(0);
+        sceneObj.SetDir(0);
         return true;
     }
 
@@ -1808,13 +1808,13 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
-        if (sceneObj == null || sceneObj._690 != null)
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
+        if (sceneObj == null || sceneObj.m_message != null)
         {
             return false;
         }
 
-        sceneObj.__458(1);
+        sceneObj.SetDir(1);
         return true;
     }
 
@@ -1826,13 +1826,13 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
-        if (sceneObj == null || sceneObj._690 != null)
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
+        if (sceneObj == null || sceneObj.m_message != null)
         {
             return false;
         }
 
-        sceneObj.__458(2);
+        sceneObj.SetDir(2);
         return true;
     }
 
@@ -1844,13 +1844,13 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
-        if (sceneObj == null || sceneObj._690 != null)
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
+        if (sceneObj == null || sceneObj.m_message != null)
         {
             return false;
         }
 
-        sceneObj.__458(3);
+        sceneObj.SetDir(3);
         return true;
     }
 
@@ -1862,13 +1862,13 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
         if (sceneObj == null)
         {
             return false;
         }
 
-        SceneObj tgSceObj = scene.__237(this.__489(1));
+        SceneObj tgSceObj = scene.GetSceneObj(this.__489(1));
         if (tgSceObj == null)
         {
             return false;
@@ -1888,7 +1888,7 @@ public class Instruction
             }
         }
 
-        return sceneObj.__462(tgSceObj, pos);
+        return sceneObj.IsSeeing(tgSceObj, pos);
     }
 
     public bool __542()
@@ -1899,13 +1899,13 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
         if (sceneObj == null)
         {
             return false;
         }
 
-        AnimDir animDir = sceneObj.__459();
+        AnimDir animDir = sceneObj.GetAnimDir();
         if (animDir == null)
         {
             return false;
@@ -1931,8 +1931,8 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
-        if (sceneObj == null || sceneObj._56 == null || sceneObj._56[sceneObj._661] == null)
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
+        if (sceneObj == null || sceneObj.m_spotPaths == null || sceneObj.m_spotPaths[sceneObj.m_pathIndex] == null)
         {
             return false;
         }
@@ -1940,11 +1940,11 @@ public class Instruction
         // Without a start argument, -1 goes to Start. The object snaps to the path's current spot,
         // scaled by 1000, and is marked running.
         int num = (this._720 < 2) ? (-1) : G.__113(this.__489(1));
-        SpotPath spotPath = sceneObj._56[sceneObj._661];
+        SpotPath spotPath = sceneObj.m_spotPaths[sceneObj.m_pathIndex];
         spotPath.Start(num);
-        sceneObj._697 = spotPath._703[spotPath._5]._369 * 1000;
-        sceneObj._698 = spotPath._703[spotPath._5]._370 * 1000;
-        sceneObj._662 = true;
+        sceneObj.m_posX = spotPath._703[spotPath._5].column * 1000;
+        sceneObj.m_posY = spotPath._703[spotPath._5].row * 1000;
+        sceneObj.m_pathStarted = true;
         return true;
     }
 
@@ -1956,18 +1956,18 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
-        if (sceneObj == null || sceneObj._56 == null || sceneObj._56[sceneObj._661] == null)
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
+        if (sceneObj == null || sceneObj.m_spotPaths == null || sceneObj.m_spotPaths[sceneObj.m_pathIndex] == null)
         {
             return false;
         }
 
-        SpotPath spotPath = sceneObj._56[sceneObj._661];
+        SpotPath spotPath = sceneObj.m_spotPaths[sceneObj.m_pathIndex];
         spotPath.Stop();
         // Stopping also snaps the object to the spot the path rests on.
-        sceneObj._697 = spotPath._703[spotPath._5]._369 * 1000;
-        sceneObj._698 = spotPath._703[spotPath._5]._370 * 1000;
-        sceneObj._662 = false;
+        sceneObj.m_posX = spotPath._703[spotPath._5].column * 1000;
+        sceneObj.m_posY = spotPath._703[spotPath._5].row * 1000;
+        sceneObj.m_pathStarted = false;
         return true;
     }
 
@@ -1979,13 +1979,13 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
-        if (sceneObj == null || sceneObj._56 == null || sceneObj._56[sceneObj._661] == null)
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
+        if (sceneObj == null || sceneObj.m_spotPaths == null || sceneObj.m_spotPaths[sceneObj.m_pathIndex] == null)
         {
             return false;
         }
 
-        sceneObj._56[sceneObj._661].Pause();
+        sceneObj.m_spotPaths[sceneObj.m_pathIndex].Pause();
         return true;
     }
 
@@ -1997,13 +1997,13 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
-        if (sceneObj == null || sceneObj._56 == null || sceneObj._56[sceneObj._661] == null)
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
+        if (sceneObj == null || sceneObj.m_spotPaths == null || sceneObj.m_spotPaths[sceneObj.m_pathIndex] == null)
         {
             return false;
         }
 
-        sceneObj._56[sceneObj._661].__485();
+        sceneObj.m_spotPaths[sceneObj.m_pathIndex].__485();
         return true;
     }
 
@@ -2015,13 +2015,13 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj = scene.__237(this.__489(0));
-        if (sceneObj == null || sceneObj._56 == null || sceneObj._56[sceneObj._661] == null)
+        SceneObj sceneObj = scene.GetSceneObj(this.__489(0));
+        if (sceneObj == null || sceneObj.m_spotPaths == null || sceneObj.m_spotPaths[sceneObj.m_pathIndex] == null)
         {
             return false;
         }
 
-        sceneObj._56[sceneObj._661].__486();
+        sceneObj.m_spotPaths[sceneObj.m_pathIndex].__486();
         return true;
     }
 
@@ -2033,13 +2033,13 @@ public class Instruction
             return false;
         }
 
-        Goal goal = scene.__409(this.__489(0));
+        Goal goal = scene.GetGoal(this.__489(0));
         if (goal == null)
         {
             return false;
         }
 
-        goal.__277(this.__489(1));
+        goal.Initial(this.__489(1));
         return true;
     }
 
@@ -2051,13 +2051,13 @@ public class Instruction
             return false;
         }
 
-        Goal goal = scene.__409(this.__489(0));
+        Goal goal = scene.GetGoal(this.__489(0));
         if (goal == null)
         {
             return false;
         }
 
-        goal.__278();
+        goal.End();
         return true;
     }
 
@@ -2071,8 +2071,8 @@ public class Instruction
 
         for (int i = 0; i < this._720; i++)
         {
-            Goal goal = scene.__409(this.__489(i));
-            if (goal != null && goal._360 != -1)
+            Goal goal = scene.GetGoal(this.__489(i));
+            if (goal != null && goal.m_selectedStateIndex != -1)
             {
                 return true;
             }
@@ -2089,25 +2089,25 @@ public class Instruction
             return false;
         }
 
-        Goal goal = (this._720 == 0) ? null : scene.__409(this.__489(0));
+        Goal goal = (this._720 == 0) ? null : scene.GetGoal(this.__489(0));
         if (goal == null)
         {
             goal = this._53._465;
         }
 
-        if (goal == null || goal._360 == -1)
+        if (goal == null || goal.m_selectedStateIndex == -1)
         {
             return false;
         }
 
         string text = this.__489(1);
         // An empty state name means the goal's first state.
-        if (text == "" && goal._359.Length != 0)
+        if (text == "" && goal.m_states.Length != 0)
         {
-            text = goal._359[0]._358;
+            text = goal.m_states[0]._358;
         }
 
-        int num = goal.__276(text);
+        int num = goal.GetStateIndex(text);
         if (num == -1)
         {
             return false;
@@ -2116,16 +2116,16 @@ public class Instruction
         int num2 = (this._720 < 3) ? 0 : G.__113(this.__489(2));
         if (num2 == 0)
         {
-            goal.__279(num);
+            goal.ChangeState(num);
         }
         else
         {
-            Delay item = new Delay(2, (float)num2 / 1000f, goal._358)
+            Delay item = new Delay(2, (float)num2 / 1000f, goal.m_name)
             {
-                _599 = goal._360,
+                _599 = goal.m_selectedStateIndex,
                 _600 = num
             };
-            scene._586.Add(item);
+            scene.m_gotoGoals.Add(item);
         }
 
         return true;
@@ -2139,13 +2139,13 @@ public class Instruction
             return false;
         }
 
-        Goal goal = (this._720 == 0) ? null : scene.__409(this.__489(0));
+        Goal goal = (this._720 == 0) ? null : scene.GetGoal(this.__489(0));
         if (goal == null)
         {
             goal = this._53._465;
         }
 
-        if (goal == null || goal._360 == -1)
+        if (goal == null || goal.m_selectedStateIndex == -1)
         {
             return false;
         }
@@ -2153,16 +2153,16 @@ public class Instruction
         int num = (this._720 >= 2) ? G.__113(this.__489(1)) : 0;
         if (num == 0)
         {
-            goal.__279(0);
+            goal.ChangeState(0);
         }
         else
         {
-            Delay item = new Delay(2, (float)num / 1000f, goal._358)
+            Delay item = new Delay(2, (float)num / 1000f, goal.m_name)
             {
-                _599 = goal._360,
+                _599 = goal.m_selectedStateIndex,
                 _600 = 0
             };
-            scene._586.Add(item);
+            scene.m_gotoGoals.Add(item);
         }
 
         return true;

@@ -218,18 +218,18 @@ public class Json
         JsonBuffer p = content;
         while (!p.__356())
         {
-            if (p.__355(0) == '{')
+            if (p.CharAt(0) == '{')
             {
                 p.Add(1);
                 JsonObj obj = new JsonObj();
-                if (JsonValue.__349(p, obj) == -1) return null;
+                if (JsonValue.ParseObject(p, obj) == -1) return null;
                 return obj;
             }
-            else if (p.__355(0) == '[')
+            else if (p.CharAt(0) == '[')
             {
                 p.Add(1);
                 JsonArray arr = new JsonArray();
-                if (JsonValue.__350(p, arr, "", true) == -1) return null;
+                if (JsonValue.ParseArray(p, arr, "", true) == -1) return null;
                 return arr;
             }
             p.Add(1);

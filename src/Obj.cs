@@ -40,6 +40,10 @@ public class Obj {
     public UserEvent[] _494;
     public bool _495;
     public bool _496;
+    // Scene.HitTestSceneObj: only sub-object regions take clicks / the bounding rectangle takes
+    // clicks without the frame's mask or mesh test.
+    public bool m_editMegaSupported;
+    public bool m_ignoreTransparentPixels;
 
     // ---------------------------------------------------
     // Set
@@ -54,10 +58,10 @@ public class Obj {
     
     public void __45(JsonObj json) {
         // uid is written but __47 does not read it back.
-        json.__317("uid", _0);
-        json.__318("icon", _489);
-        json.__318("sub", _486.m_sub);
-        json.__320("killed", _496);
+        json.AddString("uid", _0);
+        json.AddInt("icon", _489);
+        json.AddInt("sub", _486.m_sub);
+        json.AddBool("killed", _496);
     }
     
     public void __46(Asset asset) {
@@ -69,7 +73,7 @@ public class Obj {
     public void __47(JsonObj json) {
         _489 = json.GetInt("icon");
         _486.m_sub = json.GetInt("sub");
-        _496 = json.__336("killed");
+        _496 = json.GetBool("killed");
     }
 
     public void __75(Asset asset, Scene scene) {
@@ -83,7 +87,7 @@ public class Obj {
             if (_469 == null) {
                 for(int a=0; a<_491.Length; a++) {
                     if (_491[a] != null) {
-                        if (_491[a]._732 == PACKGROUP.SCN && _491[a]._733 == scene._0) {
+                        if (_491[a]._732 == PACKGROUP.SCN && _491[a]._733 == scene.m_uid) {
                             _491[a].__75(asset);
                         }
                     }
@@ -95,7 +99,7 @@ public class Obj {
             if (_469 == null) {
                 for(int a=0; a<_491.Length; a++) {
                     if (_491[a] != null) {
-                        if (_491[a]._732 == PACKGROUP.NONE || (_491[a]._732 == PACKGROUP.SCN && _491[a]._733 == scene._0)) {
+                        if (_491[a]._732 == PACKGROUP.NONE || (_491[a]._732 == PACKGROUP.SCN && _491[a]._733 == scene.m_uid)) {
                             _491[a].__75(asset);
                         }
                     }
@@ -122,11 +126,11 @@ public class Obj {
         // If nextScene.__237 returns non-null for a live object, only the sprites bound to the
         // leaving scene are freed. _495 stays set, so the next __75 reloads only scene-bound
         // sprites.
-        if (!_496 && nextScene != null && nextScene.__237(this) != null) {
+        if (!_496 && nextScene != null && nextScene.GetSceneObj(this) != null) {
             if (_469 == null) {
                 for(int a=0; a<_491.Length; a++) {
                     if (_491[a] != null) {
-                        if (_491[a]._732 == PACKGROUP.SCN && _491[a]._733 == scene._0) {
+                        if (_491[a]._732 == PACKGROUP.SCN && _491[a]._733 == scene.m_uid) {
                             _491[a].__76();
                         }
                     }

@@ -161,18 +161,18 @@ public class Player
      */
     public void __45(JsonObj json)
     {
-        json.__317("uid", _0);
-        json.__320("scroll", _521);
-        json.__320("smooth", _522);
+        json.AddString("uid", _0);
+        json.AddBool("scroll", _521);
+        json.AddBool("smooth", _522);
         // An empty string is written when nothing is equipped or no last scene is set.
-        json.__317("obj", _497 == null ? "" : _497._0);
-        json.__317("lastScene", m_lastScene == null ? "" : m_lastScene._0);
-        json.__318("lastX1K", m_lastX1K);
-        json.__318("lastY1K", m_lastY1K);
-        JsonArray array = json.__325("items");
+        json.AddString("obj", _497 == null ? "" : _497._0);
+        json.AddString("lastScene", m_lastScene == null ? "" : m_lastScene.m_uid);
+        json.AddInt("lastX1K", m_lastX1K);
+        json.AddInt("lastY1K", m_lastY1K);
+        JsonArray array = json.AddArray("items");
         for (int i = 0; i < _59.Count; i++)
         {
-            array.__317(_59[i]._0);
+            array.AddString(_59[i]._0);
         }
     }
 
@@ -203,17 +203,17 @@ public class Player
      */
     public void __47(JsonObj json)
     {
-        _521 = json.__336("scroll");
-        _522 = json.__336("smooth");
+        _521 = json.GetBool("scroll");
+        _522 = json.GetBool("smooth");
         _497 = G._140.__237(json.GetString("obj"));
         m_lastScene = G._140.__235(json.GetString("lastScene"));
         m_lastX1K = json.GetInt("lastX1K");
         m_lastY1K = json.GetInt("lastY1K");
         // The items array is optional. When it is missing, the carried list is left as it is.
-        JsonArray itemsNode = json.__328("items", false);
+        JsonArray itemsNode = json.GetArray("items", false);
         if (itemsNode != null)
         {
-            for (int i = 0; i < itemsNode.__51(); i++)
+            for (int i = 0; i < itemsNode.Count(); i++)
             {
                 __381(G._140.__237(itemsNode.GetString(i)), -1);
             }
@@ -384,21 +384,21 @@ public class Player
         {
             return null;
         }
-        if (_523._649 == null)
+        if (_523.m_sheets == null)
         {
             return null;
         }
         // _663 selects the current sheet, so it must index within _649.
-        if (_523._649.Length == 0 || _523._663 >= _523._649.Length)
+        if (_523.m_sheets.Length == 0 || _523.m_sheetIndex >= _523.m_sheets.Length)
         {
             return null;
         }
-        Sheet sheet = _523._649[_523._663];
+        Sheet sheet = _523.m_sheets[_523.m_sheetIndex];
         if (sheet == null)
         {
             return null;
         }
-        return sheet._713;
+        return sheet.m_secondaryRouter;
     }
 
     /**
@@ -527,13 +527,13 @@ public class Player
                     int y2 = router._530[i + 3];
                     // Tiles are 16 pixels. Only x is shifted by the value from __249().__424().
                     // Adding 7 puts the line near the middle of the tile.
-                    int MX = x1 * 16 - G._140.__249().__424();
+                    int MX = x1 * 16 - G._140.__249().NScrollXToScrollX();
                     int MY = y1 * 16;
-                    int NX = x2 * 16 - G._140.__249().__424();
+                    int NX = x2 * 16 - G._140.__249().NScrollXToScrollX();
                     int NY = y2 * 16;
                     if ((x1 != 0 || y1 != 0) && (x2 != 0 || y2 != 0) && (Mathf.Abs(x1 - x2) > 1 || Mathf.Abs(y1 - y2) > 1))
                     {
-                        G._129.__301(MX + 7, MY + 7, NX + 7, NY + 7, _520, 3);
+                        G._129.DrawLine(MX + 7, MY + 7, NX + 7, NY + 7, _520, 3);
                     }
                 }
 
@@ -574,7 +574,7 @@ public class Player
 
                     if (MX != 0 || MY != 0)
                     {
-                        int SX = MX * 16 - G._140.__249().__424();
+                        int SX = MX * 16 - G._140.__249().NScrollXToScrollX();
                         int SY = MY * 16;
 
                         int v = STEP_COUNT * 4;
@@ -629,8 +629,8 @@ public class Player
 
                 if (_525[_524] != null)
                 {
-                    G._129.__284();
-                    G._129.__300(_525[_524], material, 1, BLEND.DEFAULT);
+                    G._129.ResetMatrix();
+                    G._129.DrawMesh(_525[_524], material, 1, BLEND.DEFAULT);
                 }
 
                 _524 = 1 - _524;
@@ -656,7 +656,7 @@ public class Player
                 Sprite sprite = obj.__373();
                 if (sprite != null && sprite._62 != null)
                 {
-                    G._129.__293(sprite._62, G._140._199[G._140._204 + i], 1, BLEND.DEFAULT);
+                    G._129.DrawMaterial(sprite._62, G._140._199[G._140._204 + i], 1, BLEND.DEFAULT);
                 }
             }
         }
@@ -672,7 +672,7 @@ public class Player
             }
             if (t != null && t._489 != null && t._489._62 != null)
             {
-                G._129.__293(t._489._62, G._140._199[index], 1, BLEND.DEFAULT);
+                G._129.DrawMaterial(t._489._62, G._140._199[index], 1, BLEND.DEFAULT);
             }
             index++;
         }

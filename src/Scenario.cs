@@ -120,9 +120,9 @@ public class Scenario
                 for (int j = 0; j < Config._140._284.Count; ++j)
                 {
                     Sentence son = Config._140._284[j];
-                    if (son.m_onSuccess == m_boxes[i].m_id && son._34.__50(son._37))
+                    if (son.m_onSuccess == m_boxes[i].m_id && son.m_dialog.CanShow(son.m_id))
                     {
-                        son._54 = true;
+                        son.m_visible = true;
                     }
                 }
             }
@@ -131,30 +131,30 @@ public class Scenario
 
     public void SaveJson(JsonObj json)
     {
-        JsonArray boxes = json.__325("boxes");
+        JsonArray boxes = json.AddArray("boxes");
         for (int i = 0; i < m_boxes.Length; ++i)
         {
-            JsonObj j = boxes.__324();
-            j.__318("id", m_boxes[i].m_id);
+            JsonObj j = boxes.AddObj();
+            j.AddInt("id", m_boxes[i].m_id);
             // -1 marks "no override"; otherwise only the first child is saved, since an override
             // always holds exactly one box.
-            j.__318("target", m_boxes[i].m_children == m_boxes[i].m_defaultChildren ? -1 : m_boxes[i].m_children[0].m_id);
-            j.__320("success", m_boxes[i].m_success);
-            j.__320("enter", m_boxes[i].m_entered);
-            j.__320("exit", m_boxes[i].m_exited);
-            j.__320("script", m_boxes[i].m_scripted);
+            j.AddInt("target", m_boxes[i].m_children == m_boxes[i].m_defaultChildren ? -1 : m_boxes[i].m_children[0].m_id);
+            j.AddBool("success", m_boxes[i].m_success);
+            j.AddBool("enter", m_boxes[i].m_entered);
+            j.AddBool("exit", m_boxes[i].m_exited);
+            j.AddBool("script", m_boxes[i].m_scripted);
         }
 
-        JsonArray stack = json.__325("stack");
+        JsonArray stack = json.AddArray("stack");
         for (int i = 0; i < m_stack.Count; ++i)
         {
-            stack.__318(m_stack[i].m_id);
+            stack.AddInt(m_stack[i].m_id);
         }
 
-        JsonArray steps = json.__325("steps");
+        JsonArray steps = json.AddArray("steps");
         for (int i = 0; i < m_steps.Count; ++i)
         {
-            steps.__317(m_steps[i]);
+            steps.AddString(m_steps[i]);
         }
     }
 
@@ -191,12 +191,12 @@ public class Scenario
     /// </summary>
     public void LoadJson(JsonObj json)
     {
-        JsonArray boxes = json.__328("boxes", false);
+        JsonArray boxes = json.GetArray("boxes", false);
         if (boxes != null)
         {
-            for (int k = 0; k < boxes.__51(); ++k)
+            for (int k = 0; k < boxes.Count(); ++k)
             {
-                JsonObj o = boxes.__327(k);
+                JsonObj o = boxes.GetObj(k);
 
                 if (o == null)
                 {
@@ -218,17 +218,17 @@ public class Scenario
                     box.m_children[0] = GetBox(target);
                 }
 
-                box.m_success = o.__336("success");
-                box.m_entered = o.__336("enter");
-                box.m_exited = o.__336("exit");
-                box.m_scripted = o.__336("script");
+                box.m_success = o.GetBool("success");
+                box.m_entered = o.GetBool("enter");
+                box.m_exited = o.GetBool("exit");
+                box.m_scripted = o.GetBool("script");
             }
         }
 
-        JsonArray stack = json.__328("stack", false);
+        JsonArray stack = json.GetArray("stack", false);
         if (stack != null)
         {
-            for (int j = 0; j < stack.__51(); ++j)
+            for (int j = 0; j < stack.Count(); ++j)
             {
                 int id = stack.GetInt(j);
 
@@ -241,10 +241,10 @@ public class Scenario
             }
         }
 
-        JsonArray steps = json.__328("steps", false);
+        JsonArray steps = json.GetArray("steps", false);
         if (steps != null)
         {
-            for (int j = 0; j < steps.__51(); ++j)
+            for (int j = 0; j < steps.Count(); ++j)
             {
                 m_steps.Add(steps.GetString(j));
             }
@@ -331,7 +331,7 @@ public class Scenario
                 case Box.TYPE.CINEMATIC:
                     if (!box.m_success)
                     {
-                        (Config._140._287).__36(box);
+                        (Config._140._287).Request(box);
                     }
                     break;
             }
@@ -480,9 +480,9 @@ public class Scenario
         for (int i = 0; i < Config._140._284.Count; ++i)
         {
             Sentence son = Config._140._284[i];
-            if (son.m_onSuccess == id && son._34.__50(son._37))
+            if (son.m_onSuccess == id && son.m_dialog.CanShow(son.m_id))
             {
-                son._54 = true;
+                son.m_visible = true;
             }
         }
 

@@ -10,6 +10,8 @@ public class Scene
 
 	public int m_width;
 	public int m_height;
+	// Cell columns per row (16 px cells): the key stride of Sheet.m_mapCellByIndex.
+	public int _563 { get { return (m_width + 15) / 16; } }
 	public int m_index;
 	public int m_heroMegaLayer;
 	public Rectangle m_rcAll;
@@ -129,14 +131,14 @@ public class Scene
 		if (m_isCopy)
 			return;
 
-		json.Add("uid", m_uid);
+		json.AddString("uid", m_uid);
 
 		// Shaders are written only when they differ from the script defaults; on load, a missing
 		// or empty array keeps the current set.
-		if (!m_shaders.Same(m_scriptShaders)) {
+		if (!m_shaders.IsSame(m_scriptShaders)) {
 			JsonArray jsonFXs = json.AddArray("shaders");
 			for (int n = 0; n < m_shaders.Count(); n++)
-				jsonFXs.Add(m_shaders.Get(n).m_uid);
+				jsonFXs.AddString(m_shaders.Get(n).m_uid);
 		}
 
 		JsonArray jsonMasks = json.AddArray("masks");
@@ -159,24 +161,24 @@ public class Scene
 		JsonArray jsonLabels = json.AddArray("labels");
 		for (int n = 0; n < m_labels.Length; n++) {
 			JsonObj jsonLabel = jsonLabels.AddObj();
-			jsonLabel.AddInt("id", m_labels[n].m_id);
-			jsonLabel.AddInt("sub", m_labels[n].m_state.m_sub);
-			jsonLabel.AddInt("sub2", m_labels[n].m_hoverState.m_sub);
-			jsonLabel.Add("text", m_labels[n].m_text);
-			jsonLabel.AddBool("hidden", !m_labels[n].m_visible);
+			jsonLabel.AddInt("id", m_labels[n]._37);
+			jsonLabel.AddInt("sub", m_labels[n]._486.m_sub);
+			jsonLabel.AddInt("sub2", m_labels[n]._6.m_sub);
+			jsonLabel.AddString("text", m_labels[n]._641);
+			jsonLabel.AddBool("hidden", !m_labels[n]._643);
 		}
 
 		JsonArray jsonDoors = json.AddArray("doors");
 		for (int n = 0; n < m_doors.Length; n++) {
 			JsonObj jsonDoor = jsonDoors.AddObj();
-			jsonDoor.AddInt("id", m_doors[n].m_id);
-			jsonDoor.AddInt("sub", m_doors[n].m_state.m_sub);
+			jsonDoor.AddInt("id", m_doors[n]._37);
+			jsonDoor.AddInt("sub", m_doors[n]._486.m_sub);
 		}
 
 		JsonArray jsonObjs = json.AddArray("objects");
 		for (int n = 0; n < m_objs.Length; n++) {
 			JsonObj jsonObj = jsonObjs.AddObj();
-			m_objs[n].SaveSettings(jsonObj);
+			m_objs[n].SerializeWorld(jsonObj);
 		}
 	}
 
@@ -188,37 +190,37 @@ public class Scene
 		// The read order must match the asset layout exactly: a shader line, then for each mask a
 		// bool and a line, the back layer, the farbacks, label and door subs, then objects. The
 		// bool is read even for empty slots so the stream stays aligned.
-		G.sys.GetShader(asset.GetLine());
+		G._140.GetShader(asset.__22());
 
 		for (int n = 0; n < 4; n++) {
 			if (m_masks[n] != null)
-				m_masks[n].Show(asset.GetBool());
+				m_masks[n].Show(asset.__16());
 			else
-				asset.GetBool();
+				asset.__16();
 
-			G.sys.GetShader(asset.GetLine());
+			G._140.GetShader(asset.__22());
 		}
 
-		m_layerBack.Show(asset.GetBool());
-		G.sys.GetShader(asset.GetLine());
+		m_layerBack.Show(asset.__16());
+		G._140.GetShader(asset.__22());
 
 		for (int n = 0; n < 2; n++) {
 			if (m_farbacks[n] != null)
-				m_farbacks[n].Show(asset.GetBool());
+				m_farbacks[n].Show(asset.__16());
 			else
-				asset.GetBool();
+				asset.__16();
 
-			G.sys.GetShader(asset.GetLine());
+			G._140.GetShader(asset.__22());
 		}
 
 		for (int n = 0; n < m_labels.Length; n++)
-			m_labels[n].m_state.m_sub = asset.GetInt();
+			m_labels[n]._486.m_sub = asset.__21();
 
 		for (int n = 0; n < m_doors.Length; n++)
-			m_doors[n].m_state.m_sub = asset.GetInt();
+			m_doors[n]._486.m_sub = asset.__21();
 
 		for (int n = 0; n < m_objs.Length; n++)
-			m_objs[n].LoadAssets(asset);
+			m_objs[n].SerializeSave(asset);
 	}
 
 	public void LoadSettings(JsonObj json)
@@ -230,7 +232,7 @@ public class Scene
 		if (jsonFXs != null && jsonFXs.Count() > 0) {
 			m_shaders.Clear();
 			for (int n = 0; n < jsonFXs.Count(); n++)
-				m_shaders.Add(G.sys.GetShader(jsonFXs.GetString(n)));
+				m_shaders.Add(G._140.GetShader(jsonFXs.GetString(n)));
 
 			// If no saved shader uid resolved to anything, the script shaders are restored rather
 			// than leaving the scene with none.
@@ -271,10 +273,10 @@ public class Scene
 				SceneLabel sceneLabel = GetLabel(jsonLabel.GetInt("id"));
 				if (sceneLabel == null)
 					continue;
-				sceneLabel.m_state.m_sub = jsonLabel.GetInt("sub");
-				sceneLabel.m_hoverState.m_sub = jsonLabel.GetInt("sub2");
-				sceneLabel.m_text = jsonLabel.GetString("text");
-				sceneLabel.m_visible = !jsonLabel.GetBool("hidden");
+				sceneLabel._486.m_sub = jsonLabel.GetInt("sub");
+				sceneLabel._6.m_sub = jsonLabel.GetInt("sub2");
+				sceneLabel._641 = jsonLabel.GetString("text");
+				sceneLabel._643 = !jsonLabel.GetBool("hidden");
 			}
 		}
 
@@ -287,7 +289,7 @@ public class Scene
 				SceneDoor sceneDoor = GetDoor(jsonDoor.GetInt("id"));
 				if (sceneDoor == null)
 					continue;
-				sceneDoor.m_state.m_sub = jsonDoor.GetInt("sub");
+				sceneDoor._486.m_sub = jsonDoor.GetInt("sub");
 			}
 		}
 
@@ -300,19 +302,19 @@ public class Scene
 				SceneObj sceneObj = GetSceneObj(jsonObj.GetInt("id"));
 				if (sceneObj == null)
 					continue;
-				sceneObj.LoadSettings(jsonObj);
+				sceneObj.UnserializeWorld(jsonObj);
 			}
 		}
 	}
 
 	public void Start(bool ignoreSceneSong = false)
 	{
-		Asset asset = G.GetAsset(G.m_load, false);
+		Asset asset = G.__95(G._109, false);
 		if (asset == null)
 			return;
 
 		if ((m_song != "") && !ignoreSceneSong)
-			G.sys.PlayMusic(m_song, 1.0f);
+			G._140.PlayMusic(m_song, 1.0f);
 
 		m_layerBack.Start(asset);
 		for (int n = 0; n < 4; n++) {
@@ -326,17 +328,18 @@ public class Scene
 		}
 
 		for (int n = 0; n < m_objs.Length; n++)
-			m_objs[n].Start(asset);
+			m_objs[n].Init(asset);
 
-		m_sceneObjDark.Start(asset);
+		m_sceneObjDark.Init(asset);
 		for (int n = 0; n < m_objs.Length; n++) {
-			if (m_objs[n].m_state == -1)
-				G.sys.StartAmbience(m_uid, m_objs[n].m_sceneObjType.m_uid, true);
+			if (m_objs[n].m_visible == -1)
+				G._140.__257(m_uid, m_objs[n].m_obj._0, true);
 		}
 
 		for (int n = 0; n < m_goals.Length; n++)
 			m_goals[n].Start();
 
+		MegaFixHeroLayers();
 		UpdatePlacement();
 		asset.Close();
 
@@ -372,15 +375,15 @@ public class Scene
 		}
 
 		for (int n = 0; n < m_objs.Length; n++)
-			m_objs[n].End(nextScene);
+			m_objs[n].Deinit(nextScene);
 
-		m_sceneObjDark.End(nextScene);
+		m_sceneObjDark.Deinit(nextScene);
 
 		// Music is stopped only for scenes that set their own song, so music carried over from
 		// elsewhere keeps playing.
 		if (m_song != "") {
-			G.sys.m_musicSource.Stop();
-			G.sys.m_musicClip = null;
+			G._140.m_musicSource.Stop();
+			G._140.m_musicClip = null;
 		}
 	}
 
@@ -475,16 +478,16 @@ public class Scene
 
 	public SceneObj HitTestSceneObj(int xView, int yView, bool excludePlayer)
 	{
-		if (!G.m_rcView.Contains(xView, yView))
+		if (!G.m_rcView.__393(xView, yView))
 			return null;
 		// In edit or multiplayer mode, clicks on the bottom strip of m_multiplayerHeight pixels
 		// belong to that panel and not to the scene.
-		if (G.sys.m_edit || G.sys.m_multiplayer) {
-			if (yView > (m_rcScene.height - G.sys.m_multiplayerHeight))
+		if (G._140.m_edit || G._140.m_multiplayer) {
+			if (yView > (m_rcScene.height - G._140.m_multiplayerHeight))
 				return null;
 		}
 
-		Player player = G.sys.GetPlayer();
+		Player player = G._140.__250();
 
 		for (int n = 0; n < m_placements.Length; n++) {
 			List<SceneObj> sceneObjs = m_placements[n];
@@ -495,16 +498,16 @@ public class Scene
 			// themselves are tried in index order.
 			for (int i = sceneObjs.Count - 1; i >= 0; i--) {
 				SceneObj sceneObj = m_placements[n][i];
-				if (sceneObj.m_state != 1)
+				if (sceneObj.m_visible != 1)
 					continue;
 				if (excludePlayer && player != null) {
-					if (sceneObj == player.m_sceneObj)
+					if (sceneObj == player._523)
 						continue;
 				}
 
-				bool legacyHitTest = sceneObj.m_sceneObjType.m_editMegaSupported;
-				bool megaSceneObj = sceneObj.m_sceneObjType.m_meshLayers.Get().Length != 0;
-				bool useMergedMask = sceneObj.m_sceneObjType.m_mergedMaskPath.Length != 0;
+				bool legacyHitTest = sceneObj.m_obj.m_editMegaSupported;
+				bool megaSceneObj = sceneObj.m_obj._486.Get().Length != 0;
+				bool useMergedMask = sceneObj.m_obj._493.Length != 0;
 				// For legacy or non-mesh objects only the merged mask regions count, so a click
 				// outside every region misses even when it is inside m_rcAll.
 				if (legacyHitTest || !megaSceneObj) {
@@ -514,45 +517,45 @@ public class Scene
 					if (useMergedMask && GetPixel(sceneObj, xView, yView) != null)
 						return sceneObj;
 
-					if (sceneObj.m_rcAll.Contains(xView, yView)) {
-						if (!sceneObj.m_sceneObjType.m_ignoreTransparentPixels) {
-							Frame frame = sceneObj.GetCurrentFrame();
+					if (sceneObj.m_rcView.__393(xView, yView)) {
+						if (!sceneObj.m_obj.m_ignoreTransparentPixels) {
+							Frame frame = sceneObj.GetFrame();
 							if (frame == null)
 								continue;
-							if (frame.m_mask != null) {
-								int x0 = xView - sceneObj.m_rcAll.x;
-								int y0 = yView - sceneObj.m_rcAll.y;
-								x0 = (int) (x0 / sceneObj.m_dispScale);
-								y0 = (int) (y0 / sceneObj.m_dispScale);
+							if (frame._510 != null) {
+								int x0 = xView - sceneObj.m_rcView.x;
+								int y0 = yView - sceneObj.m_rcView.y;
+								x0 = (int) (x0 / sceneObj.m_scale);
+								y0 = (int) (y0 / sceneObj.m_scale);
 								// Offsets are in unscaled frame pixels, so the view distance is
 								// divided by the display scale first; at scale 2, a click 40 px
 								// right of the object's left edge reads frame column 20.
-								int xyOffset = y0 * frame.m_rcSource.width + x0;
+								int xyOffset = y0 * frame._508.width + x0;
 								// Mask bits are packed eight pixels per byte, most significant bit
 								// first; pixel 10 is byte 1, bit mask 1 << 5. An offset past the
 								// mask array is treated as a hit rather than a miss.
-								if (xyOffset >= 0 && (xyOffset / 8) < frame.m_mask.m_bits.Length) {
-									if ((frame.m_mask.m_bits[xyOffset / 8] & ((1 << (7 - (xyOffset % 8))))) == 0)
+								if (xyOffset >= 0 && (xyOffset / 8) < frame._510._516.Length) {
+									if ((frame._510._516[xyOffset / 8] & ((1 << (7 - (xyOffset % 8))))) == 0)
 										continue;
 								}
 							} else if (frame.m_sprite.m_hasMesh) {
 								int meshDivider = frame.m_sprite.m_divider;
-								int meshWidth = frame.m_from ? frame.m_sprite.m_width : 0;
-								int xSign = frame.m_from ? 1 : -1;
-								int xAdjust = frame.m_from ? 1 : 0;
+								int meshWidth = frame._512 ? frame.m_sprite._14 : 0;
+								int xSign = frame._512 ? 1 : -1;
+								int xAdjust = frame._512 ? 1 : 0;
 								int[] points = new int[3 * 2];
 								int spriteScaledHeight = 0;
-								for (int i0 = 0; i0 < frame.m_sprite.m_colorMeshes.Length; i0++) {
-									ColorMesh colorMesh = frame.m_sprite.m_colorMeshes[i0];
+								for (int i0 = 0; i0 < frame.m_sprite._525.Length; i0++) {
+									ColorMesh colorMesh = frame.m_sprite._525[i0];
 									// A divider of zero means vertices are packed in pairs through
 									// G.Byte2, and consecutive triangles share a carried value in
 									// spriteScaledHeight; the local flag alternates between the
 									// two packing layouts, so the iteration order must not change.
 									if (meshDivider == 0) {
-										int[] meshByteAry = colorMesh.m_ary;
+										int[] meshByteAry = colorMesh._738;
 										int idx0 = 0;
 										int local = 0;
-										for (int n0 = 0; n0 < colorMesh.m_len; n0++) {
+										for (int n0 = 0; n0 < colorMesh._737; n0++) {
 											if (local == 0) {
 												G.Byte2(meshByteAry, ref idx0, out points[0], out points[1]);
 												G.Byte2(meshByteAry, ref idx0, out spriteScaledHeight, out points[2]);
@@ -574,8 +577,8 @@ public class Scene
 												// (sign -1, width 0), then maps it from the frame's
 												// source rectangle into the object's on-screen
 												// rectangle.
-												points[n1] = sceneObj.m_rcAll.x + ((((meshWidth - points[n1]) * xSign) - xAdjust - frame.m_rcSource.x) * sceneObj.m_rcAll.width / frame.m_rcSource.width);
-												points[n1 + 1] = sceneObj.m_rcAll.y + (((points[n1 + 1] - frame.m_rcSource.y) * sceneObj.m_rcAll.height) / frame.m_rcSource.height);
+												points[n1] = sceneObj.m_rcView.x + ((((meshWidth - points[n1]) * xSign) - xAdjust - frame._508.x) * sceneObj.m_rcView.width / frame._508.width);
+												points[n1 + 1] = sceneObj.m_rcView.y + (((points[n1 + 1] - frame._508.y) * sceneObj.m_rcView.height) / frame._508.height);
 											}
 
 											if (G.PointInTriangle(xView, yView, points)) {
@@ -587,10 +590,10 @@ public class Scene
 										// (three vertices of three values), and x and y are
 										// multiplied by the divider before mapping.
 										int meshArray = 0;
-										for (int n1 = 0; n1 < colorMesh.m_len; n1++) {
+										for (int n1 = 0; n1 < colorMesh._737; n1++) {
 											for (int n2 = 0; n2 < (3); n2++) {
-												points[(n2 * 2)] = sceneObj.m_rcAll.x + ((((meshWidth - (colorMesh.m_ary[meshArray + (n2 * 3) + 0]) * meshDivider) * xSign) - xAdjust - frame.m_rcSource.x) * sceneObj.m_rcAll.width / frame.m_rcSource.width);
-												points[(n2 * 2) + 1] = sceneObj.m_rcAll.y + (((colorMesh.m_ary[meshArray + (n2 * 3) + 1]) * meshDivider - frame.m_rcSource.y) * sceneObj.m_rcAll.height / frame.m_rcSource.height);
+												points[(n2 * 2)] = sceneObj.m_rcView.x + ((((meshWidth - (colorMesh._738[meshArray + (n2 * 3) + 0]) * meshDivider) * xSign) - xAdjust - frame._508.x) * sceneObj.m_rcView.width / frame._508.width);
+												points[(n2 * 2) + 1] = sceneObj.m_rcView.y + (((colorMesh._738[meshArray + (n2 * 3) + 1]) * meshDivider - frame._508.y) * sceneObj.m_rcView.height / frame._508.height);
 											}
 
 											if (G.PointInTriangle(xView, yView, points)) {
@@ -624,22 +627,22 @@ public class Scene
 	{
 		if (sceneObj == null)
 			return null;
-		if (sceneObj.m_sceneObjType.m_mergedMaskPath.Length == 0)
+		if (sceneObj.m_obj._493.Length == 0)
 			return null;
 
-		Frame frame = sceneObj.GetCurrentFrame();
+		Frame frame = sceneObj.GetFrame();
 		if (frame == null)
 			return null;
 
-		int x0 = xView - sceneObj.m_rcAll.x;
-		int y0 = yView - sceneObj.m_rcAll.y;
-		x0 = (int) (x0 / sceneObj.m_dispScale);
-		y0 = (int) (y0 / sceneObj.m_dispScale);
+		int x0 = xView - sceneObj.m_rcView.x;
+		int y0 = yView - sceneObj.m_rcView.y;
+		x0 = (int) (x0 / sceneObj.m_scale);
+		y0 = (int) (y0 / sceneObj.m_scale);
 
-		for (int n = 0; n < sceneObj.m_sceneObjType.m_mergedMaskPath.Length; n++) {
-			if ((x0 >= frame.m_mergedMaskPathOffsetRcs[n].x && y0 >= frame.m_mergedMaskPathOffsetRcs[n].y) &&
-				(x0 < frame.m_mergedMaskPathOffsetRcs[n].Right() && y0 < frame.m_mergedMaskPathOffsetRcs[n].Bottom())) {
-				return sceneObj.m_sceneObjType.m_mergedMaskPath[n];
+		for (int n = 0; n < sceneObj.m_obj._493.Length; n++) {
+			if ((x0 >= frame._513[n].x && y0 >= frame._513[n].y) &&
+				(x0 < frame._513[n].__81() && y0 < frame._513[n].__82())) {
+				return sceneObj.m_obj._493[n];
 			}
 		}
 
@@ -648,17 +651,17 @@ public class Scene
 
 	public SceneLabel HitTestLabel(int xView, int yView, bool forward)
 	{
-		if (!G.m_rcView.Contains(xView, yView))
+		if (!G.m_rcView.__393(xView, yView))
 			return null;
-		if (G.sys.m_edit || G.sys.m_multiplayer) {
-			if (yView > (m_rcScene.height - G.sys.m_multiplayerHeight))
+		if (G._140.m_edit || G._140.m_multiplayer) {
+			if (yView > (m_rcScene.height - G._140.m_multiplayerHeight))
 				return null;
 		}
 
 		for (int n = 0; n < m_labels.Length; n++) {
 			// Labels that use the mouse description, or whose state text is empty, never take
 			// clicks.
-			if (m_labels[n].m_forward == forward && m_labels[n].m_rc.Contains(xView, yView) && m_labels[n].m_state.Get() != "" && !m_labels[n].m_useDescWithMouse) {
+			if (m_labels[n]._640 == forward && m_labels[n]._21.__393(xView, yView) && m_labels[n]._486.Get() != "" && !m_labels[n]._487) {
 				return m_labels[n];
 			}
 		}
@@ -668,15 +671,15 @@ public class Scene
 
 	public SceneDoor HitTestDoor(int xView, int yView)
 	{
-		if (!G.m_rcView.Contains(xView, yView))
+		if (!G.m_rcView.__393(xView, yView))
 			return null;
-		if (G.sys.m_edit || G.sys.m_multiplayer) {
-			if (yView > (m_rcScene.height - G.sys.m_multiplayerHeight))
+		if (G._140.m_edit || G._140.m_multiplayer) {
+			if (yView > (m_rcScene.height - G._140.m_multiplayerHeight))
 				return null;
 		}
 
 		for (int n = 0; n < m_doors.Length; n++) {
-			if (m_doors[n].m_rc.Contains(xView, yView) && m_doors[n].m_state.Get() != "") {
+			if (m_doors[n]._21.__393(xView, yView) && m_doors[n]._486.Get() != "") {
 				return m_doors[n];
 			}
 		}
@@ -770,7 +773,7 @@ public class Scene
 		// Steps the index back after removing, so the element shifted into this slot is still
 		// checked.
 		for (int n = 0; n < m_gotoGoals.Count; n++) {
-			if (G.Compare(m_gotoGoals[n].m_name, goal.m_name) == 0) {
+			if (G.Compare(m_gotoGoals[n]._358, goal.m_name) == 0) {
 				m_gotoGoals.RemoveAt(n);
 				--n;
 			}
@@ -801,9 +804,9 @@ public class Scene
 
 	public void UpdateGotoPlayer()
 	{
-		Player player = G.sys.GetPlayer();
-		if (player != null && player.m_sceneObj != null && player.m_doneInit) {
-			int scrollTo = XtoScrollX(player.m_sceneObj.GetXCenter(), true);
+		Player player = G._140.__250();
+		if (player != null && player._523 != null && player._521) {
+			int scrollTo = XtoScrollX(player._523.GetX(), true);
 
 			if (scrollTo == NScrollXToScrollX()) {
 				m_gotoState = 0; // Disable goto
@@ -882,7 +885,7 @@ public class Scene
 
 	public bool IsSceneObjOffScreen(int x, int width)
 	{
-		return ((x > m_rcScene.Right()) || ((x + width) < 0));
+		return ((x > m_rcScene.__81()) || ((x + width) < 0));
 	}
 
 	#endregion
@@ -894,8 +897,8 @@ public class Scene
 		bool found = false;
 
 		for (int n = 0; n < m_userEvents.Length; n++) {
-			if (m_userEvents[n].m_type == 24) {
-				m_userEvents[n].m_param3.Set();
+			if (m_userEvents[n]._20 == 24) {
+				m_userEvents[n]._53.__487();
 				found = true;
 			}
 		}
@@ -910,16 +913,16 @@ public class Scene
 		bool result = true;
 
 		for (int n = 0; n < m_userEvents.Length; n++) {
-			if (m_userEvents[n].m_type == 19) {
-				if (G.Compare(m_userEvents[n].m_param1, m_uid) == 0) {
-					if (m_userEvents[n].m_param2 == "") {
-						result = m_userEvents[n].m_param3.Set() == 0;
+			if (m_userEvents[n]._20 == 19) {
+				if (G.Compare(m_userEvents[n]._741, m_uid) == 0) {
+					if (m_userEvents[n]._742 == "") {
+						result = m_userEvents[n]._53.__487() == 0;
 					} else {
-						string[] areaAry = m_userEvents[n].m_param2.Split(new char[] { ',' });
+						string[] areaAry = m_userEvents[n]._742.Split(new char[] { ',' });
 						if (areaAry.Length == 4) {
-							if (xDoc >= G.Value(areaAry[0]) && xDoc < G.Value(areaAry[2]) &&
-								yDoc >= G.Value(areaAry[1]) && yDoc < G.Value(areaAry[3])) {
-								result = m_userEvents[n].m_param3.Set() == 0;
+							if (xDoc >= G.__113(areaAry[0]) && xDoc < G.__113(areaAry[2]) &&
+								yDoc >= G.__113(areaAry[1]) && yDoc < G.__113(areaAry[3])) {
+								result = m_userEvents[n]._53.__487() == 0;
 							}
 						}
 					}
@@ -932,32 +935,32 @@ public class Scene
 
 	public void CheckLabelClick(SceneLabel label)
 	{
-		CheckEvent(3, label.m_name, "", false, false, null);
+		CheckEvent(3, label._358, "", false, false, null);
 	}
 
 	public void CheckMagnifyClick(Obj obj, SceneLabel label)
 	{
-		if (!CheckEvent(7, obj.m_uid, label.m_name, false, false, null)) {
+		if (!CheckEvent(7, obj._0, label._358, false, false, null)) {
 			// Secondary event
-			Player player = G.sys.GetPlayer();
+			Player player = G._140.__250();
 			if (player != null)
-				player.CheckEvent(7, obj.m_uid, "*", false, false);
+				player.__374(7, obj._0, "*", false, false);
 		}
 	}
 
 	public void CheckDoorOpen(SceneDoor door)
 	{
-		CheckEvent(4, door.m_name, "");
+		CheckEvent(4, door._358, "");
 	}
 
 	public void CheckDoorClose(SceneDoor door)
 	{
-		CheckEvent(5, door.m_name, "");
+		CheckEvent(5, door._358, "");
 	}
 
 	public void CheckMultiTouch(Obj obj, string name)
 	{
-		CheckEvent(13, obj.m_uid, name);
+		CheckEvent(13, obj._0, name);
 	}
 
 	/// <summary>
@@ -969,20 +972,20 @@ public class Scene
 	public bool CheckEvent(int type, string param1, string param2, bool alreadyFound = false, bool twice = false, Variable result = null)
 	{
 		if (result != null)
-			result.value = "0";
+			result._376 = "0";
 
 		bool found = false;
 		for (int n = 0; n < m_userEvents.Length; n++) {
-			if (m_userEvents[n].m_type != type)
+			if (m_userEvents[n]._20 != type)
 				continue;
 
-			if ((G.Compare(m_userEvents[n].m_param1, param1) == 0) &&
-				(G.Compare(m_userEvents[n].m_param2, param2) == 0)) {
+			if ((G.Compare(m_userEvents[n]._741, param1) == 0) &&
+				(G.Compare(m_userEvents[n]._742, param2) == 0)) {
 				found = true;
-				int resultValue = m_userEvents[n].m_param3.Set();
+				int resultValue = m_userEvents[n]._53.__487();
 				if (result != null) {
 					if (resultValue != 0)
-						result.value = resultValue.ToString();
+						result._376 = resultValue.ToString();
 				}
 			}
 		}
@@ -990,16 +993,16 @@ public class Scene
 		// Also search with the parameters swapped
 		if (twice && type == 6) {
 			for (int n = 0; n < m_userEvents.Length; n++) {
-				if (m_userEvents[n].m_type != type)
+				if (m_userEvents[n]._20 != type)
 					continue;
 
-				if ((G.Compare(m_userEvents[n].m_param1, param2) == 0) &&
-					(G.Compare(m_userEvents[n].m_param2, param1) == 0)) {
+				if ((G.Compare(m_userEvents[n]._741, param2) == 0) &&
+					(G.Compare(m_userEvents[n]._742, param1) == 0)) {
 					found = true;
-					int resultValue = m_userEvents[n].m_param3.Set();
+					int resultValue = m_userEvents[n]._53.__487();
 					if (result != null) {
 						if (resultValue != 0)
-							result.value = resultValue.ToString();
+							result._376 = resultValue.ToString();
 					}
 				}
 			}
@@ -1009,32 +1012,32 @@ public class Scene
 		// Unless alreadyFound was TRUE, which means we have already skipped this
 		if (!found && !alreadyFound) {
 			for (int n = 0; n < m_userEvents.Length; n++) {
-				if (m_userEvents[n].m_type != type)
+				if (m_userEvents[n]._20 != type)
 					continue;
 
-				if ((G.Compare(m_userEvents[n].m_param1, param1) == 0) &&
-					(m_userEvents[n].m_param2 == "*")) {
+				if ((G.Compare(m_userEvents[n]._741, param1) == 0) &&
+					(m_userEvents[n]._742 == "*")) {
 					found = true;
-					int resultValue = m_userEvents[n].m_param3.Set();
+					int resultValue = m_userEvents[n]._53.__487();
 					if (result != null) {
 						if (resultValue != 0)
-							result.value = resultValue.ToString();
+							result._376 = resultValue.ToString();
 					}
 				}
 			}
 
 			if (!found) {
 				for (int n = 0; n < m_userEvents.Length; n++) {
-					if (m_userEvents[n].m_type != type)
+					if (m_userEvents[n]._20 != type)
 						continue;
 
-					if ((m_userEvents[n].m_param1 == "*") &&
-						(m_userEvents[n].m_param2 == "*")) {
+					if ((m_userEvents[n]._741 == "*") &&
+						(m_userEvents[n]._742 == "*")) {
 						found = true;
-						int resultValue = m_userEvents[n].m_param3.Set();
+						int resultValue = m_userEvents[n]._53.__487();
 						if (result != null) {
 							if (resultValue != 0)
-								result.value = resultValue.ToString();
+								result._376 = resultValue.ToString();
 						}
 					}
 				}
@@ -1063,9 +1066,9 @@ public class Scene
 			if (m_placements[typeIdx][middle].m_allDone)
 				sceneObjBottom = 100000;
 			else
-				sceneObjBottom = m_placements[typeIdx][middle].GetMapYCenter();
+				sceneObjBottom = m_placements[typeIdx][middle].GetZ();
 
-			int newBottom = sceneObj.GetMapYCenter();
+			int newBottom = sceneObj.GetZ();
 			// When Y centers are equal the search returns that index, so a new object is placed
 			// before the equal one it found.
 			if (newBottom == sceneObjBottom)
@@ -1085,9 +1088,9 @@ public class Scene
 		if (m_placements[typeIdx][left].m_allDone)
 			finalSceneObjBottom = 100000;
 		else
-			finalSceneObjBottom = m_placements[typeIdx][left].GetMapYCenter();
+			finalSceneObjBottom = m_placements[typeIdx][left].GetZ();
 
-		if (sceneObj.GetMapYCenter() < finalSceneObjBottom)
+		if (sceneObj.GetZ() < finalSceneObjBottom)
 			return left;
 
 		return left + 1;
@@ -1128,14 +1131,14 @@ public class Scene
 
 	public void HandleMazeScroll()
 	{
-		Player player = G.sys.GetPlayer();
-		if (player == null || player.m_sceneObj == null)
+		Player player = G._140.__250();
+		if (player == null || player._523 == null)
 			return;
 
-		float zoom = player.m_sceneObj.GetMapScale(player.m_sceneObj.GetYCenter());
+		float zoom = player._523.GetScaleZ(player._523.GetY());
 
-		if (m_gotoZoom != 0.0f && player.m_isHero) {
-			float speed = (0.05f * G.sys.m_speed);
+		if (m_gotoZoom != 0.0f && player._522) {
+			float speed = (0.05f * G._140.m_speed);
 			m_gotoZoom = zoom;
 			// The target is snapped to when the gap is under 0.0001, so floating-point drift
 			// cannot keep stepping zoom back and forth around the target.
@@ -1180,13 +1183,13 @@ public class Scene
 		m_rcZoom.height = Mathf.FloorToInt(zoomHeight);
 
 		// Update zoom X and Y to offset camera on player.
-		Player player = G.sys.GetPlayer();
-		if (player != null && player.m_doneInit && player.m_sceneObj != null && player.m_sceneObj.m_placing) {
+		Player player = G._140.__250();
+		if (player != null && player._521 && player._523 != null && player._523.m_placing) {
 			m_zoomX = 0;
 			m_zoomY = 0;
-			int mx = OXtoVX(player.m_sceneObj.GetXCenter());
-			int my = OYtoVY(player.m_sceneObj.GetYCenter());
-			Point viewCenter = rcView.Center();
+			int mx = OXtoVX(player._523.GetX());
+			int my = OYtoVY(player._523.GetY());
+			Point viewCenter = rcView.__392();
 			m_zoomX = mx - viewCenter.x;
 			m_zoomY = my - viewCenter.y;
 			if (m_zoomX < 0) {
@@ -1216,8 +1219,8 @@ public class Scene
 		if (!m_hasScrolling)
 			return;
 
-		Player player = G.sys.GetPlayer();
-		if (player == null || player.m_sceneObj == null || !player.m_doneInit)
+		Player player = G._140.__250();
+		if (player == null || player._523 == null || !player._521)
 			return;
 
 		switch (m_gotoState) {
@@ -1226,41 +1229,41 @@ public class Scene
 		case -1:
 			m_gotoState = 0; // Disable second portion of goto.
 			m_scroll = XtoScrollX(
-				player.m_sceneObj.GetXCenter(),
+				player._523.GetX(),
 				true);
 			break;
 		case 0: // Scroll in Maze by Player position
-			if (player.m_isHero) {
+			if (player._522) {
 				// Blends x and y speed by the rotation angle: at theta 0 all weight goes to y
 				// speed, and at 90 degrees all weight goes to x speed. The 0.7 factor keeps the
 				// camera slower than the player.
-				float s = Mathf.Abs(Mathf.Sin(player.m_sceneObj.m_thetaZ));
-				float c = Mathf.Abs(Mathf.Cos(player.m_sceneObj.m_thetaZ));
+				float s = Mathf.Abs(Mathf.Sin(player._523.m_rotation));
+				float c = Mathf.Abs(Mathf.Cos(player._523.m_rotation));
 				float w = s + c;
 				float sw = s / w;
 				float cw = c / w;
-				float perSecondSpeed = ((player.m_sceneObj.m_xSpeed * sw) +
-										(player.m_sceneObj.m_ySpeed * cw)) * player.m_sceneObj.m_dispScale * 0.7f;
-				float scrollTo = XtoScrollX(player.m_sceneObj.GetXCenter(), true);
+				float perSecondSpeed = ((player._523.m_speedX * sw) +
+										(player._523.m_speedY * cw)) * player._523.m_scale * 0.7f;
+				float scrollTo = XtoScrollX(player._523.GetX(), true);
 				if (m_scroll < scrollTo) {
-					m_scroll += (perSecondSpeed * G.sys.m_speed);
+					m_scroll += (perSecondSpeed * G._140.m_speed);
 					if (m_scroll > scrollTo) {
 						m_scroll = scrollTo;
 					}
 				} else {
-					m_scroll -= (perSecondSpeed * G.sys.m_speed);
+					m_scroll -= (perSecondSpeed * G._140.m_speed);
 					if (m_scroll < scrollTo) {
 						m_scroll = scrollTo;
 					}
 				}
 			} else {
 				m_scroll = XtoScrollX(
-					player.m_sceneObj.GetXCenter(),
+					player._523.GetX(),
 					true);
 			}
 			break;
 		case 1: // Scrolling to a completely new scene, not towards the Hero or an Event
-			m_gotoFarbackScroll += G.sys.m_speed;
+			m_gotoFarbackScroll += G._140.m_speed;
 			if (m_gotoFarbackScroll > 1.0f)
 				m_gotoFarbackScroll = 1.0f;
 			// Eases out with sin over a quarter turn: progress 0.5 gives about 0.707 of the
@@ -1269,7 +1272,7 @@ public class Scene
 			break;
 		case 2: // Scroll towards new Event Player position
 			UpdateGotoPlayer();
-			m_gotoFarbackScroll += G.sys.m_speed;
+			m_gotoFarbackScroll += G._140.m_speed;
 			if (m_gotoFarbackScroll > 1.0f)
 				m_gotoFarbackScroll = 1.0f;
 			m_scroll = G.LerpInt(Mathf.Sin(m_gotoFarbackScroll * ((float) Math.PI / 2.0f)), m_gotoScroll, m_gotoScrollSpeed);
@@ -1284,7 +1287,7 @@ public class Scene
 		if (!m_gotoStart)
 			return;
 
-		m_gotoCounter += G.sys.m_speed;
+		m_gotoCounter += G._140.m_speed;
 		// A zero or negative loop time finishes the zoom in a single frame.
 		float value = (m_gotoZoomLoop <= 0.0f) ? 1.0f : G.Clamp(m_gotoCounter / m_gotoZoomLoop);
 		value = G.GetScale(value, 0f, 1.0f, true, true);
@@ -1300,8 +1303,8 @@ public class Scene
 			m_gotoStart = false;
 			Goal goal = GetGoal(m_gotoNextScene);
 			if (goal != null) {
-				if (goal.m_delayType != -1)
-					goal.CheckGoal();
+				if (goal.m_selectedStateIndex != -1)
+					goal.NextState();
 			}
 		}
 	}
@@ -1318,10 +1321,10 @@ public class Scene
 		List<Delay> toRun = null;
 
 		for (int d = 0; d < m_gotoGoals.Count; d++) {
-			m_gotoGoals[d].m_counter += G.sys.m_speed;
+			m_gotoGoals[d]._357 += G._140.m_speed;
 			// Due delays are removed before any of them run, so events fired by one delay can add
 			// new delays without disturbing this loop.
-			if (m_gotoGoals[d].m_counter >= m_gotoGoals[d].m_time) {
+			if (m_gotoGoals[d]._357 >= m_gotoGoals[d]._19) {
 				if (toRun == null)
 					toRun = new List<Delay>();
 				toRun.Add(m_gotoGoals[d]);
@@ -1332,18 +1335,18 @@ public class Scene
 
 		if (toRun != null) {
 			for (int d = 0; d < toRun.Count; d++) {
-				switch (toRun[d].m_type) {
+				switch (toRun[d]._20) {
 				case 1:
-					CheckEvent(20, toRun[d].m_name, "");
+					CheckEvent(20, toRun[d]._358, "");
 					break;
 				case 2:
-					Goal goal = GetGoal(toRun[d].m_name);
+					Goal goal = GetGoal(toRun[d]._358);
 					if (goal != null) {
 						// Runs a delay only if the goal still expects that delay type; -1 means
 						// the goal takes no delays.
-						if (goal.m_delayType != -1) {
-							if (goal.m_delayType == toRun[d].m_subType)
-								goal.CheckDelay(toRun[d].m_subValue);
+						if (goal.m_selectedStateIndex != -1) {
+							if (goal.m_selectedStateIndex == toRun[d]._599)
+								goal.ChangeState(toRun[d]._600);
 						}
 					}
 					break;
@@ -1393,9 +1396,9 @@ public class Scene
 
 				// Tiles the layer to the right until the scene's right edge; off-screen tiles are
 				// skipped but still advance x.
-				while (rcFarback.x < m_rcAll.Right()) {
+				while (rcFarback.x < m_rcAll.__81()) {
 					if (!IsSceneObjOffScreen(rcFarback.x, rcFarback.width))
-						G.gfx.SpriteA(m_farbacks[n], rcFarback, G.sys.GetFx((FXO) ((int) FXO.SCENE_FARBACK + n)), 1.0f);
+						G._129.DrawSprite(m_farbacks[n], rcFarback, G._140.GetFx((FXO) ((int) FXO.SCENE_FARBACK + n)), 1.0f);
 
 					rcFarback.x += rcFarback.width;
 				}
@@ -1406,11 +1409,11 @@ public class Scene
 
 		// LayerBack
 		if (m_layerBack.IsVisible() && !IsSceneObjOffScreen(rect.x, rect.width)) {
-			G.gfx.SpriteA(m_layerBack, rect, G.sys.GetFx(FXO.BACK), 1.0f);
+			G._129.DrawSprite(m_layerBack, rect, G._140.GetFx(FXO.BACK), 1.0f);
 		}
-		G.gfx.SetSpecialArea(FXO.SCENE_BACK);
+		G._129.DrawEffect(FXO.SCENE_BACK);
 		DrawPlacement(PLACEMENT.BACK);
-		G.gfx.SetSpecialArea(FXO.SCENE_OBJECT);
+		G._129.DrawEffect(FXO.SCENE_OBJECT);
 
 		// Masks
 		for (int n = 3; n >= 0; n--) {
@@ -1418,7 +1421,7 @@ public class Scene
 				// Real-time opacity additions
 				float opacity = m_gotoMaskOpacityToValues[n];
 				if (m_gotoMaskOpacityCounters[n] != 0.0f) {
-					m_gotoMaskOpacityCounterSpeeds[n] += G.sys.m_speed;
+					m_gotoMaskOpacityCounterSpeeds[n] += G._140.m_speed;
 					if (m_gotoMaskOpacityCounterSpeeds[n] >= m_gotoMaskOpacityAdditions[n])
 						m_gotoMaskOpacityCounterSpeeds[n] = m_gotoMaskOpacityAdditions[n];
 
@@ -1451,13 +1454,13 @@ public class Scene
 
 				float finalOpacity = 1.0f;
 				if (m_masks[n].m_minOpacity != 1.0f || m_masks[n].m_maxOpacity != 1.0f) {
-					finalOpacity = G.Lerp(((Mathf.Cos(G.sys.m_totalTime * m_masks[n].m_speedOpacity) + 1) * 0.5f), m_masks[n].m_minOpacity, m_masks[n].m_maxOpacity);
+					finalOpacity = G.Lerp(((Mathf.Cos(G._140._26 * m_masks[n].m_speedOpacity) + 1) * 0.5f), m_masks[n].m_minOpacity, m_masks[n].m_maxOpacity);
 				}
 				float masksOpacity = opacity * finalOpacity;
-				while(rect.x < m_rcAll.Right()) {
+				while(rect.x < m_rcAll.__81()) {
 					if (!IsSceneObjOffScreen(rect.x, rect.width)) {
 						FXO renderState = (FXO) ((int) FXO.SCENE_MASK0 + n);
-						G.gfx.SpriteA(m_masks[n], rect, G.sys.GetFx(renderState), masksOpacity);
+						G._129.DrawSprite(m_masks[n], rect, G._140.GetFx(renderState), masksOpacity);
 					}
 					rect.x += rect.width;
 				}
@@ -1469,32 +1472,32 @@ public class Scene
 			case 3: DrawPlacement(PLACEMENT.MD); break;
 			}
 		}
-		G.gfx.SetSpecialArea(FXO.SCENE_MASK);
+		G._129.DrawEffect(FXO.SCENE_MASK);
 
 		// Labels
 		for (int n = 0; n < m_labels.Length; n++) {
-			if (!m_labels[n].m_allDone)
-				m_labels[n].Draw();
+			if (!m_labels[n]._637)
+				m_labels[n].__44();
 		}
 
 		// Copies the rendered transfer texture into the zoom rectangle before the hero objects are
 		// drawn, so hero objects and the top labels are not zoomed.
 		if (m_zoom != 1.0f) {
-			RenderTexture target = G.GetTransfer(G.GetTransferIndex(false));
-			G.zoomMaterial.mainTexture = target;
-			G.gfx.Sprite(G.zoomMaterial, m_rcZoom, 1.0f, BLEND.DEFAULT);
-			G.zoomMaterial.mainTexture = null;
-			G.ReleaseTransfer(target);
+			RenderTexture target = G.__145(G.__137(false));
+			G._133.mainTexture = target;
+			G._129.DrawMaterial(G._133, m_rcZoom, 1.0f, BLEND.DEFAULT);
+			G._133.mainTexture = null;
+			G.__140(target);
 		}
 
 		for (int n = 0; n < m_heroObjs.Length; n++) {
-			m_heroObjs[n].Draw();
+			m_heroObjs[n].Paint();
 		}
 
 		// Labels drawn on top
 		for (int n = 0; n < m_labels.Length; n++) {
-			if (m_labels[n].m_allDone)
-				m_labels[n].Draw();
+			if (m_labels[n]._637)
+				m_labels[n].__44();
 		}
 
 		// Black out areas that would otherwise not be black due to Zoom
@@ -1506,8 +1509,8 @@ public class Scene
 			int wDiv3Left = wDiv3 / 2;
 			int wDiv3Right = wDiv3 / 2 + (wDiv3 % 2);
 
-			G.gfx.Sprite(G.blackMaterial, new Rectangle(0, 0, wDiv3Left, G.m_rcView.height), 1.0f, BLEND.DEFAULT);
-			G.gfx.Sprite(G.blackMaterial, new Rectangle(G.m_rcView.width - wDiv3Right, 0, wDiv3Right, G.m_rcView.height), 1.0f, BLEND.DEFAULT);
+			G._129.DrawMaterial(G._132, new Rectangle(0, 0, wDiv3Left, G.m_rcView.height), 1.0f, BLEND.DEFAULT);
+			G._129.DrawMaterial(G._132, new Rectangle(G.m_rcView.width - wDiv3Right, 0, wDiv3Right, G.m_rcView.height), 1.0f, BLEND.DEFAULT);
 		}
 	}
 
@@ -1517,7 +1520,7 @@ public class Scene
 		if (sceneObjs != null) {
 			for (int n = 0; n < sceneObjs.Count; n++) {
 				if (!sceneObjs[n].m_allDone)
-					sceneObjs[n].Draw();
+					sceneObjs[n].Paint();
 			}
 		}
 	}

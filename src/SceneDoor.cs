@@ -32,6 +32,6 @@ public class SceneDoor
 		this._21.y = this._370;
 		this._21.width = this._14;
 		this._21.height = this._15;
-		this._636.__416(ref this._21, true);
+		this._636.NToO(ref this._21, true);
 	}
 }

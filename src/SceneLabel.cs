@@ -75,7 +75,7 @@ public class SceneLabel
 		{
 			// Turns the two-character sequence backslash-n into a real line break before wrapping.
 			text = text.Replace("\\n", "\n");
-			FontType t = G._140.__159();
+			FontType t = G._140.GetFont();
 			this._642 = 1f;
 			if (this._515 > 0)
 			{
@@ -89,7 +89,7 @@ public class SceneLabel
 
 	public int __452()
 	{
-		return this._644.__51();
+		return this._644.LineCount();
 	}
 
 	public void Update()
@@ -98,7 +98,7 @@ public class SceneLabel
 		this._21.y = this._370;
 		this._21.width = this._14;
 		this._21.height = this._15;
-		this._636.__416(ref this._21, !this._637);
+		this._636.NToO(ref this._21, !this._637);
 		this.__451();
 	}
 
@@ -108,7 +108,7 @@ public class SceneLabel
 		{
 			return;
 		}
-		FontType fontType = G._140.__159();
+		FontType fontType = G._140.GetFont();
 		int num = this.__452();
 		if (num == 0)
 		{
@@ -120,13 +120,13 @@ public class SceneLabel
 			// Two neighbouring entries whose _147 y are both 0 advance by the scaled font height
 			// instead of the measured line height. This must match the advance in the drawing loop
 			// below.
-			if (i > 0 && this._644._147[i - 1].y == 0 && this._644._147[i].y == 0)
+			if (i > 0 && this._644.LinePositions[i - 1].y == 0 && this._644.LinePositions[i].y == 0)
 			{
 				num2 += (int)((float)fontType._81 * this._642);
 			}
 			else
 			{
-				num2 += this._644._146[i].height;
+				num2 += this._644.LineBounds[i].height;
 			}
 		}
 		int num3 = this._21.y;
@@ -153,7 +153,7 @@ public class SceneLabel
 		Point[] array2 = new Point[num];
 		for (int j = 0; j < num; j++)
 		{
-			int num5 = this._21.x + this._644._146[j].x;
+			int num5 = this._21.x + this._644.LineBounds[j].x;
 			// With neither flag 1 nor flag 2, every line starts at the left edge. Flag 1 adds each
 			// line's own x offset, and flag 2 aligns each line to the right edge.
 			if (num4 == -1)
@@ -162,17 +162,17 @@ public class SceneLabel
 			}
 			else if (num4 == 1)
 			{
-				num5 = this._21.__81() - this._644._146[j].width;
+				num5 = this._21.__81() - this._644.LineBounds[j].width;
 			}
-			array[j] = this._644._144[j];
+			array[j] = this._644.Lines[j];
 			array2[j] = new Point(num5, num3);
-			if (j > 0 && this._644._147[j - 1].y == 0 && this._644._147[j].y == 0)
+			if (j > 0 && this._644.LinePositions[j - 1].y == 0 && this._644.LinePositions[j].y == 0)
 			{
 				num3 += (int)((float)fontType._81 * this._642);
 			}
 			else
 			{
-				num3 += this._644._146[j].height;
+				num3 += this._644.LineBounds[j].height;
 			}
 		}
 		fontType.__71(this._638, array, array2, false, this._642);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 
 using UnityEngine;
+using movpkm;
 
 public class SceneObj
 {
@@ -73,6 +74,9 @@ public class SceneObj
   public int m_row;
   public string m_flagTrigger;
   public float m_rotation;
+  public bool m_allDone; // a hero object: skipped by its placement layer, drawn in Scene's hero pass
+  public int m_placementOffset;
+  public bool m_placing; // shown this frame; set by CheckFinalMove
 
   public int[] m_randomFrames = new int[7];
   public List<Frame> m_trailFrames = new List<Frame>();
@@ -118,67 +122,67 @@ public class SceneObj
 
   public void SerializeWorld(JsonObj json)
   {
-    json.Set("id", m_id);
-    json.Set("defStop", m_animStop);
-    json.Set("defWalk", m_animWalk);
-    json.Set("defTalk", m_animTalk);
-    json.Set("flag", m_flag);
-    json.Set("visible", m_visible);
-    json.Set("path", m_pathIndex);
-    json.Set("pathStarted", m_pathStarted);
-    json.Set("sheet", m_sheetIndex);
+    json.SetInt("id", m_id);
+    json.SetString("defStop", m_animStop);
+    json.SetString("defWalk", m_animWalk);
+    json.SetString("defTalk", m_animTalk);
+    json.SetString("flag", m_flag);
+    json.SetInt("visible", m_visible);
+    json.SetInt("path", m_pathIndex);
+    json.SetBool("pathStarted", m_pathStarted);
+    json.SetInt("sheet", m_sheetIndex);
     if (m_anim == null)
-      json.Set("anim", m_animStop);
+      json.SetString("anim", m_animStop);
     else if (m_anim._358 == m_animWalk || m_anim._358 == m_animTalk)
-      json.Set("anim", m_animStop);
+      json.SetString("anim", m_animStop);
     else
-      json.Set("anim", m_anim._358);
-    json.Set("animGoal", m_animGoal == null ? "" : m_animGoal._358);
-    json.Set("animDialog", m_animDialog);
-    json.Set("animSentence", m_animSentence);
-    json.Set("dir", m_dir);
-    json.Set("chase", m_chase != null ? m_chase.m_obj._0 : "");
-    json.Set("chaseCol", m_chaseCol);
-    json.Set("chaseRow", m_chaseRow);
+      json.SetString("anim", m_anim._358);
+    json.SetString("animGoal", m_animGoal == null ? "" : m_animGoal.m_name);
+    json.SetString("animDialog", m_animDialog);
+    json.SetInt("animSentence", m_animSentence);
+    json.SetInt("dir", m_dir);
+    json.SetString("chase", m_chase != null ? m_chase.m_obj._0 : "");
+    json.SetInt("chaseCol", m_chaseCol);
+    json.SetInt("chaseRow", m_chaseRow);
 
     // Position is written only for the active scene; other scenes start from their start point on
     // load.
-    if ((object)G._140.GetScene() == (object)m_scene)
+    if ((object)G._140.__249() == (object)m_scene)
     {
-      JsonObj position = json.CreateObj("position");
-      position.Set("x", GetX());
-      position.Set("y", GetY());
-      position.Set("col", m_col);
-      position.Set("row", m_row);
+      JsonObj position = json.AddObj("position");
+      position.SetInt("x", GetX());
+      position.SetInt("y", GetY());
+      position.SetInt("col", m_col);
+      position.SetInt("row", m_row);
     }
   }
 
   public void SerializeSave(Asset asset)
   {
-    m_animStop = asset.ReadString();
-    m_animWalk = asset.ReadString();
-    m_animTalk = asset.ReadString();
-    m_flag = asset.ReadString();
-    m_visible = asset.ReadInt();
-    m_pathIndex = asset.ReadInt();
-    m_pathStarted = asset.ReadBool();
-    m_sheetIndex = asset.ReadInt();
-    UseAnim(asset.ReadString());
-    m_animGoal = m_scene.FindGoal(asset.ReadString());
-    m_animDialog = asset.ReadString();
-    m_animSentence = asset.ReadSmallInt();
-    SetDir(asset.ReadInt());
-    m_chase = G._140.FindObj(m_scene._0, asset.ReadString());
-    m_chaseCol = asset.ReadSmallInt();
-    m_chaseRow = asset.ReadSmallInt();
+    m_animStop = asset.__22();
+    m_animWalk = asset.__22();
+    m_animTalk = asset.__22();
+    m_flag = asset.__22();
+    m_visible = asset.__21();
+    m_pathIndex = asset.__21();
+    m_pathStarted = asset.__16();
+    m_sheetIndex = asset.__21();
+    UseAnim(asset.__22());
+    m_animGoal = m_scene.GetGoal(asset.__22());
+    m_animDialog = asset.__22();
+    m_animSentence = asset.__19();
+    SetDir(asset.__21());
+    m_chase = G._140.FindObj(m_scene.m_uid, asset.__22());
+    m_chaseCol = asset.__19();
+    m_chaseRow = asset.__19();
     // A saved position is used once by the next Init, then cleared.
-    m_dataLoaded = asset.ReadBool();
+    m_dataLoaded = asset.__16();
     if (m_dataLoaded)
     {
-      m_loadedX = asset.ReadSmallInt();
-      m_loadedY = asset.ReadSmallInt();
-      m_loadedCol = asset.ReadSmallInt();
-      m_loadedRow = asset.ReadSmallInt();
+      m_loadedX = asset.__19();
+      m_loadedY = asset.__19();
+      m_loadedCol = asset.__19();
+      m_loadedRow = asset.__19();
     }
   }
 
@@ -193,11 +197,11 @@ public class SceneObj
     m_pathStarted = json.GetBool("pathStarted");
     m_sheetIndex = json.GetInt("sheet");
     UseAnim(json.GetString("anim"));
-    m_animGoal = m_scene.FindGoal(json.GetString("animGoal"));
+    m_animGoal = m_scene.GetGoal(json.GetString("animGoal"));
     m_animDialog = json.GetString("animDialog");
     m_animSentence = json.GetInt("animSentence");
     SetDir(json.GetInt("dir"));
-    m_chase = G._140.FindObj(m_scene._0, json.GetString("chase"));
+    m_chase = G._140.FindObj(m_scene.m_uid, json.GetString("chase"));
     m_chaseCol = json.GetInt("chaseCol");
     m_chaseRow = json.GetInt("chaseRow");
 
@@ -225,7 +229,7 @@ public class SceneObj
     if (m_obj._496 && m_visible != 0)
       m_visible = 0;
 
-    m_obj.Init(asset, m_scene);
+    m_obj.__75(asset, m_scene);
 
     // parse position
     if (m_dataLoaded)
@@ -267,8 +271,8 @@ public class SceneObj
       // An active route overrides any saved position with its first spot.
       if (m_spotPaths[m_pathIndex] != null && m_spotPaths[m_pathIndex]._703.Length > 0)
       {
-        m_posX = m_spotPaths[m_pathIndex]._703[0]._369 * 1000;
-        m_posY = m_spotPaths[m_pathIndex]._703[0]._370 * 1000;
+        m_posX = m_spotPaths[m_pathIndex]._703[0].column * 1000;
+        m_posY = m_spotPaths[m_pathIndex]._703[0].row * 1000;
 
         m_col = m_posX / 16000;
         m_row = m_posY / 16000;
@@ -282,8 +286,8 @@ public class SceneObj
         if (m_sheets[i] == null)
           continue;
 
-        if (m_sheets[i]._712 != null) m_sheets[i]._712.Init();
-        if (m_sheets[i]._713 != null) m_sheets[i]._713.Init();
+        if (m_sheets[i].m_router != null) m_sheets[i].m_router.Init();
+        if (m_sheets[i].m_secondaryRouter != null) m_sheets[i].m_secondaryRouter.Init();
       }
     }
   }
@@ -303,13 +307,13 @@ public class SceneObj
         if (m_sheets[i] == null)
           continue;
 
-        if (m_sheets[i]._712 != null) m_sheets[i]._712.Deinit();
-        if (m_sheets[i]._713 != null) m_sheets[i]._713.Deinit();
+        if (m_sheets[i].m_router != null) m_sheets[i].m_router.Deinit();
+        if (m_sheets[i].m_secondaryRouter != null) m_sheets[i].m_secondaryRouter.Deinit();
       }
     }
 
     m_walking = 0;
-    m_obj.Deinit(m_scene, nextScene);
+    m_obj.__76(m_scene, nextScene);
 
     m_message = null;
     m_chaseLastCol = -1;
@@ -322,7 +326,7 @@ public class SceneObj
   public int GetY() { return m_posY / 1000; }
   public int GetZ() { return m_z + m_zOffset; }
 
-  public void UseAnim(string name) { UseAnim(m_obj.FindAnim(name)); }
+  public void UseAnim(string name) { UseAnim(m_obj.__372(name)); }
   public void UseAnim(Anim anim)
   {
     ClearAnimRenderer();
@@ -333,7 +337,7 @@ public class SceneObj
     // Overlays of the old anim are unloaded only when switching to another anim.
     if (m_anim != null && (object)m_anim._491 != null && !same)
       for (int i = 0; i < m_anim._491.Count; i++)
-        m_anim._491[i].Deinit();
+        m_anim._491[i].__76();
 
     G._140._313 = false;
     m_animGoal = null;
@@ -361,10 +365,10 @@ public class SceneObj
     bool needsInit = m_anim._491 != null && m_anim._491.Count > 0 && m_anim._491[0]._62 == null;
     if (m_anim._491 != null && (!same || needsInit))
     {
-      Asset asset = G.GetAsset(G._109, false);
+      Asset asset = G.__95(G._109, false);
       if (asset != null)
         for (int i = 0; i < m_anim._491.Count; i++)
-          m_anim._491[i].Init(asset);
+          m_anim._491[i].__75(asset);
     }
 
     SetDir(m_dir);
@@ -378,8 +382,8 @@ public class SceneObj
     ClearAnimRenderer();
 
     // Keeps the facing if the anim lacks it, else uses the anim's first direction.
-    if (m_anim.HasDir(dir)) m_dir = dir;
-    else if (!m_anim.HasDir(m_dir)) m_dir = m_anim._505._37;
+    if (m_anim.__375(dir)) m_dir = dir;
+    else if (!m_anim.__375(m_dir)) m_dir = m_anim._505._37;
 
     m_frame = 0;
     m_frameTime = 0;
@@ -416,7 +420,7 @@ public class SceneObj
     if (m_anim == null || sceneLabel == null)
       return;
 
-    SetDir(GetX() > sceneLabel.GetX() ? 0 : 1);
+    SetDir(GetX() > sceneLabel.__449() ? 0 : 1);
   }
 
   public bool IsSeeing(SceneObj sceneObj, int dir = -1)
@@ -449,7 +453,7 @@ public class SceneObj
     if (m_dir == -1 || m_dir >= m_anim._504.Length)
       return null;
 
-    if (m_frame >= m_anim._504[m_dir].GetFramesCount())
+    if (m_frame >= m_anim._504[m_dir].__379())
       return null;
 
     return m_anim._504[m_dir]._506[m_frame];
@@ -495,7 +499,7 @@ public class SceneObj
       return null;
 
     SceneCell cell;
-    if (m_sheets[m_sheetIndex]._710.TryGetValue(name, out cell))
+    if (m_sheets[m_sheetIndex].m_mapCellByName.TryGetValue(name, out cell))
       return cell;
     else
       return null;
@@ -509,9 +513,9 @@ public class SceneObj
     x /= 16;
     y /= 16;
 
-    for (int i = 0; i < m_sheets[m_sheetIndex]._711.Length; i++)
-      if (m_sheets[m_sheetIndex]._711[i]._601 == x && m_sheets[m_sheetIndex]._711[i]._74 == y)
-        return m_sheets[m_sheetIndex]._711[i]._358;
+    for (int i = 0; i < m_sheets[m_sheetIndex].m_extraCells.Length; i++)
+      if (m_sheets[m_sheetIndex].m_extraCells[i]._601 == x && m_sheets[m_sheetIndex].m_extraCells[i]._74 == y)
+        return m_sheets[m_sheetIndex].m_extraCells[i]._358;
 
     return "";
   }
@@ -524,12 +528,12 @@ public class SceneObj
     // Finds the closest cell with _603 set, comparing cell positions.
     int minD = 268435455, d;
     SceneCell cellNearest = null, cell;
-    for (int i = 0; i < m_sheets[m_sheetIndex]._526.Length; i++)
+    for (int i = 0; i < m_sheets[m_sheetIndex].m_cells.Length; i++)
     {
-      cell = m_sheets[m_sheetIndex]._526[i];
+      cell = m_sheets[m_sheetIndex].m_cells[i];
       if (!cell._603) continue;
 
-      int cx = cell.GetX(), cy = cell.GetY();
+      int cx = cell.__446(), cy = cell.__447();
 
       d = G.Distance(x, y, cx, cy);
       if (d < minD)
@@ -547,8 +551,8 @@ public class SceneObj
     if (m_sheets == null || m_sheets[m_sheetIndex] == null)
       return null;
 
-    for (int i = 0; i < m_sheets[m_sheetIndex]._526.Length; i++)
-      if (G.Compare(m_sheets[m_sheetIndex]._526[i]._610, obj._0) == 0) return m_sheets[m_sheetIndex]._526[i];
+    for (int i = 0; i < m_sheets[m_sheetIndex].m_cells.Length; i++)
+      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i]._610, obj._0) == 0) return m_sheets[m_sheetIndex].m_cells[i];
 
     return null;
   }
@@ -557,8 +561,8 @@ public class SceneObj
     if (m_sheets == null || m_sheets[m_sheetIndex] == null)
       return null;
 
-    for (int i = 0; i < m_sheets[m_sheetIndex]._526.Length; i++)
-      if (G.Compare(m_sheets[m_sheetIndex]._526[i]._614, label._358) == 0) return m_sheets[m_sheetIndex]._526[i];
+    for (int i = 0; i < m_sheets[m_sheetIndex].m_cells.Length; i++)
+      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i]._614, label._358) == 0) return m_sheets[m_sheetIndex].m_cells[i];
 
     return null;
   }
@@ -567,8 +571,8 @@ public class SceneObj
     if (m_sheets == null || m_sheets[m_sheetIndex] == null)
       return null;
 
-    for (int i = 0; i < m_sheets[m_sheetIndex]._526.Length; i++)
-      if (G.Compare(m_sheets[m_sheetIndex]._526[i]._618, door._358) == 0) return m_sheets[m_sheetIndex]._526[i];
+    for (int i = 0; i < m_sheets[m_sheetIndex].m_cells.Length; i++)
+      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i]._618, door._358) == 0) return m_sheets[m_sheetIndex].m_cells[i];
 
     return null;
   }
@@ -577,9 +581,9 @@ public class SceneObj
     if (m_sheets == null || m_sheets[m_sheetIndex] == null)
       return null;
 
-    for (int i = 0; i < m_sheets[m_sheetIndex]._526.Length; i++)
-      if (G.Compare(m_sheets[m_sheetIndex]._526[i]._622, cursor._0) == 0 && G.Compare(m_sheets[m_sheetIndex]._526[i]._623, obj._0) == 0)
-        return m_sheets[m_sheetIndex]._526[i];
+    for (int i = 0; i < m_sheets[m_sheetIndex].m_cells.Length; i++)
+      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i]._622, cursor._0) == 0 && G.Compare(m_sheets[m_sheetIndex].m_cells[i]._623, obj._0) == 0)
+        return m_sheets[m_sheetIndex].m_cells[i];
 
     return null;
   }
@@ -588,9 +592,9 @@ public class SceneObj
     if (m_sheets == null || m_sheets[m_sheetIndex] == null)
       return null;
 
-    for (int i = 0; i < m_sheets[m_sheetIndex]._526.Length; i++)
-      if (G.Compare(m_sheets[m_sheetIndex]._526[i]._627, cursor._0) == 0 && G.Compare(m_sheets[m_sheetIndex]._526[i]._628, label._358) == 0)
-        return m_sheets[m_sheetIndex]._526[i];
+    for (int i = 0; i < m_sheets[m_sheetIndex].m_cells.Length; i++)
+      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i]._627, cursor._0) == 0 && G.Compare(m_sheets[m_sheetIndex].m_cells[i]._628, label._358) == 0)
+        return m_sheets[m_sheetIndex].m_cells[i];
 
     return null;
   }
@@ -600,8 +604,8 @@ public class SceneObj
     if (m_sheets == null || m_sheets[m_sheetIndex] == null)
       return null;
 
-    for (int i = 0; i < m_sheets[m_sheetIndex]._526.Length; i++)
-      if (G.Compare(m_sheets[m_sheetIndex]._526[i]._632, obj._0) == 0) return m_sheets[m_sheetIndex]._526[i];
+    for (int i = 0; i < m_sheets[m_sheetIndex].m_cells.Length; i++)
+      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i]._632, obj._0) == 0) return m_sheets[m_sheetIndex].m_cells[i];
 
     return null;
   }
@@ -679,17 +683,17 @@ public class SceneObj
       Spot spotNext = (spotPath._5 + 1 < spotPath._703.Length)
         ? spotPath._703[spotPath._5 + 1] : spotCur;
 
-      if (spotCur._709 != 0.0f && spotNext._709 != 0.0f)
+      if (spotCur.valueB != 0.0f && spotNext.valueB != 0.0f)
       {
-        float d = G.DistanceF(spotCur._369, spotCur._370, spotNext._369, spotNext._370);
+        float d = G.DistanceF(spotCur.column, spotCur.row, spotNext.column, spotNext.row);
 
         if (d == 0.0f)
-          return spotCur._709;
+          return spotCur.valueB;
 
-        float dP = G.DistanceF(GetX(), GetY(), spotNext._369, spotNext._370);
+        float dP = G.DistanceF(GetX(), GetY(), spotNext.column, spotNext.row);
         float p = 1.0f - G.Clamp(dP / d);
 
-        return G.Interpolate(p, spotCur._709, spotNext._709);
+        return G.Interpolate(p, spotCur.valueB, spotNext.valueB);
       }
     }
 
@@ -737,7 +741,7 @@ public class SceneObj
     bool same = (m_anim != null && m_anim._358 == m_animWalk);
     ResetWalking(same);
 
-    if (m_sheets == null || m_sheets[m_sheetIndex] == null || m_sheets[m_sheetIndex]._712 == null)
+    if (m_sheets == null || m_sheets[m_sheetIndex] == null || m_sheets[m_sheetIndex].m_router == null)
       return;
 
     Sheet sheet = m_sheets[m_sheetIndex];
@@ -755,7 +759,7 @@ public class SceneObj
     if (controlled)
       m_walking = 1;
     else
-      m_walking = sheet._712.FindPath(m_posX, m_posY, m_col, m_row, cell.GetX(), cell.GetY());
+      m_walking = sheet.m_router.FindPath(m_posX, m_posY, m_col, m_row, cell.__446(), cell.__447());
 
     if (m_walking == 1)
     {
@@ -764,7 +768,7 @@ public class SceneObj
       if (!same)
       {
         toStop = true;
-        Anim walkAnim = m_obj.FindAnim(m_animWalk);
+        Anim walkAnim = m_obj.__372(m_animWalk);
 
         if (walkAnim == null || walkAnim._18 == 0)
         {
@@ -782,8 +786,8 @@ public class SceneObj
 
       if (!controlled)
       {
-        sheet._712.MoveScanline(m_posX, m_posY, 0);
-        m_rotation = G.GetRotation(m_posX, m_posY, sheet._712._534, sheet._712._535);
+        sheet.m_router.MoveScanline(m_posX, m_posY, 0);
+        m_rotation = G.GetRotation(m_posX, m_posY, sheet.m_router._534, sheet.m_router._535);
         if (m_rotation == -1.0f) m_rotation = 0.0f;
       }
 
@@ -797,20 +801,20 @@ public class SceneObj
       {
         // turn step by step towards the walking direction
         AnimDir curAnimDir = GetAnimDir();
-        Anim stopAnim = m_obj.FindAnim(m_animStop);
+        Anim stopAnim = m_obj.__372(m_animStop);
 
         if (curAnimDir != null && stopAnim != null && stopAnim._18 > 0)
         {
           int dirStart = curAnimDir._37;
 
           int rotDir = G.GetDirFromRotation14(m_rotation);
-          if (rotDir == -1 || !stopAnim.HasDir(rotDir))
+          if (rotDir == -1 || !stopAnim.__375(rotDir))
             rotDir = G.GetDirFromRotation6(m_rotation, dirStart);
 
           // Both turning ways are computed and the shorter taken; on a tie, turning from 1 to 0
           // takes the forward path.
-          List<AnimDir> dirMin = stopAnim.GetPaths(dirStart, rotDir);
-          List<AnimDir> dirMax = stopAnim.GetPathsReverse(dirStart, rotDir);
+          List<AnimDir> dirMin = stopAnim.__377(dirStart, rotDir);
+          List<AnimDir> dirMax = stopAnim.__378(dirStart, rotDir);
 
           if (dirMin.Count != 0 && dirMax.Count != 0)
           {
@@ -842,7 +846,7 @@ public class SceneObj
 
       if (!controlled)
       {
-        G._140.GetScene().HandleTriggerText(9, m_obj._0, "ENTER", false, false, null);
+        G._140.__249().CheckEvent(9, m_obj._0, "ENTER", false, false, null);
         SceneObj_UpdatePath();
       }
     }
@@ -862,7 +866,7 @@ public class SceneObj
     // 2 waits in Update for the anim.
     if (m_message != null && m_message._360 == 1)
     {
-      Scene curScene = G._140.GetScene();
+      Scene curScene = G._140.__249();
       if (curScene == null) { m_message = null; return; }
 
       Message msg = m_message;
@@ -929,7 +933,7 @@ public class SceneObj
             m_message = null;
             if (msg._463 == -1) SetDir(msg.m_label);
             else SetDir(msg._463);
-            curScene.GiveObjToLabel(msg.m_objA, msg.m_label);
+            curScene.CheckMagnifyClick(msg.m_objA, msg.m_label);
           }
           else
           {
@@ -963,7 +967,7 @@ public class SceneObj
             m_message = null;
             if (msg._463 == -1) SetDir(msg.m_label);
             else SetDir(msg._463);
-            curScene.TakeObjFromLabel(msg.m_label);
+            curScene.CheckLabelClick(msg.m_label);
           }
           else
           {
@@ -980,7 +984,7 @@ public class SceneObj
           {
             m_message = null;
             if (msg._463 != -1) SetDir(msg._463);
-            curScene.AddDoor(msg.m_door);
+            curScene.CheckDoorOpen(msg.m_door);
           }
           else
           {
@@ -996,7 +1000,7 @@ public class SceneObj
           {
             m_message = null;
             if (msg._463 != -1) SetDir(msg._463);
-            curScene.AddCharacter(msg._523.m_obj, msg.m_post);
+            curScene.CheckMultiTouch(msg._523.m_obj, msg.m_post);
           }
           else
           {
@@ -1015,8 +1019,8 @@ public class SceneObj
             else if (msg._523 != null) SetDir(msg._523);
 
             // The goal runs only if still at the status it had when queued.
-            if (msg._465 != null && msg._465._360 == msg._466)
-              msg._465.Execute();
+            if (msg._465 != null && msg._465.m_selectedStateIndex == msg._466)
+              msg._465.NextState();
 
             if (msg._34 != "") G._140.StartDialog(msg._34, msg._440);
           }
@@ -1097,9 +1101,9 @@ public class SceneObj
 
       Anim textAnim = null;
 
-      if (sentence._47 != "")
+      if (sentence.m_anim != "")
       {
-        textAnim = m_obj.FindAnim(sentence._47);
+        textAnim = m_obj.__372(sentence.m_anim);
         if (textAnim != null && textAnim._18 > 0)
           if (textAnim._499 != -1 && textAnim._502 != -1) m_textWaitAnim = true;
       }
@@ -1107,7 +1111,7 @@ public class SceneObj
       // A custom sentence anim missing or frameless falls back to TALK, and only a usable custom
       // anim may keep its pose.
       if (textAnim == null || textAnim._18 == 0)
-        textAnim = m_obj.FindAnim(m_animTalk);
+        textAnim = m_obj.__372(m_animTalk);
       else
         m_textKeepAnim = sentence._48;
 
@@ -1119,11 +1123,11 @@ public class SceneObj
       else
         UseAnim(textAnim._358);
 
-      SceneObj target = m_scene.FindObj(sentence._45);
+      SceneObj target = m_scene.GetSceneObj(sentence._45);
       if (target != null)
         SetDir(target);
-      else if (sentence._44 != -1)
-        SetDir(sentence._44);
+      else if (sentence.m_animIndex != -1)
+        SetDir(sentence.m_animIndex);
 
       // With _46 the facing picked for the speech stays after it ends.
       if (sentence._46 && m_dir != -1)
@@ -1132,13 +1136,13 @@ public class SceneObj
       SceneObj_ViewRectangles();
     }
 
-    string[] text = sentence._6.GetParagraphs();
+    string[] text = sentence.m_term.GetParagraphs();
 
     if (indexParagraph >= text.Length)
       indexParagraph = 0;
 
     // Without _38 and with _49 a random paragraph is chosen, overriding the index passed in.
-    if (!sentence._38 && sentence._49)
+    if (!sentence.m_isChoice && sentence.m_isRandom)
       indexParagraph = G.Random(text.Length);
 
     m_textLine = 0;
@@ -1148,8 +1152,8 @@ public class SceneObj
 
     SceneObj_AdjustFlagAndSpeed();
 
-    if (sentence._52 == null) G._140.ShowSubtitle("");
-    else G._140.ShowSubtitle(sentence._52.__64(indexParagraph));
+    if (sentence.m_voice == null) G._140.ShowSubtitle("");
+    else G._140.ShowSubtitle(sentence.m_voice.GetFile(indexParagraph));
 
     return indexParagraph;
   }
@@ -1164,7 +1168,7 @@ public class SceneObj
     // Skips past the lines just shown; running past the end stops the speech.
     m_textLine += m_textLineCount;
 
-    if (m_textLine >= m_textInfo.__51())
+    if (m_textLine >= m_textInfo.LineCount())
     {
       StopRotReduction();
       return;
@@ -1174,10 +1178,10 @@ public class SceneObj
     int length = 0;
     m_textLineCount = 0;
 
-    for (int i = m_textLine; i < m_textInfo.__51(); i++)
+    for (int i = m_textLine; i < m_textInfo.LineCount(); i++)
     {
       // Empty lines split pages: leading ones are skipped, a later one ends the page.
-      if (m_textInfo._144[i] == "")
+      if (m_textInfo.Lines[i] == "")
       {
         if (m_textLineCount != 0) break;
         else m_textLine++;
@@ -1185,13 +1189,13 @@ public class SceneObj
       }
 
       m_textLineCount++;
-      length += m_textInfo._145[i];
-      ascii += m_textInfo._144[i].Length;
+      length += m_textInfo.LineValues[i];
+      ascii += m_textInfo.Lines[i].Length;
     }
 
     m_textScrolled = false;
     m_textPos.x = GetX();
-    m_textPos.y = m_scene.ScreenYToSceneY(m_rcView.y - 20);
+    m_textPos.y = m_scene.OYtoNY(m_rcView.y - 20);
     m_textTime = 0.0f;
 
     // CJK text is timed by character count, other scripts by the summed line widths from _145.
@@ -1212,13 +1216,13 @@ public class SceneObj
 
     if (SceneObj_IsReducingRot())
     {
-      m_textTime += G._140._357;
+      m_textTime += G._140.m_speed;
       // A duration of -1 keeps the line until something else ends it.
       if (m_textTime >= m_textDuration && m_textDuration != -1)
       {
         // Does not advance past the last line while _344 is set, nor while the talk anim must
         // finish first.
-        if (!(G._140._344 != null && m_textLine + m_textLineCount >= m_textInfo.__51()))
+        if (!(G._140._344 != null && m_textLine + m_textLineCount >= m_textInfo.LineCount()))
           if (!m_textWaitAnim)
           {
             SceneObj_AdjustFlagAndSpeed();
@@ -1235,7 +1239,7 @@ public class SceneObj
       // time each.
       if (m_turnStep != -1)
       {
-        m_turnTime += G._140._357;
+        m_turnTime += G._140.m_speed;
         if (m_turnTime >= m_obj._481)
         {
           m_turnTime = 0.0f;
@@ -1293,7 +1297,7 @@ public class SceneObj
     // update animation
 
     bool needAdvance = false;
-    m_frameTime += G._140._357;
+    m_frameTime += G._140.m_speed;
 
     // Frames advance at _17 per second; the leftover time is dropped, not carried.
     if (m_frameTime >= 1.0f / anim._17)
@@ -1325,7 +1329,7 @@ public class SceneObj
 
         // _501 of -1 means the partial loop runs to the last frame; _502 sets how often frames
         // _500..loopCount repeat (-1 forever, 0 once); m_partialLoops of -1 marks that phase done.
-        int loopCount = (anim._501 == -1) ? animDir.GetFramesCount() - 1 : anim._501;
+        int loopCount = (anim._501 == -1) ? animDir.__379() - 1 : anim._501;
 
         if (m_frame > loopCount && m_partialLoops != -1)
         {
@@ -1345,7 +1349,7 @@ public class SceneObj
           }
         }
 
-        if (m_frame >= animDir.GetFramesCount())
+        if (m_frame >= animDir.__379())
         {
           // _499 counts whole-anim repeats the same way (-1 forever); when used up, the anim ends
           // and falls back to STOP.
@@ -1374,7 +1378,7 @@ public class SceneObj
           // so this frame.
           if (!sceneObjDirty && SceneObj_IsReducingRot())
           {
-            if (!(G._140._344 != null && m_textLine + m_textLineCount >= m_textInfo.__51()))
+            if (!(G._140._344 != null && m_textLine + m_textLineCount >= m_textInfo.LineCount()))
               SceneObj_AdjustFlagAndSpeed();
           }
 
@@ -1382,7 +1386,7 @@ public class SceneObj
           {
             G._140._313 = false;
             m_animGoal = null;
-            animGoal.Execute();
+            animGoal.NextState();
           }
 
           if (animDialog != "")
@@ -1400,7 +1404,7 @@ public class SceneObj
 
     // process messages
 
-    if (m_message != null && m_message._360 == 2 && G._140.GetScene() != null)
+    if (m_message != null && m_message._360 == 2 && G._140.__249() != null)
     {
       bool execute = false;
 
@@ -1411,7 +1415,7 @@ public class SceneObj
         case -2: // repeat anim one time
           if (m_message._47._498 == -1)
           {
-            if (cachedFrame >= animDir.GetFramesCount() && needReset)
+            if (cachedFrame >= animDir.__379() && needReset)
               execute = true;
           }
           else
@@ -1422,7 +1426,7 @@ public class SceneObj
           break;
 
         case -1: // repeat anim to finish
-          if (cachedFrame >= animDir.GetFramesCount() && needReset)
+          if (cachedFrame >= animDir.__379() && needReset)
             execute = true;
           break;
 
@@ -1437,7 +1441,7 @@ public class SceneObj
         // must copy these values because handling the message
         // may reset it
 
-        Scene curScene = G._140.GetScene();
+        Scene curScene = G._140.__249();
 
         int code = m_message._20;
         SceneObj sceneObj = m_message._523;
@@ -1461,14 +1465,14 @@ public class SceneObj
           case 1: G._140.__265(sceneObj.m_obj, subObj); break;
           case 2: G._140.__266(sceneObj.m_obj, subObj); break;
           case 3: G._140.GiveObj(objA, objB, subObj, twice); break;
-          case 4: curScene.GiveObjToLabel(objA, label); break;
+          case 4: curScene.CheckMagnifyClick(objA, label); break;
           case 5: G._140.GiveMoney(objA); break;
-          case 6: curScene.TakeObjFromLabel(label); break;
-          case 7: curScene.AddDoor(door); break;
-          case 8: curScene.AddCharacter(sceneObj.m_obj, post); break;
+          case 6: curScene.CheckLabelClick(label); break;
+          case 7: curScene.CheckDoorOpen(door); break;
+          case 8: curScene.CheckMultiTouch(sceneObj.m_obj, post); break;
           case 9:
-            if (goal != null && goal._360 == goalStatus)
-              goal.Execute();
+            if (goal != null && goal.m_selectedStateIndex == goalStatus)
+              goal.NextState();
 
             if (dialog != "")
               G._140.StartDialog(dialog, startIndex);
@@ -1488,9 +1492,9 @@ public class SceneObj
         m_trailFrames.Insert(0, frame);
 
         Rectangle rectTmp = m_rcPaint;
-        // Stored rectangles are shifted by scene width so they stay right if the bounds change;
+        // Stored rectangles are shifted by the scroll so they keep their scene place as it scrolls;
         // Paint shifts them back.
-        rectTmp.x += m_scene.GetBoundsWidth() * 10;
+        rectTmp.x += m_scene.NScrollXToScrollX() * 10;
         m_trailRects.Insert(0, rectTmp);
 
         if (m_trailFrames.Count > m_obj._479)
@@ -1516,8 +1520,8 @@ public class SceneObj
     GetSpeed(out speedX, out speedY);
     m_scale = GetScale(GetY());
 
-    int scanX = sheet._712._534;
-    int scanY = sheet._712._535;
+    int scanX = sheet.m_router._534;
+    int scanY = sheet.m_router._535;
 
     int screenX = m_posX, screenY = m_posY;
 
@@ -1532,13 +1536,13 @@ public class SceneObj
     // Speed is split along the heading by |sin| and |cos| normalised to sum 1, then scaled by
     // depth and frame time. Positions are in thousandths of a pixel, so speedX 100, speedY 100,
     // scale 1, frame 0.016 gives step 1600.
-    int step = (int)((speedX * sinO + speedY * cosO) * m_scale * G._140._357 * 1000.0f);
+    int step = (int)((speedX * sinO + speedY * cosO) * m_scale * G._140.m_speed * 1000.0f);
     // Capped just under one tile (16000 units) so a single frame never skips a whole cell.
     if (step >= 15999) step = 15998;
 
     // The scanline state is read before the step; on a crash the object snaps back to the scan
     // point saved above.
-    bool crashed = sheet._712.MoveScanline(m_posX, m_posY, step);
+    bool crashed = sheet.m_router.MoveScanline(m_posX, m_posY, step);
 
     m_posX += (int)(UnityEngine.Mathf.Sin(m_rotation) * step);
     m_posY += (int)(UnityEngine.Mathf.Cos(m_rotation) * step);
@@ -1551,13 +1555,13 @@ public class SceneObj
       m_col = m_posX / 16000;
       m_row = m_posY / 16000;
 
-      m_rotation = G.GetRotation(m_posX, m_posY, sheet._712._534, sheet._712._535);
+      m_rotation = G.GetRotation(m_posX, m_posY, sheet.m_router._534, sheet.m_router._535);
       if (m_rotation == -1.0f) m_rotation = 0.0f;
     }
 
     // Arrived only once the scanline has consumed its whole path and the object sits on the target
     // tile.
-    bool arrived = (sheet._712._533 == sheet._712._532 && GetTileX() == sheet._712._534 / 16000 && GetTileY() == sheet._712._535 / 16000);
+    bool arrived = (sheet.m_router._533 == sheet.m_router._532 && GetTileX() == sheet.m_router._534 / 16000 && GetTileY() == sheet.m_router._535 / 16000);
     // While following a walker, never arrive, so the chaser keeps its action pending until the
     // leader stops.
     if (m_chase != null && m_chase.m_walking != 0)
@@ -1580,7 +1584,7 @@ public class SceneObj
       }
 
       Stop();
-      G._140.GetScene().HandleTriggerText(9, m_obj._0, "EXIT", false, false, null);
+      G._140.__249().CheckEvent(9, m_obj._0, "EXIT", false, false, null);
     }
     else
     {
@@ -1611,9 +1615,9 @@ public class SceneObj
         int dir = G.GetDirFromRotation14(rot);
 
         // if dir is not present on current animation, using 6 dir instead of 14
-        if (dir != m_dir && m_anim != null && !m_anim.HasDir(dir)) dir = G.GetDirFromRotation6(rot, m_dir);
+        if (dir != m_dir && m_anim != null && !m_anim.__375(dir)) dir = G.GetDirFromRotation6(rot, m_dir);
 
-        if (dir != m_dir && m_anim.HasDir(dir))
+        if (dir != m_dir && m_anim.__375(dir))
         {
           // A cell can forbid some facings; a cell-less position allows any.
           if (cell == null || cell._606[dir])
@@ -1659,7 +1663,7 @@ public class SceneObj
 
     if (spotPath._705 > 0.0f)
     {
-      spotPath._704 += G._140._357;
+      spotPath._704 += G._140.m_speed;
       if (spotPath._704 < spotPath._705)
         return;
 
@@ -1668,7 +1672,7 @@ public class SceneObj
 
     // Distance to cover this frame in pixels; the loop consumes it across as many spots as it
     // reaches.
-    float loop = spot._75 * G._140._357;
+    float loop = spot.index * G._140.m_speed;
     float x = m_posX / 1000.0f;
     float y = m_posY / 1000.0f;
     int i = spotPath._5;
@@ -1681,8 +1685,8 @@ public class SceneObj
       // forever, otherwise the route stops after _707 laps.
       if (i >= spotPath._703.Length)
       {
-        x = spotPath._703[0]._369;
-        y = spotPath._703[0]._370;
+        x = spotPath._703[0].column;
+        y = spotPath._703[0].row;
 
         spotPath._5 = 0;
         spotPath._708++;
@@ -1696,8 +1700,8 @@ public class SceneObj
       }
 
       Spot next = spotPath._703[i];
-      float rot = G.GetRotation((int)x, (int)y, next._369, next._370);
-      float dist = G.DistanceF((int)x, (int)y, next._369, next._370);
+      float rot = G.GetRotation((int)x, (int)y, next.column, next.row);
+      float dist = G.DistanceF((int)x, (int)y, next.column, next.row);
 
       if (loop < dist)
       {
@@ -1718,7 +1722,7 @@ public class SceneObj
         bool pause = false;
 
         // A spot wait time ends this frame's movement and starts a pause at that spot.
-        float wt = spotPath._703[spotPath._5]._301;
+        float wt = spotPath._703[spotPath._5].valueA;
         if (wt != 0.0f)
         {
           spotPath._705 = wt;
@@ -1728,9 +1732,9 @@ public class SceneObj
 
         // Spots named other than "SPOT" fire a trigger on arrival; the trigger may halt the route
         // via _706.
-        if (next._358 != "SPOT")
+        if (next.spotName != "SPOT")
         {
-          m_scene.HandleTriggerText(12, m_obj._0, next._358, false, false, null);
+          m_scene.CheckEvent(12, m_obj._0, next.spotName, false, false, null);
           if (spotPath._706) break;
         }
 
@@ -1756,7 +1760,7 @@ public class SceneObj
       return true;
     }
 
-    Scene curScene = G._140.GetScene();
+    Scene curScene = G._140.__249();
     if (curScene == null)
     {
       return true; // no current scene, walk
@@ -1765,7 +1769,7 @@ public class SceneObj
     if (cache != "")
     {
       // exit flag
-      curScene.HandleTriggerText(11, m_obj._0, cache, false, false, null);
+      curScene.CheckEvent(11, m_obj._0, cache, false, false, null);
     }
 
     bool prevent = false;
@@ -1774,7 +1778,7 @@ public class SceneObj
     {
       // enter flag
       Variable returnValue = new Variable();
-      curScene.HandleTriggerText(10, m_obj._0, m_flagTrigger, false, false, returnValue);
+      curScene.CheckEvent(10, m_obj._0, m_flagTrigger, false, false, returnValue);
 
       // Any enter-trigger return other than "0" blocks the move.
       if (returnValue._376 != "0")
@@ -1801,7 +1805,7 @@ public class SceneObj
     }
     else
     {
-      anim = frame.m_rcView;
+      anim = frame._508;
       flag = anim;
     }
 
@@ -1810,8 +1814,8 @@ public class SceneObj
     // moves.
     m_z = m_fixedZ ? m_startY : y;
 
-    int x = m_scene.SceneXToScreenX(GetX(), !m_fixedX);
-    int z = m_scene.SceneYToScreenY(y);
+    int x = m_scene.NXtoOX(GetX(), !m_fixedX);
+    int z = m_scene.NYtoOY(y);
 
     m_scale = GetScale(m_z);
 
@@ -1832,7 +1836,7 @@ public class SceneObj
   public void SelectRandomFrame()
   {
     AnimDir dir = GetAnimDir();
-    if (dir == null || dir.GetFramesCount() == 0)
+    if (dir == null || dir.__379() == 0)
       return;
 
     // Moves to the next precomputed pick; a -1 there means the sequence ran out and a new one is
@@ -1842,7 +1846,7 @@ public class SceneObj
 
     if (selFrame != -1)
     {
-      m_frame = (selFrame < dir.GetFramesCount()) ? selFrame : 0;
+      m_frame = (selFrame < dir.__379()) ? selFrame : 0;
       return;
     }
 
@@ -1862,7 +1866,7 @@ public class SceneObj
 
     // Frames split into three equal bands of max frames each; e.g. 10 frames gives max 3, bands
     // 0-2, 3-5, 6-8, and frame 9 is never picked. Under 3 frames max is 0 and no frame is chosen.
-    int max = dir.GetFramesCount() / 3;
+    int max = dir.__379() / 3;
     if (max == 0) return;
 
     // mode is the band of the current frame; only band 0 moves to band 1 or 2, any other band
@@ -1920,24 +1924,24 @@ public class SceneObj
 
         Frame f = m_trailFrames[i];
         Rectangle flag = m_trailRects[i];
-        flag.x -= m_scene.GetBoundsWidth() * 10;
+        flag.x -= m_scene.NScrollXToScrollX() * 10;
 
-        if (f != null && f.m_sprite != null && !m_scene.Contains(flag.x / 10, flag.width / 10))
+        if (f != null && f.m_sprite != null && !m_scene.IsSceneObjOffScreen(flag.x / 10, flag.width / 10))
         {
           f.m_sprite.UpdateSpriteRenderer();
 
-          if (m_obj._470) G._129.__297(f, flag, percent, m_blend);
+          if (m_obj._470) G._129.DrawColorMeshFrame(f, flag, percent, m_blend);
           else if (m_blend == BLEND.SOFTLIGHT)
           {
             G._138.mainTexture = (Texture) f.m_sprite._10;
-            G._129.__287(flag);
-            G._129.__288(f.m_source, f.m_sprite._14, f.m_sprite._15, f._511, f._512);
-            G._129.__299(G._138, percent, BLEND.DEFAULT);
-            G._129.__289();
+            G._129.SetLayoutRect(flag);
+            G._129.SetUV(f.m_source, f.m_sprite._14, f.m_sprite._15, f._511, f._512);
+            G._129.Draw(G._138, percent, BLEND.DEFAULT);
+            G._129.ResetUV();
             G._138.mainTexture = null;
           }
-          else if (f.m_layer == -1) G._129.__295(f, flag, percent, m_blend);
-          else G._129.__296(m_obj._139, f, flag, percent, m_blend);
+          else if (f.m_layer == -1) G._129.DrawFrame(f, flag, percent, m_blend);
+          else G._129.DrawFrameColors(m_obj._139, f, flag, percent, m_blend);
 
           // Only trail frames are cleared here; the current frame's renderer is kept for the draw
           // below.
@@ -1947,22 +1951,22 @@ public class SceneObj
       }
     }
 
-    if (frame != null && frame.m_sprite != null && !m_scene.Contains(m_rcPaint.x / 10, m_rcPaint.width / 10))
+    if (frame != null && frame.m_sprite != null && !m_scene.IsSceneObjOffScreen(m_rcPaint.x / 10, m_rcPaint.width / 10))
     {
       frame.m_sprite.UpdateSpriteRenderer();
 
-      if (m_obj._470) G._129.__297(frame, m_rcPaint, 1.0f, m_blend);
+      if (m_obj._470) G._129.DrawColorMeshFrame(frame, m_rcPaint, 1.0f, m_blend);
       else if (m_blend == BLEND.SOFTLIGHT)
       {
         G._138.mainTexture = (Texture) frame.m_sprite._10;
-        G._129.__287(m_rcPaint);
-        G._129.__288(frame.m_source, frame.m_sprite._14, frame.m_sprite._15, frame._511, frame._512);
-        G._129.__299(G._138, 1.0f, BLEND.DEFAULT);
-        G._129.__289();
+        G._129.SetLayoutRect(m_rcPaint);
+        G._129.SetUV(frame.m_source, frame.m_sprite._14, frame.m_sprite._15, frame._511, frame._512);
+        G._129.Draw(G._138, 1.0f, BLEND.DEFAULT);
+        G._129.ResetUV();
         G._138.mainTexture = null;
       }
-      else if (frame.m_layer == -1) G._129.__295(frame, m_rcPaint, 1.0f, m_blend);
-      else G._129.__296(m_obj._139, frame, m_rcPaint, 1.0f, m_blend);
+      else if (frame.m_layer == -1) G._129.DrawFrame(frame, m_rcPaint, 1.0f, m_blend);
+      else G._129.DrawFrameColors(m_obj._139, frame, m_rcPaint, 1.0f, m_blend);
     }
   }
 
@@ -1977,7 +1981,7 @@ public class SceneObj
     for (int i = 0; i < m_textLineCount; i++)
     {
       int index = m_textLine + i;
-      if (m_textInfo._147[index].y != 0)
+      if (m_textInfo.LinePositions[index].y != 0)
         linesCount++;
     }
 
@@ -1999,30 +2003,30 @@ public class SceneObj
     }
     else
     {
-      cx = m_scene.__420(m_textPos.x);
-      cy = m_scene.__421(m_textPos.y);
+      cx = m_scene.OXtoVX(m_textPos.x);
+      cy = m_scene.OYtoVY(m_textPos.y);
     }
 
     // Keeps the text above the UI bottom edge by half a line.
     if (cy > G.m_rcViewUI.__82() - borderY)
       cy = G.m_rcViewUI.__82() - borderY;
 
-    int totalMin = m_scene._14, totalMax = 0;
+    int totalMin = m_scene.m_width, totalMax = 0;
 
     for (int i = 0; i < m_textLineCount; i++)
     {
       int index = m_textLine + i;
-      if (m_textInfo._147[index].y != 0)
+      if (m_textInfo.LinePositions[index].y != 0)
       {
-        int xMin = m_scene.__422(cx - m_textInfo._147[index].x / 2 + m_textInfo._146[index].x);
+        int xMin = m_scene.VXtoOX(cx - m_textInfo.LinePositions[index].x / 2 + m_textInfo.LineBounds[index].x);
         if (xMin < totalMin) totalMin = xMin;
-        xMin = m_scene.__422(cx - m_textInfo._147[index].x / 2 + m_textInfo._146[index].__81());
+        xMin = m_scene.VXtoOX(cx - m_textInfo.LinePositions[index].x / 2 + m_textInfo.LineBounds[index].__81());
         if (xMin > totalMax) totalMax = xMin;
       }
     }
 
-    int totalMinScene = m_scene.SceneXToScreenX(totalMin, true);
-    int totalMaxScene = m_scene.SceneXToScreenX(totalMax, true);
+    int totalMinScene = m_scene.NXtoOX(totalMin, true);
+    int totalMaxScene = m_scene.NXtoOX(totalMax, true);
 
     // Scrolls the scene once per page so the whole text is visible.
     if (!m_textScrolled)
@@ -2030,14 +2034,14 @@ public class SceneObj
       m_textScrolled = true;
 
       if (totalMinScene < G.m_rcViewUI.x)
-        m_scene.ScrollToX(totalMin, true);
+        m_scene.StartGotoScene(totalMin, true);
       else if (totalMaxScene > G.m_rcViewUI.__81())
-        m_scene.ScrollToX(totalMax, false);
+        m_scene.StartGotoScene(totalMax, false);
     }
 
     int posY = cy;
-    if (cy - m_textInfo._147[m_textLine].y < G.m_rcViewUI.y)
-      posY += G.m_rcViewUI.y - (cy - m_textInfo._147[m_textLine].y);
+    if (cy - m_textInfo.LinePositions[m_textLine].y < G.m_rcViewUI.y)
+      posY += G.m_rcViewUI.y - (cy - m_textInfo.LinePositions[m_textLine].y);
 
     int localMin = 0;
     int localMax = 0;
@@ -2045,9 +2049,9 @@ public class SceneObj
     for (int i = 0; i < m_textLineCount; i++)
     {
       int index = m_textLine + i;
-      if (m_textInfo._147[index].y != 0)
+      if (m_textInfo.LinePositions[index].y != 0)
       {
-        int px = cx - m_textInfo._147[index].x / 2 + m_textInfo._146[index].x;
+        int px = cx - m_textInfo.LinePositions[index].x / 2 + m_textInfo.LineBounds[index].x;
 
         // Lines that cross either edge shift the whole block by the largest overflow.
         if (px < borderX)
@@ -2055,9 +2059,9 @@ public class SceneObj
           px = borderX - px;
           if (px > localMin) localMin = px;
         }
-        else if (px + m_textInfo._146[index].width > G.m_rcViewUI.__81() - borderX)
+        else if (px + m_textInfo.LineBounds[index].width > G.m_rcViewUI.__81() - borderX)
         {
-          px = px + m_textInfo._146[index].width - (G.m_rcViewUI.__81() - borderX);
+          px = px + m_textInfo.LineBounds[index].width - (G.m_rcViewUI.__81() - borderX);
           if (px > localMax) localMax = px;
         }
       }
@@ -2067,16 +2071,16 @@ public class SceneObj
     for (int i = 0; i < m_textLineCount; i++)
     {
       int index = m_textLine + i;
-      if (m_textInfo._147[index].y != 0)
+      if (m_textInfo.LinePositions[index].y != 0)
       {
-        int px = cx - m_textInfo._147[index].x / 2 + m_textInfo._146[index].x;
+        int px = cx - m_textInfo.LinePositions[index].x / 2 + m_textInfo.LineBounds[index].x;
 
         px += localMin;
         px -= localMax;
 
-        int py = posY - m_textInfo._147[index].y + m_textInfo._146[index].y;
+        int py = posY - m_textInfo.LinePositions[index].y + m_textInfo.LineBounds[index].y;
 
-        lines[lineIndex] = m_textInfo._144[index];
+        lines[lineIndex] = m_textInfo.Lines[index];
         origins[lineIndex] = new Point(px, py);
         lineIndex++;
       }
@@ -2086,5 +2090,17 @@ public class SceneObj
       G._140.GetFont().__71(G._140._209, lines, origins, G._140._236, -1.0f);
     else
       G._140.GetFont().__71(m_obj._484, lines, origins, G._140._236, -1.0f);
+  }
+
+  // Run by Scene after every object's Update: rebuilds depth and rectangles from the final position.
+  public void CheckFinalMove()
+  {
+    SceneObj_ViewRectangles();
+    m_placing = m_visible == 1 && GetFrame() != null;
+  }
+
+  public void MegaFixHeroLayers()
+  {
+    m_allDone = System.Array.IndexOf(m_scene.m_heroObjs, this) >= 0;
   }
 }

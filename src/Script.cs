@@ -95,7 +95,7 @@ public class Script
         return 0;
     }
     /// <summary>
-    /// Returns false only when _9 exists, _551 is set and __404 succeeds.
+    /// Returns false only when _9 exists, m_initialSuccess is set and HasInitialSuccessChild succeeds.
     /// </summary>
     public bool __488()
     {
@@ -103,11 +103,11 @@ public class Script
         {
             return true;
         }
-        if (!_9._551)
+        if (!_9.m_initialSuccess)
         {
             return true;
         }
-        if (!_9.__404())
+        if (!_9.HasInitialSuccessChild())
         {
             return true;
         }

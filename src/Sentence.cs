@@ -48,6 +48,13 @@ public class Sentence
 
 	public string m_soundFile = "";
 
+	// Speech (SceneObj.StartRotReduction): object to face, keep that facing, keep the anim after.
+	public string _45 = "";
+
+	public bool _46;
+
+	public bool _48;
+
 	public SentenceVoice m_voice;
 
 	public Term m_term;
@@ -82,10 +89,10 @@ public class Sentence
 	/// </summary>
 	public void Save(JsonArray json)
 	{
-		JsonObj jsonObj = json.__324();
-		jsonObj.__318("id", m_id);
-		jsonObj.__320("visible", m_visible);
-		jsonObj.__320("visited", m_visited);
+		JsonObj jsonObj = json.AddObj();
+		jsonObj.AddInt("id", m_id);
+		jsonObj.AddBool("visible", m_visible);
+		jsonObj.AddBool("visited", m_visited);
 		if (m_children != null)
 		{
 			for (int i = 0; i < m_children.Length; i++)
@@ -205,9 +212,9 @@ public class Sentence
 		}
 		if (m_speaker == "VOICE-OVER")
 		{
-			return G._140.__249()?._558;
+			return G._140.__249()?.m_sceneObjDark;
 		}
-		return G._140.__258("", m_speaker);
+		return G._140.FindObj("", m_speaker);
 	}
 
 	/// <summary>
@@ -367,11 +374,11 @@ public class Sentence
 		{
 			return false;
 		}
-		Box box = G._140._268.__399(m_onSuccess);
-		if (box == null || box._20 != Box.TYPE.PUZZLE)
+		Box box = G._140._268.GetBox(m_onSuccess);
+		if (box == null || box.m_type != Box.TYPE.PUZZLE)
 		{
 			return false;
 		}
-		return !box._553;
+		return !box.m_success;
 	}
 }
