@@ -1,0 +1,549 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// Global state and helpers: the game (_140), the window layout, the graphics device, materials
+/// and render targets, parsing, maths, byte readers, text wrapping, paths and platform services.
+/// </summary>
+public static class G
+{
+	public static Game _140;
+	public static GraphicsDevice _129;
+
+	// Window in pixels, game picture within it (y from the top), game view and UI area in view pixels.
+	public static Rectangle m_rcWindow, m_rcClient, m_rcView, m_rcViewUI;
+	public static float m_windowRatio;
+	public static bool m_screenLessGame;
+
+	// Input mode setting _91; while it equals _92 the mode follows the device used; _93 touch mode.
+	public static int _91, _92;
+	public static bool _93;
+
+	public static string _104;	// cinematics folder
+	public static string _109;	// graphics file
+	public static Sprite _126;	// rain noise, set by the loader
+
+	// _128: the window (null is the screen target). _132, _137 solid colour (_132 black at rest),
+	// _133, _134 textured, _138 soft light.
+	public static RenderTexture _128;
+	public static Material _132, _133, _134, _137, _138;
+
+	public static System.Random m_random = new System.Random();
+	public static HashSet<int> m_userButtons = new HashSet<int>();
+
+	static List<RenderTexture>[] m_transfers = { new List<RenderTexture>(), new List<RenderTexture>() };
+	static Dictionary<RenderTexture, int> m_transferKinds = new Dictionary<RenderTexture, int>();
+
+	static readonly string[] m_dirNames = { "LEFT", "RIGHT", "FRONT", "BACK", "FL", "FR", "BL", "BR" };
+	static readonly int[] m_compassDirs = { AnimDir.LEFT, AnimDir.FL, AnimDir.FRONT, AnimDir.FR, AnimDir.RIGHT, AnimDir.BR, AnimDir.BACK, AnimDir.BL };
+	static readonly int[] m_dirCompass = { 0, 4, 2, 6, 1, 3, 7, 5 };
+	static readonly int[] m_sectorDirs = { AnimDir.FRONT, AnimDir.FR, AnimDir.RIGHT, AnimDir.BR, AnimDir.BACK, AnimDir.BL, AnimDir.LEFT, AnimDir.FL };
+
+	//===============================================
+	// Start
+
+	public static void Init(int width, int height, bool fullScreen)
+	{
+		Screen.SetResolution(width, height, fullScreen);
+		m_rcWindow = new Rectangle(0, 0, width, height);
+		m_rcView = m_rcViewUI = m_rcWindow;
+		_93 = __86();
+		_104 = Application.streamingAssetsPath + "/cinematics/";
+		_109 = Application.streamingAssetsPath + "/graphics.dat";
+
+		_129 = new GraphicsDevice();
+		_129.m_3dMaterial = __136(SHADER.MESH);
+		_132 = __136(SHADER.COLOR);
+		_132.color = new Color(0, 0, 0, 1);
+		_133 = __136(SHADER.TEXTURE);
+		_134 = __136(SHADER.TEXTURE);
+		_137 = __136(SHADER.COLOR);
+		_138 = __136(SHADER.SOFTLIGHT);
+
+		_140 = new Game();
+		Layout();
+	}
+
+	public static void Done()
+	{
+		if (_140.LoadData())
+			_140.Begin();
+		else
+			__163("The game data could not be loaded.");
+	}
+
+	/// <summary>
+	/// Fits the view into the window: stretched with NONE, otherwise kept in proportion with bars
+	/// where the game's RATIOLESS (window narrower) or RATIOGREAT (window wider) setting puts them.
+	/// </summary>
+	public static void Layout()
+	{
+		m_windowRatio = (float)m_rcWindow.width / m_rcWindow.height;
+		float ratio = (float)m_rcView.width / m_rcView.height;
+		m_screenLessGame = m_windowRatio < ratio;
+		m_rcClient = m_rcWindow;
+		if (m_screenLessGame && _140._184 != RATIOLESS.NONE)
+		{
+			m_rcClient.height = (int)(m_rcWindow.width / ratio);
+			int bar = m_rcWindow.height - m_rcClient.height;
+			m_rcClient.y = (_140._184 == RATIOLESS.LETTERBOX) ? bar / 2 : (_140._184 == RATIOLESS.LETTERBOX_TOP) ? bar : 0;
+		}
+		else if (!m_screenLessGame && _140._185 != RATIOGREAT.NONE)
+		{
+			m_rcClient.width = (int)(m_rcWindow.height * ratio);
+			int bar = m_rcWindow.width - m_rcClient.width;
+			m_rcClient.x = (_140._185 == RATIOGREAT.LETTERBOX) ? bar / 2 : (_140._185 == RATIOGREAT.LETTERBOX_LEFT) ? bar : 0;
+		}
+
+		// Transfer targets have the view's size: drop the free ones of an older size.
+		foreach (List<RenderTexture> list in m_transfers)
+		{
+			foreach (RenderTexture rt in list)
+			{
+				m_transferKinds.Remove(rt);
+				__149(rt);
+			}
+			list.Clear();
+		}
+	}
+
+	//===============================================
+	// Materials and render targets
+
+	public static Material __136(SHADER shader, Texture texture = null)
+	{
+		Material material = new Material(Shader.Find("Game/" + shader));
+		if (texture != null)
+			material.mainTexture = texture;
+		return material;
+	}
+
+	public static void __149(UnityEngine.Object obj)
+	{
+		if (obj != null)
+			UnityEngine.Object.Destroy(obj);
+	}
+
+	// A free view-sized target from the pool of its kind (mesh: for a colour mesh drawn before its effect).
+	public static RenderTexture __137(bool mesh)
+	{
+		List<RenderTexture> list = m_transfers[mesh ? 1 : 0];
+		if (list.Count == 0)
+		{
+			RenderTexture rt = new RenderTexture(m_rcView.width, m_rcView.height, 24);
+			m_transferKinds[rt] = mesh ? 1 : 0;
+			return rt;
+		}
+		RenderTexture ret = list[list.Count - 1];
+		list.RemoveAt(list.Count - 1);
+		return ret;
+	}
+
+	public static void __140(RenderTexture rt)
+	{
+		int kind;
+		if (rt != null && m_transferKinds.TryGetValue(rt, out kind))
+			m_transfers[kind].Add(rt);
+	}
+
+	// Clears the current target: __141 to transparent, __143 to black, __142 its depth only.
+	public static void __141() { GL.Clear(true, true, new Color(0, 0, 0, 0)); }
+	public static void __142() { GL.Clear(true, false, new Color(0, 0, 0, 0)); }
+	public static void __143() { GL.Clear(true, true, new Color(0, 0, 0, 1)); }
+
+	// Makes rt the current target and returns the previous one.
+	public static RenderTexture __145(RenderTexture rt)
+	{
+		RenderTexture old = RenderTexture.active;
+		RenderTexture.active = rt;
+		return old;
+	}
+
+	public static RenderTexture __146() { return RenderTexture.active; }
+
+	/// <summary>
+	/// Builds the mesh of a raw cinematic frame: one vertex per pixel of the w*h RGB data (rows
+	/// from the top), spanning the unit quad (x 0..1, y 0..-1) with the pixel colours.
+	/// </summary>
+	public static Mesh __147(Mesh mesh, byte[] data, int w, int h, bool dynamic)
+	{
+		if (mesh == null)
+		{
+			mesh = new Mesh();
+			if (dynamic)
+				mesh.MarkDynamic();
+		}
+		Vector3[] vertices = new Vector3[w * h];
+		Color32[] colors = new Color32[w * h];
+		int[] triangles = new int[Math.Max(0, (w - 1) * (h - 1) * 6)];
+		for (int y = 0, t = 0; y < h; y++)
+		{
+			for (int x = 0; x < w; x++)
+			{
+				int i = y * w + x;
+				vertices[i] = new Vector3((float)x / Math.Max(1, w - 1), -(float)y / Math.Max(1, h - 1), 0);
+				colors[i] = new Color32(data[i * 3], data[i * 3 + 1], data[i * 3 + 2], 255);
+				if (x + 1 < w && y + 1 < h)
+				{
+					triangles[t++] = i; triangles[t++] = i + 1; triangles[t++] = i + w + 1;
+					triangles[t++] = i + w + 1; triangles[t++] = i + w; triangles[t++] = i;
+				}
+			}
+		}
+		mesh.Clear(false);
+		mesh.vertices = vertices;
+		mesh.colors32 = colors;
+		mesh.triangles = triangles;
+		return mesh;
+	}
+
+	// A raw cinematic frame is stored as runs of (count, r, g, b) bytes: expands them to RGB bytes.
+	public static byte[] __105(byte[] data)
+	{
+		int size = 0;
+		for (int i = 0; i + 3 < data.Length; i += 4)
+			size += data[i] * 3;
+		byte[] ret = new byte[size];
+		for (int i = 0, k = 0; i + 3 < data.Length; i += 4)
+		{
+			for (int j = 0; j < data[i]; j++, k += 3)
+			{
+				ret[k] = data[i + 1];
+				ret[k + 1] = data[i + 2];
+				ret[k + 2] = data[i + 3];
+			}
+		}
+		return ret;
+	}
+
+	//===============================================
+	// Text
+
+	/// <summary>
+	/// Wraps text at spaces (a word wider than maxWidth is cut between characters) into lines of at
+	/// most maxWidth. Each '\n' adds an empty marker line. Per line: its width (LineValues), its
+	/// rectangle in the paragraph block (LineBounds, x centred in maxWidth when center), and the
+	/// block's size (LinePositions: maxWidth and the paragraph height, 0 for a marker).
+	/// </summary>
+	public static void __132(BreakTextInfo info, string text, FontType font, int maxWidth, float scale, bool center)
+	{
+		info.Clear();
+		if (scale == -1)
+			scale = font.__77();
+		int height = (int)(font._81 * scale);
+		string[] paragraphs = text.Split('\n');
+		for (int p = 0; p < paragraphs.Length; p++)
+		{
+			if (p > 0)
+			{
+				info.Lines.Add("");
+				info.LineValues.Add(0);
+				info.LineBounds.Add(Rectangle.Zero);
+				info.LinePositions.Add(Point.Zero);
+			}
+			if (paragraphs[p].Length == 0)
+				continue;
+
+			List<string> lines = new List<string>();
+			string line = "";
+			foreach (string word in paragraphs[p].Split(' '))
+			{
+				string s = (line.Length == 0) ? word : line + " " + word;
+				if (line.Length != 0 && font.__79(s, scale).x > maxWidth)
+				{
+					lines.Add(line);
+					s = word;
+				}
+				while (s.Length > 1 && font.__79(s, scale).x > maxWidth)
+				{
+					int k = s.Length - 1;
+					while (k > 1 && font.__79(s.Substring(0, k), scale).x > maxWidth)
+						k--;
+					lines.Add(s.Substring(0, k));
+					s = s.Substring(k);
+				}
+				line = s;
+			}
+			lines.Add(line);
+
+			for (int i = 0; i < lines.Count; i++)
+			{
+				int width = font.__79(lines[i], scale).x;
+				info.Lines.Add(lines[i]);
+				info.LineValues.Add(width);
+				info.LineBounds.Add(new Rectangle(center ? (maxWidth - width) / 2 : 0, i * height, width, height));
+				info.LinePositions.Add(new Point(maxWidth, lines.Count * height));
+			}
+		}
+	}
+
+	//===============================================
+	// Parsing
+
+	public static int __113(string s)
+	{
+		int value;
+		if (int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
+			return value;
+		return (int)__114(s);
+	}
+
+	public static float __114(string s)
+	{
+		float value;
+		return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : 0f;
+	}
+
+	public static bool __112(string s)
+	{
+		return Compare(s, "true") == 0 || Compare(s, "yes") == 0 || __113(s) != 0;
+	}
+
+	// "#RRGGBB[AA]" or "r,g,b[,a]" (0..255); a missing or empty component takes r, g, b (alpha 255).
+	public static Color __133(string s, int r, int g, int b)
+	{
+		int[] c = { r, g, b, 255 };
+		s = (s ?? "").Trim();
+		if (s.StartsWith("#"))
+		{
+			for (int i = 0; i < 4 && 1 + i * 2 + 2 <= s.Length; i++)
+				c[i] = int.Parse(s.Substring(1 + i * 2, 2), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+		}
+		else
+		{
+			string[] parts = s.Split(',');
+			for (int i = 0; i < 4 && i < parts.Length; i++)
+				if (parts[i].Trim().Length != 0)
+					c[i] = __113(parts[i].Trim());
+		}
+		return new Color(c[0] / 255f, c[1] / 255f, c[2] / 255f, c[3] / 255f);
+	}
+
+	public static Color __134(string s)
+	{
+		return __133(s, 0, 0, 0);
+	}
+
+	// A new variable's name: letters, digits and '_' only.
+	public static bool __110(ref string name)
+	{
+		if (string.IsNullOrEmpty(name))
+			return false;
+		foreach (char c in name)
+			if (!char.IsLetterOrDigit(c) && c != '_')
+				return false;
+		return true;
+	}
+
+	// Splits "scene/object"; without a '/', the scene is "" (the current one).
+	public static void __106(string uid, ref string scene, ref string obj)
+	{
+		int i = uid.IndexOf('/');
+		scene = (i < 0) ? "" : uid.Substring(0, i);
+		obj = uid.Substring(i + 1);
+	}
+
+	// 0 when the names are equal, ignoring case.
+	public static int Compare(string a, string b)
+	{
+		return string.Compare(a ?? "", b ?? "", StringComparison.OrdinalIgnoreCase);
+	}
+
+	public static bool __107(int flags, int bit)
+	{
+		return (flags & bit) != 0;
+	}
+
+	//===============================================
+	// Maths
+
+	public static float Clamp(float v) { return Clamp(v, 0f, 1f); }
+	public static float Clamp(float v, float min, float max) { return v < min ? min : (v > max ? max : v); }
+	public static int Clamp(int v, int min, int max) { return v < min ? min : (v > max ? max : v); }
+
+	public static float Lerp(float t, float a, float b) { return a + (b - a) * t; }
+	public static int LerpInt(float t, int a, int b) { return (int)Math.Round(a + (b - a) * t); }
+	public static float Interpolate(float p, float a, float b) { return a + (b - a) * p; }
+
+	// Eases a 0..1 progress (smoothstep when both), then maps it to min..max.
+	public static float GetScale(float v, float min, float max, bool easeIn, bool easeOut)
+	{
+		float t = Clamp(v);
+		if (easeIn && easeOut) t = t * t * (3f - 2f * t);
+		else if (easeIn) t = t * t;
+		else if (easeOut) t = t * (2f - t);
+		return min + (max - min) * t;
+	}
+
+	public static float DistanceF(int x0, int y0, int x1, int y1)
+	{
+		double dx = x1 - x0, dy = y1 - y0;
+		return (float)Math.Sqrt(dx * dx + dy * dy);
+	}
+
+	public static int Distance(int x0, int y0, int x1, int y1) { return (int)DistanceF(x0, y0, x1, y1); }
+
+	// 0..n-1; min..max, both included.
+	public static int Random(int n) { return n <= 0 ? 0 : m_random.Next(n); }
+	public static int Random(int min, int max) { return max <= min ? min : m_random.Next(min, max + 1); }
+
+	public static bool PointInTriangle(int x, int y, int[] p)
+	{
+		long d1 = Side(x, y, p[0], p[1], p[2], p[3]);
+		long d2 = Side(x, y, p[2], p[3], p[4], p[5]);
+		long d3 = Side(x, y, p[4], p[5], p[0], p[1]);
+		return !((d1 < 0 || d2 < 0 || d3 < 0) && (d1 > 0 || d2 > 0 || d3 > 0));
+	}
+
+	static long Side(int x, int y, int ax, int ay, int bx, int by)
+	{
+		return (long)(x - bx) * (ay - by) - (long)(ax - bx) * (y - by);
+	}
+
+	// The centre of the 16-pixel cell holding a 1/1000-pixel coordinate.
+	public static int __123(int v) { return v / 16000 * 16000 + 8000; }
+
+	//===============================================
+	// Directions (AnimDir ids). A heading is in radians from 0 to 2*PI, moving by x += sin,
+	// y += cos with y down: 0 faces FRONT, PI/2 RIGHT.
+
+	public static float GetRotation(int x0, int y0, int x1, int y1)
+	{
+		if (x0 == x1 && y0 == y1)
+			return -1f;
+		double r = Math.Atan2(x1 - x0, y1 - y0);
+		return (float)(r < 0 ? r + 2 * Math.PI : r);
+	}
+
+	// One of the eight directions, by 45-degree sectors; -1 without a heading.
+	public static int GetDirFromRotation14(float rot)
+	{
+		if (rot == -1f)
+			return -1;
+		return m_sectorDirs[(int)Math.Floor((rot * 180.0 / Math.PI + 22.5) / 45.0) & 7];
+	}
+
+	// One of the six directions without FRONT and BACK; a vertical heading keeps curDir's side.
+	public static int GetDirFromRotation6(float rot, int curDir)
+	{
+		if (rot == -1f)
+			return curDir;
+		float sin = Mathf.Sin(rot), cos = Mathf.Cos(rot);
+		bool left = sin < -0.001f || (sin <= 0.001f && (curDir == AnimDir.LEFT || curDir == AnimDir.FL || curDir == AnimDir.BL));
+		if (Math.Abs(cos) <= 0.5f)
+			return left ? AnimDir.LEFT : AnimDir.RIGHT;
+		if (cos > 0)
+			return left ? AnimDir.FL : AnimDir.FR;
+		return left ? AnimDir.BL : AnimDir.BR;
+	}
+
+	// Compass positions 0..7 run LEFT, FL, FRONT, FR, RIGHT, BR, BACK, BL.
+	public static int __127(int position) { return m_compassDirs[position]; }
+	public static int __128(int dir) { return m_dirCompass[dir]; }
+
+	// A direction by name (LEFT ... BR) or number 0..7; -1 otherwise.
+	public static int __124(string s)
+	{
+		for (int i = 0; i < m_dirNames.Length; i++)
+			if (Compare(s, m_dirNames[i]) == 0)
+				return i;
+		int dir;
+		return (int.TryParse(s, out dir) && dir >= 0 && dir < AnimDir.COUNT) ? dir : -1;
+	}
+
+	//===============================================
+	// Byte readers (the encodings of Asset)
+
+	public static int __18(byte[] data, ref int i) { return data[i++]; }
+
+	public static int __19(byte[] data, ref int i)
+	{
+		int v = (short)(data[i] | (data[i + 1] << 8));
+		i += 2;
+		return v;
+	}
+
+	public static string __22(byte[] data, ref int i)
+	{
+		int size = __19(data, ref i) & 0xFFFF;
+		string s = Encoding.UTF8.GetString(data, i, size);
+		i += size;
+		return s;
+	}
+
+	// Two signed 16-bit values packed in one int: a the low half, b the high half.
+	public static void Byte2(int[] ary, ref int i, out int a, out int b)
+	{
+		int v = ary[i++];
+		a = (short)(v & 0xFFFF);
+		b = (short)(v >> 16);
+	}
+
+	//===============================================
+	// Files and platform
+
+	public static Asset __95(string path, bool write)
+	{
+		Asset asset = new Asset(true);
+		return asset.Open(path, write) ? asset : null;
+	}
+
+	public static string SavePath(int slot)
+	{
+		return Path.Combine(Application.persistentDataPath, "save" + slot + ".json");
+	}
+
+	public static bool __155(int slot)
+	{
+		return File.Exists(SavePath(slot));
+	}
+
+	public static bool __86()
+	{
+		return Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer;
+	}
+
+	public static void __163(string text)
+	{
+		Debug.Log(text);
+	}
+
+	public static void __164(string title, string text, string callback, object param, POPUP type, bool flag1, bool flag2, bool flag3)
+	{
+		MessageBox._467.Open(title, text, callback, param, type, flag1, flag2, flag3);
+	}
+
+	// Shows or hides a user button; true when that changed its state.
+	public static bool __152(int button, bool show)
+	{
+		return show ? m_userButtons.Add(button) : m_userButtons.Remove(button);
+	}
+
+	public static void __165(string url)
+	{
+		Application.OpenURL(url);
+	}
+
+	// No ad service in this runtime: nothing is shown.
+	public static void __169()
+	{
+		Debug.Log("showAds: no ad service");
+	}
+
+	//===============================================
+	// Analytics
+
+	public static void TrackEvent(string category, string action, float value)
+	{
+		if (_140._262)
+			AnalyticsBehavior.Instance.CustomEvent(category, new string[] { action }, new float[] { value });
+	}
+
+	public static void __166(string name, string[] names, float[] values) { AnalyticsBehavior.Instance.EnterEvent(name, names, values); }
+	public static void __167(string name, string[] names, float[] values) { AnalyticsBehavior.Instance.ExitEvent(name, names, values); }
+	public static void __168(string name, string[] names, float[] values) { AnalyticsBehavior.Instance.CustomEvent(name, names, values); }
+}
