@@ -1,0 +1,79 @@
+// The game menu: mode 2 the main menu, 3 the in-game menu (with Save), 10 the end of the game.
+public class Menu
+{
+	public bool _461;
+	public bool m_dialogPause;
+	string[] m_items;
+	bool[] m_on;
+	bool m_open;
+	float m_anim;
+	int m_hover = -1;
+
+	// saveLocked greys Save; dialogPause holds the running dialog while the menu is open; the
+	// menu slides in unless hideAnimation. After _461 (the game ended) it cannot be left but by
+	// loading or quitting.
+	public void Open(int mode, bool hideAnimation, bool saveLocked, bool dialogPause)
+	{
+		bool load = G.__155(0);
+		if (mode == 10)
+		{
+			m_items = new string[] { "The End", "Load", "Quit" };
+			m_on = new bool[] { false, load, true };
+		}
+		else if (mode == 3)
+		{
+			m_items = new string[] { "Continue", "Save", "Load", "Quit" };
+			m_on = new bool[] { !_461, !saveLocked, load, true };
+		}
+		else
+		{
+			m_items = new string[] { "Continue", "Load", "Quit" };
+			m_on = new bool[] { !_461, load, true };
+		}
+		m_dialogPause = dialogPause;
+		m_anim = hideAnimation ? 1f : 0f;
+		m_hover = -1;
+		m_open = true;
+	}
+
+	public void Close()
+	{
+		m_open = false;
+		_461 = false;
+	}
+
+	public bool __34()
+	{
+		return m_open;
+	}
+
+	public void __359(int x, int y)
+	{
+		int i = m_anim < 1f ? -1 : MessageBox.HitRow(m_items.Length, false, x, y);
+		if (i < 0 || !m_on[i])
+			return;
+		switch (m_items[i])
+		{
+		case "Continue": Close(); break;
+		case "Save": G._140._353 = true; Close(); break;
+		case "Load": Close(); G._140.__210(0, restart: false); break;
+		case "Quit": AgePlugin.Application_OpenExternalUrl(); break;
+		}
+	}
+
+	public void Update()
+	{
+		if (!m_open)
+			return;
+		m_anim = System.Math.Min(1f, m_anim + G._140.m_speed * 4f);
+		m_hover = MessageBox.HitRow(m_items.Length, false, G._140._154, G._140._155);
+	}
+
+	public void Draw()
+	{
+		if (!m_open)
+			return;
+		MessageBox.DrawPanel(G.m_rcView, 1, 0.5f * m_anim);
+		MessageBox.DrawRows(m_items, m_on, m_hover, false, (int)((1f - m_anim) * G.m_rcViewUI.height));
+	}
+}

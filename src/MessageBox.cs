@@ -1,0 +1,141 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+// Popups over the game, one at a time in order: a title, a text and buttons; a click on a button
+// closes it and answers its callback. Also the row layout the menus share.
+public class MessageBox
+{
+	public static MessageBox _467 = new MessageBox();
+
+	List<MessageBox> m_queue = new List<MessageBox>();
+	string m_title;
+	BreakTextInfo m_lines = new BreakTextInfo();
+	string[] m_buttons;
+	string m_callback;
+	System.Action<bool> m_answer;
+	bool m_anyClick;
+	bool m_modal;
+	float m_time;
+	int m_hover = -1;
+
+	// The answer (yes: OK or Yes) goes to the plugin callback named and to param if it is an
+	// Action<bool>. anyClick: a click anywhere answers yes. log: the text also goes to the log.
+	// A box that is not modal lets input through and closes itself after 3 s.
+	public void Open(string title, string text, string callback, object param, POPUP popup, bool anyClick, bool log, bool modal)
+	{
+		MessageBox box = new MessageBox();
+		box.m_title = title;
+		box.m_buttons = popup == POPUP.QUESTION ? new string[] { "Yes", "No" } : new string[] { "OK" };
+		box.m_callback = callback;
+		box.m_answer = param as System.Action<bool>;
+		box.m_anyClick = anyClick;
+		box.m_modal = modal;
+		G.__132(box.m_lines, text, G._140.GetFont(), Row(0, 1, false).width - 16, -1f, true);
+		if (log)
+			Debug.Log(title + ": " + text);
+		m_queue.Add(box);
+	}
+
+	public bool __34()
+	{
+		return m_queue.Count > 0 && m_queue[0].m_modal;
+	}
+
+	Rectangle Button(MessageBox box, int i)
+	{
+		int n = box.m_lines.LineCount() + 2;
+		Rectangle rc = Row(n - 1, n, false);
+		int w = rc.width / box.m_buttons.Length;
+		return new Rectangle(rc.x + i * w, rc.y, w, rc.height);
+	}
+
+	int Hit(MessageBox box, int x, int y)
+	{
+		for (int i = 0; i < box.m_buttons.Length; i++)
+			if (Button(box, i).__393(x, y))
+				return i;
+		return -1;
+	}
+
+	public void __359(int x, int y)
+	{
+		int i = Hit(m_queue[0], x, y);
+		if (i >= 0 || m_queue[0].m_anyClick)
+			Close(i <= 0);
+	}
+
+	void Close(bool yes)
+	{
+		MessageBox box = m_queue[0];
+		m_queue.RemoveAt(0);
+		if (!string.IsNullOrEmpty(box.m_callback))
+			AgePlugin.Callback(box.m_callback, yes ? "yes" : "no");
+		if (box.m_answer != null)
+			box.m_answer(yes);
+	}
+
+	public void Update()
+	{
+		if (m_queue.Count == 0)
+			return;
+		MessageBox box = m_queue[0];
+		m_hover = Hit(box, G._140._154, G._140._155);
+		box.m_time += G._140.m_speed;
+		if (!box.m_modal && box.m_time >= 3f)
+			Close(true);
+	}
+
+	public void Draw()
+	{
+		if (m_queue.Count == 0)
+			return;
+		MessageBox box = m_queue[0];
+		int n = box.m_lines.LineCount() + 2;
+		DrawPanel(Row(0, n, false), n, 0.75f);
+		DrawText(box.m_title, Row(0, n, false), new Color(1f, 0.8f, 0.2f));
+		for (int i = 0; i < n - 2; i++)
+			DrawText(box.m_lines.Lines[i], Row(i + 1, n, false), Color.white);
+		for (int i = 0; i < box.m_buttons.Length; i++)
+			DrawText(box.m_buttons[i], Button(box, i), i == m_hover ? new Color(1f, 0.8f, 0.2f) : Color.white);
+	}
+
+	// Row i of n rows of text, centred in the UI view or set at its bottom.
+	public static Rectangle Row(int i, int n, bool bottom)
+	{
+		Rectangle ui = G.m_rcViewUI;
+		int h = G._140.GetFont().__78() + 8, w = ui.width * 3 / 4;
+		int y = bottom ? ui.__82() - 8 - n * h : ui.y + (ui.height - n * h) / 2;
+		return new Rectangle(ui.x + (ui.width - w) / 2, y + i * h, w, h);
+	}
+
+	public static int HitRow(int n, bool bottom, int x, int y)
+	{
+		for (int i = 0; i < n; i++)
+			if (Row(i, n, bottom).__393(x, y))
+				return i;
+		return -1;
+	}
+
+	// A dark box behind n rows starting at first.
+	public static void DrawPanel(Rectangle first, int n, float alpha)
+	{
+		G._137.color = new Color(0f, 0f, 0f, alpha);
+		G._129.DrawMaterial(G._137, new Rectangle(first.x - 4, first.y - 4, first.width + 8, first.height * n + 8), 1f, BLEND.DEFAULT);
+	}
+
+	public static void DrawText(string text, Rectangle rc, Color color)
+	{
+		FontType font = G._140.GetFont();
+		font.__71(text, rc.x + (rc.width - font.__79(text).x) / 2, rc.y + (rc.height - font.__78()) / 2, color);
+	}
+
+	// Rows of a list; the hovered one highlighted, the ones switched off greyed; dy shifts them.
+	public static void DrawRows(string[] rows, bool[] on, int hover, bool bottom, int dy)
+	{
+		Rectangle rc = Row(0, rows.Length, bottom);
+		rc.y += dy;
+		DrawPanel(rc, rows.Length, 0.75f);
+		for (int i = 0; i < rows.Length; i++, rc.y += rc.height)
+			DrawText(rows[i], rc, on != null && !on[i] ? new Color(0.5f, 0.5f, 0.5f) : i == hover ? new Color(1f, 0.8f, 0.2f) : Color.white);
+	}
+}

@@ -1,0 +1,139 @@
+using System.Collections.Generic;
+
+// Shortest routes on a sheet's 16-px cells (8 neighbours, no cut corners) and the stepping along
+// one. A tile is walkable when the sheet has a cell for it.
+public class Router
+{
+	public Sheet m_sheet;
+	public List<int> _530 = new List<int>();
+	public List<int> m_points = new List<int>();
+	public int _532;
+	public int _533;
+	public int _534;
+	public int _535;
+	public bool _538;
+	HashSet<int> m_cells;
+	static readonly int[] DX = { 1, -1, 0, 0, 1, 1, -1, -1 };
+	static readonly int[] DY = { 0, 0, 1, -1, 1, -1, 1, -1 };
+
+	public Router(Sheet sheet)
+	{
+		m_sheet = sheet;
+	}
+
+	static int Key(int col, int row)
+	{
+		return row * 65536 + col;
+	}
+
+	public void Init()
+	{
+		m_cells = new HashSet<int>();
+		for (int i = 0; i < m_sheet.m_cells.Length; i++)
+			m_cells.Add(Key(m_sheet.m_cells[i]._601, m_sheet.m_cells[i]._74));
+	}
+
+	public void Deinit()
+	{
+		m_cells = null;
+		__395();
+	}
+
+	public void __395()
+	{
+		_530.Clear();
+		m_points.Clear();
+		_532 = 0;
+		_533 = 0;
+		_538 = false;
+	}
+
+	bool Open(int col, int row)
+	{
+		return m_cells.Contains(Key(col, row));
+	}
+
+	// From a position in 1/1000 px (in tile col, row) to a cell centre in px: 1 when a route is
+	// found, its waypoints being the tile centres where it turns, 0 otherwise.
+	public int FindPath(int posX, int posY, int col, int row, int toX, int toY)
+	{
+		__395();
+		if (m_cells == null)
+			return 0;
+		if (Open(posX / 16000, posY / 16000))
+		{
+			col = posX / 16000;
+			row = posY / 16000;
+		}
+		int start = Key(col, row), goal = Key(toX / 16, toY / 16);
+		if (!m_cells.Contains(start) || !m_cells.Contains(goal))
+			return 0;
+		Dictionary<int, int> from = new Dictionary<int, int> { [start] = start };
+		Dictionary<int, int> cost = new Dictionary<int, int> { [start] = 0 };
+		PriorityQueue<int, int> queue = new PriorityQueue<int, int>();
+		queue.Enqueue(start, 0);
+		while (queue.TryDequeue(out int k, out _) && k != goal)
+		{
+			int x = k % 65536, y = k / 65536;
+			for (int d = 0; d < 8; d++)
+			{
+				int nx = x + DX[d], ny = y + DY[d], n = Key(nx, ny);
+				if (!Open(nx, ny) || (d >= 4 && (!Open(nx, y) || !Open(x, ny))))
+					continue;
+				int c = cost[k] + (d >= 4 ? 14 : 10);
+				if (cost.TryGetValue(n, out int old) && old <= c)
+					continue;
+				cost[n] = c;
+				from[n] = k;
+				int hx = System.Math.Abs(goal % 65536 - nx), hy = System.Math.Abs(goal / 65536 - ny);
+				queue.Enqueue(n, c + 10 * (hx + hy) - 6 * System.Math.Min(hx, hy));
+			}
+		}
+		if (!from.ContainsKey(goal))
+			return 0;
+		List<int> tiles = new List<int> { goal };
+		while (tiles[0] != start)
+			tiles.Insert(0, from[tiles[0]]);
+		_530.Add(col);
+		_530.Add(row);
+		for (int i = 1; i < tiles.Count || i == 1; i++)
+		{
+			int t = tiles[System.Math.Min(i, tiles.Count - 1)];
+			if (i + 1 < tiles.Count && tiles[i + 1] - t == t - tiles[i - 1])
+				continue;
+			_530.Add(t % 65536);
+			_530.Add(t / 65536);
+			m_points.Add(t % 65536 * 16000 + 8000);
+			m_points.Add(t / 65536 * 16000 + 8000);
+		}
+		_532 = m_points.Count / 2;
+		Aim();
+		return 1;
+	}
+
+	void Aim()
+	{
+		int i = System.Math.Min(_533, _532 - 1) * 2;
+		if (i < 0)
+			return;
+		_534 = m_points[i];
+		_535 = m_points[i + 1];
+	}
+
+	// Moves step (1/1000 px) toward the current waypoint: true when it reaches or passes it, the
+	// next waypoint then being current. Once under way, the route's first leg is not shown (_538).
+	public bool MoveScanline(int posX, int posY, int step)
+	{
+		Aim();
+		if (step == 0)
+			return false;
+		_538 = true;
+		long dx = _534 - posX, dy = _535 - posY;
+		if (dx * dx + dy * dy > (long)step * step)
+			return false;
+		if (_533 < _532)
+			_533++;
+		Aim();
+		return true;
+	}
+}
