@@ -222,6 +222,8 @@ public class Player
 
     public void __75()
     {
+        _525[0] = new Mesh();
+        _525[1] = new Mesh();
     }
 
     /**

@@ -1,0 +1,399 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+// The loader of the game's definitions (game.dat, laid out in FORMAT.md), then of the graphics the
+// game keeps loaded (graphics.dat): font atlases, the LUT, the cursor, slot icons and portraits.
+public partial class Game
+{
+	Asset m_data;
+	string[][][] m_texts;
+
+	public bool LoadData()
+	{
+		m_data = G.__95(Application.streamingAssetsPath + "/game.dat", false);
+		if (m_data == null)
+			return false;
+
+		// Settings
+		m_title = Str();
+		m_firstScene = Str();
+		m_steamAppId = Str();
+		G.m_rcView = new Rectangle(0, 0, S(), S());
+		G.m_rcViewUI = Rc();
+		_184 = (RATIOLESS)B();
+		_185 = (RATIOGREAT)B();
+		G.Layout();
+		_151 = Q(); _225 = Q(); _226 = Q(); _227 = Q(); _236 = Q(); _255 = Q(); _260 = Q(); _262 = Q(); _263 = Q();
+		_291 = B();
+		_209 = Col();
+		_197 = S(); _198 = S();
+		_199 = new Rectangle[B()];
+		m_slotSprites = new Sprite[_199.Length];
+		for (int i = 0; i < _199.Length; i++)
+		{
+			_199[i] = Rc();
+			m_slotSprites[i] = Opt();
+		}
+		_200 = S(); _202 = S(); _203 = S(); _204 = S(); _205 = S(); _206 = S(); _207 = S(); _208 = S();
+		_156 = Opt() ?? _156;
+		_171 = Opt();
+		m_allowedDomains = Strs();
+		m_symbols = Strs();
+
+		// Languages and texts
+		m_textLanguages = Strs();
+		_230 = Strs();
+		_289 = B();
+		_290 = B();
+		m_texts = Arr(S(), () => Arr(m_textLanguages.Length, Strs));
+
+		// Fonts: the built-in one, then per text language the game's own or none
+		m_defaultFont = new FontType();
+		m_defaultFont.__74(F());
+		m_fonts = Arr(m_textLanguages.Length, () =>
+		{
+			if (!Q())
+				return null;
+			FontType font = new FontType();
+			font.__67(m_data, F(), (Localization.ALPHABET)B());
+			return font;
+		});
+
+		// The LUT (image in the graphics file, style rows), the rain noise, the effects
+		int lutOffset = I(), lutSize = I();
+		for (int n = B(); n > 0; n--)
+			_217[Str()] = B();
+		G._126 = Opt();
+		m_effects = Arr(B(), () => { Effect e = new Effect(); e.Load(m_data); return e; });
+		ReadFx(_220);
+
+		m_sounds = Arr(S(), () => new Sound((Sound.TYPE)B()) { _358 = Str(), m_file = Str() });
+
+		_271 = new Obj[S()];
+		for (int i = 0; i < _271.Length; i++)
+			_271[i] = ReadObj();
+
+		_277 = new Player[S()];
+		string[] lastScenes = new string[_277.Length];
+		for (int i = 0; i < _277.Length; i++)
+		{
+			Player p = _277[i] = new Player { _0 = Str(), m_dump = Q(), _489 = Opt(), _519 = Q(), _520 = Col(), _517 = Q(), _518 = Q() };
+			p._521 = p._517;
+			p._522 = p._518;
+			int obj = S();
+			p._497 = obj < 0 ? null : _271[obj];
+			for (int n = B(); n > 0; n--)
+				p._59.Add(_271[S()]);
+			lastScenes[i] = Str();
+			p._494 = Events();
+			p.__75();
+		}
+		_201 = Arr(B(), () => { int i = S(); return i < 0 ? null : _277[i]; });
+		_305 = S();
+		for (int n = S(); n > 0; n--)
+		{
+			Variable v = new Variable { _358 = Str(), _376 = Str() };
+			_283[v._358] = v;
+		}
+
+		_269 = Arr(S(), ReadScene);
+		for (int i = 0; i < _269.Length; i++)
+			_269[i].m_index = i;
+		for (int i = 0; i < _277.Length; i++)
+			_277[i].m_lastScene = __235(lastScenes[i]);
+
+		m_dialogs = Arr(S(), () =>
+		{
+			Dialog d = new Dialog { m_uid = Str(), m_startScript = Sc(), m_endScript = Sc() };
+			d.m_root = ReadSentence(d, null);
+			return d;
+		});
+
+		m_cinematics = Arr(S(), () =>
+		{
+			Cinematic c = new Cinematic { m_uid = Str(), m_flag = Q(), m_videoFiles = new string[_230.Length], m_soundFiles = new string[_230.Length], m_subtitles = new List<CinematicText>[m_textLanguages.Length] };
+			for (int i = 0; i < _230.Length; i++)
+			{
+				c.m_videoFiles[i] = Str();
+				c.m_soundFiles[i] = Str();
+			}
+			for (int i = 0; i < c.m_subtitles.Length; i++)
+			{
+				c.m_subtitles[i] = new List<CinematicText>();
+				for (int n = B(), k = 0; k < n; k++)
+					c.m_subtitles[i].Add(new CinematicText { m_index = k, m_start = F(), m_end = F(), m_term = T() });
+			}
+			return c;
+		});
+
+		_268.Load(m_data);
+		m_data.Close();
+		m_data = null;
+		m_texts = null;
+		foreach (Scene s in _269)
+			s.Init();
+
+		// The graphics kept loaded for the whole game
+		Asset gfx = G.__95(G._109, false);
+		if (gfx == null)
+			return false;
+		foreach (FontType font in m_fonts)
+			if (font != null)
+				font.__75(gfx);
+		if (lutSize > 0)
+		{
+			gfx.__9(lutOffset);
+			_216 = new Texture2D(4, 4);
+			_216.LoadImage(gfx.__15(lutSize));
+		}
+		List<Sprite> sprites = new List<Sprite>(m_slotSprites) { _156, _171, G._126 };
+		foreach (Player p in _277)
+			sprites.Add(p._489);
+		foreach (Sprite s in sprites)
+			if (s != null)
+				s.__75(gfx);
+		gfx.Close();
+		return true;
+	}
+
+	int B() { return m_data.__18(); }
+	int S() { return m_data.__19(); }
+	int I() { return m_data.__21(); }
+	bool Q() { return m_data.__16(); }
+	string Str() { return m_data.__22(); }
+	Script Sc() { return m_data.__27(); }
+	float F() { return m_data.__21() / 1000f; }	// thousandths
+	Rectangle Rc() { return new Rectangle(S(), S(), S(), S()); }
+	Color Col() { return new Color(B() / 255f, B() / 255f, B() / 255f, B() / 255f); }
+	string[] Strs() { return Arr(B(), Str); }
+
+	// A Term of the text table (-1: no text); each user gets its own, as m_sub is its state.
+	Term T()
+	{
+		int i = S();
+		return new Term { m_texts = i < 0 ? new string[0][] : m_texts[i] };
+	}
+
+	static T[] Arr<T>(int n, Func<T> read)
+	{
+		T[] a = new T[n];
+		for (int i = 0; i < n; i++)
+			a[i] = read();
+		return a;
+	}
+
+	void ReadFx(Fx fx)
+	{
+		foreach (string uid in Strs())
+			fx.Add(GetShader(uid));
+	}
+
+	UserEvent[] Events()
+	{
+		return Arr(S(), () => new UserEvent { _20 = B(), _741 = Str(), _742 = Str(), _53 = Sc() });
+	}
+
+	Sprite Opt() { return Q() ? Spr() : null; }
+
+	Sprite Spr()
+	{
+		Sprite s = new Sprite { m_offset = I(), m_size = I(), _14 = S(), _15 = S(), _732 = (PACKGROUP)B(), _733 = Str(), m_divider = B() };
+		int n = S();
+		if (n > 0)
+			s._525 = Arr(n, () => new ColorMesh { _737 = I(), _738 = Arr(I(), I), _638 = new Color32((byte)B(), (byte)B(), (byte)B(), (byte)B()) });
+		return s;
+	}
+
+	LayerSprite Layer()
+	{
+		return new LayerSprite { m_width = S(), m_height = S(), _563 = B(), _564 = B(), _491 = Arr(S(), Spr), _647 = (BLEND)B(), m_scrollRatio = F(), m_minOpacity = F(), m_maxOpacity = F(), m_speedOpacity = F(), m_defaultVisible = Q(), m_isColorMeshSprite = Q() };
+	}
+
+	// A parent (_469, an earlier object) owns the graphics: its sprites are the frames' too.
+	Obj ReadObj()
+	{
+		Obj o = new Obj { _0 = Str() };
+		int parent = S();
+		o._469 = parent < 0 ? null : _271[parent];
+		o._470 = Q(); o._471 = S(); o._472 = S();
+		o._477 = Q(); o._478 = F(); o._479 = B(); o._480 = Q(); o._481 = F();
+		o._483 = Q(); o._484 = Col(); o._485 = Q();
+		o._139 = Arr(B(), Col);
+		o._486 = T();
+		o._489 = B();
+		for (int i = 0; i < 4; i++)
+			o._490[i] = Opt();
+		o._491 = Arr(S(), Spr);
+		o.m_editMegaSupported = Q();
+		o.m_ignoreTransparentPixels = Q();
+		Sprite[] sprites = (o._469 ?? o)._491;
+		o._492 = Arr(B(), () =>
+		{
+			Anim a = new Anim { _358 = Str(), _17 = B(), _498 = S(), _499 = S(), _500 = S(), _501 = S(), _502 = S(), _503 = (movpkm.PROFILE)B() };
+			int def = B();
+			a._504 = new AnimDir[AnimDir.COUNT];
+			for (int d = 0; d < AnimDir.COUNT; d++)
+			{
+				a._504[d] = new AnimDir { _37 = d, _506 = Arr(S(), () => ReadFrame(sprites)) };
+				a._18 = Math.Max(a._18, a._504[d]._506.Length);
+			}
+			a._505 = a._504[def];
+			int n = B();
+			a._491 = n == 0 ? null : new List<Sprite>(Arr(n, Spr));
+			return a;
+		});
+		o._493 = Arr(B(), () => new SubObj { _497 = o, _358 = Str(), _486 = T() });
+		o._494 = Events();
+		return o;
+	}
+
+	Frame ReadFrame(Sprite[] sprites)
+	{
+		Frame f = new Frame { m_sprite = sprites[S()], _5 = S(), m_source = Rc(), _508 = Rc(), _511 = Q(), _512 = Q(), m_layer = S(), _509 = Q() };
+		int offset = I(), size = I();
+		if (size > 0)
+			f._510 = new Mask { _514 = offset, _515 = size };
+		f._513 = Arr(B(), Rc);
+		return f;
+	}
+
+	Scene ReadScene()
+	{
+		Scene s = new Scene { m_uid = Str(), m_isCopy = Q(), m_song = Str(), m_width = S(), m_height = S(), m_hideOtherObjects = Q() };
+		s.m_layerBack = Layer();
+		for (int i = 0; i < 4; i++)
+			s.m_masks[i] = Q() ? Layer() : null;
+		for (int i = 0; i < 2; i++)
+			s.m_farbacks[i] = Q() ? Layer() : null;
+		ReadFx(s.m_scriptShaders);
+		s.m_objs = Arr(S(), () => ReadSceneObj(s));
+		s.m_sceneObjDark = ReadSceneObj(s);
+		s.m_labels = Arr(S(), () => new SceneLabel { _636 = s, _37 = S(), _358 = Str(), _369 = S(), _370 = S(), _14 = S(), _15 = S(), _486 = T(), _6 = T(), _637 = Q(), _640 = Q(), _487 = Q(), _515 = S(), _638 = Col(), _639 = B() });
+		s.m_doors = Arr(S(), () => new SceneDoor { _636 = s, _37 = S(), _358 = Str(), _369 = S(), _370 = S(), _14 = S(), _15 = S(), _486 = T() });
+		s.m_userEvents = Events();
+		s.m_goals = Arr(B(), () =>
+		{
+			Goal g = new Goal { m_name = Str(), m_selectedStateIndex = -1 };
+			g.m_states = Arr(B(), () => new GoalState { _358 = Str(), _361 = Sc(), _42 = Sc() });
+			foreach (GoalState st in g.m_states)
+				st._361._465 = st._42._465 = g;
+			return g;
+		});
+
+		// Lookups; each placement list holds its objects from the start (UpdatePlacement sorts them in place)
+		StringComparer ic = StringComparer.OrdinalIgnoreCase;
+		s.m_placements = new List<SceneObj>[Enum.GetValues(typeof(PLACEMENT)).Length];
+		for (int i = 0; i < s.m_placements.Length; i++)
+			s.m_placements[i] = new List<SceneObj>();
+		s.m_uidToObjs = new Dictionary<string, SceneObj>(ic);
+		s.m_objToObjs = new Dictionary<Obj, SceneObj>();
+		s.m_idxToObjs = new Dictionary<int, SceneObj>();
+		List<SceneObj> heroes = new List<SceneObj>();
+		foreach (SceneObj so in s.m_objs)
+		{
+			s.m_placements[(int)so.m_placement].Add(so);
+			if (so.m_allDone)
+				heroes.Add(so);
+			s.m_idxToObjs[so.m_id] = so;
+			if (so.m_obj != null)
+			{
+				s.m_uidToObjs[so.m_obj._0] = so;
+				s.m_objToObjs[so.m_obj] = so;
+			}
+		}
+		s.m_heroObjs = heroes.ToArray();
+		s.m_nameToDoor = new Dictionary<string, SceneDoor>(ic);
+		s.m_idxToDoor = new Dictionary<int, SceneDoor>();
+		foreach (SceneDoor d in s.m_doors)
+			s.m_nameToDoor[d._358] = s.m_idxToDoor[d._37] = d;
+		s.m_nameToLabel = new Dictionary<string, SceneLabel>(ic);
+		s.m_idxToLabel = new Dictionary<int, SceneLabel>();
+		foreach (SceneLabel l in s.m_labels)
+			s.m_nameToLabel[l._358] = s.m_idxToLabel[l._37] = l;
+		s.m_nameToGoal = new Dictionary<string, Goal>(ic);
+		foreach (Goal g in s.m_goals)
+			s.m_nameToGoal[g.m_name] = g;
+		return s;
+	}
+
+	SceneObj ReadSceneObj(Scene s)
+	{
+		int obj = S();
+		SceneObj so = new SceneObj { m_scene = s, m_obj = obj < 0 ? null : _271[obj], m_id = S(), m_startX = S(), m_startY = S(), m_zOffset = S(), m_fixedZ = Q(), m_fixedX = Q(), m_speedX = S(), m_speedY = S(), m_blend = (BLEND)B(), m_placement = (PLACEMENT)B(), m_allDone = Q() };
+		so.m_scaleLimits = new int[B()];
+		so.m_scaleValues = new float[so.m_scaleLimits.Length];
+		for (int i = 0; i < so.m_scaleLimits.Length; i++)
+		{
+			so.m_scaleLimits[i] = S();
+			so.m_scaleValues[i] = F();
+		}
+		so.m_zoomLimits = new int[B()];
+		so.m_zoomValues = new float[so.m_zoomLimits.Length];
+		for (int i = 0; i < so.m_zoomLimits.Length; i++)
+		{
+			so.m_zoomLimits[i] = S();
+			so.m_zoomValues[i] = F();
+		}
+		so.m_spotPaths = new SpotPath[8];
+		for (int i = 0; i < 8; i++)
+			if (Q())
+				so.m_spotPaths[i] = new SpotPath { _703 = Arr(B(), () => new Spot { spotName = Str(), column = S(), row = S(), index = S(), valueA = F(), valueB = F() }), _707 = -1 };
+		so.m_sheets = new Sheet[8];
+		for (int i = 0; i < 8; i++)
+			if (Q())
+				so.m_sheets[i] = ReadSheet(s);
+		return so;
+	}
+
+	Sheet ReadSheet(Scene s)
+	{
+		Sheet sh = new Sheet { m_cells = Arr(S(), Cell), m_extraCells = Arr(S(), Cell), m_mapCellByIndex = new Dictionary<int, SceneCell>(), m_mapCellByName = new Dictionary<string, SceneCell>(StringComparer.OrdinalIgnoreCase) };
+		foreach (SceneCell c in sh.m_cells)
+		{
+			sh.m_mapCellByIndex[c._74 * s._563 + c._601] = c;
+			if (c._358 != "")
+				sh.m_mapCellByName[c._358] = c;
+		}
+		if (Q())
+			sh.m_router = new Router(sh);
+		if (Q())
+			sh.m_secondaryRouter = new Router(sh);
+		return sh;
+	}
+
+	// A cell, then its six approach groups: target key(s), condition box (0 none), anim, direction.
+	SceneCell Cell()
+	{
+		SceneCell c = new SceneCell { _601 = S(), _74 = S(), _602 = Q(), _603 = Q(), _605 = Str(), _358 = Str(), _607 = Str(), _608 = F(), _609 = F(), _604 = new List<int>(),
+			_610 = Str(), _611 = I(), _612 = Str(), _613 = (sbyte)B(),
+			_614 = Str(), _615 = I(), _616 = Str(), _617 = (sbyte)B(),
+			_618 = Str(), _619 = I(), _620 = Str(), _621 = (sbyte)B(),
+			_622 = Str(), _623 = Str(), _624 = I(), _625 = Str(), _626 = (sbyte)B(),
+			_627 = Str(), _628 = Str(), _629 = I(), _630 = Str(), _631 = (sbyte)B(),
+			_632 = Str(), _633 = I(), _634 = Str(), _635 = (sbyte)B() };
+		int facings = B();
+		for (int d = 0; d < 8; d++)
+			c._606[d] = (facings >> d & 1) != 0;
+		return c;
+	}
+
+	// A sentence and, depth first, its children (none: null, as Sentence expects).
+	Sentence ReadSentence(Dialog d, Sentence parent)
+	{
+		Sentence s = new Sentence { m_dialog = d, m_parent = parent, m_ageIndex = B(), m_id = I(), m_isChoice = Q(), m_once = Q(), m_visibleAtStart = Q(), m_neverHide = Q(), m_isExit = Q(), m_isRandom = Q(), m_isLast = Q(), m_doNotSay = Q(), m_autoSay = Q(), m_isBack = Q(), m_isLoop = Q(),
+			m_type = B(), m_unlockIds = Arr(B(), I), m_onShow = I(), m_onSuccess = I(), m_speaker = Str(), m_animIndex = S(), m_anim = Str(), m_animEnd = Str(), m_soundFile = Str(), _45 = Str(), _46 = Q(), _48 = Q(), m_voice = new SentenceVoice() };
+		foreach (List<string> files in s.m_voice.m_files)
+			files.AddRange(Strs());
+		s.m_term = T();
+		s.m_script = Sc();
+		s.m_visible = s.m_visibleAtStart;
+		if (s.m_id != 0)
+			d.m_sentences[s.m_id] = s;
+		_284.Add(s);
+		int n = B();
+		if (n > 0)
+			s.m_children = Arr(n, () => ReadSentence(d, s));
+		return s;
+	}
+}
