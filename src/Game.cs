@@ -79,6 +79,7 @@ public partial class Game
 		_287.Init();
 		_285 = new Menu();
 		_286 = new MenuDialog();
+		MessageBox._467 = new MessageBox();
 		m_musicSource = new GameObject("Music").AddComponent<AudioSource>();
 		if (_305 == -1)
 			_305 = Array.FindIndex(_277, p => p.__380());

@@ -5,7 +5,7 @@ using UnityEngine;
 // closes it and answers its callback. Also the row layout the menus share.
 public class MessageBox
 {
-	public static MessageBox _467 = new MessageBox();
+	public static MessageBox _467;
 
 	List<MessageBox> m_queue = new List<MessageBox>();
 	string m_title;
