@@ -47,7 +47,7 @@ public static class Sample
 			InvIcon = 0, MenuButton = 1, Up = 2, Down = 3, Detach = 4, FirstInv = 5, InvCount = 5, FirstPortrait = 10,
 		};
 		g.Slots.Add(new SlotDef(4, 0, 24, 24, new Img(24, 24, 0xA08040FF)));
-		g.Slots.Add(new SlotDef(292, 0, 24, 24, new Img(24, 24, 0x4080A0FF)));
+		g.Slots.Add(new SlotDef(236, 214, 24, 24, new Img(24, 24, 0x4080A0FF)));
 		g.Slots.Add(new SlotDef(4, 214, 24, 24, new Img(24, 24, 0x808080FF)));
 		g.Slots.Add(new SlotDef(292, 214, 24, 24, new Img(24, 24, 0x808080FF)));
 		g.Slots.Add(new SlotDef(264, 214, 24, 24, new Img(24, 24, 0xC04040FF)));
