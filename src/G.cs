@@ -387,9 +387,9 @@ public static class G
 
 	public static int Distance(int x0, int y0, int x1, int y1) { return (int)DistanceF(x0, y0, x1, y1); }
 
-	// 0..n-1; min..max, both included.
+	// 0..n-1; min..max-1.
 	public static int Random(int n) { return n <= 0 ? 0 : m_random.Next(n); }
-	public static int Random(int min, int max) { return max <= min ? min : m_random.Next(min, max + 1); }
+	public static int Random(int min, int max) { return max <= min ? min : m_random.Next(min, max); }
 
 	public static bool PointInTriangle(int x, int y, int[] p)
 	{

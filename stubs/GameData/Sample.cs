@@ -113,7 +113,7 @@ public static class Sample
 		box.Events.Add(E(1, "box", "*", "if isGoal boxGoal\n if isState boxGoal open\n  silentTake \"\" gem\n  toState boxGoal empty 500\n else\n  firstState boxGoal\n end\nelse\n talk lines 13\nend"));
 
 		ObjDef jukebox = new ObjDef { Uid = "jukebox", Title = "Jukebox|ジュークボックス", HotX = 12, HotY = 40, Anims = { Anim("STOP", 2, 24, 40, 0xA040A0FF, FRONT) } };
-		jukebox.Events.Add(E(6, "coin", "jukebox", "random tune 1 2\nif var tune 1\n crossfadeSong shop2.wav 1000 80\nelse\n playSong shop.wav 80\nend\nsetSongVolume 60 500"));
+		jukebox.Events.Add(E(6, "coin", "jukebox", "random tune 1 3\nif var tune 1\n crossfadeSong shop2.wav 1000 80\nelse\n playSong shop.wav 80\nend\nsetSongVolume 60 500"));
 		jukebox.Events.Add(E(6, "ticket", "jukebox", "silentReplace \"\" ticket coin\nsuccess 9"));
 		jukebox.Events.Add(E(2, "jukebox", "", "shutup\ncrossfadeLastSong 500\nif isPlayer \"\"\n walk friend jukeboxspot \"\" hero\nelse\n switch \"\"\nend"));
 		jukebox.Events.Add(E(1, "jukebox", "", string.Join("\n", "selectEx \"\" jukebox",
