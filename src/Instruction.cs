@@ -262,10 +262,10 @@ public class Instruction
     public bool __605() { Player player = G._140.__239(this.__489(0)); if (player == null) { return false; } player.m_lastScene = G._140.__235(this.__489(1)); player.m_lastX1K = -1; player.m_lastY1K = -1; return true; }
 
     /// <summary>
-    /// The loop keeps taking the first item because __382 removes it from the source list. Items
-    /// are appended to the target with index -1.
+    /// Each item held is moved in turn, so a player named twice keeps its items. Items are appended
+    /// to the target with index -1.
     /// </summary>
-    public bool __606() { Player player = G._140.__239(this.__489(0)); Player player2 = G._140.__239(this.__489(1)); if (player != null && player2 != null) { while (player._59.Count > 0) { Obj obj = player._59[0]; player.__382(obj); player2.__381(obj, -1); } return true; } return false; }
+    public bool __606() { Player player = G._140.__239(this.__489(0)); Player player2 = G._140.__239(this.__489(1)); if (player != null && player2 != null) { foreach (Obj obj in player._59.ToArray()) { player.__382(obj); player2.__381(obj, -1); } return true; } return false; }
 
     /// <summary>
     /// Effects are only allowed when __488 holds. Each item is hidden in every scene named by its
@@ -634,12 +634,12 @@ public class Instruction
         Variable variable = G._140.__245(cVarName);
         if (variable == null)
         {
-            // As in add, a missing variable takes the operand unchanged, not its negation.
+            // A missing variable counts as 0, so it takes the negated operand.
             if (G.__110(ref cVarName))
             {
                 variable = new Variable();
                 variable._358 = cVarName;
-                variable._376 = this.__489(1);
+                variable._376 = (-G.__113(this.__489(1))).ToString();
                 G._140._283.Add(cVarName, variable);
             }
             else
