@@ -67,6 +67,7 @@ public partial class Game
 	Sound m_oldSong;
 	float m_songFrom, m_songTo = 1f, m_songTime, m_songDuration, m_oldVolume, m_oldTime, m_oldDuration;
 	Dictionary<string, string> m_values = new Dictionary<string, string>();
+	public JsonObj m_loadDoc;	// read by __210, loaded by GameBehavior
 	Player m_dump;
 	Obj m_takeObj;
 	float m_takeTime;
@@ -241,23 +242,25 @@ public partial class Game
 
 	/// <summary>
 	/// Raises the user events of an action: the objects', the scene's and the current player's.
-	/// Exact parameters are tried everywhere before the "*" wildcards.
+	/// Exact parameters are tried everywhere, then param1 with "*", then "*" "*": each only when
+	/// the one before raised nothing.
 	/// </summary>
 	bool RaiseEvent(int type, string p1, string p2, bool twice, Obj a, Obj b = null)
 	{
 		Scene scene = __249();
 		Player pl = __250();
-		for (int k = 0; k < 2; k++)
+		for (int k = 0; k < 3; k++)
 		{
-			bool exact = k == 0, found = false;
+			string q1 = k == 2 ? "*" : p1, q2 = k == 0 ? p2 : "*";
+			bool t = twice && k == 0, found = false;
 			if (a != null)
-				found |= a.__374(type, p1, p2, exact, twice);
+				found |= a.__374(type, q1, q2, true, t);
 			if (b != null && b != a)
-				found |= b.__374(type, p1, p2, exact, twice);
+				found |= b.__374(type, q1, q2, true, t);
 			if (scene != null)
-				found |= scene.CheckEvent(type, p1, p2, exact, twice);
+				found |= scene.CheckEvent(type, q1, q2, true, t);
 			if (pl != null)
-				found |= pl.__374(type, p1, p2, exact, twice);
+				found |= pl.__374(type, q1, q2, true, t);
 			if (found)
 				return true;
 		}
@@ -551,8 +554,9 @@ public partial class Game
 	public bool Save(int slot) { return WriteJson(G.SavePath(slot), SaveDoc()); }
 
 	/// <summary>
-	/// Loads save slot n from the save folder, or with restart the chapter file chapter{n}.json
-	/// shipped in the data folder (a save document too).
+	/// Reads save slot n from the save folder, or with restart the chapter file chapter{n}.json
+	/// shipped in the data folder (a save document too). The frame driver loads it once the
+	/// scenario has run, so a box script asking for it does not go on in the loaded game.
 	/// </summary>
 	public bool __210(int slot, bool restart)
 	{
@@ -560,7 +564,8 @@ public partial class Game
 		if (!File.Exists(path))
 			return false;
 		string text = File.ReadAllText(path);
-		return Load(Json.__310(Json.__307(ref text)));
+		m_loadDoc = Json.__310(Json.__307(ref text));
+		return m_loadDoc != null;
 	}
 
 	public JsonObj SaveDoc()

@@ -40,6 +40,11 @@ public class GameBehavior : MonoBehaviour
 			g._353 = false;
 			g.Save(0);
 		}
+		if (g.m_loadDoc != null)
+		{
+			g.Load(g.m_loadDoc);
+			g.m_loadDoc = null;
+		}
 		g.UpdateMusic();
 	}
 

@@ -116,9 +116,14 @@ public class MenuDialog
 		Back(sentence);
 	}
 
+	// The branch spent is hidden from the choice it hangs under, so a choice that never hides keeps
+	// its lines to say again.
 	void Back(Sentence sentence)
 	{
-		sentence.HideBranch();
+		Sentence s = sentence;
+		while (!s.m_isChoice && s.m_parent != null && s.m_parent.m_parent != null)
+			s = s.m_parent;
+		s.HideBranch();
 		Sentence next = sentence.FindNextChoice();
 		if (next == null)
 			Quit();
