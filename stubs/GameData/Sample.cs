@@ -53,8 +53,8 @@ public static class Sample
 		g.Slots.Add(new SlotDef(264, 214, 24, 24, new Img(24, 24, 0xC04040FF)));
 		for (int i = 0; i < 5; i++)
 			g.Slots.Add(new SlotDef(36 + i * 28, 214, 24, 24));
-		g.Slots.Add(new SlotDef(236, 0, 24, 24));
-		g.Slots.Add(new SlotDef(264, 0, 24, 24));
+		g.Slots.Add(new SlotDef(180, 214, 24, 24));
+		g.Slots.Add(new SlotDef(208, 214, 24, 24));
 
 		// One effect of each kind; targets: 0 BACK, 1 SCENE_FARBACK, 7 SCENE_BACK, 8 SCENE_OBJECT, 9 SCENE_MASK, 10 CINEMATIC_IMAGE
 		g.Effects.Add(new EffectDef("bcs", new[] { 7 }, ("BCS", new[] { "brightness", "1.1", "contrast", "1", "saturation", "0.8" })));
