@@ -8,50 +8,38 @@ using System.Text;
 /// </summary>
 public class Asset
 {
-	bool m_stream;
-	Stream m_file;
 	BinaryReader m_reader;
 
-	// stream: the file stays open and is read from disk as needed; otherwise Open loads it whole.
+	// Every caller passes true: an open file stays open and is read from disk as needed.
 	public Asset(bool stream)
 	{
-		m_stream = stream;
 	}
 
 	// write opens the file for reading and writing, creating it if missing.
 	public bool Open(string path, bool write = false)
 	{
 		Close();
-		if (write)
-			m_file = new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite);
-		else if (!File.Exists(path))
+		if (!write && !File.Exists(path))
 			return false;
-		else
-			m_file = m_stream ? (Stream)File.OpenRead(path) : new MemoryStream(File.ReadAllBytes(path));
-		m_reader = new BinaryReader(m_file);
+		m_reader = new BinaryReader(write ? new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite) : File.OpenRead(path));
 		return true;
 	}
 
 	// Closes any file, leaving the asset ready for the next Open.
 	public void __6() { Close(); }
 
-	public bool __7() { return m_file != null; }
+	public bool __7() { return m_reader != null; }
 
-	public void __9(int offset) { m_file.Position = offset; }
+	public void __9(int offset) { m_reader.BaseStream.Position = offset; }
 
-	public void __10(int size) { m_file.Position += size; }
+	public void __10(int size) { m_reader.BaseStream.Position += size; }
 
 	// Bytes left from the read position.
-	public int __13() { return (int)(m_file.Length - m_file.Position); }
+	public int __13() { return (int)(m_reader.BaseStream.Length - m_reader.BaseStream.Position); }
 
 	public byte[] __15(int size) { return m_reader.ReadBytes(size); }
 
-	public int __15(byte[] buffer, int size)
-	{
-		byte[] data = m_reader.ReadBytes(size);
-		data.CopyTo(buffer, 0);
-		return data.Length;
-	}
+	public void __15(byte[] buffer, int size) { m_reader.ReadBytes(size).CopyTo(buffer, 0); }
 
 	public bool __16() { return m_reader.ReadByte() != 0; }
 
@@ -75,6 +63,5 @@ public class Asset
 		if (m_reader != null)
 			m_reader.Dispose();
 		m_reader = null;
-		m_file = null;
 	}
 }

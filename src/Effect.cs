@@ -5,7 +5,7 @@ using UnityEngine;
 public class Effect
 {
 	public string m_uid = "";
-	public List<FXO> m_fxos = new List<FXO>();
+	List<FXO> m_fxos = new List<FXO>();
 	public List<EffectItem> m_items = new List<EffectItem>();
 
 	// uid, FXO count and FXO bytes, item count, then per item its type name and its own data.

@@ -19,7 +19,7 @@ public static class G
 	public static float m_windowRatio;
 	public static bool m_screenLessGame;
 
-	// Input mode setting _91; while it equals _92 the mode follows the device used; _93 touch mode.
+	// Input mode: while _91 equals _92 (nothing sets either) touch mode _93 follows the device used.
 	public static int _91, _92;
 	public static bool _93;
 
@@ -32,16 +32,12 @@ public static class G
 	public static RenderTexture _128;
 	public static Material _132, _133, _134, _137, _138;
 
-	public static System.Random m_random = new System.Random();
-	public static HashSet<int> m_userButtons = new HashSet<int>();
-
-	static List<RenderTexture>[] m_transfers = { new List<RenderTexture>(), new List<RenderTexture>() };
-	static Dictionary<RenderTexture, int> m_transferKinds = new Dictionary<RenderTexture, int>();
+	static System.Random m_random = new System.Random();
+	static HashSet<int> m_userButtons = new HashSet<int>();
+	static List<RenderTexture> m_transfers = new List<RenderTexture>();	// free transfer targets
 
 	static readonly string[] m_dirNames = { "LEFT", "RIGHT", "FRONT", "BACK", "FL", "FR", "BL", "BR" };
 	static readonly int[] m_compassDirs = { AnimDir.LEFT, AnimDir.FL, AnimDir.FRONT, AnimDir.FR, AnimDir.RIGHT, AnimDir.BR, AnimDir.BACK, AnimDir.BL };
-	static readonly int[] m_dirCompass = { 0, 4, 2, 6, 1, 3, 7, 5 };
-	static readonly int[] m_sectorDirs = { AnimDir.FRONT, AnimDir.FR, AnimDir.RIGHT, AnimDir.BR, AnimDir.BACK, AnimDir.BL, AnimDir.LEFT, AnimDir.FL };
 
 	//===============================================
 	// Start
@@ -100,15 +96,9 @@ public static class G
 		}
 
 		// Transfer targets have the view's size: drop the free ones of an older size.
-		foreach (List<RenderTexture> list in m_transfers)
-		{
-			foreach (RenderTexture rt in list)
-			{
-				m_transferKinds.Remove(rt);
-				__149(rt);
-			}
-			list.Clear();
-		}
+		foreach (RenderTexture rt in m_transfers)
+			__149(rt);
+		m_transfers.Clear();
 	}
 
 	//===============================================
@@ -128,26 +118,21 @@ public static class G
 			UnityEngine.Object.Destroy(obj);
 	}
 
-	// A free view-sized target from the pool of its kind (mesh: for a colour mesh drawn before its effect).
+	// A free view-sized target with depth. One kind serves all: a colour mesh drawn before its
+	// effect (mesh) needs nothing the others lack.
 	public static RenderTexture __137(bool mesh)
 	{
-		List<RenderTexture> list = m_transfers[mesh ? 1 : 0];
-		if (list.Count == 0)
-		{
-			RenderTexture rt = new RenderTexture(m_rcView.width, m_rcView.height, 24);
-			m_transferKinds[rt] = mesh ? 1 : 0;
-			return rt;
-		}
-		RenderTexture ret = list[list.Count - 1];
-		list.RemoveAt(list.Count - 1);
-		return ret;
+		if (m_transfers.Count == 0)
+			return new RenderTexture(m_rcView.width, m_rcView.height, 24);
+		RenderTexture rt = m_transfers[m_transfers.Count - 1];
+		m_transfers.RemoveAt(m_transfers.Count - 1);
+		return rt;
 	}
 
+	// Gives a target of __137 back.
 	public static void __140(RenderTexture rt)
 	{
-		int kind;
-		if (rt != null && m_transferKinds.TryGetValue(rt, out kind))
-			m_transfers[kind].Add(rt);
+		m_transfers.Add(rt);
 	}
 
 	// Clears the current target: __141 to transparent, __143 to black, __142 its depth only.
@@ -365,7 +350,6 @@ public static class G
 	public static float Clamp(float v, float min, float max) { return v < min ? min : (v > max ? max : v); }
 	public static int Clamp(int v, int min, int max) { return v < min ? min : (v > max ? max : v); }
 
-	public static float Lerp(float t, float a, float b) { return a + (b - a) * t; }
 	public static int LerpInt(float t, int a, int b) { return (int)Math.Round(a + (b - a) * t); }
 	public static float Interpolate(float p, float a, float b) { return a + (b - a) * p; }
 
@@ -424,7 +408,8 @@ public static class G
 	{
 		if (rot == -1f)
 			return -1;
-		return m_sectorDirs[(int)Math.Floor((rot * 180.0 / Math.PI + 22.5) / 45.0) & 7];
+		// Sector 0 (FRONT) is compass position 2.
+		return __127(((int)Math.Floor((rot * 180.0 / Math.PI + 22.5) / 45.0) + 2) & 7);
 	}
 
 	// One of the six directions without FRONT and BACK; a vertical heading keeps curDir's side.
@@ -443,7 +428,7 @@ public static class G
 
 	// Compass positions 0..7 run LEFT, FL, FRONT, FR, RIGHT, BR, BACK, BL.
 	public static int __127(int position) { return m_compassDirs[position]; }
-	public static int __128(int dir) { return m_dirCompass[dir]; }
+	public static int __128(int dir) { return Array.IndexOf(m_compassDirs, dir); }
 
 	// A direction by name (LEFT ... BR) or number 0..7; -1 otherwise.
 	public static int __124(string s)
@@ -512,9 +497,10 @@ public static class G
 		Debug.Log(text);
 	}
 
+	// The popup command passes null, false, false, true after the type: they select nothing more.
 	public static void __164(string title, string text, string callback, object param, POPUP type, bool flag1, bool flag2, bool flag3)
 	{
-		MessageBox._467.Open(title, text, callback, param, type, flag1, flag2, flag3);
+		MessageBox._467.Open(title, text, callback, type);
 	}
 
 	// Shows or hides a user button; true when that changed its state.

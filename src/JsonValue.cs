@@ -55,16 +55,11 @@ public abstract class JsonValue
 	}
 
 	/// <summary>
-	/// Reads the elements up to and including ']' into arr; opened tells whether the '[' is already
-	/// consumed. Returns the element count, or -1 on a syntax error, logged with the array's name.
+	/// Reads the elements after a consumed '[' (every caller passes opened true) up to and including
+	/// its ']' into arr. Returns the element count, or -1 on a syntax error, logged with the array's name.
 	/// </summary>
 	public static int ParseArray(JsonBuffer src, JsonArray arr, string name, bool opened)
 	{
-		if (!opened)
-		{
-			if (Skip(src) != '[') return -1;
-			src.Add(1);
-		}
 		if (Skip(src) == ']') { src.Add(1); return 0; }
 		for (int count = 1; ; count++)
 		{

@@ -10,8 +10,8 @@ public class MenuDialog
 	public float _444;
 	public int _445;
 	public bool _310;
-	public Dialog m_dialog;
-	public Sentence m_sentence;
+	Dialog m_dialog;
+	Sentence m_sentence;
 	public List<Sentence> m_choices = new List<Sentence>();
 	int m_paragraph;
 	int m_paragraphs;

@@ -1,8 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// Popups over the game, one at a time in order: a title, a text and buttons; a click on a button
-// closes it and answers its callback. Also the row layout the menus share.
+// Popups over the game, one at a time in order: a title, a text and buttons. One holds the game's
+// input until a click on a button closes it and answers its callback. Also the row layout the
+// menus share.
 public class MessageBox
 {
 	public static MessageBox _467;
@@ -12,33 +13,22 @@ public class MessageBox
 	BreakTextInfo m_lines = new BreakTextInfo();
 	string[] m_buttons;
 	string m_callback;
-	System.Action<bool> m_answer;
-	bool m_anyClick;
-	bool m_modal;
-	float m_time;
 	int m_hover = -1;
 
-	// The answer (yes: OK or Yes) goes to the plugin callback named and to param if it is an
-	// Action<bool>. anyClick: a click anywhere answers yes. log: the text also goes to the log.
-	// A box that is not modal lets input through and closes itself after 3 s.
-	public void Open(string title, string text, string callback, object param, POPUP popup, bool anyClick, bool log, bool modal)
+	// The answer (yes: OK or Yes) goes to the plugin callback named.
+	public void Open(string title, string text, string callback, POPUP popup)
 	{
 		MessageBox box = new MessageBox();
 		box.m_title = title;
 		box.m_buttons = popup == POPUP.QUESTION ? new string[] { "Yes", "No" } : new string[] { "OK" };
 		box.m_callback = callback;
-		box.m_answer = param as System.Action<bool>;
-		box.m_anyClick = anyClick;
-		box.m_modal = modal;
 		G.__132(box.m_lines, text, G._140.GetFont(), Row(0, 1, false).width - 16, -1f, true);
-		if (log)
-			Debug.Log(title + ": " + text);
 		m_queue.Add(box);
 	}
 
 	public bool __34()
 	{
-		return m_queue.Count > 0 && m_queue[0].m_modal;
+		return m_queue.Count > 0;
 	}
 
 	Rectangle Button(MessageBox box, int i)
@@ -59,30 +49,18 @@ public class MessageBox
 
 	public void __359(int x, int y)
 	{
-		int i = Hit(m_queue[0], x, y);
-		if (i >= 0 || m_queue[0].m_anyClick)
-			Close(i <= 0);
-	}
-
-	void Close(bool yes)
-	{
 		MessageBox box = m_queue[0];
+		int i = Hit(box, x, y);
+		if (i < 0)
+			return;
 		m_queue.RemoveAt(0);
-		if (!string.IsNullOrEmpty(box.m_callback))
-			AgePlugin.Callback(box.m_callback, yes ? "yes" : "no");
-		if (box.m_answer != null)
-			box.m_answer(yes);
+		AgePlugin.Callback(box.m_callback, i == 0 ? "yes" : "no");
 	}
 
 	public void Update()
 	{
-		if (m_queue.Count == 0)
-			return;
-		MessageBox box = m_queue[0];
-		m_hover = Hit(box, G._140._154, G._140._155);
-		box.m_time += G._140.m_speed;
-		if (!box.m_modal && box.m_time >= 3f)
-			Close(true);
+		if (m_queue.Count > 0)
+			m_hover = Hit(m_queue[0], G._140._154, G._140._155);
 	}
 
 	public void Draw()

@@ -4,9 +4,8 @@ using System.Collections.Generic;
 // one. A tile is walkable when the sheet has a cell for it.
 public class Router
 {
-	public Sheet m_sheet;
-	public List<int> _530 = new List<int>();
-	public List<int> m_points = new List<int>();
+	Sheet m_sheet;
+	public List<int> _530 = new List<int>();	// tile pairs: the start, then the waypoints
 	public int _532;
 	public int _533;
 	public int _534;
@@ -42,7 +41,6 @@ public class Router
 	public void __395()
 	{
 		_530.Clear();
-		m_points.Clear();
 		_532 = 0;
 		_533 = 0;
 		_538 = false;
@@ -103,21 +101,20 @@ public class Router
 				continue;
 			_530.Add(t % 65536);
 			_530.Add(t / 65536);
-			m_points.Add(t % 65536 * 16000 + 8000);
-			m_points.Add(t / 65536 * 16000 + 8000);
 		}
-		_532 = m_points.Count / 2;
+		_532 = _530.Count / 2 - 1;
 		Aim();
 		return 1;
 	}
 
+	// The current waypoint's tile centre, in 1/1000 px.
 	void Aim()
 	{
-		int i = System.Math.Min(_533, _532 - 1) * 2;
-		if (i < 0)
+		int i = 2 + System.Math.Min(_533, _532 - 1) * 2;
+		if (i < 2)
 			return;
-		_534 = m_points[i];
-		_535 = m_points[i + 1];
+		_534 = _530[i] * 16000 + 8000;
+		_535 = _530[i + 1] * 16000 + 8000;
 	}
 
 	// Moves step (1/1000 px) toward the current waypoint: true when it reaches or passes it, the

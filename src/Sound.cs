@@ -5,7 +5,6 @@ public class Sound
 {
 	public enum TYPE { SOUND, MUSIC, VOICE, CINEMATIC }
 
-	public TYPE m_type;
 	public string _358 = "";
 	public string m_file = "";
 	public bool _707;
@@ -17,21 +16,19 @@ public class Sound
 	bool m_play;
 	bool m_failed;
 
+	// The type only sorts the game's sounds: all play alike.
 	public Sound(TYPE type)
 	{
-		m_type = type;
 	}
 
-	// Plays the file from its start; a file not loaded yet plays once FileBehavior has it.
+	// Plays the file (by default the name) from its start; a file not loaded yet plays once
+	// FileBehavior has it. False when its load failed.
 	public bool __37(float volume)
 	{
-		string file = m_file != "" ? m_file : _358;
-		if (file == "" || FileBehavior.Instance == null)
-			return false;
-		string path = Application.streamingAssetsPath + "/sounds/" + file;
+		string path = Application.streamingAssetsPath + "/sounds/" + (m_file != "" ? m_file : _358);
 		m_volume = volume;
 		m_play = true;
-		if (path == m_path && (m_loads > 0 || _723 != null))
+		if (path == m_path)
 		{
 			if (m_loads == 0)
 				Begin();
@@ -57,13 +54,6 @@ public class Sound
 		_722.loop = _707;
 		_722.volume = m_volume;
 		_722.Play();
-	}
-
-	// A failed load leaves an empty clip, so whoever waits for the clip goes on without sound.
-	void Fail()
-	{
-		m_failed = true;
-		_723 = AudioClip.Create(_358, 1, 1, 44100, false);
 	}
 
 	public void Stop()
@@ -93,15 +83,17 @@ public class Sound
 			Begin();
 	}
 
+	// A failed load leaves an empty clip, so whoever waits for the clip goes on without sound.
 	public void CallbackAboutGettingMusicFailed()
 	{
 		m_loads--;
-		Fail();
+		m_failed = true;
+		_723 = AudioClip.Create(_358, 1, 1, 44100, false);
 	}
 
+	// Only an older load is cancelled: the newer one is still on its way.
 	public void CallbackAboutGettingMusicCancelled()
 	{
-		if (--m_loads == 0 && _723 == null)
-			Fail();
+		m_loads--;
 	}
 }

@@ -13,7 +13,7 @@ public class Sprite
 	public int _15;
 	public ColorMesh[] _525;
 	public int m_divider;
-	public Rectangle m_rect;
+	Rectangle m_rect;
 
 	public bool m_hasMesh => _525 != null;
 

@@ -10,7 +10,7 @@ public class Term
 	public string[] GetParagraphs()
 	{
 		int language = G._140._289;
-		if (language < 0 || language >= m_texts.Length || m_texts[language] == null || m_texts[language].Length == 0)
+		if (language >= m_texts.Length || m_texts[language].Length == 0)
 			return new string[] { "" };
 		return m_texts[language];
 	}
