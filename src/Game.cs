@@ -26,7 +26,7 @@ public partial class Game
 	public FontType[] m_fonts = new FontType[0];
 	public FontType m_defaultFont;
 	public string[] m_textLanguages = { "EN" }, _230 = { "EN" };
-	public string m_firstScene = "", m_steamAppId = "", m_title = "";
+	public string m_firstScene = "", m_steamAppId = "";
 	public string[] m_allowedDomains = new string[0], m_symbols = new string[0];
 	public Dictionary<string, Variable> _283 = new Dictionary<string, Variable>();
 	public Sprite _156 = new Sprite(), _171;	// cursor, route marker
@@ -40,7 +40,7 @@ public partial class Game
 	public Color _209 = Color.white;
 	public bool _151 = true, _225, _226, _227, _236, _255, _260, _262, _263;
 	public int _289, _290, _291 = 1;
-	public bool m_edit, m_multiplayer;
+	public bool m_edit, m_multiplayer;	// Scene's hit tests ask: no such modes here
 	public int m_multiplayerHeight;
 
 	// Runtime
@@ -53,8 +53,7 @@ public partial class Game
 	public int _303 = -1, _304 = -1, _305 = -1;
 	public Obj _306;
 	public SubObj _350;
-	public Sentence _344;
-	public bool _301, _302, _307 = true, _308 = true, _309, _310, _311, _312, _313, _349, _353;
+	public bool _302, _307 = true, _308 = true, _309, _310, _311, _312, _313, _349, _353;
 	public int m_fade, m_shake;
 	public float _317, _318, _319, _320, _327, _328, _329, _330;
 	public string _321 = "", _326 = "";
@@ -62,15 +61,15 @@ public partial class Game
 	public Sound _345, m_voice = new Sound(Sound.TYPE.VOICE);
 	public string _347 = "";
 	public float _348 = 1f;
-	public AudioSource m_musicSource;
+	AudioSource m_noMusic;
 	Dictionary<string, Sound> m_songs = new Dictionary<string, Sound>();
 	Sound m_oldSong;
 	float m_songFrom, m_songTo = 1f, m_songTime, m_songDuration, m_oldVolume, m_oldTime, m_oldDuration;
 	Dictionary<string, string> m_values = new Dictionary<string, string>();
-	public JsonObj m_loadDoc;	// read by __210, loaded by GameBehavior
+	public JsonObj m_loadDoc;	// set by __210, loaded by GameBehavior
 	Player m_dump;
 	Obj m_takeObj;
-	float m_takeTime;
+	float m_takeTime;	// _26 when taken
 	Rectangle m_takeFrom;
 
 	public void Begin()
@@ -81,7 +80,7 @@ public partial class Game
 		_285 = new Menu();
 		_286 = new MenuDialog();
 		MessageBox._467 = new MessageBox();
-		m_musicSource = new GameObject("Music").AddComponent<AudioSource>();
+		m_noMusic = new GameObject("Music").AddComponent<AudioSource>();
 		if (_305 == -1)
 			_305 = Array.FindIndex(_277, p => p.__380());
 		if (File.Exists(ValuesPath))
@@ -95,14 +94,10 @@ public partial class Game
 			_263 = SteamworksBehavior.Instance.Init(m_steamAppId);
 		if (!_262)
 			AnalyticsBehavior.Instance.Disable();
-		_356.Copy(_220);
-		foreach (Dialog d in m_dialogs)
-			d.Reset();
-		_268.Reset();
+		// The new game is the state as loaded, the scenes put in their starting state: taken as a
+		// save document and loaded, it enters m_firstScene through __254.
 		foreach (Scene s in _269)
 			s.Reset();
-		// The new game is the state as loaded: taken as a save document and loaded, it enters
-		// m_firstScene through __254.
 		Load(SaveDoc());
 	}
 
@@ -277,7 +272,7 @@ public partial class Game
 	public void __263(Obj obj)
 	{
 		m_takeObj = obj;
-		m_takeTime = 0f;
+		m_takeTime = _26;
 		m_takeFrom = new Rectangle(_154 - _197 / 2, _155 - _198 / 2, _197, _198);
 	}
 
@@ -318,6 +313,9 @@ public partial class Game
 	}
 
 	public void ClearTextNarration() { m_voice.Stop(); }
+
+	// The voice while it plays: a speech's last line waits for it.
+	public Sound _344 { get { return m_voice.__678() ? m_voice : null; } }
 
 	//===============================================
 	// Cinematics
@@ -429,19 +427,17 @@ public partial class Game
 			_345.SetVolume(volume);
 	}
 
-	// Clearing the clip (a scene with its own song ends) stops the song.
-	public AudioClip m_musicClip
-	{
-		get { return _345 == null ? null : _345._723; }
-		set { if (value == null) __223(0f); }
-	}
+	// The song's audio source, which a scene with its own song stops when it ends, then clears
+	// the clip: that stops the song.
+	public AudioSource m_musicSource { get { return _345 != null && _345._722 != null ? _345._722 : m_noMusic; } }
+	public AudioClip m_musicClip { set { if (value == null) __223(0f); } }
 
 	public void UpdateMusic()
 	{
 		if (_345 != null && m_songTime < m_songDuration)
 		{
 			m_songTime += m_speed;
-			_345.SetVolume(G.Lerp(G.Clamp(m_songTime / m_songDuration), m_songFrom, m_songTo));
+			_345.SetVolume(G.Interpolate(G.Clamp(m_songTime / m_songDuration), m_songFrom, m_songTo));
 		}
 		if (m_oldSong != null)
 		{
@@ -454,8 +450,6 @@ public partial class Game
 			else
 				m_oldSong.SetVolume(m_oldVolume * (1f - m_oldTime / m_oldDuration));
 		}
-		if (_345 != null && _345._722 != null)
-			m_musicSource = _345._722;
 	}
 
 	//===============================================
@@ -568,29 +562,21 @@ public partial class Game
 		return m_loadDoc != null;
 	}
 
-	public JsonObj SaveDoc()
+	JsonObj SaveDoc()
 	{
 		JsonObj j = new JsonObj();
 		_268.SaveJson(j.AddObj("scenario"));
-		JsonArray a = j.AddArray("dialogs");
-		foreach (Dialog d in m_dialogs)
-			d.Save(a.AddObj());
-		a = j.AddArray("objects");
-		foreach (Obj o in _271)
-			o.__45(a.AddObj());
-		a = j.AddArray("players");
-		foreach (Player p in _277)
-			p.__45(a.AddObj());
-		a = j.AddArray("scenes");
-		foreach (Scene s in _269)
-			s.SaveSettings(a.AddObj());
+		Put(j, "dialogs", m_dialogs, (d, o) => d.Save(o));
+		Put(j, "objects", _271, (x, o) => x.__45(o));
+		Put(j, "players", _277, (p, o) => p.__45(o));
+		Put(j, "scenes", _269, (s, o) => s.SaveSettings(o));
 		JsonObj v = j.AddObj("variables");
 		foreach (Variable x in _283.Values)
 			v.AddString(x._358, x._376);
 		j.AddString("scene", _303 == -1 ? m_firstScene : _269[_303].m_uid);
 		j.AddInt("oldScene", _304);
 		j.AddInt("player", _305);
-		a = j.AddArray("portraits");
+		JsonArray a = j.AddArray("portraits");
 		foreach (Player p in _201)
 			a.AddInt(Array.IndexOf(_277, p));
 		a = j.AddArray("flags");
@@ -639,23 +625,15 @@ public partial class Game
 		_283.Clear();
 
 		_268.LoadJson(j.GetObj("scenario", true));
-		JsonArray a = j.GetArray("dialogs", true);
-		for (int i = 0; i < a.Count(); i++)
-			__238(a.GetObj(i).GetString("uid"))?.LoadJson(a.GetObj(i));
-		a = j.GetArray("objects", true);
-		for (int i = 0; i < a.Count(); i++)
-			__237(a.GetObj(i).GetString("uid"))?.__47(a.GetObj(i));
-		a = j.GetArray("players", true);
-		for (int i = 0; i < a.Count(); i++)
-			__239(a.GetObj(i).GetString("uid"))?.__47(a.GetObj(i));
-		a = j.GetArray("scenes", true);
-		for (int i = 0; i < a.Count(); i++)
-			__235(a.GetObj(i).GetString("uid"))?.LoadSettings(a.GetObj(i));
+		Each(j, "dialogs", o => __238(o.GetString("uid"))?.LoadJson(o));
+		Each(j, "objects", o => __237(o.GetString("uid"))?.__47(o));
+		Each(j, "players", o => __239(o.GetString("uid"))?.__47(o));
+		Each(j, "scenes", o => __235(o.GetString("uid"))?.LoadSettings(o));
 		JsonObj v = j.GetObj("variables", true);
 		for (int i = 0; i < v.Count(); i++)
 			_283[v.GetName(i)] = new Variable { _358 = v.GetName(i), _376 = v.GetString(i) };
 		_305 = j.GetInt("player");
-		a = j.GetArray("portraits", true);
+		JsonArray a = j.GetArray("portraits", true);
 		_201 = new Player[a.Count()];
 		for (int i = 0; i < _201.Length; i++)
 			_201[i] = a.GetInt(i) == -1 ? null : _277[a.GetInt(i)];
@@ -685,12 +663,27 @@ public partial class Game
 		return true;
 	}
 
+	static void Put<T>(JsonObj j, string name, T[] items, Action<T, JsonObj> save)
+	{
+		JsonArray a = j.AddArray(name);
+		foreach (T t in items)
+			save(t, a.AddObj());
+	}
+
+	static void Each(JsonObj j, string name, Action<JsonObj> load)
+	{
+		JsonArray a = j.GetArray(name, true);
+		for (int i = 0; i < a.Count(); i++)
+			load(a.GetObj(i));
+	}
+
 	//===============================================
 	// The frame (GameBehavior calls these in its order)
 
 	/// <summary>
 	/// The fade: out over _319 (the scene switched at black when _322), black for _318, then in
 	/// over _319. _323, _324, _325 mark the three phases; input waits (_301) while it runs.
+	/// A cinematic box parked during the fade plays at its end.
 	/// </summary>
 	public void UpdateFade()
 	{
@@ -719,11 +712,9 @@ public partial class Game
 				_287.Play(null);
 			}
 		}
-		_301 = m_fade != 0;
-		// The flight of an icon taken lasts half a second.
-		if (m_takeObj != null && (m_takeTime += m_speed) >= 0.5f)
-			m_takeObj = null;
 	}
+
+	public bool _301 { get { return m_fade != 0; } }
 
 	// The UI slots: the inventory icon in the top bar, the menu button, the bar's arrows and the
 	// detach button while something is held.
@@ -748,10 +739,11 @@ public partial class Game
 	// The icon taken, the held item or the cursor, then the fade's black.
 	public void DrawTop()
 	{
-		Sprite s = m_takeObj == null ? null : m_takeObj.__373();
+		// The flight of an icon taken lasts half a second.
+		float t = (_26 - m_takeTime) / 0.5f;
+		Sprite s = m_takeObj == null || t >= 1f ? null : m_takeObj.__373();
 		if (s != null && s._62 != null)
 		{
-			float t = m_takeTime / 0.5f;
 			Rectangle to = _199[_208];
 			Rectangle rc = new Rectangle(G.LerpInt(t, m_takeFrom.x, to.x), G.LerpInt(t, m_takeFrom.y, to.y), G.LerpInt(t, m_takeFrom.width, to.width), G.LerpInt(t, m_takeFrom.height, to.height));
 			G._129.DrawMaterial(s._62, rc, 1f - t * 0.5f, BLEND.DEFAULT);

@@ -2,8 +2,9 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// The loader of the game's definitions (game.dat, laid out in FORMAT.md), then of the graphics the
-// game keeps loaded (graphics.dat): font atlases, the LUT, the cursor, slot icons and portraits.
+// The loader of the game's definitions (game.dat, laid out in README.md), then of the graphics the
+// game keeps loaded (graphics.dat): font atlases, the LUT, the rain noise, the cursor, the route
+// marker, slot icons and portraits.
 public partial class Game
 {
 	Asset m_data;
@@ -16,7 +17,6 @@ public partial class Game
 			return false;
 
 		// Settings
-		m_title = Str();
 		m_firstScene = Str();
 		m_steamAppId = Str();
 		G.m_rcView = new Rectangle(0, 0, S(), S());
@@ -68,7 +68,7 @@ public partial class Game
 		m_effects = Arr(B(), () => { Effect e = new Effect(); e.Load(m_data); return e; });
 		ReadFx(_220);
 
-		m_sounds = Arr(S(), () => new Sound((Sound.TYPE)B()) { _358 = Str(), m_file = Str() });
+		m_sounds = Arr(S(), () => new Sound(Sound.TYPE.SOUND) { _358 = Str(), m_file = Str() });
 
 		_271 = new Obj[S()];
 		for (int i = 0; i < _271.Length; i++)
@@ -79,6 +79,7 @@ public partial class Game
 		for (int i = 0; i < _277.Length; i++)
 		{
 			Player p = _277[i] = new Player { _0 = Str(), m_dump = Q(), _489 = Opt(), _519 = Q(), _520 = Col(), _517 = Q(), _518 = Q() };
+			// The state loaded is the new game's (Begin): scroll and smooth start as their defaults.
 			p._521 = p._517;
 			p._522 = p._518;
 			int obj = S();
@@ -98,8 +99,6 @@ public partial class Game
 		}
 
 		_269 = Arr(S(), ReadScene);
-		for (int i = 0; i < _269.Length; i++)
-			_269[i].m_index = i;
 		for (int i = 0; i < _277.Length; i++)
 			_277[i].m_lastScene = __235(lastScenes[i]);
 
@@ -321,29 +320,30 @@ public partial class Game
 	{
 		int obj = S();
 		SceneObj so = new SceneObj { m_scene = s, m_obj = obj < 0 ? null : _271[obj], m_id = S(), m_startX = S(), m_startY = S(), m_zOffset = S(), m_fixedZ = Q(), m_fixedX = Q(), m_speedX = S(), m_speedY = S(), m_blend = (BLEND)B(), m_placement = (PLACEMENT)B(), m_allDone = Q() };
-		so.m_scaleLimits = new int[B()];
-		so.m_scaleValues = new float[so.m_scaleLimits.Length];
-		for (int i = 0; i < so.m_scaleLimits.Length; i++)
-		{
-			so.m_scaleLimits[i] = S();
-			so.m_scaleValues[i] = F();
-		}
-		so.m_zoomLimits = new int[B()];
-		so.m_zoomValues = new float[so.m_zoomLimits.Length];
-		for (int i = 0; i < so.m_zoomLimits.Length; i++)
-		{
-			so.m_zoomLimits[i] = S();
-			so.m_zoomValues[i] = F();
-		}
+		so.m_scaleLimits = Depths(out so.m_scaleValues);
+		so.m_zoomLimits = Depths(out so.m_zoomValues);
 		so.m_spotPaths = new SpotPath[8];
 		for (int i = 0; i < 8; i++)
 			if (Q())
-				so.m_spotPaths[i] = new SpotPath { _703 = Arr(B(), () => new Spot { spotName = Str(), column = S(), row = S(), index = S(), valueA = F(), valueB = F() }), _707 = -1 };
+				so.m_spotPaths[i] = new SpotPath { _703 = Arr(B(), () => new Spot { spotName = Str(), column = S(), row = S(), index = S(), valueA = F(), valueB = F() }) };
 		so.m_sheets = new Sheet[8];
 		for (int i = 0; i < 8; i++)
 			if (Q())
 				so.m_sheets[i] = ReadSheet(s);
 		return so;
+	}
+
+	// A depth table: the y limits and the value at each.
+	int[] Depths(out float[] values)
+	{
+		int[] limits = new int[B()];
+		values = new float[limits.Length];
+		for (int i = 0; i < limits.Length; i++)
+		{
+			limits[i] = S();
+			values[i] = F();
+		}
+		return limits;
 	}
 
 	Sheet ReadSheet(Scene s)
@@ -365,7 +365,7 @@ public partial class Game
 	// A cell, then its six approach groups: target key(s), condition box (0 none), anim, direction.
 	SceneCell Cell()
 	{
-		SceneCell c = new SceneCell { _601 = S(), _74 = S(), _602 = Q(), _603 = Q(), _605 = Str(), _358 = Str(), _607 = Str(), _608 = F(), _609 = F(), _604 = new List<int>(),
+		SceneCell c = new SceneCell { _601 = S(), _74 = S(), _602 = Q(), _603 = Q(), _605 = Str(), _358 = Str(), _607 = Str(), _608 = F(), _609 = F(),
 			_610 = Str(), _611 = I(), _612 = Str(), _613 = (sbyte)B(),
 			_614 = Str(), _615 = I(), _616 = Str(), _617 = (sbyte)B(),
 			_618 = Str(), _619 = I(), _620 = Str(), _621 = (sbyte)B(),
@@ -381,8 +381,8 @@ public partial class Game
 	// A sentence and, depth first, its children (none: null, as Sentence expects).
 	Sentence ReadSentence(Dialog d, Sentence parent)
 	{
-		Sentence s = new Sentence { m_dialog = d, m_parent = parent, m_ageIndex = B(), m_id = I(), m_isChoice = Q(), m_once = Q(), m_visibleAtStart = Q(), m_neverHide = Q(), m_isExit = Q(), m_isRandom = Q(), m_isLast = Q(), m_doNotSay = Q(), m_autoSay = Q(), m_isBack = Q(), m_isLoop = Q(),
-			m_type = B(), m_unlockIds = Arr(B(), I), m_onShow = I(), m_onSuccess = I(), m_speaker = Str(), m_animIndex = S(), m_anim = Str(), m_animEnd = Str(), m_soundFile = Str(), _45 = Str(), _46 = Q(), _48 = Q(), m_voice = new SentenceVoice() };
+		Sentence s = new Sentence { m_dialog = d, m_parent = parent, m_ageIndex = B(), m_id = I(), m_isChoice = Q(), m_visibleAtStart = Q(), m_neverHide = Q(), m_isExit = Q(), m_isRandom = Q(), m_doNotSay = Q(),
+			m_unlockIds = Arr(B(), I), m_onShow = I(), m_onSuccess = I(), m_speaker = Str(), m_animIndex = S(), m_anim = Str(), _45 = Str(), _46 = Q(), _48 = Q(), m_voice = new SentenceVoice() };
 		foreach (List<string> files in s.m_voice.m_files)
 			files.AddRange(Strs());
 		s.m_term = T();

@@ -1454,7 +1454,7 @@ public class Scene
 
 				float finalOpacity = 1.0f;
 				if (m_masks[n].m_minOpacity != 1.0f || m_masks[n].m_maxOpacity != 1.0f) {
-					finalOpacity = G.Lerp(((Mathf.Cos(G._140._26 * m_masks[n].m_speedOpacity) + 1) * 0.5f), m_masks[n].m_minOpacity, m_masks[n].m_maxOpacity);
+					finalOpacity = G.Interpolate(((Mathf.Cos(G._140._26 * m_masks[n].m_speedOpacity) + 1) * 0.5f), m_masks[n].m_minOpacity, m_masks[n].m_maxOpacity);
 				}
 				float masksOpacity = opacity * finalOpacity;
 				while(rect.x < m_rcAll.__81()) {

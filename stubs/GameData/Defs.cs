@@ -1,12 +1,12 @@
 // Stands in for the authoring editor's export: a game's definitions, given in code, that GameWriter
-// writes in the runtime's format (FORMAT.md). Objects, players and scenes refer to each other by
+// writes in the runtime's format (README.md). Objects, players and scenes refer to each other by
 // uid. A text is a term: its languages split by '|', a language's paragraphs or variants by '\n'.
 // Colours are 0xRRGGBBAA. Times are in seconds.
 using System.Collections.Generic;
 
 public class GameDef
 {
-	public string Title = "", FirstScene = "", SteamAppId = "", FirstPlayer = null;
+	public string FirstScene = "", SteamAppId = "", FirstPlayer = null;
 	public int ViewWidth = 320, ViewHeight = 240, RatioLess = 1, RatioGreat = 1, Subtitles = 1;
 	public int[] UI = { 0, 0, 320, 240 };
 	public bool Speech = true, EarlyAccess, AlphaOpacity, Debug, TextBox, MenuSave, AutoSave, Analytics, Steam;
@@ -48,7 +48,7 @@ public class Img
 public record MeshDef(uint Color, int Tris, int[] Data);
 public record SlotDef(int X, int Y, int W, int H, Img Icon = null);
 public record FontDef(int Alphabet = 0, float Scale = 1f, int CellHeight = 16, int Dim = 256);
-public record SoundDef(string Name, string File, int Type = 0);
+public record SoundDef(string Name, string File);
 public record EffectDef(string Uid, int[] Fxos, params (string Type, string[] Params)[] Items);
 public record EventDef(int Type, string P1, string P2, string Script);
 public record SpotDef(string Name, int X, int Y, int Speed, float Wait = 0f, float Zoom = 0f);
@@ -189,9 +189,9 @@ public class DialogDef
 
 public class SentenceDef
 {
-	public int Id, Type, OnShow, OnSuccess, AnimIndex = -1;
-	public string Text, Speaker = "", Anim = "", AnimEnd = "", SoundFile = "", LookAt = "", Script;
-	public bool Choice, Once, Visible = true, NeverHide, Exit, Random, Last, DoNotSay = true, AutoSay, Back, Loop, KeepDir, KeepAnim;
+	public int Id, OnShow, OnSuccess, AnimIndex = -1;
+	public string Text, Speaker = "", Anim = "", LookAt = "", Script;
+	public bool Choice, Visible = true, NeverHide, Exit, Random, DoNotSay = true, KeepDir, KeepAnim;
 	public int[] Unlocks = { };
 	public string[][] Voices = { };	// per audio language
 	public List<SentenceDef> Children = new List<SentenceDef>();

@@ -1,5 +1,5 @@
 // Stands in for the authoring editor's export: writes a GameDef as the data folder the runtime
-// reads (FORMAT.md): game.dat, graphics.dat, the built-in font's Resources and the other files.
+// reads (README.md): game.dat, graphics.dat, the built-in font's Resources and the other files.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,7 +44,7 @@ public class GameWriter
 		}
 		Strs(g.Shaders);
 		S(g.Sounds.Count);
-		foreach (SoundDef s in g.Sounds) { B(s.Type); Str(s.Name); Str(s.File); }
+		foreach (SoundDef s in g.Sounds) { Str(s.Name); Str(s.File); }
 		S(g.Objs.Count);
 		foreach (ObjDef o in g.Objs) Obj(o);
 		S(g.Players.Count);
@@ -96,7 +96,7 @@ public class GameWriter
 
 		// Settings, languages and texts, fonts: written last, once every text is known
 		w = new BinaryWriter(head);
-		Str(g.Title); Str(g.FirstScene); Str(g.SteamAppId);
+		Str(g.FirstScene); Str(g.SteamAppId);
 		S(g.ViewWidth); S(g.ViewHeight);
 		foreach (int v in g.UI) S(v);
 		B(g.RatioLess); B(g.RatioGreat);
@@ -374,11 +374,10 @@ public class GameWriter
 	void Sentence(SentenceDef s, int age)
 	{
 		B(age); I(s.Id);
-		foreach (bool b in new[] { s.Choice, s.Once, s.Visible, s.NeverHide, s.Exit, s.Random, s.Last, s.DoNotSay, s.AutoSay, s.Back, s.Loop }) Q(b);
-		B(s.Type);
+		foreach (bool b in new[] { s.Choice, s.Visible, s.NeverHide, s.Exit, s.Random, s.DoNotSay }) Q(b);
 		B(s.Unlocks.Length);
 		foreach (int i in s.Unlocks) I(i);
-		I(s.OnShow); I(s.OnSuccess); Str(s.Speaker); S(s.AnimIndex); Str(s.Anim); Str(s.AnimEnd); Str(s.SoundFile); Str(s.LookAt); Q(s.KeepDir); Q(s.KeepAnim);
+		I(s.OnShow); I(s.OnSuccess); Str(s.Speaker); S(s.AnimIndex); Str(s.Anim); Str(s.LookAt); Q(s.KeepDir); Q(s.KeepAnim);
 		for (int i = 0; i < g.AudioLangs.Length; i++) Strs(s.Voices.ElementAtOrDefault(i) ?? new string[0]);
 		T(s.Text); Sc(s.Script);
 		B(s.Children.Count);

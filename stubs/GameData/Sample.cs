@@ -37,7 +37,7 @@ public static class Sample
 	{
 		GameDef g = new GameDef
 		{
-			Title = "The Key", FirstScene = "street", SteamAppId = "480", FirstPlayer = "", Steam = true, Analytics = true,
+			FirstScene = "street", SteamAppId = "480", FirstPlayer = "", Steam = true, Analytics = true,
 			TextLangs = new[] { "EN", "JA" }, AudioLangs = new[] { "EN", "JA" },
 			Fonts = new[] { new FontDef(0, 1f, 16, 256), new FontDef(1, 1f, 16, 128) },
 			Cursor = new Img(16, 16, 0xFFFFFFFF), Marker = new Img(8, 8, 0xFFFF00FF), Lut = new Img(256, 16, 0x808080FF), Noise = new Img(64, 64, 0x404040FF),
@@ -173,7 +173,7 @@ public static class Sample
 		street.Doors.Add(new DoorDef { Name = "shopdoor", X = 440, Y = 100, W = 40, H = 100, Title = "Shop\nShop (open)|店\n店(開店)" });
 		street.Events.AddRange(new[]
 		{
-			E(3, "sign", "", "popup Sign Welcome! \"\"\nsetLabelText \"\" sign 1\nsetLabelTitle \"\" sign 0\nhideLabel \"\" title\nshowLabel \"\" title\nsetSheet hero 0\nif isStep street\n alert \"In the street\"\nend\nif isGoal weather\n nextState weather\nend"),
+			E(3, "sign", "", "popup Sign Welcome! \"\"\nif isResolving 4\n log find_the_key\nend\nsetLabelText \"\" sign 1\nsetLabelTitle \"\" sign 0\nhideLabel \"\" title\nshowLabel \"\" title\nsetSheet hero 0\nif isStep street\n alert \"In the street\"\nend\nif isGoal weather\n nextState weather\nend"),
 			E(4, "shopdoor", "", "playSound door\nadd visits 1\nif greater %visits% 3\n log many\nelseif greaterEqual %visits% 2\n log again\nelseif lessEqual %visits% 1\n log first\nend\nif less %visits% 2\n setDoorTitle \"\" shopdoor 1\nend\nif isScene street\n jump shop 1000\nend"),
 			E(5, "shopdoor", "", "setSheet hero 1\nmove hero doorstep"),
 			E(10, "hero", "puddle", "log splash\nshake x 2 500 1000 0\nreturn 0"),
@@ -250,7 +250,7 @@ public static class Sample
 			new BoxDef { Type = BoxDef.START, Id = 1, Children = new[] { 2 }, Exit = start },
 			new BoxDef { Type = BoxDef.CINEMATIC, Id = 2, Name = "intro", Cinematic = "intro", Parents = new[] { 1 }, Children = new[] { 3 }, Enter = "lockSaveMenu" },
 			new BoxDef { Type = BoxDef.STEP, Id = 3, Step = "street_in", Parents = new[] { 2 }, Children = new[] { 4 }, Enter = "unlockSaveMenu" },
-			new BoxDef { Type = BoxDef.PUZZLE, Id = 4, Parents = new[] { 3 }, Children = new[] { 5 }, Enter = "if isResolving 4\n log find_the_key\nend", Exit = "analyticsExit key found 1" },
+			new BoxDef { Type = BoxDef.PUZZLE, Id = 4, Parents = new[] { 3 }, Children = new[] { 5 }, Exit = "analyticsExit key found 1" },
 			new BoxDef { Type = BoxDef.PUZZLE, Id = 5, Parents = new[] { 4 }, Children = new[] { 6 }, Exit = "steamworksUnlockAchievement BOX" },
 			new BoxDef { Type = BoxDef.STEP, Id = 6, Step = "street_out", Parents = new[] { 5 }, Children = new[] { 7 } },
 			new BoxDef { Type = BoxDef.DESTINY, Id = 7, Parents = new[] { 6 }, Children = new[] { 8, 9 } },
