@@ -51,7 +51,7 @@ namespace Facepunch.Steamworks
 	{
 		Client m_client;
 
-		public string Id { get; }
+		internal string Id { get; }
 		public bool State { get; private set; }
 
 		internal Achievement(Client client, string id) { m_client = client; Id = id; }

@@ -51,9 +51,8 @@ namespace UnityEngine
 		public bool isDone { get { return PlayerLoop.m_frame > m_frame; } }
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public string error { get { return isDone ? m_error : null; } }
-		public byte[] bytes { get { return isDone && m_bytes != null ? m_bytes : new byte[0]; } }
 
-		public AudioClip GetAudioClip(bool threeD, bool stream) { return AudioClip.FromWav(bytes); }
+		public AudioClip GetAudioClip(bool threeD, bool stream) { return AudioClip.FromWav(isDone && m_bytes != null ? m_bytes : new byte[0]); }
 	}
 
 	public class AudioClip : Object

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		public string name = "";
+		internal string name = "";
 
 		// Destroyed at once: a GameObject with all its components, a component alone; assets have nothing to free.
 		public static void Destroy(Object obj)
@@ -66,9 +66,9 @@ namespace UnityEngine
 	{
 		internal List<Component> m_components = new List<Component>();
 
-		public bool activeSelf { get; private set; } = true;
+		internal bool activeSelf { get; private set; } = true;
 
-		public GameObject(string name = "New Game Object")
+		public GameObject(string name)
 		{
 			this.name = name;
 			PlayerLoop.m_objects.Add(this);
