@@ -17,7 +17,7 @@ public class GameWriter
 	List<string> m_texts = new List<string>();
 
 	// graphics.dat starts with a tag, so no image or mask lies at offset 0 (a mask there reads as none).
-	public GameWriter(GameDef game) { g = game; m_gfx.Write("AGEG"u8); }
+	public GameWriter(GameDef game) { g = game; m_gfx.Write("GFX0"u8); }
 
 	public void Write(string folder)
 	{
