@@ -1,26 +1,16 @@
 using System.Collections.Generic;
 using Xunit;
+using static Harness;
 
 // Job 7: anims, directions, default anims, height, sheet and flags of scene objects.
 public class AnimTests
 {
 	const int LEFT = 0, RIGHT = 1, FRONT = 2, BACK = 3, FL = 4, FR = 5, BL = 6, BR = 7;
 
-	static void Run(string name, int frames = 1) { G._140.__249().CheckEvent(20, name, ""); Harness.Frames(frames); }
-	static string Var(string name) { return G._140.__245(name)?._376; }
-
-	static GameDef Room(params (string Name, string Script)[] scripts)
-	{
-		GameDef d = Harness.Room();
-		foreach ((string name, string script) in scripts)
-			d.Scenes[0].Events.Add(new EventDef(20, name, "", script));
-		return d;
-	}
-
 	[Fact]
 	public void ScriptsPlayAnimsTurnObjectsAndSetTheirDefaults()
 	{
-		GameDef d = Room(
+		GameDef d = Room(null,
 			("wave", "startGoal trip go\nanimWithLock hero WAVE RIGHT trip\nif isAnim hero WAVE\n set a 1\nend\nif isFrame hero 0\n set f 1\nend"),
 			("turn", "lookAt hero friend\nif isLookingAt hero friend RIGHT\n set l 1\nend\nfront hero\nif isDir hero FRONT\n set fr 1\nend\nleft hero\nif isLookingAt hero friend\n set l2 1\nend\nback hero\nright friend"),
 			("defaults", "setDefaultStop hero IDLE\nsetDefaultWalk hero RUN\nsetDefaultAnims friend \"\" TALK RUN\nsetDefaultTalk hero WAVE"),
@@ -35,15 +25,15 @@ public class AnimTests
 		d.Scenes[0].Objs.Add(new SceneObjDef { Obj = "friend", X = 168, Y = 205, Sheets = { [0] = SheetDef.Grid(0, 8, 20, 7) } });
 		d.Scenes[0].Objs[0].Sheets[1] = SheetDef.Grid(0, 12, 20, 1);
 		d.Scenes[0].Goals.Add(new GoalDef { Name = "trip", States = { new StateDef("go"), new StateDef("back") } });
-		Game g = Harness.Start(d);
+		Game g = Start(d);
 		Scene sc = g.__249();
 		SceneObj me = g.__251(), friend = sc.GetSceneObj("friend");
 
 		Run("wave", 15);
 		Assert.Equal(("1", "1", "WAVE", RIGHT, true), (Var("a"), Var("f"), me.m_anim._358, me.m_dir, g._313));
-		Harness.Click(200, 150);
+		Click(200, 150);
 		Assert.Equal(0, me.m_walking);
-		Harness.Frames(20);
+		Frames(20);
 		Assert.Equal(("STOP", false, "back"), (me.m_anim._358, g._313, sc.GetGoal("trip").GetStateName()));
 
 		Run("turn");
@@ -52,10 +42,9 @@ public class AnimTests
 		// The defaults replace the anim playing in their role, and walks and stops use them.
 		Run("defaults");
 		Assert.Equal(("IDLE", "STOP", "WAVE"), (me.m_anim._358, friend.m_anim._358, me.m_animTalk));
-		Harness.Click(100, 200);
+		Click(100, 200);
 		Assert.Equal("RUN", me.m_anim._358);
-		for (int i = 0; i < 300 && me.m_walking != 0; i++)
-			Harness.Frames(1);
+		WalkOut(me);
 		Assert.Equal("IDLE", me.m_anim._358);
 
 		// Height puts the hero after the friend in drawing order; sheet 1 is a single row of cells.
@@ -64,9 +53,8 @@ public class AnimTests
 		Run("misc");
 		Assert.Equal(("1", 210), (Var("h"), me.GetZ()));
 		Assert.True(order.IndexOf(me) > order.IndexOf(friend));
-		Harness.Click(200, 150);
-		for (int i = 0; i < 300 && me.m_walking != 0; i++)
-			Harness.Frames(1);
+		Click(200, 150);
+		WalkOut(me);
 		Assert.Equal((12, 12), (me.GetTileX(), me.GetTileY()));
 	}
 
@@ -74,7 +62,7 @@ public class AnimTests
 	[Fact]
 	public void AnAnimRepeatsItsPartialLoopThenEnds()
 	{
-		GameDef d = Room(("play", "anim hero SWING"));
+		GameDef d = Room(null, ("play", "anim hero SWING"));
 		AnimDef a = Sample.Anim("SWING", 4, 16, 32, 0x50A0F0FF, RIGHT);
 		a.Fps = 10;
 		a.Loops = 0;
@@ -82,11 +70,11 @@ public class AnimTests
 		a.LoopEnd = 2;
 		a.LoopCount = 1;
 		d.Objs[0].Anims.Add(a);
-		Game g = Harness.Start(d);
+		Game g = Start(d);
 		SceneObj me = g.__251();
 		List<string> seen = new List<string>();
 		Run("play", 0);
-		for (int i = 0; i < 60; i++, Harness.Frames(1))
+		for (int i = 0; i < 60; i++, Frames(1))
 			if (seen.Count == 0 || seen[seen.Count - 1] != me.m_anim._358 + me.m_frame)
 				seen.Add(me.m_anim._358 + me.m_frame);
 		Assert.Equal(new[] { "SWING0", "SWING1", "SWING2", "SWING1", "SWING2", "SWING3", "STOP0" }, seen);
@@ -96,21 +84,20 @@ public class AnimTests
 	[Fact]
 	public void TurningInStepsGoesThroughTheFacingsBetween()
 	{
-		GameDef d = Room(("go", "walk hero far"), ("back", "walk hero home"));
+		GameDef d = Room(null, ("go", "walk hero far"), ("back", "walk hero home"));
 		d.Scenes[0].Objs[0].Sheets[0].At(17, 12).Name = "far";
 		d.Scenes[0].Objs[0].Sheets[0].At(2, 12).Name = "home";
 		ObjDef hero = d.Objs[0];
 		hero.TurnSteps = true;
 		hero.TurnTime = 0.1f;
 		hero.Anims[0] = Sample.Anim("STOP", 1, 16, 32, 0x4060A0FF, RIGHT, LEFT, FRONT, BACK, FL, FR, BL, BR);
-		Game g = Harness.Start(d);
+		Game g = Start(d);
 		SceneObj me = g.__251();
 		Run("go");
-		for (int i = 0; i < 300 && me.m_walking != 0; i++)
-			Harness.Frames(1);
+		WalkOut(me);
 		List<int> dirs = new List<int>();
 		Run("back", 0);
-		for (int i = 0; i < 40; i++, Harness.Frames(1))
+		for (int i = 0; i < 40; i++, Frames(1))
 			if (dirs.Count == 0 || dirs[dirs.Count - 1] != me.m_dir)
 				dirs.Add(me.m_dir);
 		Assert.Equal(new[] { FR, FRONT, FL, LEFT }, dirs);

@@ -7,12 +7,12 @@ public class CinematicTests
 	// Start, the cinematic box "intro" (1.2 s: 12 frames at 10 fps, a sound as long), then a puzzle.
 	static GameDef Def(int format, bool skip, string sound, string start = "")
 	{
-		GameDef d = Harness.Room();
+		GameDef d = Harness.Room(start);
+		d.Boxes[0].Children = new[] { 2 };
 		d.TextLangs = new[] { "EN", "FR" };
 		d.TextLang = 1;
 		d.Cinematics.Add(new CinematicDef { Uid = "intro", Skip = skip, Videos = new[] { "intro.agev" }, Sounds = new[] { sound },
 			Subtitles = { new SubtitleDef(0f, 0.5f, "One|Un"), new SubtitleDef(0.5f, 1.2f, "Two|Deux") } });
-		d.Boxes.Add(new BoxDef { Type = BoxDef.START, Id = 1, Children = new[] { 2 }, Exit = start });
 		d.Boxes.Add(new BoxDef { Type = BoxDef.CINEMATIC, Id = 2, Name = "intro", Cinematic = "intro", Parents = new[] { 1 }, Children = new[] { 3 } });
 		d.Boxes.Add(new BoxDef { Type = BoxDef.PUZZLE, Id = 3, Parents = new[] { 2 }, Enter = "set after 1" });
 		d.Files["cinematics/intro.agev"] = GameWriter.Agev(format, 64, 48, 10, 12);
@@ -20,7 +20,7 @@ public class CinematicTests
 		return d;
 	}
 
-	static bool After() { return G._140.__245("after") != null; }
+	static bool After() { return Harness.Var("after") != null; }
 
 	[Theory]
 	[InlineData(1)]

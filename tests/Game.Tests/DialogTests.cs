@@ -1,10 +1,10 @@
 using System.Linq;
 using Xunit;
+using static Harness;
 
 // Job 11: dialogs, the choice screen, speech above the speaker, voices.
 public class DialogTests
 {
-	static string V(Game g, string n) { return g.__245(n)?._376; }
 	static SentenceDef Line(int id, string text, string script = null) { return new SentenceDef { Id = id, Speaker = "friend", Text = text, Script = script }; }
 	static SentenceDef Choice(int id, string text, params SentenceDef[] c) { return new SentenceDef { Id = id, Choice = true, Text = text, Children = c.ToList() }; }
 	static SentenceDef Bye() { return new SentenceDef { Id = 9, Choice = true, Exit = true, Text = "Bye." }; }
@@ -12,7 +12,7 @@ public class DialogTests
 	// The room with the friend (speaker) whose click starts the dialog "chat" at its root.
 	static GameDef Game(params SentenceDef[] root)
 	{
-		GameDef d = Harness.Room();
+		GameDef d = Room();
 		d.Objs.Add(new ObjDef { Uid = "friend", Title = "Friend", HotX = 8, HotY = 30, Anims = { Sample.Anim("STOP", 1, 16, 32, 0x30A050FF, 2), Sample.Anim("TALK", 6, 16, 32, 0x40C070FF, 2) }, Events = { new EventDef(1, "friend", "", "talk chat 0") } });
 		d.Scenes[0].Objs.Add(new SceneObjDef { Obj = "friend", X = 200, Y = 150 });
 		d.Dialogs.Add(new DialogDef { Uid = "chat", Start = "set ended 0", End = "set ended 1", Root = { Children = root.ToList() } });
@@ -24,7 +24,7 @@ public class DialogTests
 	static void Pick(int i, int n)
 	{
 		Rectangle r = MessageBox.Row(i, n, true);
-		Harness.Click(r.x + r.width / 2, r.y + r.height / 2);
+		Click(r.x + r.width / 2, r.y + r.height / 2);
 	}
 
 	static string Choices(Game g) { return string.Join(",", g._286.m_choices.Select(s => s.m_id)); }
@@ -32,7 +32,7 @@ public class DialogTests
 	static void Talk(Game g)
 	{
 		for (int i = 0; i < 1000 && g._286._43 != null; i++)
-			Harness.Frames(1);
+			Frames(1);
 	}
 
 	// The picked choice's line unlocks a hidden choice; the exit ends the dialog with its end script.
@@ -46,8 +46,8 @@ public class DialogTests
 		news.Visible = false;
 		GameDef d = Game(Choice(2, "Who are you?", who), news, Bye());
 		d.Dialogs[0].End = "if said chat 3\n set ended 1\nend";
-		Game g = Harness.Start(d);
-		Harness.Click(200, 130);
+		Game g = Start(d);
+		Click(200, 130);
 		Assert.Equal("2,9", Choices(g));
 		Pick(0, 2);
 		SceneObj friend = g.FindObj("", "friend");
@@ -56,12 +56,12 @@ public class DialogTests
 		Assert.True(friend.m_textPos.y < friend.m_rcView.y);
 		Assert.Equal("hello.wav", g.m_voice._358);
 		Assert.True(g.m_voice.__678());
-		Assert.Equal("1", V(g, "talking"));
+		Assert.Equal("1", Var("talking"));
 		Talk(g);
 		Assert.Equal("4,9", Choices(g));
 		Pick(1, 2);
 		Assert.False(g._286.__34());
-		Assert.Equal("1", V(g, "ended"));
+		Assert.Equal("1", Var("ended"));
 	}
 
 	// The start script hides one choice and shows another; a line's shutup ends the dialog unsaid.
@@ -72,14 +72,14 @@ public class DialogTests
 		news.Visible = false;
 		GameDef d = Game(Choice(2, "Who are you?", Line(3, "Me.")), news, Bye());
 		d.Dialogs[0].Start = "hideChoice chat 2\nshowChoice chat 4\nif hasChoice chat 4\n ifnot hasChoice chat 2\n  set has 1\n end\nend";
-		Game g = Harness.Start(d);
-		Harness.Click(200, 130);
+		Game g = Start(d);
+		Click(200, 130);
 		Assert.Equal("4,9", Choices(g));
-		Assert.Equal("1", V(g, "has"));
+		Assert.Equal("1", Var("has"));
 		Pick(0, 2);
 		Assert.False(g._286.__34());
 		Assert.Equal(-1, g.FindObj("", "friend").m_textLine);
-		Assert.Equal("1", V(g, "ended"));
+		Assert.Equal("1", Var("ended"));
 	}
 
 	// A choice is unlocked only once every line unlocking it is said.
@@ -90,8 +90,8 @@ public class DialogTests
 		a.Unlocks = b.Unlocks = new[] { 7 };
 		SentenceDef c = Choice(7, "Both said", Line(8, "Yes."));
 		c.Visible = false;
-		Game g = Harness.Start(Game(Choice(2, "A", a), Choice(4, "B", b), c, Bye()));
-		Harness.Click(200, 130);
+		Game g = Start(Game(Choice(2, "A", a), Choice(4, "B", b), c, Bye()));
+		Click(200, 130);
 		Pick(0, 3);
 		Talk(g);
 		Assert.Equal("4,9", Choices(g));
@@ -106,20 +106,20 @@ public class DialogTests
 	public void SubChoicesAreASpentLevelThenTheUpperOneAndOnlyAnExitLetsTheRightButtonQuit()
 	{
 		SentenceDef more = Choice(2, "Tell me", Choice(21, "More", Line(3, "Fine.", "if isSubChoice 1\n set sub 1\nend")), Choice(22, "Less", Line(5, "Ok.")));
-		Game g = Harness.Start(Game(more, Choice(4, "Other", Line(6, "Hm.")), Bye()));
-		Harness.Click(200, 130);
+		Game g = Start(Game(more, Choice(4, "Other", Line(6, "Hm.")), Bye()));
+		Click(200, 130);
 		Pick(0, 3);
 		Assert.Equal("21,22", Choices(g));
-		Harness.Click(100, 100, 1);
+		Click(100, 100, 1);
 		Assert.True(g._286.__34());
 		Pick(0, 2);
 		Talk(g);
-		Assert.Equal("1", V(g, "sub"));
+		Assert.Equal("1", Var("sub"));
 		Assert.Equal("22", Choices(g));
 		Pick(0, 1);
 		Talk(g);
 		Assert.Equal("4,9", Choices(g));
-		Harness.Click(100, 100, 1);
+		Click(100, 100, 1);
 		Assert.False(g._286.__34());
 	}
 
@@ -129,8 +129,8 @@ public class DialogTests
 	{
 		SentenceDef again = Choice(2, "Weather?", Line(3, "Rain."));
 		again.NeverHide = true;
-		Game g = Harness.Start(Game(again, Bye()));
-		Harness.Click(200, 130);
+		Game g = Start(Game(again, Bye()));
+		Click(200, 130);
 		for (int i = 0; i < 2; i++)
 		{
 			Pick(0, 2);

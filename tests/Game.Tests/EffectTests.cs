@@ -10,9 +10,9 @@ public class EffectTests
 
 	// Globally rainA on the back layer (rain, then grayscale over it), bcs on mask A (drawn at half
 	// opacity), sepia on mask B (none).
-	static GameDef Def(string start, params EventDef[] events)
+	static GameDef Def(string start, params (string, string)[] events)
 	{
-		GameDef d = Harness.Room();
+		GameDef d = Harness.Room(start, events);
 		d.Noise = new Img(16, 16);
 		d.Lut = new Img(256, 16);
 		d.LutStyles["warm"] = 3;
@@ -24,15 +24,13 @@ public class EffectTests
 		foreach ((string uid, string count) in new[] { ("rainA", "500"), ("rainB", "20"), ("rainC", "30") })
 			d.Effects.Add(new EffectDef(uid, new[] { 0 }, ("Rain", new[] { "count", count, "distance", "0", "color", "200,200,255" }), ("Grayscale", new string[0])));
 		d.Scenes[0].Masks[0] = new LayerDef { Img = new Img(320, 240), MinOpacity = 0.5f, MaxOpacity = 0.5f };
-		d.Boxes.Add(new BoxDef { Type = BoxDef.START, Id = 1, Exit = start });
-		d.Scenes[0].Events.AddRange(events);
 		return d;
 	}
 
 	[Fact]
 	public void LoadedFromTheDataAndDrawnWithTheirLayers()
 	{
-		Game g = Harness.Start(Def("delay b 300\ndelay c 600", new EventDef(20, "b", "", "setShaders rainB"), new EventDef(20, "c", "", "setSceneShaders \"\" rainC")));
+		Game g = Harness.Start(Def("delay b 300\ndelay c 600", ("b", "setShaders rainB"), ("c", "setSceneShaders \"\" rainC")));
 		EffectItem_BCS bcs = (EffectItem_BCS)Fx("bcs").m_items[0];
 		EffectItem_Colorization sepia = (EffectItem_Colorization)Fx("sepia").m_items[0];
 		Assert.Equal((1.5f, 0.5f, 2f), (bcs.m_brightness, bcs.m_contrast, bcs.m_saturation));
@@ -63,7 +61,7 @@ public class EffectTests
 	public void ChoicesAreSavedAndRevert()
 	{
 		GameDef d = Def("setShaders rainB\nsetSceneShaders \"\" rainC\nsave\ndelay d 300",
-			new EventDef(20, "d", "", "setShaders\nsetSceneShaders \"\"\ndelay e 300"), new EventDef(20, "e", "", "load"));
+			("d", "setShaders\nsetSceneShaders \"\"\ndelay e 300"), ("e", "load"));
 		Game g = Harness.Start(d);
 		Assert.Same(Fx("rainC"), g.GetFx(FXO.BACK));
 		Harness.Frames(15);

@@ -1,20 +1,16 @@
 using Xunit;
+using static Harness;
 
 // Job 4: goals of a scene, their states and state scripts, changes now and after a delay.
 public class GoalTests
 {
-	static string Var(string name) { return G._140.__245(name)?._376; }
-
 	// The room with one goal of states (name, enter script, exit script); the start box runs the
 	// script, and `delay later` raises the later one.
 	static Game Start(string script, string later, string goal, params StateDef[] states)
 	{
-		GameDef g = Harness.Room();
-		g.Boxes.Add(new BoxDef { Type = BoxDef.START, Id = 1, Exit = script });
-		GoalDef d = new GoalDef { Name = goal };
-		d.States.AddRange(states);
-		g.Scenes[0].Goals.Add(d);
-		g.Scenes[0].Events.Add(new EventDef(20, "later", "", later));
+		GameDef g = Room(script, ("later", later));
+		g.Scenes[0].Goals.Add(new GoalDef { Name = goal });
+		g.Scenes[0].Goals[0].States.AddRange(states);
 		return Harness.Start(g);
 	}
 
@@ -30,10 +26,10 @@ public class GoalTests
 		Assert.Equal("ngs", Var("r"));
 		Assert.Equal("oOcCoObBcCo", Var("t"));
 		Assert.Equal(1, door.m_selectedStateIndex);
-		Harness.Frames(25);
+		Frames(25);
 		Assert.Equal("oOcCoObBcCoOb", Var("t"));
 		Assert.Equal(2, door.m_selectedStateIndex);
-		Harness.Frames(30);
+		Frames(30);
 		Assert.Equal(-1, door.m_selectedStateIndex);
 		Assert.Equal("ngsx", Var("r"));
 	}
@@ -50,9 +46,9 @@ public class GoalTests
 		Goal goal = g.__249().GetGoal("g");
 		Assert.Equal("1234", Var("r"));
 		Assert.Equal("aAbBa", Var("t"));
-		Harness.Frames(40);
+		Frames(40);
 		Assert.Equal("aAbBaAb", Var("t"));
-		Harness.Frames(20);
+		Frames(20);
 		Assert.Equal("aAbBaAbB", Var("t"));
 		Assert.Equal(-1, goal.m_selectedStateIndex);
 	}
@@ -62,7 +58,7 @@ public class GoalTests
 	public void StateScriptsDriveTheirOwnGoalOnDelays()
 	{
 		Start("startGoal lamp", "", "lamp", new StateDef("on", "cat t 1\nnextState \"\" 200"), new StateDef("off", "cat t 0\nfirstState \"\" 200"));
-		Harness.Frames(60);
+		Frames(60);
 		Assert.Matches("^(10){3,}1?$", Var("t"));
 	}
 }

@@ -1,6 +1,9 @@
 // Starts a game the way the example does: the Unity scene's GameObjects, InitBehavior to G.Done, then
 // frames through the stand-in player loop, with input set as the example's input script sets it.
+// Each test class names its job (JOBS.md) at its top; its first test is that job's test, the others
+// test the rules, branches and error paths the job rests on.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using UnityEngine;
@@ -12,8 +15,9 @@ static class Harness
 	public const float Step = 1f / 60f;
 	public static string Data, Saves;
 
-	// A game of one 320 x 240 scene "room" with the hero, the player "", on a grid of cells.
-	public static GameDef Room()
+	// A game of one 320 x 240 scene "room" with the hero, the player "", on a grid of cells; a start box
+	// whose exit runs `start` when one is given; scene events of type 20 (what `delay` raises), name -> script.
+	public static GameDef Room(string start = null, params (string Name, string Script)[] events)
 	{
 		GameDef g = new GameDef { FirstScene = "room", FirstPlayer = "" };
 		ObjDef hero = new ObjDef { Uid = "hero", Title = "Hero", HotX = 8, HotY = 30 };
@@ -25,8 +29,19 @@ static class Harness
 		SceneObjDef so = new SceneObjDef { Obj = "hero", X = 40, Y = 200 };
 		so.Sheets[0] = SheetDef.Grid(0, 8, 20, 7);
 		room.Objs.Add(so);
+		foreach (var e in events)
+			room.Events.Add(new EventDef(20, e.Name, "", e.Script));
 		g.Scenes.Add(room);
+		if (start != null)
+			g.Boxes.Add(new BoxDef { Type = BoxDef.START, Id = 1, Exit = start });
 		return g;
+	}
+
+	// An object at x, y 40 whose look (a click on it) runs the script.
+	public static void Button(GameDef d, string uid, int x, string script)
+	{
+		d.Objs.Add(new ObjDef { Uid = uid, Title = uid, HotX = 8, HotY = 16, Anims = { Sample.Anim("STOP", 1, 16, 16, 0x808080FF, 2) }, Events = { new EventDef(1, uid, "", script) } });
+		d.Scenes[0].Objs.Add(new SceneObjDef { Obj = uid, X = x, Y = 40 });
 	}
 
 	public static Game Start(GameDef def)
@@ -54,6 +69,23 @@ static class Harness
 		}
 		Frames(10);
 		return G._140;
+	}
+
+	public static string Var(string name) { return G._140.__245(name)?._376; }
+
+	// Raises the scene's event of type 20 (as a `delay` that ends), then runs the frames.
+	public static void Run(string name, int frames = 1) { G._140.__249().CheckEvent(20, name, ""); Frames(frames); }
+
+	// Frames until the object stops walking; the tiles it was on.
+	public static List<(int, int)> WalkOut(SceneObj so)
+	{
+		List<(int, int)> tiles = new List<(int, int)>();
+		for (int i = 0; i < 600 && (i == 0 || so.m_walking != 0); i++)
+		{
+			Frames(1);
+			tiles.Add((so.GetTileX(), so.GetTileY()));
+		}
+		return tiles;
 	}
 
 	public static void Frames(int n)

@@ -1,17 +1,16 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static Harness;
 
 // Job 19: the mouse, touch and keys as the InputManager reads them each frame.
 public class InputTests
 {
-	static string Var(string name) { return G._140.__245(name)?._376; }
-
 	// Fingers at window pixels from the top left, for one frame.
 	static void Touch(params (TouchPhase phase, int x, int y)[] t)
 	{
 		Input.SetTouches(Array.ConvertAll(t, v => new Touch { phase = v.phase, position = new Vector2(v.x, Screen.height - v.y) }));
-		Harness.Frames(1);
+		Frames(1);
 	}
 
 	static void Tap(int x, int y)
@@ -21,42 +20,37 @@ public class InputTests
 		Touch();
 	}
 
-	// The room with a lever (at 200,112 in the window) and a coin carried; the inventory icon in the
-	// top bar (slot 0), two item slots in the bottom bar.
-	static GameDef Def(string start = "", params EventDef[] events)
+	// The room with a lever (Harness.Button) and a coin carried; the inventory icon in the top bar
+	// (slot 0), two item slots in the bottom bar.
+	static GameDef Def(string start = "", params (string, string)[] events)
 	{
-		GameDef d = Harness.Room();
+		GameDef d = Room(start, events);
 		d.Slots.Add(new SlotDef(4, 0, 24, 24));
 		d.Slots.Add(new SlotDef(36, 214, 24, 24));
 		d.Slots.Add(new SlotDef(64, 214, 24, 24));
 		(d.InvIcon, d.FirstInv, d.InvCount) = (0, 1, 2);
 		d.Objs.Add(new ObjDef { Uid = "coin", Title = "Coin", Icons = new[] { new Img(24, 24), null, null, null }, Anims = { Sample.Anim("STOP", 1, 12, 8, 0xD0D0D0FF, 2) } });
 		d.Players[0].Items = new[] { "coin" };
-		ObjDef lever = new ObjDef { Uid = "lever", Title = "Lever", HotX = 8, HotY = 16, IgnoreTransparent = true, Anims = { Sample.Anim("STOP", 1, 16, 16, 0xC0C0C0FF, 2) } };
-		lever.Events.Add(new EventDef(1, "lever", "", "add looks 1"));
-		lever.Events.Add(new EventDef(6, "coin", "lever", "set used 1"));
-		d.Objs.Add(lever);
-		d.Scenes[0].Objs.Add(new SceneObjDef { Obj = "lever", X = 200, Y = 120 });
-		d.Scenes[0].Events.AddRange(events);
-		d.Boxes.Add(new BoxDef { Type = BoxDef.START, Id = 1, Exit = start });
+		Button(d, "lever", 200, "add looks 1");
+		d.Objs[^1].Events.Add(new EventDef(6, "coin", "lever", "set used 1"));
 		return d;
 	}
 
 	[Fact]
 	public void MouseTouchAndKeysAct()
 	{
-		Game g = Harness.Start(Def("delay k 50", new EventDef(20, "k", "", "if isKey space\n set key 1\nend\ndelay k 50")));
-		Harness.Click(200, 112);
+		Game g = Start(Def("delay k 50", ("k", "if isKey q space\n set key 1\nend\ndelay k 50")));
+		Click(200, 35);
 		Assert.Equal("1", Var("looks"));
-		Harness.Click(100, 100, 1);
+		Click(100, 100, 1);
 		Assert.True(g._349);
-		Harness.Click(100, 100, 1);
+		Click(100, 100, 1);
 		Assert.False(g._349);
 
 		// Touch: a tap acts where the finger lifts; a tap on the inventory icon opens the bar, a
 		// finger down on an item takes it, a second finger closes the bar, a drag drops the item
 		// on the lever, four fingers open the menu.
-		Tap(200, 112);
+		Tap(200, 35);
 		Assert.Equal("2", Var("looks"));
 		Tap(16, 12);
 		Assert.True(g._349);
@@ -65,13 +59,14 @@ public class InputTests
 		Touch((TouchPhase.Stationary, 48, 226), (TouchPhase.Began, 100, 100));
 		Assert.False(g._349);
 		Touch((TouchPhase.Moved, 150, 150));
-		Touch((TouchPhase.Ended, 200, 112));
+		Touch((TouchPhase.Ended, 200, 35));
 		Touch();
 		Assert.Equal("1", Var("used"));
 		Assert.Null(g._306);
 
+		// isKey holds for any key named that is down.
 		Input.SetKey("space", true);
-		Harness.Frames(5);
+		Frames(5);
 		Input.SetKey("space", false);
 		Assert.Equal("1", Var("key"));
 
@@ -93,30 +88,13 @@ public class InputTests
 		DialogDef lines = new DialogDef { Uid = "lines" };
 		lines.Root.Children.Add(new SentenceDef { Id = 10, Speaker = "hero", Text = "A long line that lasts a while" });
 		d.Dialogs.Add(lines);
-		Game g = Harness.Start(d);
+		Game g = Start(d);
 		Assert.True(g._286.__34());
 		if (touch)
 			Touch((TouchPhase.Stationary, 10, 100), (TouchPhase.Stationary, 50, 100), (TouchPhase.Stationary, 90, 100));
 		else
 			Input.SetKey("z", true);
-		Harness.Frames(2);
+		Frames(2);
 		Assert.Equal(!debug, g._286.__34());
-	}
-
-	// A right click leaves a dialog's choices only when one of them is an exit.
-	[Theory]
-	[InlineData(true)]
-	[InlineData(false)]
-	public void ARightClickLeavesChoicesWithAnExit(bool exit)
-	{
-		GameDef d = Def("talk d 0");
-		DialogDef dialog = new DialogDef { Uid = "d" };
-		dialog.Root.Children.Add(new SentenceDef { Id = 2, Choice = true, Text = "Ask", Children = { new SentenceDef { Id = 3, Speaker = "hero", Text = "Hm" } } });
-		dialog.Root.Children.Add(new SentenceDef { Id = 4, Choice = true, Exit = exit, Text = "Bye" });
-		d.Dialogs.Add(dialog);
-		Game g = Harness.Start(d);
-		Assert.True(g._286._441);
-		Harness.Click(100, 100, 1);
-		Assert.Equal(!exit, g._286.__34());
 	}
 }

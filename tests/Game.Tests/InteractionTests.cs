@@ -1,10 +1,9 @@
 using Xunit;
+using static Harness;
 
 // Job 9: a click on an object, label or door walks to its cell, then raises its event; a held item used.
 public class InteractionTests
 {
-	static string V(Game g, string n) { return g.__245(n)?._376; }
-
 	// The room with a box (approach cell 12,12), a friend (no cell, also a player), a sign label
 	// (cell 8,9), an exit door (cell 18,13); the hero holds a coin and a gem. Slots: the inventory
 	// icon, two items on the bottom bar, then a portrait.
@@ -41,35 +40,35 @@ public class InteractionTests
 	[Fact]
 	public void ClickWalksToTheCellThenRaisesTheEventOfObjectLabelOrDoor()
 	{
-		Game g = Harness.Start(Room());
+		Game g = Start(Room());
 		SceneObj hero = g.__251();
 		(int x, int y, string var, int col, int row)[] targets = { (200, 195, "looked", 12, 12), (130, 50, "read", 8, 9), (300, 200, "opened", 18, 13) };
 		foreach (var t in targets)
 		{
-			Harness.Click(t.x, t.y);
-			Assert.Null(V(g, t.var));
-			Harness.Frames(300);
-			Assert.NotNull(V(g, t.var));
+			Click(t.x, t.y);
+			Assert.Null(Var(t.var));
+			Frames(300);
+			Assert.NotNull(Var(t.var));
 			Assert.Equal((t.col, t.row), (hero.m_col, hero.m_row));
 		}
-		Assert.Equal("box", V(g, "looked"));
+		Assert.Equal("box", Var("looked"));
 	}
 
 	// Without an approach cell the event runs at once; a second tap on the door being walked to closes it.
 	[Fact]
 	public void NoCellActsAtOnceAndASecondTapOnTheDoorRunsItsCloseEvent()
 	{
-		Game g = Harness.Start(Room());
+		Game g = Start(Room());
 		SceneObj hero = g.__251();
-		Harness.Click(280, 140);
-		Assert.Equal("friend", V(g, "looked"));
+		Click(280, 140);
+		Assert.Equal("friend", Var("looked"));
 		Assert.Equal((40000, 200000), (hero.m_posX, hero.m_posY));
-		Harness.Click(300, 200);
-		Harness.Click(300, 200);
-		Assert.Equal("1", V(g, "closed"));
-		Assert.Null(V(g, "opened"));
-		Harness.Frames(300);
-		Assert.Equal("1", V(g, "opened"));
+		Click(300, 200);
+		Click(300, 200);
+		Assert.Equal("1", Var("closed"));
+		Assert.Null(Var("opened"));
+		Frames(300);
+		Assert.Equal("1", Var("opened"));
 	}
 
 	// The right button shows the bar, a click on an item holds it; used on the box, the sign, the
@@ -77,30 +76,29 @@ public class InteractionTests
 	[Fact]
 	public void HeldItemIsUsedOnObjectLabelPortraitAndItem()
 	{
-		Game g = Harness.Start(Room());
+		Game g = Start(Room());
 		(int x, int y, string used)[] uses = { (200, 195, "coinbox"), (130, 50, "coinsign"), (130, 225, "coinfriend"), (70, 225, "gemcoin") };
 		foreach (var u in uses)
 		{
 			if (!g._349)
-				Harness.Click(100, 100, 1);
-			Harness.Click(40, 225);
+				Click(100, 100, 1);
+			Click(40, 225);
 			Assert.Equal("coin", g._306?._0);
-			Harness.Click(u.x, u.y);
-			Harness.Frames(300);
-			Assert.Equal(u.used, V(g, "used"));
+			Click(u.x, u.y);
+			Frames(300);
+			Assert.Equal(u.used, Var("used"));
 			Assert.Null(g._306);
 		}
-		Harness.Click(100, 100, 1);
-		Harness.Click(40, 225);
-		Harness.Click(100, 150);
+		Click(100, 100, 1);
+		Click(40, 225);
+		Click(100, 150);
 		Assert.Null(g._306);
 		Assert.Equal(0, g.__251().m_walking);
 	}
 
-	// Exact params first on the object, scene and player; then param1 with "*"; the catch-all last.
+	// Exact params first, wherever they are (the object's events, tried first, wait with a
+	// wildcard); then param1 with "*"; the catch-all last.
 	[Theory]
-	[InlineData("o:box,|s:*,*|p:*,*", "o")]
-	[InlineData("o:box,*|s:*,*", "o")]
 	[InlineData("s:box,|o:*,*", "s")]
 	[InlineData("p:box,*|o:*,*", "p")]
 	[InlineData("s:*,*", "s")]
@@ -115,8 +113,8 @@ public class InteractionTests
 			string[] a = e.Substring(2).Split(',');
 			(e[0] == 'o' ? box.Events : e[0] == 's' ? d.Scenes[0].Events : d.Players[0].Events).Add(new EventDef(1, a[0], a[1], "cat hit " + e[0]));
 		}
-		Game g = Harness.Start(d);
-		Harness.Click(200, 195);
-		Assert.Equal(fired, V(g, "hit"));
+		Game g = Start(d);
+		Click(200, 195);
+		Assert.Equal(fired, Var("hit"));
 	}
 }

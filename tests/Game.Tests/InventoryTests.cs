@@ -1,18 +1,18 @@
 using System.Threading.Tasks;
 using Xunit;
+using static Harness;
 
 // Job 10: inventory commands, the inventory bar, players and portraits.
 public class InventoryTests
 {
-	static string V(Game g, string n) { return g.__245(n)?._376; }
 	static string Items(Player p) { return string.Join(",", p._59.ConvertAll(o => o._0)); }
 
 	// The room with items, a dump player and the friend (a player standing in the room; also in the
-	// yard), buttons: objects at y 40 whose click runs their script at once. Slots: 0 the inventory
-	// icon (top left); on the bottom bar 1 up, 2 down, 3 detach, 4-5 items, 6 a portrait.
+	// yard), buttons (Harness.Button). Slots: 0 the inventory icon (top left); on the bottom bar
+	// 1 up, 2 down, 3 detach, 4-5 items, 6 a portrait.
 	static GameDef Game(string start, params (string uid, int x, string script)[] buttons)
 	{
-		GameDef d = Harness.Room();
+		GameDef d = Room(start);
 		d.Slots.Add(new SlotDef(4, 0, 24, 24, new Img(24, 24)));
 		foreach (int x in new[] { 4, 292, 264, 36, 64, 120 })
 			d.Slots.Add(new SlotDef(x, 216, 24, 24));
@@ -27,26 +27,20 @@ public class InventoryTests
 		d.Scenes[0].Objs.Add(new SceneObjDef { Obj = "friend", X = 280, Y = 150, Sheets = { [0] = SheetDef.Grid(0, 8, 20, 7) } });
 		d.Scenes.Add(new SceneDef { Uid = "yard", Objs = { new SceneObjDef { Obj = "friend", X = 100, Y = 200 } } });
 		foreach (var b in buttons)
-		{
-			d.Objs.Add(new ObjDef { Uid = b.uid, Title = b.uid, HotX = 8, HotY = 16, Anims = { Sample.Anim("STOP", 1, 16, 16, 0x808080FF, 2) }, Events = { new EventDef(1, b.uid, "", b.script) } });
-			d.Scenes[0].Objs.Add(new SceneObjDef { Obj = b.uid, X = b.x, Y = 40 });
-		}
-		d.Boxes.Add(new BoxDef { Type = BoxDef.START, Id = 1, Exit = start });
+			Button(d, b.uid, b.x, b.script);
 		return d;
 	}
 
 	// A transfer to the same player keeps its items (it must end).
 	[Fact]
-	public void TakeReplaceDumpTransferAndHasMoveTheItems()
+	public async Task TakeReplaceDumpTransferAndHasMoveTheItems()
 	{
-		Task<Game> start = Task.Run(() => Harness.Start(Game("take \"\" coin key\nsilentTake \"\" gem\nreplace \"\" key ticket\ndump gem\ntransfer friend \"\"\ntransfer \"\" \"\"\nif has \"\" ring ticket\n set has 1\nend\nifnot has friend ring\n set gone 1\nend")));
-		Assert.True(start.Wait(20000));
-		Game g = start.Result;
+		Game g = await Task.Run(() => Harness.Start(Game("take \"\" coin key\nsilentTake \"\" gem\nreplace \"\" key ticket\ndump gem\ntransfer friend \"\"\ntransfer \"\" \"\"\nif has \"\" ring ticket\n set has 1\nend\nifnot has friend ring\n set gone 1\nend"))).WaitAsync(System.TimeSpan.FromSeconds(20));
 		Assert.Equal("coin,ticket,ring", Items(g.__250()));
 		Assert.Equal("key,gem", Items(g.__248()));
 		Assert.Equal("", Items(g.__239("friend")));
 		Assert.Equal(0, g.FindObj("", "key").m_visible);
-		Assert.Equal(("1", "1"), (V(g, "has"), V(g, "gone")));
+		Assert.Equal(("1", "1"), (Var("has"), Var("gone")));
 	}
 
 	// Four items in two slots: down scrolls to the last pair at most, up back; a click holds the
@@ -59,18 +53,18 @@ public class InventoryTests
 		d.Scenes[0].Events.Add(new EventDef(8, "gem", "", "set detached gem"));
 		Game g = Harness.Start(d);
 		for (int i = 0; i < 3; i++)
-			Harness.Click(300, 225);
+			Click(300, 225);
 		Assert.Equal(2, g.__250()._443);
-		Harness.Click(10, 225);
-		Harness.Click(40, 225);
+		Click(10, 225);
+		Click(40, 225);
 		Assert.Equal("gem", g._306?._0);
-		Harness.Click(270, 225);
-		Assert.Equal("gem", V(g, "detached"));
+		Click(270, 225);
+		Assert.Equal("gem", Var("detached"));
 		Assert.Null(g._306);
-		Harness.Click(125, 225);
+		Click(125, 225);
 		Assert.Equal("friend", g.__250()._0);
-		Harness.Click(100, 180);
-		Harness.Frames(300);
+		Click(100, 180);
+		Frames(300);
 		Assert.Equal((6, 11), (g.__251().m_col, g.__251().m_row));
 		Assert.Equal((40000, 200000), (g.FindObj("", "hero").m_posX, g.FindObj("", "hero").m_posY));
 	}
@@ -81,19 +75,19 @@ public class InventoryTests
 	public void SwitchJumpsToThePlayersSceneAndBackAndControlTakesAnotherObject()
 	{
 		Game g = Harness.Start(Game("setPlayerList \"\" friend", ("go", 150, "setPlayerScene friend yard\nswitch friend\nif isPlayer friend\n set p friend\nend"), ("ctl", 240, "control \"\" friend")));
-		Harness.Click(100, 180);
-		Harness.Frames(300);
-		Harness.Click(150, 35);
-		Assert.Equal(("yard", "friend"), (g.__249().m_uid, V(g, "p")));
+		Click(100, 180);
+		Frames(300);
+		Click(150, 35);
+		Assert.Equal(("yard", "friend"), (g.__249().m_uid, Var("p")));
 		Assert.Equal(100000, g.__251().m_posX);
-		Harness.Click(100, 100, 1);
-		Harness.Click(125, 225);
+		Click(100, 100, 1);
+		Click(125, 225);
 		Assert.Equal("room", g.__249().m_uid);
 		Assert.Equal((6, 11), (g.__251().m_col, g.__251().m_row));
-		Harness.Click(240, 35);
+		Click(240, 35);
 		Assert.Equal("friend", g.__251().m_obj._0);
-		Harness.Click(100, 200);
-		Harness.Frames(300);
+		Click(100, 200);
+		Frames(300);
 		Assert.Equal((6, 12), (g.__251().m_col, g.__251().m_row));
 		Assert.Equal("", g.__250()._0);
 	}
@@ -105,22 +99,22 @@ public class InventoryTests
 		GameDef d = Game("", ("lock", 150, "lockInventory"), ("unlock", 180, "unlockInventory\nhideInventoryIcon\nshowInventory"), ("hide", 210, "hideInventory\nshowInventoryIcon"));
 		d.Players[0].Items = new[] { "coin" };
 		Game g = Harness.Start(d);
-		Harness.Click(10, 10);
-		Harness.Click(40, 225);
+		Click(10, 10);
+		Click(40, 225);
 		Assert.Equal("coin", g._306?._0);
-		Harness.Click(100, 150);
+		Click(100, 150);
 		Assert.Null(g._306);
-		Harness.Click(150, 35);
-		Harness.Click(10, 10);
+		Click(150, 35);
+		Click(10, 10);
 		Assert.False(g._349);
-		Harness.Click(100, 100, 1);
+		Click(100, 100, 1);
 		Assert.False(g._349);
-		Harness.Click(180, 35);
-		Harness.Click(40, 225);
+		Click(180, 35);
+		Click(40, 225);
 		Assert.Equal("coin", g._306?._0);
-		Harness.Click(100, 150);
-		Harness.Click(210, 35);
-		Harness.Click(40, 225);
+		Click(100, 150);
+		Click(210, 35);
+		Click(40, 225);
 		Assert.Null(g._306);
 	}
 }

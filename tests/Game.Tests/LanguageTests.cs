@@ -10,7 +10,7 @@ public class LanguageTests
 	[InlineData(1, 1, "こんにちは", "de.wav")]
 	public void TextsVoicesAndFontFollowTheLanguages(int text, int audio, string said, string voice)
 	{
-		GameDef d = Harness.Room();
+		GameDef d = Harness.Room("if textLanguage fr ja\n set t 1\nend\nif audioLanguage DE\n set a 1\nend\ntalk lines 10");
 		d.TextLangs = new[] { "EN", "JA" };
 		d.AudioLangs = new[] { "EN", "DE" };
 		(d.TextLang, d.AudioLang) = (text, audio);
@@ -19,11 +19,10 @@ public class LanguageTests
 		lines.Root.Children.Add(new SentenceDef { Id = 10, Speaker = "hero", Text = "Hello there|こんにちは", Voices = new[] { new[] { "en.wav" }, new[] { "de.wav" } } });
 		d.Dialogs.Add(lines);
 		d.Files["sounds/en.wav"] = d.Files["sounds/de.wav"] = GameWriter.Wav(2f);
-		d.Boxes.Add(new BoxDef { Type = BoxDef.START, Id = 1, Exit = "if textLanguage fr ja\n set t 1\nend\nif audioLanguage DE\n set a 1\nend\ntalk lines 10" });
 		Game g = Harness.Start(d);
 
-		Assert.Equal(text == 1, g.__245("t") != null);
-		Assert.Equal(audio == 1, g.__245("a") != null);
+		Assert.Equal(text == 1, Harness.Var("t") != null);
+		Assert.Equal(audio == 1, Harness.Var("a") != null);
 		Assert.Equal(said, g.FindObj("", "hero").m_textInfo.Lines[0]);
 		Assert.Equal(voice, g.m_voice._358);
 		Assert.True(g.m_voice._722.isPlaying);

@@ -1,16 +1,14 @@
 using UnityEngine;
 using Xunit;
+using static Harness;
 
 // Job 8: objects' life, visibility, colour, title and icon, reset, sub-objects.
 public class ObjectTests
 {
-	static void Run(string name, int frames = 1) { G._140.__249().CheckEvent(20, name, ""); Harness.Frames(frames); }
-	static string Var(string name) { return G._140.__245(name)?._376; }
-
 	// The room with a key on the floor (two icons, two titles) and a box with a lid and a lock.
-	static GameDef Room(params (string Name, string Script)[] scripts)
+	static GameDef Things(params (string Name, string Script)[] scripts)
 	{
-		GameDef d = Harness.Room();
+		GameDef d = Room(null, scripts);
 		d.Objs.Add(new ObjDef { Uid = "key", Title = "Key\nOld key", HotX = 6, HotY = 6, Icons = new[] { new Img(24, 24), new Img(24, 24, 0xFF0000FF), null, null }, Anims = { Sample.Anim("STOP", 1, 12, 8, 0xE0C040FF, 2) } });
 		ObjDef box = new ObjDef { Uid = "box", Title = "Box", HotX = 16, HotY = 20, Subs = { ("lid", "Lid"), ("lock", "Lock") } };
 		box.Anims.Add(new AnimDef { Name = "STOP", DefaultDir = 2 });
@@ -19,15 +17,13 @@ public class ObjectTests
 		d.Objs.Add(box);
 		d.Scenes[0].Objs.Add(new SceneObjDef { Obj = "key", X = 100, Y = 210 });
 		d.Scenes[0].Objs.Add(new SceneObjDef { Obj = "box", X = 160, Y = 200 });
-		foreach ((string name, string script) in scripts)
-			d.Scenes[0].Events.Add(new EventDef(20, name, "", script));
 		return d;
 	}
 
 	[Fact]
 	public void ScriptsHideKillReviveAndRetitleObjects()
 	{
-		Game g = Harness.Start(Room(
+		Game g = Start(Things(
 			("a", "hide key\nif isVisible key\n set v 1\nend\nshow key\nif isVisible key\n set v2 1\nend\nsetColor key \"255,0,0\"\nsetTitle key 1\nsetIcon key 1\nsetFlag key x"),
 			("kill", "killNow key"),
 			("revive", "reviveNow key\nshow key"),
@@ -47,8 +43,8 @@ public class ObjectTests
 		Assert.Equal(("Key", "", 1), (key._486.Get(), so.m_flag, so.m_visible));
 
 		// A click on a part of the box tells which sub-object the look event is for.
-		Harness.Click(160, 184);
-		Harness.Click(160, 194);
+		Click(160, 184);
+		Click(160, 194);
 		Assert.Equal(("1", "1"), (Var("lid"), Var("lock")));
 	}
 
@@ -56,9 +52,9 @@ public class ObjectTests
 	[Fact]
 	public void AKilledObjectIsGoneOnTheNextVisit()
 	{
-		GameDef d = Room(("kill", "kill key\njump hall 0"));
+		GameDef d = Things(("kill", "kill key\njump hall 0"));
 		d.Scenes.Add(new SceneDef { Uid = "hall", Events = { new EventDef(20, "back", "", "jump room 0") } });
-		Game g = Harness.Start(d);
+		Game g = Start(d);
 		SceneObj so = g.__249().GetSceneObj("key");
 		Run("kill", 3);
 		Assert.Equal(("hall", 1), (g.__249().m_uid, so.m_visible));

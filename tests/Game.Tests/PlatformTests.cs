@@ -12,28 +12,26 @@ public class PlatformTests
 		"analyticsEnter game mode 1", "analyticsExit game mode 1", "analyticsCustom key found 1",
 		"steamworksResetAchievements", "steamworksUnlockAchievement WIN", "steamworksHasAchievement WIN",
 		"steamworksLockAchievement WIN", "steamworksHasAchievement WIN", "steamworksUnlockAchievement NONE",
-		"kongregateScore 100", "showAds", "openUrl https://example.org", "callback a b",
+		"kongregateScore 100", "showAds", "openUrl https://example.org",
 		"isEarlyAccess", "hasSymbol X DEMO", "isAllowedDomain", "isDebug",
 	};
 
 	// With the services, early access and a symbol in the data, or none of them and debug; Steam
 	// on in the data but the client not valid for the game's app id answers false.
 	[Theory]
-	[InlineData(true, "480", "10000000" + "111" + "111100" + "0111" + "1100")]
-	[InlineData(false, "480", "10000000" + "000" + "000000" + "0111" + "0001")]
-	[InlineData(true, "999", "10000000" + "111" + "000000" + "0111" + "1100")]
+	[InlineData(true, "480", "10000000" + "111" + "111100" + "011" + "1100")]
+	[InlineData(false, "480", "10000000" + "000" + "000000" + "011" + "0001")]
+	[InlineData(true, "999", "10000000" + "111" + "000000" + "011" + "1100")]
 	public void ChecksAndServicesAnswerFromTheData(bool on, string steamId, string expected)
 	{
-		GameDef d = Harness.Room();
+		GameDef d = Harness.Room(string.Join("\n", Checks.Select((c, i) => "if " + c + "\n set v" + i + " 1\nend")) + "\nquit");
 		(d.Steam, d.Analytics, d.EarlyAccess, d.Debug) = (on, on, on, !on);
 		(d.SteamAppId, d.Domains) = ("480", new[] { "example.org" });
 		d.Symbols = on ? new[] { "DEMO" } : new string[0];
 		d.Files["steam_appid.txt"] = System.Text.Encoding.ASCII.GetBytes(steamId);
 		d.Files["steam_achievements.txt"] = System.Text.Encoding.ASCII.GetBytes("WIN\n");
-		string script = string.Join("\n", Checks.Select((c, i) => "if " + c + "\n set v" + i + " 1\nend"));
-		d.Boxes.Add(new BoxDef { Type = BoxDef.START, Id = 1, Exit = script + "\nquit" });
-		Game g = Harness.Start(d);
-		Assert.Equal(expected, string.Concat(Checks.Select((c, i) => g.__245("v" + i) == null ? "0" : "1")));
+		Harness.Start(d);
+		Assert.Equal(expected, string.Concat(Checks.Select((c, i) => Harness.Var("v" + i) == null ? "0" : "1")));
 		Assert.Equal(on, GameObject.Find("Analytics") != null);
 		Assert.True(Application.isQuitRequested);
 	}

@@ -1,17 +1,14 @@
 using System.IO;
 using Xunit;
+using static Harness;
 
 // Job 14: save, load, loadChapter and the game values, through the JSON files they write and read.
 public class SaveTests
 {
-	static string Var(string name) { return G._140.__245(name)?._376; }
-
 	// The room and a hall, both with the hero; a lever in the hall whose look runs a script.
-	static GameDef Def(string start, params EventDef[] events)
+	static GameDef Def(string start, params (string, string)[] events)
 	{
-		GameDef d = Harness.Room();
-		d.Boxes.Add(new BoxDef { Type = BoxDef.START, Id = 1, Exit = start });
-		d.Scenes[0].Events.AddRange(events);
+		GameDef d = Room(start, events);
 		d.Objs.Add(new ObjDef { Uid = "key", Title = "Key", HotX = 6, HotY = 6, Anims = { Sample.Anim("STOP", 1, 12, 8, 0xE0C040FF, 2) } });
 		d.Scenes[0].Objs.Add(new SceneObjDef { Obj = "key", X = 120, Y = 200 });
 		SceneDef hall = new SceneDef { Uid = "hall" };
@@ -29,16 +26,16 @@ public class SaveTests
 	[Fact]
 	public void SaveThenLoadRestoresVariablesSceneInventoryAndPlace()
 	{
-		Game g = Harness.Start(Def("set score 5\nset name Zoë\"日本\\\ntake \"\" key\nmoveInCells hero 10 12\nsave\ndelay mess 100",
-			new EventDef(20, "mess", "", "set score 9\nset extra 1\ndump key\njump hall")));
-		string saved = File.ReadAllText(Path.Combine(Harness.Saves, "save0.json"));
+		Game g = Start(Def("set score 5\nset name Zoë\"日本\\\ntake \"\" key\nmoveInCells hero 10 12\nsave\ndelay mess 100",
+			("mess", "set score 9\nset extra 1\ndump key\njump hall")));
+		string saved = File.ReadAllText(Path.Combine(Saves, "save0.json"));
 		Assert.Contains("\"score\"", saved);
-		Harness.Frames(20);
+		Frames(20);
 		Assert.Equal("hall", g.__249().m_uid);
 		Assert.Equal("9", Var("score"));
 		Assert.Empty(g.__250()._59);
 
-		Harness.Click(200, 112);
+		Click(200, 112);
 		Assert.Equal("room", g.__249().m_uid);
 		Assert.Equal("5", Var("score"));
 		Assert.Equal("Zoë\"日本\\", Var("name"));
@@ -55,16 +52,16 @@ public class SaveTests
 	public void GameValuesAndChapters()
 	{
 		GameDef d = Def("if load\n set bad 1\nend\nwriteGameValue best 7\nreadGameValue got best\nclearGameValues\nreadGameValue gone best\nwriteGameValue kept 1\ndelay ch 500",
-			new EventDef(20, "ch", "", "loadChapter 2"));
+			("ch", "loadChapter 2"));
 		d.Files["chapter2.json"] = System.Text.Encoding.UTF8.GetBytes("{\"scene\":\"hall\",\"variables\":{\"ch\":\"2\"}}");
-		Game g = Harness.Start(d);
+		Game g = Start(d);
 		Assert.Null(Var("bad"));
 		Assert.Equal("7", Var("got"));
 		Assert.Equal("", Var("gone"));
-		string values = File.ReadAllText(Path.Combine(Harness.Saves, "values.json"));
+		string values = File.ReadAllText(Path.Combine(Saves, "values.json"));
 		Assert.Contains("kept", values);
 		Assert.DoesNotContain("best", values);
-		Harness.Frames(30);
+		Frames(30);
 		Assert.Equal("hall", g.__249().m_uid);
 		Assert.Equal("2", Var("ch"));
 		Assert.Null(Var("got"));
@@ -76,18 +73,18 @@ public class SaveTests
 	[Fact]
 	public void AutosaveAndTheSongComeBack()
 	{
-		GameDef d = Def("playSong a.wav 70\ndelay s 500", new EventDef(20, "s", "", "success 2\ndelay l 300"), new EventDef(20, "l", "", "stopSong\nload"));
+		GameDef d = Def("playSong a.wav 70\ndelay s 500", ("s", "success 2\ndelay l 300"), ("l", "stopSong\nload"));
 		d.AutoSave = true;
 		d.Scenes[0].Song = "amb.wav";
 		d.Files["sounds/a.wav"] = d.Files["sounds/amb.wav"] = GameWriter.Wav(5f);
 		d.Boxes[0].Children = new[] { 2 };
 		d.Boxes.Add(new BoxDef { Type = BoxDef.PUZZLE, Id = 2, Parents = new[] { 1 } });
-		Game g = Harness.Start(d);
-		string path = Path.Combine(Harness.Saves, "save0.json");
+		Game g = Start(d);
+		string path = Path.Combine(Saves, "save0.json");
 		Assert.False(File.Exists(path));
-		Harness.Frames(25);
+		Frames(25);
 		Assert.True(File.Exists(path));
-		Harness.Frames(25);
+		Frames(25);
 		Assert.Equal(("a.wav", 0.7f), (g._345._358, g._345.m_volume));
 		Assert.True(g._345._722.isPlaying);
 	}

@@ -1,22 +1,19 @@
 using System.Collections.Generic;
 using Xunit;
+using static Harness;
 
 // Job 2: the scenario's boxes, steps, destiny choices, cinematic boxes and the end.
 public class ScenarioTests
 {
 	const int PUZZLE = BoxDef.PUZZLE, START = BoxDef.START, STEP = BoxDef.STEP, CINEMATIC = BoxDef.CINEMATIC, END = BoxDef.END, DESTINY = BoxDef.DESTINY;
 
-	static string Var(string name) { return G._140.__245(name)?._376; }
-
 	static Box Box(int id) { return G._140._268.GetBox(id); }
 
 	// The room with these boxes and scene events of type 20 (what `delay` raises), name -> script.
 	static Game Start(BoxDef[] boxes, params (string Name, string Script)[] events)
 	{
-		GameDef g = Harness.Room();
+		GameDef g = Room(null, events);
 		g.Boxes.AddRange(boxes);
-		foreach (var e in events)
-			g.Scenes[0].Events.Add(new EventDef(20, e.Name, "", e.Script));
 		g.Cinematics.Add(new CinematicDef { Uid = "film", Videos = new[] { "film.agev" } });
 		g.Files["cinematics/film.agev"] = GameWriter.Agev(2, 32, 24, 8, 4);
 		return Harness.Start(g);
@@ -40,11 +37,11 @@ public class ScenarioTests
 		Assert.Equal("S2", Var("log"));
 		Assert.True(Box(3).m_entered && !Box(3).m_success);
 		Assert.Equal(new[] { "act" }, g._268.m_steps);
-		Harness.Frames(30);
+		Frames(30);
 		Assert.True(g._287.IsActive());
 		Assert.Equal("S2RA3V46", Var("log"));
 		for (int i = 0; i < 300 && !g._302; i++)
-			Harness.Frames(1);
+			Frames(1);
 		Assert.Equal("S2RA3V46X7E", Var("log"));
 		Assert.False(Box(5).m_entered);
 		Assert.Empty(g._268.m_steps);
@@ -66,9 +63,9 @@ public class ScenarioTests
 			new BoxDef { Type = PUZZLE, Id = 5, Parents = new[] { 2, 3 }, Enter = "cat log 5" },
 		}, ("s2", "success 2"), ("s3", "success 3"));
 		Assert.Null(Var("log"));
-		Harness.Frames(20);
+		Frames(20);
 		Assert.Equal("5", Var("log"));
-		Harness.Frames(30);
+		Frames(30);
 		Assert.Equal("54", Var("log"));
 	}
 
@@ -102,7 +99,7 @@ public class ScenarioTests
 	[InlineData(true, "four")]
 	public void ASolvedDestinyFollowsItsChosenChild(bool debug, string step)
 	{
-		GameDef d = Harness.Room();
+		GameDef d = Room();
 		d.Debug = debug;
 		d.Boxes.AddRange(new[]
 		{

@@ -1,52 +1,35 @@
 using UnityEngine;
 using Xunit;
+using static Harness;
 
 // Job 5: scenes, jumps and fades, the camera, layers, shaders, labels and doors.
 public class SceneTests
 {
-	static EventDef E(string name, string script) { return new EventDef(20, name, "", script); }
-	static void Run(string name, int frames = 1) { G._140.__249().CheckEvent(20, name, ""); Harness.Frames(frames); }
-	static string Var(string name) { return G._140.__245(name)?._376; }
-
-	static void WalkOut(SceneObj so)
-	{
-		for (int i = 0; i < 600 && (i == 0 || so.m_walking != 0); i++)
-			Harness.Frames(1);
-	}
-
-	// The room and a hall the hero can be in too.
-	static GameDef Rooms()
-	{
-		GameDef d = Harness.Room();
-		SceneObjDef so = new SceneObjDef { Obj = "hero", X = 100, Y = 200 };
-		so.Sheets[0] = SheetDef.Grid(0, 8, 20, 7);
-		d.Scenes.Add(new SceneDef { Uid = "hall", Objs = { so } });
-		return d;
-	}
-
 	[Fact]
 	public void JumpFadesOutSwitchesAtBlackAndJumpBackReturns()
 	{
-		GameDef d = Rooms();
-		d.Scenes[0].Events.Add(E("go", "jump hall 1000"));
-		d.Scenes[0].Events.Add(E("fade", "fade \"\" 400\nshake x 3 500"));
-		d.Scenes[1].Events.Add(E("back", "if isScene hall\n set s 1\nend\nif isOldScene room\n set o 1\nend\njumpBack 200"));
-		Game g = Harness.Start(d);
+		// The room and a hall the hero is in too.
+		GameDef d = Room(null, ("go", "jump hall 1000"), ("fade", "fade \"\" 400\nshake x 3 500"));
+		SceneObjDef so = new SceneObjDef { Obj = "hero", X = 100, Y = 200 };
+		so.Sheets[0] = SheetDef.Grid(0, 8, 20, 7);
+		d.Scenes.Add(new SceneDef { Uid = "hall", Objs = { so } });
+		d.Scenes[1].Events.Add(new EventDef(20, "back", "", "if isScene hall\n set s 1\nend\nif isOldScene room\n set o 1\nend\njumpBack 200"));
+		Game g = Start(d);
 		Run("go", 27);
 		Assert.Equal(("room", 1, true), (g.__249().m_uid, g.m_fade, g._301));
-		Harness.Frames(6);
+		Frames(6);
 		Assert.Equal(("hall", 100), (g.__249().m_uid, g.__251().GetX()));
-		Harness.Frames(30);
+		Frames(30);
 		Assert.Equal((0, false), (g.m_fade, g._301));
 		Run("back", 20);
 		Assert.Equal(("1", "1", "room", 0), (Var("s"), Var("o"), g.__249().m_uid, g.m_fade));
 
 		// A fade alone stays in the scene and holds clicks back; the shake moves the picture along x.
 		Run("fade", 0);
-		Harness.Click(200, 200);
+		Click(200, 200);
 		Assert.Equal((1, 0), (g.m_fade, g.__251().m_walking));
 		bool shook = false;
-		for (int i = 0; i < 40; i++, Harness.Frames(1))
+		for (int i = 0; i < 40; i++, Frames(1))
 			shook |= g.ShakeOffset().x != 0 && g.ShakeOffset().y == 0;
 		Assert.True(shook);
 		Assert.Equal((0, "room"), (g.m_fade, g.__249().m_uid));
@@ -56,7 +39,8 @@ public class SceneTests
 	[Fact]
 	public void ScriptsSetLayersMasksShadersLabelsAndDoorTitles()
 	{
-		GameDef d = Harness.Room();
+		GameDef d = Room(null, ("a", "hideBackground \"\"\nshowSceneMask \"\" B\nsetSceneMaskOpacity \"\" A 40\nsetSceneShaders \"\" gray\nhideLabel \"\" sign\nsetLabelTitle \"\" sign 1\nsetLabelText \"\" sign 1\nsetDoorTitle \"\" exit 1"),
+			("b", "showBackground \"\"\nhideSceneMask \"\" B 500\nsetSceneShaders \"\"\nshowLabel \"\" sign\nreplaceLabelText \"\" sign \"Paid!\""));
 		SceneDef s = d.Scenes[0];
 		d.Effects.Add(new EffectDef("gray", new[] { 7 }, ("Grayscale", new string[0])));
 		d.Effects.Add(new EffectDef("bcs", new[] { 7 }, ("BCS", new[] { "brightness", "1.1", "contrast", "1", "saturation", "1" })));
@@ -67,24 +51,22 @@ public class SceneTests
 		s.Labels.Add(new LabelDef { Name = "sign", X = 40, Y = 40, W = 80, H = 24, Title = "Sign\nOld sign", Text = "One\nTwo" });
 		s.Doors.Add(new DoorDef { Name = "exit", X = 280, Y = 100, W = 40, H = 100, Title = "\nOpen door" });
 		s.Events.Add(new EventDef(4, "exit", "", "set opened 1"));
-		s.Events.Add(E("a", "hideBackground \"\"\nshowSceneMask \"\" B\nsetSceneMaskOpacity \"\" A 40\nsetSceneShaders \"\" gray\nhideLabel \"\" sign\nsetLabelTitle \"\" sign 1\nsetLabelText \"\" sign 1\nsetDoorTitle \"\" exit 1"));
-		s.Events.Add(E("b", "showBackground \"\"\nhideSceneMask \"\" B 500\nsetSceneShaders \"\"\nshowLabel \"\" sign\nreplaceLabelText \"\" sign \"Paid!\""));
-		Game g = Harness.Start(d);
+		Game g = Start(d);
 		Scene sc = g.__249();
 		SceneLabel sign = sc.GetLabel("sign");
 		Assert.NotNull(sc.m_farbacks[0]._491[0]._62);
 		Assert.Equal((true, false, "bcs"), (sc.m_masks[0].IsVisible(), sc.m_masks[1].IsVisible(), g.__243().Get(0).m_uid));
 		// A door without a title takes no clicks.
-		Harness.Click(300, 150);
+		Click(300, 150);
 		Assert.Null(Var("opened"));
 		Run("a");
 		Assert.Equal((false, true, 0.4f, "gray"), (sc.m_layerBack.IsVisible(), sc.m_masks[1].IsVisible(), sc.m_gotoMaskOpacityToValues[0], g.__243().Get(0).m_uid));
 		Assert.Equal((false, "Old sign", "Two"), (sign._643, sign._486.Get(), sign.__450()));
-		Harness.Click(300, 150);
+		Click(300, 150);
 		Assert.Equal("1", Var("opened"));
 		Run("b", 15);
 		Assert.True(sc.m_masks[1].IsVisible());
-		Harness.Frames(30);
+		Frames(30);
 		Assert.Equal((true, false, true, "bcs", "Paid!"), (sc.m_layerBack.IsVisible(), sc.m_masks[1].IsVisible(), sign._643, g.__243().Get(0).m_uid, sign.__450()));
 		Assert.Equal("Paid!", sign._644.Lines[0]);
 	}
@@ -94,28 +76,25 @@ public class SceneTests
 	[Fact]
 	public void ScrollingFollowsThePlayerUnlessDisabled()
 	{
-		GameDef d = Harness.Room();
+		GameDef d = Room(null, ("off", "disableScrolling \"\""), ("on", "enableScrolling \"\""), ("field", "setActiveField 20 2"));
 		SceneDef s = d.Scenes[0];
 		s.W = 640;
 		s.Back = new LayerDef { Img = new Img(640, 240) };
 		s.Objs[0].Sheets[0] = SheetDef.Grid(0, 8, 40, 7);
-		s.Events.Add(E("off", "disableScrolling \"\""));
-		s.Events.Add(E("on", "enableScrolling \"\""));
-		s.Events.Add(E("field", "setActiveField 20 2"));
-		Game g = Harness.Start(d);
+		Game g = Start(d);
 		Scene sc = g.__249();
 		SceneObj hero = g.__251();
 		Assert.Equal((true, 0), (sc.m_hasScrolling, sc.NScrollXToScrollX()));
-		Harness.Click(300, 200);
+		Click(300, 200);
 		WalkOut(hero);
-		Harness.Frames(240);
+		Frames(240);
 		Assert.Equal((296, 136), (hero.GetX(), sc.NScrollXToScrollX()));
-		Harness.Click(250, 200);
+		Click(250, 200);
 		WalkOut(hero);
-		Harness.Frames(240);
+		Frames(240);
 		Assert.Equal((392, 232), (hero.GetX(), sc.NScrollXToScrollX()));
 		Run("off");
-		Harness.Click(48, 200);
+		Click(48, 200);
 		WalkOut(hero);
 		Assert.Equal((280, 232), (hero.GetX(), sc.NScrollXToScrollX()));
 		Run("on", 90);
@@ -129,12 +108,12 @@ public class SceneTests
 	[Fact]
 	public void ANarrowSceneIsCentredAndClicksLandInIt()
 	{
-		GameDef d = Harness.Room();
+		GameDef d = Room();
 		d.Scenes[0].W = 200;
 		d.Scenes[0].Back = new LayerDef { Img = new Img(200, 240) };
-		Game g = Harness.Start(d);
+		Game g = Start(d);
 		Assert.Equal((60, false), (g.__249().m_rcScene.x, g.__249().m_hasScrolling));
-		Harness.Click(160, 200);
+		Click(160, 200);
 		WalkOut(g.__251());
 		Assert.Equal(104, g.__251().GetX());
 	}
@@ -144,27 +123,26 @@ public class SceneTests
 	[Fact]
 	public void ZoomFollowsTheHerosDepthAndATrackingShotMovesItsGoalOn()
 	{
-		GameDef d = Harness.Room();
+		GameDef d = Room(null, ("shot", "startGoal shot a\ntrackingShot hero shot 500 300"));
 		SceneDef s = d.Scenes[0];
 		s.Objs[0].ZoomLimits = new[] { 150, 230 };
 		s.Objs[0].ZoomValues = new[] { 1f, 2f };
 		s.Goals.Add(new GoalDef { Name = "shot", States = { new StateDef("a"), new StateDef("b") } });
-		s.Events.Add(E("shot", "startGoal shot a\ntrackingShot hero shot 500 300"));
-		Game g = Harness.Start(d);
+		Game g = Start(d);
 		Scene sc = g.__249();
 		SceneObj hero = g.__251();
 		float z = 1f + 42f / 64f;
 		Assert.Equal(z, sc.m_zoom, 3);
 		Assert.Equal((int)(320 * z), sc.m_rcZoom.width);
 		int x = (int)((200 + sc.m_zoomX) / z), y = (int)((140 + sc.m_zoomY) / z);
-		Harness.Click(200, 140);
+		Click(200, 140);
 		WalkOut(hero);
 		Assert.Equal((x / 16, y / 16), (hero.GetTileX(), hero.GetTileY()));
 
 		Run("shot", 15);
 		Assert.True(sc.m_gotoStart);
 		Assert.InRange(sc.m_zoom, 1.01f, 2.99f);
-		Harness.Frames(20);
+		Frames(20);
 		Assert.Equal((false, "b"), (sc.m_gotoStart, sc.GetGoal("shot").GetStateName()));
 		Assert.Equal(3f, sc.m_zoom, 2);
 	}

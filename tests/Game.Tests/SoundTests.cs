@@ -7,11 +7,11 @@ public class SoundTests
 	static bool Playing(Sound s) { return s != null && s._722 != null && s._722.isPlaying; }
 
 	// The room's own song (ambience) is amb.wav unless none is given; a hall without a song.
-	static GameDef Def(string start, params EventDef[] events) { return Def("amb.wav", start, events); }
+	static GameDef Def(string start, params (string, string)[] events) { return Def("amb.wav", start, events); }
 
-	static GameDef Def(string song, string start, params EventDef[] events)
+	static GameDef Def(string song, string start, params (string, string)[] events)
 	{
-		GameDef d = Harness.Room();
+		GameDef d = Harness.Room(start, events);
 		d.Sounds.Add(new SoundDef("door", "door.wav"));
 		d.Sounds.Add(new SoundDef("bird", "bird.wav"));
 		d.Sounds.Add(new SoundDef("gone", "gone.wav"));
@@ -19,8 +19,6 @@ public class SoundTests
 			d.Files["sounds/" + f + ".wav"] = GameWriter.Wav(f.Length == 1 ? 5f : 0.4f);
 		d.Scenes[0].Song = song;
 		d.Scenes.Add(new SceneDef { Uid = "hall" });
-		d.Boxes.Add(new BoxDef { Type = BoxDef.START, Id = 1, Exit = start });
-		d.Scenes[0].Events.AddRange(events);
 		return d;
 	}
 
@@ -28,9 +26,9 @@ public class SoundTests
 	public void SoundsAndSongsPlayStopAndCrossfade()
 	{
 		Game g = Harness.Start(Def("playSound door 50 1\nplaySong a.wav 80\ndelay x 300",
-			new EventDef(20, "x", "", "if hasSound door\n set had 1\nend\nstopSound door\ncrossfadeSong b.wav 1000 60\ndelay y 1500"),
-			new EventDef(20, "y", "", "crossfadeLastSong 0\nsetSongVolume 30 500\ndelay z 1000"),
-			new EventDef(20, "z", "", "stopSong 500")));
+			("x", "if hasSound door\n set had 1\nend\nstopSound door\ncrossfadeSong b.wav 1000 60\ndelay y 1500"),
+			("y", "crossfadeLastSong 0\nsetSongVolume 30 500\ndelay z 1000"),
+			("z", "stopSong 500")));
 		Sound door = S("door");
 		Assert.True(Playing(door));
 		Assert.Equal((true, 0.5f, 0.4f), (door._722.loop, door._722.volume, door._723.length));
@@ -40,7 +38,7 @@ public class SoundTests
 		Assert.Same(a._722, g.m_musicSource);
 
 		Harness.Frames(27);
-		Assert.Equal("1", g.__245("had")._376);
+		Assert.Equal("1", Harness.Var("had"));
 		Assert.False(Playing(door));
 		Sound b = g._345;
 		Assert.Equal("b.wav", b._358);
@@ -68,7 +66,7 @@ public class SoundTests
 	public void SoundsLoadingStoppedMissingOrEnded()
 	{
 		Game g = Harness.Start(Def("playSound door\nif hasSound door\n set loading 1\nend\nstopSound door\nplaySound gone\nplaySound bird"));
-		Assert.NotNull(g.__245("loading"));
+		Assert.Equal("1", Harness.Var("loading"));
 		Assert.NotNull(S("door")._723);
 		Assert.False(S("door").__678());
 		Assert.False(S("gone").__678());
@@ -84,7 +82,7 @@ public class SoundTests
 	[InlineData("", "playSong a.wav", "a.wav")]
 	public void LeavingASceneStopsOnlyItsOwnSong(string song, string start, string after)
 	{
-		Game g = Harness.Start(Def(song, start + "\ndelay j 300", new EventDef(20, "j", "", "jump hall")));
+		Game g = Harness.Start(Def(song, start + "\ndelay j 300", ("j", "jump hall")));
 		Assert.True(Playing(g._345));
 		Harness.Frames(20);
 		Assert.Equal("hall", g.__249().m_uid);

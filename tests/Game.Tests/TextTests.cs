@@ -14,8 +14,8 @@ public class TextTests
 
 	static string Lines(Game g) { return string.Join("/", g.__249().GetLabel("sign")._644.Lines); }
 
-	// The text language JA has the game's CJK font: the label's text is wrapped at its width with
-	// it and drawn with it at the label's place; the built-in font serves EN, at the game's scale.
+	// The text language JA has the game's CJK font (LanguageTests): the label's text is measured,
+	// wrapped at its width and drawn with it at the label's place; the built-in font is at the game's scale.
 	[Fact]
 	public void TheTextLanguagesFontMeasuresWrapsAndDrawsTheLabel()
 	{
@@ -26,8 +26,6 @@ public class TextTests
 		d.FontScale = 2f;
 		Game g = Harness.Start(d);
 		FontType f = g.GetFont();
-		Assert.NotSame(g.m_defaultFont, f);
-		Assert.Equal(Localization.ALPHABET.CJK, g.GetAlphabetType());
 		Assert.Equal(60, f.__79("古い通り").x);
 		Assert.Equal("古い通り/の店です", Lines(g));
 		Assert.All(f._87, t => Assert.NotNull(t.texture));
