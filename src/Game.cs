@@ -74,6 +74,18 @@ public partial class Game
 
 	public void Begin()
 	{
+		// Started outside Steam, Steam starts the game again itself: this copy quits and plays nothing.
+		if (_263)
+		{
+			_263 = SteamworksBehavior.Instance.Init(m_steamAppId);
+			if (SteamworksBehavior.Instance.NeedToQuit())
+			{
+				Application.Quit();
+				return;
+			}
+		}
+		else
+			SteamworksBehavior.Instance.Disable();
 		_149 = new InputManager();
 		_287 = new CinematicPlayer();
 		_287.Init();
@@ -90,8 +102,6 @@ public partial class Game
 			for (int i = 0; j != null && i < j.Count(); i++)
 				m_values[j.GetName(i)] = j.GetString(i);
 		}
-		if (_263)
-			_263 = SteamworksBehavior.Instance.Init(m_steamAppId);
 		if (!_262)
 			AnalyticsBehavior.Instance.Disable();
 		// The new game is the state as loaded, the scenes put in their starting state: taken as a

@@ -61,8 +61,8 @@ static class Harness
 		GameObject main = new GameObject("Main");
 		main.AddComponent<FileBehavior>();
 		main.AddComponent<InitBehavior>();
-		// InitBehavior's thread moves it on: frames go on until G.Done has begun the game.
-		for (int i = 0; i < 1000 && (G._140 == null || G._140._149 == null); i++)
+		// InitBehavior's thread moves it on: frames go on until G.Done has begun the game or quit it.
+		for (int i = 0; i < 1000 && (G._140 == null || G._140._149 == null) && !Application.isQuitRequested; i++)
 		{
 			PlayerLoop.RunFrame(Step);
 			Thread.Sleep(2);
