@@ -222,11 +222,12 @@ public static class Sample
 		talkTo.Root.Children.AddRange(new[]
 		{
 			Choice(2, "Who are you?|あなたは誰?", who),
-			Choice(4, "Any news?|何か知らせは?", Line(5, "friend", "The box is locked.|箱には鍵がかかっている。"), Line(6, "VOICE-OVER", "He looks tired.|彼は疲れているようだ。")),
+			Choice(4, "Any news?|何か知らせは?", Line(5, "friend", "The box is locked.|箱には鍵がかかっている。")),
 			Choice(7, "I opened it!|開けた!", Line(8, "friend", "Then go, and be happy.|では、行きなさい。", "destiny 7 8")),
 			Choice(9, "I will stay.|ここに残る。", Line(10, "friend", "Play some music then.|では音楽を。", "destiny 7 9")),
 			new SentenceDef { Id = 11, Choice = true, Exit = true, Text = "Bye.|さようなら。" },
 		});
+		talkTo.Root.Children[1].Children[0].Children.Add(Line(6, "VOICE-OVER", "He looks tired.|彼は疲れているようだ。"));	// a line's next line is its child
 		talkTo.Root.Children[1].Visible = false;
 		talkTo.Root.Children[2].Visible = talkTo.Root.Children[3].Visible = false;
 		talkTo.Root.Children[2].OnSuccess = talkTo.Root.Children[3].OnSuccess = 5;

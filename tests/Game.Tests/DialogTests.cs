@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 using static Harness;
@@ -29,19 +30,28 @@ public class DialogTests
 
 	static string Choices(Game g) { return string.Join(",", g._286.m_choices.Select(s => s.m_id)); }
 
-	static void Talk(Game g)
+	// Frames until nobody speaks; the first lines said, in turn.
+	static List<string> Talk(Game g)
 	{
+		List<string> said = new List<string>();
 		for (int i = 0; i < 1000 && g._286._43 != null; i++)
+		{
+			if (said.LastOrDefault() != g._286._43.m_textInfo.Lines[0])
+				said.Add(g._286._43.m_textInfo.Lines[0]);
 			Frames(1);
+		}
+		return said;
 	}
 
-	// The picked choice's line unlocks a hidden choice; the exit ends the dialog with its end script.
+	// The picked choice's line unlocks a hidden choice and says its child line next; the exit ends
+	// the dialog with its end script.
 	[Fact]
 	public void TalkShowsChoicesAndTheFriendSpeaksThePickedOneAboveItself()
 	{
 		SentenceDef who = Line(3, "I keep this shop.", "if isTalking\n if isSubChoice 0\n  set talking 1\n end\nend");
 		who.Unlocks = new[] { 4 };
 		who.Voices = new[] { new[] { "hello.wav" } };
+		who.Children.Add(Line(6, "Since long."));
 		SentenceDef news = Choice(4, "Any news?", Line(5, "None."));
 		news.Visible = false;
 		GameDef d = Game(Choice(2, "Who are you?", who), news, Bye());
@@ -57,7 +67,7 @@ public class DialogTests
 		Assert.Equal("hello.wav", g.m_voice._358);
 		Assert.True(g.m_voice.__678());
 		Assert.Equal("1", Var("talking"));
-		Talk(g);
+		Assert.Equal(new[] { "I keep this shop.", "Since long." }, Talk(g));
 		Assert.Equal("4,9", Choices(g));
 		Pick(1, 2);
 		Assert.False(g._286.__34());
