@@ -41,7 +41,7 @@ public class AnalyticsBehavior : MonoBehaviour
         {
             for (int i = 0; i < paramNames.Length; i++)
             {
-                if (paramNames[0] == "")
+                if (paramNames[i] == "")
                     break;
 
                 if (paramValues != null && i < paramValues.Length)
@@ -59,7 +59,7 @@ public class AnalyticsBehavior : MonoBehaviour
         {
             for (int i = 0; i < paramNames.Length; i++)
             {
-                if (paramNames[0] == "")
+                if (paramNames[i] == "")
                     break;
 
                 if (paramValues != null && i < paramValues.Length)
@@ -77,7 +77,7 @@ public class AnalyticsBehavior : MonoBehaviour
         {
             for (int i = 0; i < paramNames.Length; i++)
             {
-                if (paramNames[0] == "")
+                if (paramNames[i] == "")
                     break;
 
                 if (paramValues != null && i < paramValues.Length)

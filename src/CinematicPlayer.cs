@@ -128,6 +128,7 @@ public class CinematicPlayer
 	{
 		if (m_asset.__18() != 65 || m_asset.__18() != 71 || m_asset.__18() != 69 || m_asset.__18() != 86)
 		{
+			m_asset.Close();
 			Complete(box);
 			return false;
 		}
@@ -141,6 +142,7 @@ public class CinematicPlayer
 			ReadRawHeader(cinematic, box);
 			break;
 		default:
+			m_asset.Close();
 			Complete(box);
 			return false;
 		}

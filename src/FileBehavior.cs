@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// One queued load. It stays at the head of the queue until a callback removes it.
+/// One queued load. It stays at the head of the queue until its load ends or it is cancelled.
 /// </summary>
 public class FileItem
 {
@@ -89,6 +89,8 @@ public class FileBehavior : MonoBehaviour
                 if (item.m_sound != null)
                     item.m_sound.CallbackAboutGettingMusicCancelled();
 
+                if (item.m_www != null)
+                    item.m_www.Dispose();
                 m_items.RemoveAt(0);
             }
             else
@@ -106,16 +108,17 @@ public class FileBehavior : MonoBehaviour
                         if (item.m_sound != null)
                         {
                             item.m_sound.CallbackAboutGettingMusicSuccess(item.m_www, item.m_path);
-                            m_items.RemoveAt(0);
                         }
+                        m_items.RemoveAt(0);
                     }
                     else
                     {
                         if (item.m_sound != null)
                         {
                             item.m_sound.CallbackAboutGettingMusicFailed();
-                            m_items.RemoveAt(0);
                         }
+                        item.m_www.Dispose();
+                        m_items.RemoveAt(0);
                     }
                 }
             }

@@ -151,7 +151,10 @@ public class FontType
 		for (int ii = 0; ii < _87.Length; ii++)
 		{
 			for (int jj = 0; jj < 2; jj++)
+			{
+				G.__149(_87[ii].meshes[jj]);
 				_87[ii].meshes[jj]		= null;
+			}
 
 			_87[ii].vertices	= null;
 			_87[ii].uvs		= null;
@@ -242,10 +245,7 @@ public class FontType
 			char			cChar	= text[ii];
 			int				iChar	= -1;
 			if (_86.TryGetValue(cChar, out iChar) == false)
-			{
-				iLength			+= _82;
-				continue;
-			}
+				iChar			= 12;
 			iLength				+= _85[iChar].w;
 			iLength				+= _83;
 
@@ -302,7 +302,7 @@ public class FontType
 					{
 						int			iChar;
 						if (_86.TryGetValue(lines[ii][jj], out iChar) == false)
-							iChar	= 0;
+							iChar	= 12;
 
 						_87[_85[iChar].i].charCount++;
 					}

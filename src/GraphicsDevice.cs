@@ -420,7 +420,7 @@ public class GraphicsDevice
 					RenderTexture oldRenderTarget = G.__145(dest);
 					SetViewRect(rc);
 					G.__141();
-					DrawMesh(sprite._11, m_3dMaterial, opacity);
+					DrawMesh(sprite._11, m_3dMaterial, 1.0f);
 					G.__145(oldRenderTarget);
 
 					effect.__71(dest, opacity, sprite._647);

@@ -44,7 +44,6 @@ public class InitBehavior : MonoBehaviour
                 m_step++;
                 G.Done();
                 m_startTime = Time.time;
-                m_step++;
                 break;
             case 4:
                 if (Time.time - m_startTime > 1.0f)

@@ -155,10 +155,10 @@ public class Instruction
 
     /// <summary>
     /// The icon index is clamped to 0..3. Requesting the current index returns false and reloads
-    /// nothing. Otherwise the old icon's __76 runs before _489 changes, and the new icon is loaded
-    /// from the asset.
+    /// nothing. Otherwise the old icon's __76 runs before _489 changes, and the new icon, where the
+    /// slot has one, is loaded from the asset.
     /// </summary>
-    public bool __580() { Obj obj = G._140.__237(this.__489(0)); if (obj == null) { return false; } int b = G.Clamp(G.__113(this.__489(1)), 0, 3); if (b == obj._489) { return false; } if (obj.__373() != null) { obj.__373().__76(); } obj._489 = b; Asset asset = G.__95(G._109, write: false); if (asset != null) { obj.__373().__75(asset); asset.Close(); } return true; }
+    public bool __580() { Obj obj = G._140.__237(this.__489(0)); if (obj == null) { return false; } int b = G.Clamp(G.__113(this.__489(1)), 0, 3); if (b == obj._489) { return false; } if (obj.__373() != null) { obj.__373().__76(); } obj._489 = b; Asset asset = G.__95(G._109, write: false); if (asset != null) { if (obj.__373() != null) { obj.__373().__75(asset); } asset.Close(); } return true; }
 
     /// <summary>
     /// Each argument may carry a scene and object pair split by __106. The two strings are reused
@@ -272,7 +272,7 @@ public class Instruction
     /// argument, removed from its current owner, and appended to the player. The effect __263 needs
     /// the object to have an icon (__373).
     /// </summary>
-    public bool __607(bool withFx) { Player player = G._140.__239(this.__489(0)); if (player == null) { return false; } if (!this._53.__488()) { withFx = false; } string str = ""; string str2 = ""; for (int i = 1; i < this._720; i++) { G.__106(this.__489(i), ref str, ref str2); G._140.__257(str, str2, visible: false); Obj obj = G._140.__237(str2); Player player2 = obj.__250(); if (player2 != null) { player2.__382(obj); } player.__381(obj, -1); if (withFx && obj.__373() != null) { G._140.__263(obj); } } return true; }
+    public bool __607(bool withFx) { Player player = G._140.__239(this.__489(0)); if (player == null) { return false; } if (!this._53.__488()) { withFx = false; } string str = ""; string str2 = ""; for (int i = 1; i < this._720; i++) { G.__106(this.__489(i), ref str, ref str2); G._140.__257(str, str2, visible: false); Obj obj = G._140.__237(str2); if (obj == null) { continue; } Player player2 = obj.__250(); if (player2 != null) { player2.__382(obj); } player.__381(obj, -1); if (withFx && obj.__373() != null) { G._140.__263(obj); } } return true; }
 
     /// <summary>
     /// The replaced item (argument 1) must belong to this player and the new item (argument 2) must
@@ -286,7 +286,7 @@ public class Instruction
     /// <summary>
     /// The items go to the player returned by __248 after leaving their current owner.
     /// </summary>
-    public bool __609() { string item = ""; string item2 = ""; for (int i = 0; i < this._720; i++) { G.__106(this.__489(i), ref item, ref item2); G._140.__257(item, item2, visible: false); Obj obj = G._140.__237(item2); Player player = obj.__250(); if (player != null) { player.__382(obj); } G._140.__248().__381(obj, -1); } return true; }
+    public bool __609() { string item = ""; string item2 = ""; for (int i = 0; i < this._720; i++) { G.__106(this.__489(i), ref item, ref item2); G._140.__257(item, item2, visible: false); Obj obj = G._140.__237(item2); if (obj == null) { continue; } Player player = obj.__250(); if (player != null) { player.__382(obj); } G._140.__248().__381(obj, -1); } return true; }
 
     public bool __610() { Player player = G._140.__239(this.__489(0)); if (player == null) { return false; } for (int i = 1; i < this._720; i++) { if (player.__383(G._140.__237(this.__489(i)))) { return true; } } return false; }
 

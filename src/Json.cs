@@ -121,9 +121,9 @@ public class Json
     }
 
     /// <summary>
-    /// Unescapes a backslash followed by quote or backslash, copying the following char. The case
-    /// list holds the literal control characters rather than the letters b, f, n, r, t, so a
-    /// sequence like \n written as backslash and the letter n stays unchanged.
+    /// Unescapes a backslash followed by quote or backslash, copying the following char, and a
+    /// backslash followed by b, f, n, r or t into that control character, so it undoes __305. A
+    /// trailing backslash stays as it is.
     /// </summary>
     public static String __306(String src)
     {
@@ -131,17 +131,16 @@ public class Json
         int count = 0;
         for (int i = 0; i < src.Length; i++)
         {
-            if (src[i] == '\\')
+            if (src[i] == '\\' && i + 1 < src.Length)
             {
-                // A trailing backslash makes src[i + 1] read past the end and throw.
                 char c = src[i + 1];
                 switch (c)
                 {
-                    case '\b':
-                    case '\t':
-                    case '\n':
-                    case '\f':
-                    case '\r':
+                    case 'b':
+                    case 't':
+                    case 'n':
+                    case 'f':
+                    case 'r':
                     case ('"'):
                     case ('\\'):
                         count++;
@@ -154,16 +153,31 @@ public class Json
         int index = 0;
         for (int i = 0; i < src.Length; i++, index++)
         {
-            if (src[i] == '\\')
+            if (src[i] == '\\' && i + 1 < src.Length)
             {
                 char c = src[i + 1];
                 switch (c)
                 {
-                    case '\b':
-                    case '\t':
-                    case '\n':
-                    case '\f':
-                    case '\r':
+                    case 'b':
+                        data[index] = '\b';
+                        i++;
+                        break;
+                    case 't':
+                        data[index] = '\t';
+                        i++;
+                        break;
+                    case 'n':
+                        data[index] = '\n';
+                        i++;
+                        break;
+                    case 'f':
+                        data[index] = '\f';
+                        i++;
+                        break;
+                    case 'r':
+                        data[index] = '\r';
+                        i++;
+                        break;
                     case ('"'):
                     case ('\\'):
                         data[index] = src[i + 1];

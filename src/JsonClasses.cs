@@ -1106,9 +1106,8 @@ public class JsonNumber : JsonValue {
 	public override string GetValue() {
 
 		switch (m_subType) {
-		// double.ToString uses the current culture, so 1.5 can come out as "1,5" on some systems.
-		case JsonValue.SUBTYPE.DOUBLE:		return m_double.ToString();
-		case JsonValue.SUBTYPE.INTEGER:		return m_int.ToString();
+		case JsonValue.SUBTYPE.DOUBLE:		return m_double.ToString(System.Globalization.CultureInfo.InvariantCulture);
+		case JsonValue.SUBTYPE.INTEGER:		return m_int.ToString(System.Globalization.CultureInfo.InvariantCulture);
 		// Any subtype other than INTEGER or DOUBLE gives "" and writes no number text.
 		default:							return "";
 		}

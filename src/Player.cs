@@ -138,9 +138,9 @@ public class Player
         _523 = null;
         for (int i = 0; i < _59.Count; i++)
         {
-            // Each carried item's sprite is released before the list is emptied.
+            // Each carried item's sprite is released before the list is emptied, unless dumped.
             Sprite sprite = _59[i].__373();
-            if (sprite != null)
+            if (sprite != null && !m_dump)
             {
                 sprite.__76();
             }

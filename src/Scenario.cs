@@ -212,7 +212,7 @@ public class Scenario
                 }
 
                 int target = o.GetInt("target");
-                if (target != -1)
+                if (target != -1 && GetBox(target) != null)
                 {
                     box.m_children = new Box[1];
                     box.m_children[0] = GetBox(target);

@@ -1500,6 +1500,7 @@ public class SceneObj
         if (m_trailFrames.Count > m_obj._479)
         {
           m_trailFrames.RemoveRange(m_obj._479, m_trailFrames.Count - m_obj._479);
+          m_trailRects.RemoveRange(m_obj._479, m_trailRects.Count - m_obj._479);
         }
 
         m_trailTime = G._140._26;
@@ -1617,7 +1618,7 @@ public class SceneObj
         // if dir is not present on current animation, using 6 dir instead of 14
         if (dir != m_dir && m_anim != null && !m_anim.__375(dir)) dir = G.GetDirFromRotation6(rot, m_dir);
 
-        if (dir != m_dir && m_anim.__375(dir))
+        if (dir != m_dir && m_anim != null && m_anim.__375(dir))
         {
           // A cell can forbid some facings; a cell-less position allows any.
           if (cell == null || cell._606[dir])
@@ -1865,9 +1866,15 @@ public class SceneObj
     }
 
     // Frames split into three equal bands of max frames each; e.g. 10 frames gives max 3, bands
-    // 0-2, 3-5, 6-8, and frame 9 is never picked. Under 3 frames max is 0 and no frame is chosen.
+    // 0-2, 3-5, 6-8, and frame 9 is never picked. Under 3 frames max is 0, no frame is chosen and
+    // the next call starts an empty sequence again.
     int max = dir.__379() / 3;
-    if (max == 0) return;
+    if (max == 0)
+    {
+      m_randomFrames[0] = -1;
+      m_randomFrameIndex = -1;
+      return;
+    }
 
     // mode is the band of the current frame; only band 0 moves to band 1 or 2, any other band
     // moves back to band 0 (modeNext stays 0).
@@ -1898,10 +1905,11 @@ public class SceneObj
     for (int i = 0; i < count; i++)
     {
       int select = 0;
+      // With one frame a band there is nothing else to pick, so the picks repeat.
       do
       {
         select = modeNext * max + G.Random(max);
-      } while (i > 0 && select == m_randomFrames[i - 1] || (m_anim._503 == PROFILE.NEUTRAL && i > 0 && m_randomFrames[i - 1] % max == select % max));
+      } while (max > 1 && (i > 0 && select == m_randomFrames[i - 1] || (m_anim._503 == PROFILE.NEUTRAL && i > 0 && m_randomFrames[i - 1] % max == select % max)));
 
       m_randomFrames[i] = select;
     }

@@ -33,7 +33,7 @@ namespace UnityEngine
 	}
 
 	// A local file ("file://" + path, or a plain path), read at once and reported done after a frame, as a download would be.
-	public class WWW
+	public class WWW : IDisposable
 	{
 		int m_frame = PlayerLoop.m_frame;
 		byte[] m_bytes;
@@ -53,6 +53,8 @@ namespace UnityEngine
 		public string error { get { return isDone ? m_error : null; } }
 
 		public AudioClip GetAudioClip(bool threeD, bool stream) { return AudioClip.FromWav(isDone && m_bytes != null ? m_bytes : new byte[0]); }
+
+		public void Dispose() { m_bytes = null; }
 	}
 
 	public class AudioClip : Object

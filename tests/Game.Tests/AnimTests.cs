@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Xunit;
 using static Harness;
 
@@ -102,5 +103,23 @@ public class AnimTests
 				dirs.Add(me.m_dir);
 		Assert.Equal(new[] { FR, FRONT, FL, LEFT }, dirs);
 		Assert.Equal("WALK", me.m_anim._358);
+	}
+
+	// A profile picks frames at random in three bands: with one frame a band the picks repeat, with
+	// fewer than three frames the frame stays.
+	[Theory]
+	[InlineData(3)]
+	[InlineData(2)]
+	public async Task ARandomProfileWithFewFramesGoesOn(int frames)
+	{
+		GameDef d = Room(null, ("play", "anim hero MUMBLE"));
+		AnimDef a = Sample.Anim("MUMBLE", frames, 16, 32, 0x50A0F0FF, LEFT, RIGHT, FRONT, BACK);
+		a.Profile = 7;
+		d.Objs[0].Anims.Add(a);
+		Game g = Start(d);
+		SceneObj me = g.__251();
+		await Task.Run(() => Run("play", 120)).WaitAsync(System.TimeSpan.FromSeconds(20));
+		Assert.Equal("MUMBLE", me.m_anim._358);
+		Assert.InRange(me.m_frame, 0, frames == 3 ? 2 : 0);
 	}
 }

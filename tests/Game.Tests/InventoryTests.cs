@@ -31,11 +31,12 @@ public class InventoryTests
 		return d;
 	}
 
-	// A transfer to the same player keeps its items (it must end).
+	// A transfer to the same player keeps its items (it must end); take and dump pass over an object
+	// that does not exist.
 	[Fact]
 	public async Task TakeReplaceDumpTransferAndHasMoveTheItems()
 	{
-		Game g = await Task.Run(() => Harness.Start(Game("take \"\" coin key\nsilentTake \"\" gem\nreplace \"\" key ticket\ndump gem\ntransfer friend \"\"\ntransfer \"\" \"\"\nif has \"\" ring ticket\n set has 1\nend\nifnot has friend ring\n set gone 1\nend"))).WaitAsync(System.TimeSpan.FromSeconds(20));
+		Game g = await Task.Run(() => Harness.Start(Game("take \"\" coin ghost key\nsilentTake \"\" gem\nreplace \"\" key ticket\ndump ghost gem\ntransfer friend \"\"\ntransfer \"\" \"\"\nif has \"\" ring ticket\n set has 1\nend\nifnot has friend ring\n set gone 1\nend"))).WaitAsync(System.TimeSpan.FromSeconds(20));
 		Assert.Equal("coin,ticket,ring", Items(g.__250()));
 		Assert.Equal("key,gem", Items(g.__248()));
 		Assert.Equal("", Items(g.__239("friend")));

@@ -27,7 +27,8 @@ public class ObjectTests
 			("a", "hide key\nif isVisible key\n set v 1\nend\nshow key\nif isVisible key\n set v2 1\nend\nsetColor key \"255,0,0\"\nsetTitle key 1\nsetIcon key 1\nsetFlag key x"),
 			("kill", "killNow key"),
 			("revive", "reviveNow key\nshow key"),
-			("reset", "resetObjects")));
+			("reset", "resetObjects"),
+			("blank", "setIcon key 2")));
 		Obj key = g.__237("key");
 		SceneObj so = g.__249().GetSceneObj("key");
 		Sprite frame = so.GetFrame().m_sprite;
@@ -41,6 +42,9 @@ public class ObjectTests
 		Assert.Equal((1, false, true), (so.m_visible, key._496, frame._62 != null));
 		Run("reset");
 		Assert.Equal(("Key", "", 1), (key._486.Get(), so.m_flag, so.m_visible));
+		// An icon slot with no icon can be chosen.
+		Run("blank");
+		Assert.Equal(2, key._489);
 
 		// A click on a part of the box tells which sub-object the look event is for.
 		Click(160, 184);
@@ -60,5 +64,16 @@ public class ObjectTests
 		Assert.Equal(("hall", 1), (g.__249().m_uid, so.m_visible));
 		Run("back", 3);
 		Assert.Equal(("room", true, 0), (g.__249().m_uid, g.__237("key")._496, so.m_visible));
+	}
+
+	// A motion trail keeps the frames and places of its length, however long the object stays.
+	[Fact]
+	public void ATrailKeepsItsLength()
+	{
+		GameDef d = Room();
+		d.Objs[0].Trail = true;
+		Game g = Start(d);
+		Frames(60);
+		Assert.Equal((8, 8), (g.__251().m_trailFrames.Count, g.__251().m_trailRects.Count));
 	}
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using Xunit;
 using static Harness;
@@ -47,13 +48,15 @@ public class SaveTests
 	}
 
 	// No save: load answers false. Game values live beside the saves, outside the game's state; a
-	// chapter is a save document shipped in the data folder.
+	// chapter is a save document shipped in the data folder, where a box led to one that is gone
+	// keeps its own.
 	[Fact]
 	public void GameValuesAndChapters()
 	{
 		GameDef d = Def("if load\n set bad 1\nend\nwriteGameValue best 7\nreadGameValue got best\nclearGameValues\nreadGameValue gone best\nwriteGameValue kept 1\ndelay ch 500",
 			("ch", "loadChapter 2"));
-		d.Files["chapter2.json"] = System.Text.Encoding.UTF8.GetBytes("{\"scene\":\"hall\",\"variables\":{\"ch\":\"2\"}}");
+		d.Files["chapter2.json"] = System.Text.Encoding.UTF8.GetBytes("{\"scene\":\"hall\",\"variables\":{\"ch\":\"2\"},\"scenario\":{\"boxes\":[{\"id\":1,\"target\":99}]}}");
+		d.Scenes[1].Events.Add(new EventDef(20, "sv", "", "save"));
 		Game g = Start(d);
 		Assert.Null(Var("bad"));
 		Assert.Equal("7", Var("got"));
@@ -66,6 +69,31 @@ public class SaveTests
 		Assert.Equal("2", Var("ch"));
 		Assert.Null(Var("got"));
 		Assert.Equal("1", g.__209("kept"));
+		Run("sv", 3);
+		Assert.Contains("\"target\":-1", File.ReadAllText(Path.Combine(Saves, "save0.json")).Replace(" ", ""));
+	}
+
+	// Numbers are written with a point and a plain minus whatever the culture; an escaped text unescapes to itself.
+	[Fact]
+	public void JsonNumbersAndEscapesReadBack()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		string text = "";
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("sv-SE");
+			JsonObj o = new JsonObj();
+			o.AddDouble("x", 1.5);
+			o.AddInt("n", -1);
+			o.Serialize(ref text);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+		JsonObj back = Json.__310(Json.__307(ref text));
+		Assert.Equal((1.5, -1), (back.GetDouble("x"), back.GetInt("n")));
+		Assert.Equal("a\"\n\tb\\", Json.__306(Json.__305("a\"\n\tb\\")));
 	}
 
 	// With autosave, a puzzle solved saves; a load brings back the song that was playing, not the

@@ -73,6 +73,11 @@ public class SoundTests
 		Assert.True(S("bird").__678());
 		Harness.Frames(40);
 		Assert.False(S("bird").__678());
+
+		// A load queued with no sound leaves the queue once done.
+		FileBehavior.Instance.OpenAudioFile(null, Harness.Data + "/sounds/door.wav");
+		Harness.Frames(3);
+		Assert.False(FileBehavior.Instance.IsBusy());
 	}
 
 	// A scene's own song stops when it is left; a song a script started goes on into a scene

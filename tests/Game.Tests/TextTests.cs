@@ -37,6 +37,17 @@ public class TextTests
 		Assert.Equal(2 * 37, g.m_defaultFont.__79("Hello").x);
 	}
 
+	// A character the font lacks is drawn as glyph 12, on that glyph's atlas of the several.
+	[Fact]
+	public void AMissingCharacterIsDrawnAsGlyph12()
+	{
+		GameDef d = Game("Old", 60);
+		d.Fonts = new[] { new FontDef(0, 1f, 16, 32) };
+		FontType f = Harness.Start(d).GetFont();
+		f.__71("A\u2603", 10, 10, UnityEngine.Color.white);
+		Assert.Equal(1, f._87[f._85[12].i].charCount);
+	}
+
 	// Built-in font: glyphs 8 px, "il.,:;'!|`" 4, "mwMW@" 12, 1 px kerning, 5 px space. Words go
 	// to the next line past the width, a word wider than it is cut, a typed \n breaks the line, and
 	// a label's font px scales the font.

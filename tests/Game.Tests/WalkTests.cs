@@ -42,6 +42,19 @@ public class WalkTests
 		Assert.Empty(route);
 	}
 
+	// An object with no anim still walks and turns.
+	[Fact]
+	public void AnObjectWithoutAnimsWalks()
+	{
+		GameDef d = Walks();
+		d.Objs[0].Anims.Clear();
+		Game g = Start(d);
+		SceneObj hero = g.__251();
+		Click(8, 200);
+		WalkOut(hero);
+		Assert.Equal((0, 12), (hero.GetTileX(), hero.GetTileY()));
+	}
+
 	[Fact]
 	public void ScriptsMoveObjectsAndAskAboutCells()
 	{
