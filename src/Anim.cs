@@ -43,18 +43,18 @@ public class Anim {
 	/// </summary>
 	public List<AnimDir> __377(int idSrc, int idTrg) {
         List<AnimDir> result = new List<AnimDir>();
-        int SrcNum = G.__128(idSrc);
-        int TrgNum = G.__128(idTrg);
+        int SrcNum = G.GetCompassFromDir(idSrc);
+        int TrgNum = G.GetCompassFromDir(idTrg);
         // If the target lies above the source, this runs down to 0 and the loop below continues
         // from 7.
         for(int a=SrcNum; a>=(TrgNum<=SrcNum? TrgNum: 0); a--) {
-            int b = G.__127(a);
+            int b = G.GetDirFromCompass(a);
             if (__375(b)) { result.Add(_504[b]); }
         }
 
         if (TrgNum > SrcNum) {
             for(int a=7; a>=TrgNum; a--) {
-                int b = G.__127(a);
+                int b = G.GetDirFromCompass(a);
                 if (__375(b)) { result.Add(_504[b]); }
             }
         }
@@ -67,16 +67,16 @@ public class Anim {
 	/// </summary>
 	public List<AnimDir> __378(int idSrc, int idTrg) {
         List<AnimDir> result = new List<AnimDir>();
-        int SrcNum = G.__128(idSrc);
-        int TrgNum = G.__128(idTrg);
+        int SrcNum = G.GetCompassFromDir(idSrc);
+        int TrgNum = G.GetCompassFromDir(idTrg);
         for(int a=SrcNum; a<=(TrgNum>=SrcNum? TrgNum: 7); a++) {
-            int b = G.__127(a);
+            int b = G.GetDirFromCompass(a);
             if (__375(b)) { result.Add(_504[b]); }
         }
 
         if (TrgNum < SrcNum) {
             for(int a=0; a<=TrgNum; a++) {
-                int b = G.__127(a);
+                int b = G.GetDirFromCompass(a);
                 if (__375(b)) { result.Add(_504[b]); }
             }
         }

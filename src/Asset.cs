@@ -26,32 +26,32 @@ public class Asset
 	}
 
 	// Closes any file, leaving the asset ready for the next Open.
-	public void __6() { Close(); }
+	public void Release() { Close(); }
 
-	public bool __7() { return m_reader != null; }
+	public bool IsReady() { return m_reader != null; }
 
-	public void __9(int offset) { m_reader.BaseStream.Position = offset; }
+	public void Seek(int offset) { m_reader.BaseStream.Position = offset; }
 
-	public void __10(int size) { m_reader.BaseStream.Position += size; }
+	public void Skip(int size) { m_reader.BaseStream.Position += size; }
 
 	// Bytes left from the read position.
-	public int __13() { return (int)(m_reader.BaseStream.Length - m_reader.BaseStream.Position); }
+	public int GetRemainingSize() { return (int)(m_reader.BaseStream.Length - m_reader.BaseStream.Position); }
 
-	public byte[] __15(int size) { return m_reader.ReadBytes(size); }
+	public byte[] ReadBytes(int size) { return m_reader.ReadBytes(size); }
 
-	public void __15(byte[] buffer, int size) { m_reader.ReadBytes(size).CopyTo(buffer, 0); }
+	public void ReadBytes(byte[] buffer, int size) { m_reader.ReadBytes(size).CopyTo(buffer, 0); }
 
-	public bool __16() { return m_reader.ReadByte() != 0; }
+	public bool ReadBool() { return m_reader.ReadByte() != 0; }
 
-	public int __18() { return m_reader.ReadByte(); }
+	public int ReadByte() { return m_reader.ReadByte(); }
 
-	public int __19() { return m_reader.ReadInt16(); }
+	public int ReadSmallInt() { return m_reader.ReadInt16(); }
 
-	public int __21() { return m_reader.ReadInt32(); }
+	public int ReadInt() { return m_reader.ReadInt32(); }
 
-	public string __22() { return Encoding.UTF8.GetString(m_reader.ReadBytes(__19() & 0xFFFF)); }
+	public string ReadString() { return Encoding.UTF8.GetString(m_reader.ReadBytes(ReadSmallInt() & 0xFFFF)); }
 
-	public Script __27()
+	public Script ReadScript()
 	{
 		Script script = new Script();
 		script.__67(this);

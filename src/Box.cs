@@ -69,12 +69,12 @@ public class Box
         if (m_success) return;
 
         m_success = true;
-        if (G._140._260)
+        if (G.m_game._260)
         {
             Box.TYPE type = m_type;
             if (type == Box.TYPE.PUZZLE || type == Box.TYPE.DESTINY)
             {
-                G._140._353 = true;
+                G.m_game._353 = true;
             }
         }
     }

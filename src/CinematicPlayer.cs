@@ -51,7 +51,7 @@ public class CinematicPlayer
 	/// </summary>
 	public void Init()
 	{
-		m_asset.__6();
+		m_asset.Release();
 	}
 
 	/// <summary>
@@ -73,7 +73,7 @@ public class CinematicPlayer
 	/// </summary>
 	public void Request(Box box)
 	{
-		if (G._140.m_fade == 0)
+		if (G.m_game.m_fade == 0)
 		{
 			Play(box);
 		}
@@ -99,19 +99,19 @@ public class CinematicPlayer
 		// nothing plays.
 		Stop();
 		m_sound.Stop();
-		Cinematic cinematic = G._140.__241(box.m_cinematic);
+		Cinematic cinematic = G.m_game.__241(box.m_cinematic);
 		if (cinematic == null)
 		{
 			Complete(box);
 			return false;
 		}
-		string text = cinematic.m_videoFiles[G._140._290];
+		string text = cinematic.m_videoFiles[G.m_game._290];
 		if (text == "")
 		{
 			Complete(box);
 			return false;
 		}
-		if (!m_asset.Open(G._104 + text))
+		if (!m_asset.Open(G.m_cinematicFolder + text))
 		{
 			Complete(box);
 			return false;
@@ -126,13 +126,13 @@ public class CinematicPlayer
 	/// </summary>
 	public bool Begin(Cinematic cinematic, Box box)
 	{
-		if (m_asset.__18() != 65 || m_asset.__18() != 71 || m_asset.__18() != 69 || m_asset.__18() != 86)
+		if (m_asset.ReadByte() != 65 || m_asset.ReadByte() != 71 || m_asset.ReadByte() != 69 || m_asset.ReadByte() != 86)
 		{
 			m_asset.Close();
 			Complete(box);
 			return false;
 		}
-		m_format = m_asset.__18();
+		m_format = m_asset.ReadByte();
 		switch (m_format)
 		{
 		case 1:
@@ -146,11 +146,11 @@ public class CinematicPlayer
 			Complete(box);
 			return false;
 		}
-		string text = cinematic.m_soundFiles[G._140._290];
-		m_sound._358 = text;
+		string text = cinematic.m_soundFiles[G.m_game._290];
+		m_sound.m_name = text;
 		// With a sound file, playback is held until the sound reports ready (see Update). Without
 		// one it starts at once.
-		if (m_sound._358 != "" && m_sound.__37(1f))
+		if (m_sound.m_name != "" && m_sound.Play(1f))
 		{
 			m_waitSound = true;
 		}
@@ -173,14 +173,14 @@ public class CinematicPlayer
 	/// </summary>
 	public void ReadImageHeader(Cinematic cinematic, Box box)
 	{
-		m_width = m_asset.__21();
-		m_height = m_asset.__21();
+		m_width = m_asset.ReadInt();
+		m_height = m_asset.ReadInt();
 		m_ratio = (float)m_width / (float)m_height;
-		m_fps = m_asset.__18();
-		m_frameCount = m_asset.__21();
+		m_fps = m_asset.ReadByte();
+		m_frameCount = m_asset.ReadInt();
 		m_duration = (float)m_frameCount / (float)m_fps;
-		int size = m_asset.__21();
-		byte[] data = m_asset.__15(size);
+		int size = m_asset.ReadInt();
+		byte[] data = m_asset.ReadBytes(size);
 		// The 4x4 size is replaced by LoadImage with the decoded image's own size.
 		m_texture = new Texture2D(4, 4, TextureFormat.RGB24, mipChain: false);
 		m_texture.LoadImage(data);
@@ -190,15 +190,15 @@ public class CinematicPlayer
 
 	public void ReadRawHeader(Cinematic cinematic, Box box)
 	{
-		m_width = m_asset.__21();
-		m_height = m_asset.__21();
+		m_width = m_asset.ReadInt();
+		m_height = m_asset.ReadInt();
 		m_ratio = (float)m_width / (float)m_height;
-		m_fps = m_asset.__18();
-		m_frameCount = m_asset.__21();
+		m_fps = m_asset.ReadByte();
+		m_frameCount = m_asset.ReadInt();
 		m_duration = (float)m_frameCount / (float)m_fps;
-		int size = m_asset.__21();
-		byte[] data = m_asset.__15(size);
-		m_frameData = G.__105(data);
+		int size = m_asset.ReadInt();
+		byte[] data = m_asset.ReadBytes(size);
+		m_frameData = G.DecodeRunLength(data);
 	}
 
 	/// <summary>
@@ -210,7 +210,7 @@ public class CinematicPlayer
 		m_pendingBox = null;
 		m_cinematic = null;
 		m_box = null;
-		G.__149(m_texture);
+		G.Destroy(m_texture);
 		m_texture = null;
 		m_frameData = null;
 		m_asset.Close();
@@ -237,7 +237,7 @@ public class CinematicPlayer
 	public void Complete(Box box)
 	{
 		box.m_success = true;
-		G._140.__270(box.m_name);
+		G.m_game.__270(box.m_name);
 	}
 
 	/// <summary>
@@ -248,18 +248,18 @@ public class CinematicPlayer
 	{
 		if (m_waitAsset)
 		{
-			if (!m_asset.__7())
+			if (!m_asset.IsReady())
 			{
 				return;
 			}
 			m_waitAsset = false;
 			Box nextBox = m_nextBox;
 			m_nextBox = null;
-			Begin(G._140.__241(nextBox.m_cinematic), nextBox);
+			Begin(G.m_game.__241(nextBox.m_cinematic), nextBox);
 		}
 		if (m_waitSound)
 		{
-			if (m_sound._723 == null)
+			if (m_sound.m_clip == null)
 			{
 				return;
 			}
@@ -275,13 +275,13 @@ public class CinematicPlayer
 		}
 		// The clock follows the sound's playback position when available, so frames stay synced to
 		// audio. Otherwise it adds G._140.m_speed each update.
-		if (m_sound._722 != null && m_sound.__678())
+		if (m_sound.m_source != null && m_sound.IsPlaying())
 		{
-			m_time = m_sound._722.time;
+			m_time = m_sound.m_source.time;
 		}
 		else
 		{
-			m_time += G._140.m_speed;
+			m_time += G.m_game.m_speed;
 		}
 		// Example: duration 10 s, 250 frames, time 2.0 s gives frame 50.
 		int frame = (int)(m_time / m_duration * (float)m_frameCount);
@@ -299,20 +299,20 @@ public class CinematicPlayer
 			// image.
 			for (int i = m_frame + 1; i <= frame; i++)
 			{
-				int size = m_asset.__21();
+				int size = m_asset.ReadInt();
 				if (size != 0)
 				{
 					if (i < frame)
 					{
-						m_asset.__10(size);
+						m_asset.Skip(size);
 					}
 					else if (m_format == 1)
 					{
-						m_texture.LoadImage(m_asset.__15(size));
+						m_texture.LoadImage(m_asset.ReadBytes(size));
 					}
 					else
 					{
-						m_frameData = G.__105(m_asset.__15(size));
+						m_frameData = G.DecodeRunLength(m_asset.ReadBytes(size));
 					}
 				}
 			}
@@ -327,16 +327,16 @@ public class CinematicPlayer
 			if (m_format == 1)
 			{
 				// The shared material holds the texture only for this draw call.
-				G._133.mainTexture = m_texture;
-				G._129.DrawMaterial(G._133, m_rect, 1f, BLEND.DEFAULT);
-				G._133.mainTexture = null;
+				G.m_frameMaterial.mainTexture = m_texture;
+				G.m_graphics.DrawMaterial(G.m_frameMaterial, m_rect, 1f, BLEND.DEFAULT);
+				G.m_frameMaterial.mainTexture = null;
 			}
 			else
 			{
-				G._129.DrawData(m_frameData, m_width, m_height, m_rect);
+				G.m_graphics.DrawData(m_frameData, m_width, m_height, m_rect);
 			}
-			G._129.DrawEffect(FXO.CINEMATIC_IMAGE);
-			if (G._140._291 != 0)
+			G.m_graphics.DrawEffect(FXO.CINEMATIC_IMAGE);
+			if (G.m_game._291 != 0)
 			{
 				CinematicText cinematicText = m_cinematic.GetText(m_time, m_subtitle);
 				if (cinematicText != null)
@@ -344,10 +344,10 @@ public class CinematicPlayer
 					// m_index must equal the subtitle's position in its list, so the next scan
 					// resumes from it.
 					m_subtitle = cinematicText.m_index;
-					G._140.GetFont().__80(cinematicText.m_term.Get(), Color.white, G.m_rcViewUI.width * 2 / 3, 24, isBottom: true);
+					G.m_game.GetFont().__80(cinematicText.m_term.Get(), Color.white, G.m_rcViewUI.width * 2 / 3, 24, isBottom: true);
 				}
 			}
-			G._129.DrawEffect(FXO.CINEMATIC_TEXT);
+			G.m_graphics.DrawEffect(FXO.CINEMATIC_TEXT);
 		}
 	}
 }

@@ -7,25 +7,25 @@ public class Delay
 
 	public const int GOAL = 2;
 
-	public int _20;
+	public int m_type;
 
-	public float _19;
+	public float m_duration;
 
-	public float _357;
+	public float m_elapsed;
 
-	public string _358;
+	public string m_name;
 
-	public int _599 = -1;
+	public int m_fromState = -1;
 
-	public int _600 = -1;
+	public int m_toState = -1;
 
 	/// <summary>
 	/// Only type, duration and name are set here; the two int fields keep their -1 defaults.
 	/// </summary>
 	public Delay(int type, float duration, string name)
 	{
-		this._20 = type;
-		this._19 = duration;
-		this._358 = name;
+		this.m_type = type;
+		this.m_duration = duration;
+		this.m_name = name;
 	}
 }

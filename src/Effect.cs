@@ -11,13 +11,13 @@ public class Effect
 	// uid, FXO count and FXO bytes, item count, then per item its type name and its own data.
 	public void Load(Asset asset)
 	{
-		m_uid = asset.__22();
-		for (int n = asset.__18(); n > 0; n--)
-			m_fxos.Add((FXO)asset.__18());
-		for (int n = asset.__18(); n > 0; n--)
+		m_uid = asset.ReadString();
+		for (int n = asset.ReadByte(); n > 0; n--)
+			m_fxos.Add((FXO)asset.ReadByte());
+		for (int n = asset.ReadByte(); n > 0; n--)
 		{
 			EffectItem item;
-			switch (asset.__22())
+			switch (asset.ReadString())
 			{
 			case "BCS": item = new EffectItem_BCS(this); break;
 			case "Colorization": item = new EffectItem_Colorization(this); break;
@@ -46,23 +46,23 @@ public class Effect
 	// last draws where the caller placed the texture.
 	public void __71(Texture texture, float opacity, BLEND blend = BLEND.DEFAULT)
 	{
-		Matrix4x4 matrix = G._129.m_matrix;
+		Matrix4x4 matrix = G.m_graphics.m_matrix;
 		RenderTexture previous = null;
 		for (int i = 0; i < m_items.Count - 1; i++)
 		{
-			RenderTexture old = G.__145(G.__137(false));
-			G.__143();
-			G._129.SetViewRect(G.m_rcView);
+			RenderTexture old = G.SetRenderTarget(G.GetTransfer(false));
+			G.ClearBlack();
+			G.m_graphics.SetViewRect(G.m_rcView);
 			m_items[i].Draw(texture, 1f, BLEND.DEFAULT);
-			texture = G.__145(old);
+			texture = G.SetRenderTarget(old);
 			if (previous != null)
-				G.__140(previous);
+				G.ReleaseTransfer(previous);
 			previous = (RenderTexture)texture;
 		}
-		G._129.m_matrix = matrix;
+		G.m_graphics.m_matrix = matrix;
 		if (m_items.Count > 0)
 			m_items[m_items.Count - 1].Draw(texture, opacity, blend);
 		if (previous != null)
-			G.__140(previous);
+			G.ReleaseTransfer(previous);
 	}
 }

@@ -15,11 +15,11 @@ public class EffectItem
 	/// </summary>
 	public virtual void Load(Asset asset)
 	{
-		int count = asset.__18();
+		int count = asset.ReadByte();
 		m_params = new Dictionary<string, string>();
 		for (int i = 0; i < count; i++)
 		{
-			m_params.Add(asset.__22(), asset.__22());
+			m_params.Add(asset.ReadString(), asset.ReadString());
 		}
 		// "Addition" sets 1 and "Mask" sets 2. A missing or other value leaves m_fusion unchanged.
 		if (!m_params.TryGetValue("fusion", out var fusion))

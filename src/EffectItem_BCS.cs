@@ -22,10 +22,10 @@ public class EffectItem_BCS : EffectItem
 	public override void Load(Asset asset)
 	{
 		base.Load(asset);
-		m_material = G.__136(SHADER.BCS, null);
-		m_brightness = G.__114(m_params["brightness"]);
-		m_contrast = G.__114(m_params["contrast"]);
-		m_saturation = G.__114(m_params["saturation"]);
+		m_material = G.CreateMaterial(SHADER.BCS, null);
+		m_brightness = G.ToFloat(m_params["brightness"]);
+		m_contrast = G.ToFloat(m_params["contrast"]);
+		m_saturation = G.ToFloat(m_params["saturation"]);
 	}
 
 	/// <summary>
@@ -33,7 +33,7 @@ public class EffectItem_BCS : EffectItem
 	/// </summary>
 	public override void Unload()
 	{
-		G.__149(m_material);
+		G.Destroy(m_material);
 		m_material = null;
 		base.Unload();
 	}
@@ -47,7 +47,7 @@ public class EffectItem_BCS : EffectItem
 		m_material.SetFloat("_brightness", m_brightness);
 		m_material.SetFloat("_contrast", m_contrast);
 		m_material.SetFloat("_saturation", m_saturation);
-		G._129.Draw(m_material, opacity, blend);
+		G.m_graphics.Draw(m_material, opacity, blend);
 		m_material.mainTexture = null;
 	}
 }

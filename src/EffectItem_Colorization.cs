@@ -30,23 +30,23 @@ public class EffectItem_Colorization : EffectItem
 	public override void Load(Asset asset)
 	{
 		base.Load(asset);
-		m_material = G.__136(SHADER.COLORIZATION, null);
-		m_shadowColor = G.__134(m_params["shadow"]);
-		m_highlightColor = G.__134(m_params["highlight"]);
+		m_material = G.CreateMaterial(SHADER.COLORIZATION, null);
+		m_shadowColor = G.ToColor(m_params["shadow"]);
+		m_highlightColor = G.ToColor(m_params["highlight"]);
 		// "smooth" is clamped to 1..100 and mapped to 0.005..0.5. Example: 40 gives 0.2, so
 		// m_smoothMin is 0.3 and m_smoothLen is 0.4. The length always equals twice m_smooth.
-		m_smooth = (float)G.Clamp(G.__113(m_params["smooth"]), 1, 100) / 100f * 0.5f;
+		m_smooth = (float)G.Clamp(G.ToInt(m_params["smooth"]), 1, 100) / 100f * 0.5f;
 		m_smoothMin = 0.5f - m_smooth;
 		m_smoothLen = 0.5f + m_smooth - m_smoothMin;
 		// Gain is clamped to 0..100 and scaled to 0..1.
-		m_grainGain = (float)G.Clamp(G.__113(m_params["gain"]), 0, 100) / 100f;
+		m_grainGain = (float)G.Clamp(G.ToInt(m_params["gain"]), 0, 100) / 100f;
 		// Grain speed is on or off only.
-		m_grainSpeed = (G.__112(m_params["dynamic"]) ? 1f : 0f);
+		m_grainSpeed = (G.ToBool(m_params["dynamic"]) ? 1f : 0f);
 	}
 
 	public override void Unload()
 	{
-		G.__149(m_material);
+		G.Destroy(m_material);
 		m_material = null;
 		base.Unload();
 	}
@@ -60,7 +60,7 @@ public class EffectItem_Colorization : EffectItem
 		m_material.SetFloat("_smoothLen", m_smoothLen);
 		m_material.SetFloat("_grainGain", m_grainGain);
 		m_material.SetFloat("_grainSpeed", m_grainSpeed);
-		G._129.Draw(m_material, opacity, blend);
+		G.m_graphics.Draw(m_material, opacity, blend);
 		m_material.mainTexture = null;
 	}
 }

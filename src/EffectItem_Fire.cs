@@ -10,14 +10,14 @@ public class EffectItem_Fire : EffectItem
 	{
 		base.Load(asset);
 
-		_62		= G.__136(SHADER.FIRE);
+		_62		= G.CreateMaterial(SHADER.FIRE);
 		// The speed is read once at load, so later changes to the asset value take effect only
 		// after reloading.
-		_75		= G.__114(m_params["speed"]);
+		_75		= G.ToFloat(m_params["speed"]);
 	}
 	public override void Unload()
 	{
-		G.__149(_62);
+		G.Destroy(_62);
 		_62		= null;
 
 		base.Unload();
@@ -27,9 +27,9 @@ public class EffectItem_Fire : EffectItem
 		_62.mainTexture	= (Texture)texture;
 		// m_fusion and the screen ratio are set on every draw because they can change between frames.
 		_62.SetFloat("_fusion", m_fusion);
-		_62.SetFloat("_ratio", G._140._196);
+		_62.SetFloat("_ratio", G.m_game._196);
 		_62.SetFloat("_speed", _75);
-		G._129.Draw(_62, opacity, blend);
+		G.m_graphics.Draw(_62, opacity, blend);
 		_62.mainTexture	= null;
 	}
 }

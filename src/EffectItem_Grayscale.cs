@@ -15,12 +15,12 @@ public class EffectItem_Grayscale : EffectItem
 	public override void Load(Asset asset)
 	{
 		base.Load(asset);
-		m_material = G.__136(SHADER.GRAYSCALE, null);
+		m_material = G.CreateMaterial(SHADER.GRAYSCALE, null);
 	}
 
 	public override void Unload()
 	{
-		G.__149(m_material);
+		G.Destroy(m_material);
 		m_material = null;
 		base.Unload();
 	}
@@ -31,7 +31,7 @@ public class EffectItem_Grayscale : EffectItem
 	public override void Draw(Texture texture, float opacity, BLEND blend)
 	{
 		m_material.mainTexture = texture;
-		G._129.Draw(m_material, opacity, blend);
+		G.m_graphics.Draw(m_material, opacity, blend);
 		m_material.mainTexture = null;
 	}
 }

@@ -12,17 +12,17 @@ public class EffectItem_LUT : EffectItem
 	{
 		base.Load(asset);
 
-		_62		= G.__136(SHADER.LUT);
-		_73		= G.__136(SHADER.GRAYSCALE);
-		_5		= G._140._217[m_params["Style"]];
+		_62		= G.CreateMaterial(SHADER.LUT);
+		_73		= G.CreateMaterial(SHADER.GRAYSCALE);
+		_5		= G.m_game._217[m_params["Style"]];
 		// Style 1 maps to row 1.0, and each step up moves one 1/255 row down the LUT strip. Style
 		// 0 gives a value above 1 but is never used, since Draw draws grayscale for it.
 		_74		= 1.0f - (_5 - 1) / 255.0f;
 	}
 	public override void Unload()
 	{
-		G.__149(_62);
-		G.__149(_73);
+		G.Destroy(_62);
+		G.Destroy(_73);
 		_62		= null;
 		_73		= null;
 
@@ -34,7 +34,7 @@ public class EffectItem_LUT : EffectItem
 		if (_5 == 0)
 		{
 			_73.mainTexture	= (Texture)texture;
-			G._129.Draw(_73, opacity, BLEND.DEFAULT);
+			G.m_graphics.Draw(_73, opacity, BLEND.DEFAULT);
 			// The texture is cleared after drawing so the material keeps no reference to a frame
 			// texture between calls.
 			_73.mainTexture	= null;
@@ -42,9 +42,9 @@ public class EffectItem_LUT : EffectItem
 		else
 		{
 			_62.mainTexture	= (Texture)texture;
-			_62.SetTexture("_LutTex", (Texture)G._140._216);
+			_62.SetTexture("_LutTex", (Texture)G.m_game._216);
 			_62.SetFloat("_row", _74);
-			G._129.Draw(_62, opacity, blend);
+			G.m_graphics.Draw(_62, opacity, blend);
 			_62.mainTexture	= null;
 		}
 	}

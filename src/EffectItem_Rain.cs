@@ -12,17 +12,17 @@ public class EffectItem_Rain : EffectItem
 	{
 		base.Load(asset);
 
-		_62		= G.__136(SHADER.RAIN);
+		_62		= G.CreateMaterial(SHADER.RAIN);
 
 		// Count is clamped to 0..100 and distance to 1..1000. The distance floor of 1 keeps it
 		// from ever being zero in the shader.
-		_76		= G.Clamp(G.__113(m_params["count"]), 0, 100);
-		_77		= G.Clamp(G.__113(m_params["distance"]), 1, 1000);
-		_78		= G.__134(m_params["color"]);
+		_76		= G.Clamp(G.ToInt(m_params["count"]), 0, 100);
+		_77		= G.Clamp(G.ToInt(m_params["distance"]), 1, 1000);
+		_78		= G.ToColor(m_params["color"]);
 	}
 	public override void Unload()
 	{
-		G.__149(_62);
+		G.Destroy(_62);
 		_62		= null;
 
 		base.Unload();
@@ -31,12 +31,12 @@ public class EffectItem_Rain : EffectItem
 	{
 		_62.mainTexture	= (Texture)texture;
 		// The shared noise texture comes from G._126 and is not released by this item.
-		_62.SetTexture("_noiseTex", (Texture)G._126._10);
+		_62.SetTexture("_noiseTex", (Texture)G.m_noiseSprite._10);
 		_62.SetFloat("_fusion", m_fusion);
 		_62.SetInt("_count", _76);
 		_62.SetFloat("_distance", _77);
 		_62.SetColor("_lightColor", _78);
-		G._129.Draw(_62, opacity, blend);
+		G.m_graphics.Draw(_62, opacity, blend);
 		_62.mainTexture	= null;
 	}
 }

@@ -41,15 +41,15 @@ public class FontType
 		int			iIndex	= 0;
 		TextAsset	cAsset	= (TextAsset)Resources.Load("Texts/font", typeof(TextAsset));
 
-		m_textureDim	= G.__19(cAsset.bytes, ref iIndex);
-		m_textureCount	= G.__18(cAsset.bytes, ref iIndex);
-		_81				= G.__18(cAsset.bytes, ref iIndex);	// max height
+		m_textureDim	= G.ReadSmallInt(cAsset.bytes, ref iIndex);
+		m_textureCount	= G.ReadByte(cAsset.bytes, ref iIndex);
+		_81				= G.ReadByte(cAsset.bytes, ref iIndex);	// max height
 		// The kerning value is stored with a +128 bias. For example, a stored 126 gives a kerning
 		// of -2.
-		_83				= G.__18(cAsset.bytes, ref iIndex) - 128;	// kerning offset
-		_82				= G.__18(cAsset.bytes, ref iIndex);	// space size needed for ' ' character
-		_76				= G.__19(cAsset.bytes, ref iIndex);	// char count
-		_84				= G.__22(cAsset.bytes, ref iIndex);	// char array
+		_83				= G.ReadByte(cAsset.bytes, ref iIndex) - 128;	// kerning offset
+		_82				= G.ReadByte(cAsset.bytes, ref iIndex);	// space size needed for ' ' character
+		_76				= G.ReadSmallInt(cAsset.bytes, ref iIndex);	// char count
+		_84				= G.ReadString(cAsset.bytes, ref iIndex);	// char array
 		// Skips the two-byte terminator that follows the char array.
 		iIndex			+= 2;	// EOF
 
@@ -60,18 +60,18 @@ public class FontType
 		for (int ii = 0; ii < _76; ii++)
 		{
 			_85[ii]		= new FontRectangle();
-			_85[ii].i	= G.__18(cAsset.bytes, ref iIndex);
-			_85[ii].x	= G.__19(cAsset.bytes, ref iIndex);
-			_85[ii].y	= G.__19(cAsset.bytes, ref iIndex);
-			_85[ii].w	= G.__19(cAsset.bytes, ref iIndex);
-			_85[ii].h	= G.__19(cAsset.bytes, ref iIndex);
+			_85[ii].i	= G.ReadByte(cAsset.bytes, ref iIndex);
+			_85[ii].x	= G.ReadSmallInt(cAsset.bytes, ref iIndex);
+			_85[ii].y	= G.ReadSmallInt(cAsset.bytes, ref iIndex);
+			_85[ii].w	= G.ReadSmallInt(cAsset.bytes, ref iIndex);
+			_85[ii].h	= G.ReadSmallInt(cAsset.bytes, ref iIndex);
 		}
 
 		_87				= new FontTexture[1];
 		_87[0]			= new FontTexture();
 		_87[0].size		= 0;
 		_87[0].texture	= (Texture2D)Resources.Load("Textures/font", typeof(Texture2D));
-		_87[0].material	= G.__136(SHADER.TEXT);
+		_87[0].material	= G.CreateMaterial(SHADER.TEXT);
 		_87[0].material.mainTexture	= _87[0].texture;
 		_87[0].iMesh	= 0;
 		_87[0].meshes	= new Mesh[2];
@@ -93,45 +93,45 @@ public class FontType
 	public void		__67(Asset asset, float scale, Localization.ALPHABET alphabet)
 	{
 		_80				= alphabet;
-		m_textureOffset	= asset.__21();	// Asset.cs
+		m_textureOffset	= asset.ReadInt();	// Asset.cs
 		// This field is read and discarded only to advance the cursor.
-		asset.__19();					// get_size
+		asset.ReadSmallInt();					// get_size
 
-		m_textureSize	= asset.__21();	// get_textureSize
-		m_textureDim	= asset.__19();	// get_textureDim
+		m_textureSize	= asset.ReadInt();	// get_textureSize
+		m_textureDim	= asset.ReadSmallInt();	// get_textureDim
 
-		m_textureCount	= asset.__18();	// get_textureCount
-		_81				= asset.__18();
-		_83				= asset.__18() - 128;
-		_82				= asset.__18();
-		_76				= asset.__19();
+		m_textureCount	= asset.ReadByte();	// get_textureCount
+		_81				= asset.ReadByte();
+		_83				= asset.ReadByte() - 128;
+		_82				= asset.ReadByte();
+		_76				= asset.ReadSmallInt();
 
-		_84				= asset.__22();
+		_84				= asset.ReadString();
 		// A duplicate character makes Dictionary.Add throw, so the char arrays must be unique.
 		for (int ii = 0; ii < _84.Length; ii++)// Optimized performance of Dictionary by character lookup :: char A = 65
 			_86.Add(_84[ii], ii);
-		int extraCount = asset.__19();
+		int extraCount = asset.ReadSmallInt();
 		for (int ii = 0; ii < extraCount; ii++)
-			_86.Add((char)asset.__19(), _84.Length + ii);
+			_86.Add((char)asset.ReadSmallInt(), _84.Length + ii);
 
 		_85				= new FontRectangle[_76];
 		for (int ii = 0; ii < _76; ii++)
 		{
 			_85[ii]		= new FontRectangle();
-			_85[ii].i	= asset.__18();
-			_85[ii].x	= asset.__19();
-			_85[ii].y	= asset.__19();
-			_85[ii].w	= asset.__19();
-			_85[ii].h	= asset.__19();
+			_85[ii].i	= asset.ReadByte();
+			_85[ii].x	= asset.ReadSmallInt();
+			_85[ii].y	= asset.ReadSmallInt();
+			_85[ii].w	= asset.ReadSmallInt();
+			_85[ii].h	= asset.ReadSmallInt();
 		}
 
 		_87				= new FontTexture[m_textureCount];
 		for (int ii = 0; ii < m_textureCount; ii++)
 		{
 			_87[ii]			= new FontTexture();	// data will be loaded after graphic files are loaded
-			_87[ii].size	= asset.__21();
+			_87[ii].size	= asset.ReadInt();
 			_87[ii].texture	= null;
-			_87[ii].material	= G.__136(SHADER.TEXT);
+			_87[ii].material	= G.CreateMaterial(SHADER.TEXT);
 			_87[ii].iMesh	= 0;
 			_87[ii].meshes	= new Mesh[2];
 			for (int jj = 0; jj < 2; jj++)
@@ -152,7 +152,7 @@ public class FontType
 		{
 			for (int jj = 0; jj < 2; jj++)
 			{
-				G.__149(_87[ii].meshes[jj]);
+				G.Destroy(_87[ii].meshes[jj]);
 				_87[ii].meshes[jj]		= null;
 			}
 
@@ -160,11 +160,11 @@ public class FontType
 			_87[ii].uvs		= null;
 			_87[ii].triangles	= null;
 
-			G.__149(_87[ii].material);
+			G.Destroy(_87[ii].material);
 			_87[ii].material	= null;
 			if (_79 == false)
 			{
-				G.__149(_87[ii].texture);
+				G.Destroy(_87[ii].texture);
 			}
 			_87[ii].texture	= null;
 		}
@@ -189,10 +189,10 @@ public class FontType
 	/// </summary>
 	public void		__75(Asset assetGraphics)	// GameItems.cs
 	{
-		assetGraphics.__9(m_textureOffset);
+		assetGraphics.Seek(m_textureOffset);
 		for (int ii = 0; ii < m_textureCount; ii++)
 		{
-			byte[] imageBytes	= assetGraphics.__15(_87[ii].size);
+			byte[] imageBytes	= assetGraphics.ReadBytes(_87[ii].size);
 			// The 4x4 size is a placeholder; LoadImage resizes the texture to the decoded image.
 			_87[ii].texture	= new Texture2D(4, 4, TextureFormat.RGB24, false);
 			ImageConversion.LoadImage(_87[ii].texture, imageBytes);
@@ -211,7 +211,7 @@ public class FontType
 				_87[ii].material.mainTexture	= null;
 				if (_79 == false)
 				{
-					G.__149(_87[ii].texture);
+					G.Destroy(_87[ii].texture);
 				}
 				_87[ii].texture	= null;
 			}
@@ -441,8 +441,8 @@ public class FontType
 			Rectangle		rc	= new Rectangle(sx, sy, (int)(maxPositionX - sx + spaceScalePixel), ex - sy);
 
 			// The backing box is drawn before the text so the glyphs appear on top of it.
-			G._137.color	= new Color(0, 0, 0, 0.75f);
-			G._129.DrawMaterial(G._137, rc, 1.0f, BLEND.DEFAULT);
+			G.m_textBackMaterial.color	= new Color(0, 0, 0, 0.75f);
+			G.m_graphics.DrawMaterial(G.m_textBackMaterial, rc, 1.0f, BLEND.DEFAULT);
 		}
 
 		for (int ii = 0; ii < _87.Length; ii++)
@@ -453,8 +453,8 @@ public class FontType
 				fontInfo.material.color	= new Color(color.r, color.g, color.b, 1.0f);
 				if (fontInfo.meshes[fontInfo.iMesh] != null)
 				{
-					G._129.ResetMatrix();
-					G._129.DrawMesh(fontInfo.meshes[fontInfo.iMesh], fontInfo.material, 1, BLEND.DEFAULT);
+					G.m_graphics.ResetMatrix();
+					G.m_graphics.DrawMesh(fontInfo.meshes[fontInfo.iMesh], fontInfo.material, 1, BLEND.DEFAULT);
 				}
 			}
 		}
@@ -475,18 +475,18 @@ public class FontType
 	{
 		// break text and get the widths/ and heights per output line
 		BreakTextInfo	info	= new BreakTextInfo();
-		G.__132(info, text, this, maxRowWidth, -1, true);
+		G.BreakText(info, text, this, maxRowWidth, -1, true);
 
 		int				yLoc;
 		if (isBottom == true)
 		{
-			yLoc				= G.m_rcViewUI.__82() - vertMargin;
+			yLoc				= G.m_rcViewUI.Bottom() - vertMargin;
 			for (int jj = 0; jj < info.LineCount(); jj++)
 				yLoc			-= info.LineBounds[jj].height;
 			for (int jj = 0; jj < info.LineCount(); jj++)
 			{
 				int		xLoc	= G.m_rcViewUI.x + G.m_rcViewUI.width / 2 - info.LineBounds[jj].width / 2;
-				__71(info.Lines[jj], xLoc, yLoc, color, G._140._236);
+				__71(info.Lines[jj], xLoc, yLoc, color, G.m_game._236);
 				yLoc			+= info.LineBounds[jj].height;
 			}
 		}
@@ -496,7 +496,7 @@ public class FontType
 			for (int jj = 0; jj < info.LineCount(); jj++)
 			{
 				int		xLoc	= G.m_rcViewUI.x + G.m_rcViewUI.width / 2 - info.LineBounds[jj].width / 2;
-				__71(info.Lines[jj], xLoc, yLoc, color, G._140._236);
+				__71(info.Lines[jj], xLoc, yLoc, color, G.m_game._236);
 				yLoc			+= info.LineBounds[jj].height;
 			}
 		}

@@ -11,8 +11,8 @@ using UnityEngine;
 /// </summary>
 public static class G
 {
-	public static Game _140;
-	public static GraphicsDevice _129;
+	public static Game m_game;
+	public static GraphicsDevice m_graphics;
 
 	// Window in pixels, game picture within it (y from the top), game view and UI area in view pixels.
 	public static Rectangle m_rcWindow, m_rcClient, m_rcView, m_rcViewUI;
@@ -20,17 +20,17 @@ public static class G
 	public static bool m_screenLessGame;
 
 	// Input mode: while _91 equals _92 (nothing sets either) touch mode _93 follows the device used.
-	public static int _91, _92;
-	public static bool _93;
+	public static int m_inputMode, m_autoInputMode;
+	public static bool m_touchMode;
 
-	public static string _104;	// cinematics folder
-	public static string _109;	// graphics file
-	public static Sprite _126;	// rain noise, set by the loader
+	public static string m_cinematicFolder;	// cinematics folder
+	public static string m_graphicsFile;	// graphics file
+	public static Sprite m_noiseSprite;	// rain noise, set by the loader
 
 	// _128: the window (null is the screen target). _132, _137 solid colour (_132 black at rest),
 	// _133, _134 textured, _138 soft light.
-	public static RenderTexture _128;
-	public static Material _132, _133, _134, _137, _138;
+	public static RenderTexture m_screenTarget;
+	public static Material m_colorMaterial, m_frameMaterial, m_textureMaterial, m_textBackMaterial, m_softLightMaterial;
 
 	static System.Random m_random = new System.Random();
 	static HashSet<int> m_userButtons = new HashSet<int>();
@@ -47,29 +47,29 @@ public static class G
 		Screen.SetResolution(width, height, fullScreen);
 		m_rcWindow = new Rectangle(0, 0, width, height);
 		m_rcView = m_rcViewUI = m_rcWindow;
-		_93 = __86();
-		_104 = Application.streamingAssetsPath + "/cinematics/";
-		_109 = Application.streamingAssetsPath + "/graphics.dat";
+		m_touchMode = IsMobile();
+		m_cinematicFolder = Application.streamingAssetsPath + "/cinematics/";
+		m_graphicsFile = Application.streamingAssetsPath + "/graphics.dat";
 
-		_129 = new GraphicsDevice();
-		_129.m_3dMaterial = __136(SHADER.MESH);
-		_132 = __136(SHADER.COLOR);
-		_132.color = new Color(0, 0, 0, 1);
-		_133 = __136(SHADER.TEXTURE);
-		_134 = __136(SHADER.TEXTURE);
-		_137 = __136(SHADER.COLOR);
-		_138 = __136(SHADER.SOFTLIGHT);
+		m_graphics = new GraphicsDevice();
+		m_graphics.m_3dMaterial = CreateMaterial(SHADER.MESH);
+		m_colorMaterial = CreateMaterial(SHADER.COLOR);
+		m_colorMaterial.color = new Color(0, 0, 0, 1);
+		m_frameMaterial = CreateMaterial(SHADER.TEXTURE);
+		m_textureMaterial = CreateMaterial(SHADER.TEXTURE);
+		m_textBackMaterial = CreateMaterial(SHADER.COLOR);
+		m_softLightMaterial = CreateMaterial(SHADER.SOFTLIGHT);
 
-		_140 = new Game();
+		m_game = new Game();
 		Layout();
 	}
 
 	public static void Done()
 	{
-		if (_140.LoadData())
-			_140.Begin();
+		if (m_game.LoadData())
+			m_game.Begin();
 		else
-			__163("The game data could not be loaded.");
+			Alert("The game data could not be loaded.");
 	}
 
 	/// <summary>
@@ -82,29 +82,29 @@ public static class G
 		float ratio = (float)m_rcView.width / m_rcView.height;
 		m_screenLessGame = m_windowRatio < ratio;
 		m_rcClient = m_rcWindow;
-		if (m_screenLessGame && _140._184 != RATIOLESS.NONE)
+		if (m_screenLessGame && m_game._184 != RATIOLESS.NONE)
 		{
 			m_rcClient.height = (int)(m_rcWindow.width / ratio);
 			int bar = m_rcWindow.height - m_rcClient.height;
-			m_rcClient.y = (_140._184 == RATIOLESS.LETTERBOX) ? bar / 2 : (_140._184 == RATIOLESS.LETTERBOX_TOP) ? bar : 0;
+			m_rcClient.y = (m_game._184 == RATIOLESS.LETTERBOX) ? bar / 2 : (m_game._184 == RATIOLESS.LETTERBOX_TOP) ? bar : 0;
 		}
-		else if (!m_screenLessGame && _140._185 != RATIOGREAT.NONE)
+		else if (!m_screenLessGame && m_game._185 != RATIOGREAT.NONE)
 		{
 			m_rcClient.width = (int)(m_rcWindow.height * ratio);
 			int bar = m_rcWindow.width - m_rcClient.width;
-			m_rcClient.x = (_140._185 == RATIOGREAT.LETTERBOX) ? bar / 2 : (_140._185 == RATIOGREAT.LETTERBOX_LEFT) ? bar : 0;
+			m_rcClient.x = (m_game._185 == RATIOGREAT.LETTERBOX) ? bar / 2 : (m_game._185 == RATIOGREAT.LETTERBOX_LEFT) ? bar : 0;
 		}
 
 		// Transfer targets have the view's size: drop the free ones of an older size.
 		foreach (RenderTexture rt in m_transfers)
-			__149(rt);
+			Destroy(rt);
 		m_transfers.Clear();
 	}
 
 	//===============================================
 	// Materials and render targets
 
-	public static Material __136(SHADER shader, Texture texture = null)
+	public static Material CreateMaterial(SHADER shader, Texture texture = null)
 	{
 		Material material = new Material(Shader.Find("Game/" + shader));
 		if (texture != null)
@@ -112,7 +112,7 @@ public static class G
 		return material;
 	}
 
-	public static void __149(UnityEngine.Object obj)
+	public static void Destroy(UnityEngine.Object obj)
 	{
 		if (obj != null)
 			UnityEngine.Object.Destroy(obj);
@@ -120,7 +120,7 @@ public static class G
 
 	// A free view-sized target with depth. One kind serves all: a colour mesh drawn before its
 	// effect (mesh) needs nothing the others lack.
-	public static RenderTexture __137(bool mesh)
+	public static RenderTexture GetTransfer(bool mesh)
 	{
 		if (m_transfers.Count == 0)
 			return new RenderTexture(m_rcView.width, m_rcView.height, 24);
@@ -130,31 +130,31 @@ public static class G
 	}
 
 	// Gives a target of __137 back.
-	public static void __140(RenderTexture rt)
+	public static void ReleaseTransfer(RenderTexture rt)
 	{
 		m_transfers.Add(rt);
 	}
 
 	// Clears the current target: __141 to transparent, __143 to black, __142 its depth only.
-	public static void __141() { GL.Clear(true, true, new Color(0, 0, 0, 0)); }
-	public static void __142() { GL.Clear(true, false, new Color(0, 0, 0, 0)); }
-	public static void __143() { GL.Clear(true, true, new Color(0, 0, 0, 1)); }
+	public static void ClearTransparent() { GL.Clear(true, true, new Color(0, 0, 0, 0)); }
+	public static void ClearDepth() { GL.Clear(true, false, new Color(0, 0, 0, 0)); }
+	public static void ClearBlack() { GL.Clear(true, true, new Color(0, 0, 0, 1)); }
 
 	// Makes rt the current target and returns the previous one.
-	public static RenderTexture __145(RenderTexture rt)
+	public static RenderTexture SetRenderTarget(RenderTexture rt)
 	{
 		RenderTexture old = RenderTexture.active;
 		RenderTexture.active = rt;
 		return old;
 	}
 
-	public static RenderTexture __146() { return RenderTexture.active; }
+	public static RenderTexture GetRenderTarget() { return RenderTexture.active; }
 
 	/// <summary>
 	/// Builds the mesh of a raw cinematic frame: one vertex per pixel of the w*h RGB data (rows
 	/// from the top), spanning the unit quad (x 0..1, y 0..-1) with the pixel colours.
 	/// </summary>
-	public static Mesh __147(Mesh mesh, byte[] data, int w, int h, bool dynamic)
+	public static Mesh CreateMeshFromData(Mesh mesh, byte[] data, int w, int h, bool dynamic)
 	{
 		if (mesh == null)
 		{
@@ -187,7 +187,7 @@ public static class G
 	}
 
 	// A raw cinematic frame is stored as runs of (count, r, g, b) bytes: expands them to RGB bytes.
-	public static byte[] __105(byte[] data)
+	public static byte[] DecodeRunLength(byte[] data)
 	{
 		int size = 0;
 		for (int i = 0; i + 3 < data.Length; i += 4)
@@ -214,7 +214,7 @@ public static class G
 	/// rectangle in the paragraph block (LineBounds, x centred in maxWidth when center), and the
 	/// block's size (LinePositions: maxWidth and the paragraph height, 0 for a marker).
 	/// </summary>
-	public static void __132(BreakTextInfo info, string text, FontType font, int maxWidth, float scale, bool center)
+	public static void BreakText(BreakTextInfo info, string text, FontType font, int maxWidth, float scale, bool center)
 	{
 		info.Clear();
 		if (scale == -1)
@@ -269,27 +269,27 @@ public static class G
 	//===============================================
 	// Parsing
 
-	public static int __113(string s)
+	public static int ToInt(string s)
 	{
 		int value;
 		if (int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
 			return value;
-		return (int)__114(s);
+		return (int)ToFloat(s);
 	}
 
-	public static float __114(string s)
+	public static float ToFloat(string s)
 	{
 		float value;
 		return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : 0f;
 	}
 
-	public static bool __112(string s)
+	public static bool ToBool(string s)
 	{
-		return Compare(s, "true") == 0 || Compare(s, "yes") == 0 || __113(s) != 0;
+		return Compare(s, "true") == 0 || Compare(s, "yes") == 0 || ToInt(s) != 0;
 	}
 
 	// "#RRGGBB[AA]" or "r,g,b[,a]" (0..255); a missing or empty component takes r, g, b (alpha 255).
-	public static Color __133(string s, int r, int g, int b)
+	public static Color ToColorWithDefaults(string s, int r, int g, int b)
 	{
 		int[] c = { r, g, b, 255 };
 		s = (s ?? "").Trim();
@@ -303,18 +303,18 @@ public static class G
 			string[] parts = s.Split(',');
 			for (int i = 0; i < 4 && i < parts.Length; i++)
 				if (parts[i].Trim().Length != 0)
-					c[i] = __113(parts[i].Trim());
+					c[i] = ToInt(parts[i].Trim());
 		}
 		return new Color(c[0] / 255f, c[1] / 255f, c[2] / 255f, c[3] / 255f);
 	}
 
-	public static Color __134(string s)
+	public static Color ToColor(string s)
 	{
-		return __133(s, 0, 0, 0);
+		return ToColorWithDefaults(s, 0, 0, 0);
 	}
 
 	// A new variable's name: letters, digits and '_' only.
-	public static bool __110(ref string name)
+	public static bool IsValidVariableName(ref string name)
 	{
 		if (string.IsNullOrEmpty(name))
 			return false;
@@ -325,7 +325,7 @@ public static class G
 	}
 
 	// Splits "scene/object"; without a '/', the scene is "" (the current one).
-	public static void __106(string uid, ref string scene, ref string obj)
+	public static void SplitSceneAndObj(string uid, ref string scene, ref string obj)
 	{
 		int i = uid.IndexOf('/');
 		scene = (i < 0) ? "" : uid.Substring(0, i);
@@ -338,7 +338,7 @@ public static class G
 		return string.Compare(a ?? "", b ?? "", StringComparison.OrdinalIgnoreCase);
 	}
 
-	public static bool __107(int flags, int bit)
+	public static bool HasFlag(int flags, int bit)
 	{
 		return (flags & bit) != 0;
 	}
@@ -389,7 +389,7 @@ public static class G
 	}
 
 	// The centre of the 16-pixel cell holding a 1/1000-pixel coordinate.
-	public static int __123(int v) { return v / 16000 * 16000 + 8000; }
+	public static int SnapToCellCenter(int v) { return v / 16000 * 16000 + 8000; }
 
 	//===============================================
 	// Directions (AnimDir ids). A heading is in radians from 0 to 2*PI, moving by x += sin,
@@ -409,7 +409,7 @@ public static class G
 		if (rot == -1f)
 			return -1;
 		// Sector 0 (FRONT) is compass position 2.
-		return __127(((int)Math.Floor((rot * 180.0 / Math.PI + 22.5) / 45.0) + 2) & 7);
+		return GetDirFromCompass(((int)Math.Floor((rot * 180.0 / Math.PI + 22.5) / 45.0) + 2) & 7);
 	}
 
 	// One of the six directions without FRONT and BACK; a vertical heading keeps curDir's side.
@@ -427,11 +427,11 @@ public static class G
 	}
 
 	// Compass positions 0..7 run LEFT, FL, FRONT, FR, RIGHT, BR, BACK, BL.
-	public static int __127(int position) { return m_compassDirs[position]; }
-	public static int __128(int dir) { return Array.IndexOf(m_compassDirs, dir); }
+	public static int GetDirFromCompass(int position) { return m_compassDirs[position]; }
+	public static int GetCompassFromDir(int dir) { return Array.IndexOf(m_compassDirs, dir); }
 
 	// A direction by name (LEFT ... BR) or number 0..7; -1 otherwise.
-	public static int __124(string s)
+	public static int ToDir(string s)
 	{
 		for (int i = 0; i < m_dirNames.Length; i++)
 			if (Compare(s, m_dirNames[i]) == 0)
@@ -443,18 +443,18 @@ public static class G
 	//===============================================
 	// Byte readers (the encodings of Asset)
 
-	public static int __18(byte[] data, ref int i) { return data[i++]; }
+	public static int ReadByte(byte[] data, ref int i) { return data[i++]; }
 
-	public static int __19(byte[] data, ref int i)
+	public static int ReadSmallInt(byte[] data, ref int i)
 	{
 		int v = (short)(data[i] | (data[i + 1] << 8));
 		i += 2;
 		return v;
 	}
 
-	public static string __22(byte[] data, ref int i)
+	public static string ReadString(byte[] data, ref int i)
 	{
-		int size = __19(data, ref i) & 0xFFFF;
+		int size = ReadSmallInt(data, ref i) & 0xFFFF;
 		string s = Encoding.UTF8.GetString(data, i, size);
 		i += size;
 		return s;
@@ -471,7 +471,7 @@ public static class G
 	//===============================================
 	// Files and platform
 
-	public static Asset __95(string path, bool write)
+	public static Asset GetAsset(string path, bool write)
 	{
 		Asset asset = new Asset(true);
 		return asset.Open(path, write) ? asset : null;
@@ -482,40 +482,40 @@ public static class G
 		return Path.Combine(Application.persistentDataPath, "save" + slot + ".json");
 	}
 
-	public static bool __155(int slot)
+	public static bool HasSave(int slot)
 	{
 		return File.Exists(SavePath(slot));
 	}
 
-	public static bool __86()
+	public static bool IsMobile()
 	{
 		return Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer;
 	}
 
-	public static void __163(string text)
+	public static void Alert(string text)
 	{
 		Debug.Log(text);
 	}
 
 	// The popup command passes null, false, false, true after the type: they select nothing more.
-	public static void __164(string title, string text, string callback, object param, POPUP type, bool flag1, bool flag2, bool flag3)
+	public static void ShowPopup(string title, string text, string callback, object param, POPUP type, bool flag1, bool flag2, bool flag3)
 	{
 		MessageBox._467.Open(title, text, callback, type);
 	}
 
 	// Shows or hides a user button; true when that changed its state.
-	public static bool __152(int button, bool show)
+	public static bool SetUserButtonVisible(int button, bool show)
 	{
 		return show ? m_userButtons.Add(button) : m_userButtons.Remove(button);
 	}
 
-	public static void __165(string url)
+	public static void OpenUrl(string url)
 	{
 		Application.OpenURL(url);
 	}
 
 	// No ad service in this runtime: nothing is shown.
-	public static void __169()
+	public static void ShowAds()
 	{
 		Debug.Log("showAds: no ad service");
 	}
@@ -525,11 +525,11 @@ public static class G
 
 	public static void TrackEvent(string category, string action, float value)
 	{
-		if (_140._262)
+		if (m_game._262)
 			AnalyticsBehavior.Instance.CustomEvent(category, new string[] { action }, new float[] { value });
 	}
 
-	public static void __166(string name, string[] names, float[] values) { AnalyticsBehavior.Instance.EnterEvent(name, names, values); }
-	public static void __167(string name, string[] names, float[] values) { AnalyticsBehavior.Instance.ExitEvent(name, names, values); }
-	public static void __168(string name, string[] names, float[] values) { AnalyticsBehavior.Instance.CustomEvent(name, names, values); }
+	public static void TrackEnterEvent(string name, string[] names, float[] values) { AnalyticsBehavior.Instance.EnterEvent(name, names, values); }
+	public static void TrackExitEvent(string name, string[] names, float[] values) { AnalyticsBehavior.Instance.ExitEvent(name, names, values); }
+	public static void TrackCustomEvent(string name, string[] names, float[] values) { AnalyticsBehavior.Instance.CustomEvent(name, names, values); }
 }

@@ -98,7 +98,7 @@ public partial class Game
 		if (File.Exists(ValuesPath))
 		{
 			string text = File.ReadAllText(ValuesPath);
-			JsonObj j = Json.__310(Json.__307(ref text));
+			JsonObj j = Json.AsObj(Json.Parse(ref text));
 			for (int i = 0; j != null && i < j.Count(); i++)
 				m_values[j.GetName(i)] = j.GetString(i);
 		}
@@ -238,7 +238,7 @@ public partial class Game
 		{
 			if (p == __250())
 				continue;
-			if (p != null && _199[index].__393(x, y))
+			if (p != null && _199[index].Contains(x, y))
 				return p;
 			index++;
 		}
@@ -317,15 +317,15 @@ public partial class Game
 	public void ShowSubtitle(string file)
 	{
 		m_voice.Stop();
-		m_voice._358 = file;
+		m_voice.m_name = file;
 		if (file != "")
-			m_voice.__37(1f);
+			m_voice.Play(1f);
 	}
 
 	public void ClearTextNarration() { m_voice.Stop(); }
 
 	// The voice while it plays: a speech's last line waits for it.
-	public Sound _344 { get { return m_voice.__678() ? m_voice : null; } }
+	public Sound _344 { get { return m_voice.IsPlaying() ? m_voice : null; } }
 
 	//===============================================
 	// Cinematics
@@ -368,7 +368,7 @@ public partial class Game
 	//===============================================
 	// Sounds and music
 
-	public Sound __232(string name) { return Find(m_sounds, s => s._358, name); }
+	public Sound __232(string name) { return Find(m_sounds, s => s.m_name, name); }
 
 	public void __229()
 	{
@@ -384,7 +384,7 @@ public partial class Game
 	/// </summary>
 	public bool __226(string song, float seconds, float volume, bool restart)
 	{
-		if (_345 != null && G.Compare(_345._358, song) == 0 && _345.__678() && !restart)
+		if (_345 != null && G.Compare(_345.m_name, song) == 0 && _345.IsPlaying() && !restart)
 		{
 			__224(volume, seconds);
 			return false;
@@ -394,10 +394,10 @@ public partial class Game
 			return false;
 		Sound s;
 		if (!m_songs.TryGetValue(song, out s))
-			m_songs[song] = s = new Sound(Sound.TYPE.MUSIC) { _358 = song, _707 = true };
+			m_songs[song] = s = new Sound(Sound.TYPE.MUSIC) { m_name = song, m_loop = true };
 		if (s == m_oldSong)
 			m_oldSong = null;
-		if (!s.__37(seconds > 0f ? 0f : volume))
+		if (!s.Play(seconds > 0f ? 0f : volume))
 			return false;
 		_345 = s;
 		__224(volume, seconds);
@@ -409,7 +409,7 @@ public partial class Game
 	{
 		if (_345 == null)
 			return;
-		_347 = _345._358;
+		_347 = _345.m_name;
 		_348 = m_songTo;
 		if (m_oldSong != null)
 			m_oldSong.Stop();
@@ -439,7 +439,7 @@ public partial class Game
 
 	// The song's audio source, which a scene with its own song stops when it ends, then clears
 	// the clip: that stops the song.
-	public AudioSource m_musicSource { get { return _345 != null && _345._722 != null ? _345._722 : m_noMusic; } }
+	public AudioSource m_musicSource { get { return _345 != null && _345.m_source != null ? _345.m_source : m_noMusic; } }
 	public AudioClip m_musicClip { set { if (value == null) __223(0f); } }
 
 	public void UpdateMusic()
@@ -500,8 +500,8 @@ public partial class Game
 			Variable v = j < 0 ? null : __245(arg.Substring(i + 1, j - i - 1));
 			if (v != null)
 			{
-				arg = arg.Substring(0, i) + v._376 + arg.Substring(j + 1);
-				i += v._376.Length - 1;
+				arg = arg.Substring(0, i) + v.m_value + arg.Substring(j + 1);
+				i += v.m_value.Length - 1;
 			}
 		}
 		return arg;
@@ -568,7 +568,7 @@ public partial class Game
 		if (!File.Exists(path))
 			return false;
 		string text = File.ReadAllText(path);
-		m_loadDoc = Json.__310(Json.__307(ref text));
+		m_loadDoc = Json.AsObj(Json.Parse(ref text));
 		return m_loadDoc != null;
 	}
 
@@ -582,7 +582,7 @@ public partial class Game
 		Put(j, "scenes", _269, (s, o) => s.SaveSettings(o));
 		JsonObj v = j.AddObj("variables");
 		foreach (Variable x in _283.Values)
-			v.AddString(x._358, x._376);
+			v.AddString(x.m_name, x.m_value);
 		j.AddString("scene", _303 == -1 ? m_firstScene : _269[_303].m_uid);
 		j.AddInt("oldScene", _304);
 		j.AddInt("player", _305);
@@ -595,7 +595,7 @@ public partial class Game
 		a = j.AddArray("shaders");
 		for (int i = 0; i < _356.Count(); i++)
 			a.AddString(_356.Get(i).m_uid);
-		j.AddString("song", _345 == null ? "" : _345._358);
+		j.AddString("song", _345 == null ? "" : _345.m_name);
 		j.AddInt("volume", (int)(m_songTo * 1000f));
 		j.AddString("lastSong", _347);
 		j.AddInt("lastVolume", (int)(_348 * 1000f));
@@ -641,7 +641,7 @@ public partial class Game
 		Each(j, "scenes", o => __235(o.GetString("uid"))?.LoadSettings(o));
 		JsonObj v = j.GetObj("variables", true);
 		for (int i = 0; i < v.Count(); i++)
-			_283[v.GetName(i)] = new Variable { _358 = v.GetName(i), _376 = v.GetString(i) };
+			_283[v.GetName(i)] = new Variable { m_name = v.GetName(i), m_value = v.GetString(i) };
 		_305 = j.GetInt("player");
 		JsonArray a = j.GetArray("portraits", true);
 		_201 = new Player[a.Count()];
@@ -743,7 +743,7 @@ public partial class Game
 	void DrawSlot(int i)
 	{
 		if (i >= 0 && i < m_slotSprites.Length && m_slotSprites[i] != null && m_slotSprites[i]._62 != null)
-			G._129.DrawMaterial(m_slotSprites[i]._62, _199[i], 1f, BLEND.DEFAULT);
+			G.m_graphics.DrawMaterial(m_slotSprites[i]._62, _199[i], 1f, BLEND.DEFAULT);
 	}
 
 	// The icon taken, the held item or the cursor, then the fade's black.
@@ -756,18 +756,18 @@ public partial class Game
 		{
 			Rectangle to = _199[_208];
 			Rectangle rc = new Rectangle(G.LerpInt(t, m_takeFrom.x, to.x), G.LerpInt(t, m_takeFrom.y, to.y), G.LerpInt(t, m_takeFrom.width, to.width), G.LerpInt(t, m_takeFrom.height, to.height));
-			G._129.DrawMaterial(s._62, rc, 1f - t * 0.5f, BLEND.DEFAULT);
+			G.m_graphics.DrawMaterial(s._62, rc, 1f - t * 0.5f, BLEND.DEFAULT);
 		}
 		if (_306 != null && _306.__373() != null)
 			_306.__373().Draw();
-		else if (_307 && !G._93)
+		else if (_307 && !G.m_touchMode)
 			_156.Draw();
 		if (m_fade != 0)
 		{
 			float alpha = _324 ? 1f : _319 <= 0f ? 1f : G.Clamp(_320 / _319);
-			G._132.color = new Color(0, 0, 0, _325 ? 1f - alpha : alpha);
-			G._129.DrawMaterial(G._132, G.m_rcView, 1f, BLEND.DEFAULT);
-			G._132.color = new Color(0, 0, 0);
+			G.m_colorMaterial.color = new Color(0, 0, 0, _325 ? 1f - alpha : alpha);
+			G.m_graphics.DrawMaterial(G.m_colorMaterial, G.m_rcView, 1f, BLEND.DEFAULT);
+			G.m_colorMaterial.color = new Color(0, 0, 0);
 		}
 	}
 

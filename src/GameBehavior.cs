@@ -8,7 +8,7 @@ public class GameBehavior : MonoBehaviour
 {
 	void Update()
 	{
-		Game g = G._140;
+		Game g = G.m_game;
 		if (g == null || g._149 == null)
 			return;
 		g.m_speed = System.Math.Min(Time.deltaTime, 0.1f);
@@ -50,12 +50,12 @@ public class GameBehavior : MonoBehaviour
 
 	void OnRenderObject()
 	{
-		Game g = G._140;
+		Game g = G.m_game;
 		if (g == null || g._149 == null)
 			return;
-		G._129.ResetMatrix();
-		G.__145(G.__137(false));
-		G.__143();
+		G.m_graphics.ResetMatrix();
+		G.SetRenderTarget(G.GetTransfer(false));
+		G.ClearBlack();
 		Scene scene = g.__249();
 		if (g._287.IsActive())
 			g._287.Draw();
@@ -78,7 +78,7 @@ public class GameBehavior : MonoBehaviour
 		Point shake = g.ShakeOffset();
 		G.m_rcClient.x += shake.x;
 		G.m_rcClient.y += shake.y;
-		G._129.DrawClient();
+		G.m_graphics.DrawClient();
 		G.m_rcClient = client;
 	}
 }

@@ -12,7 +12,7 @@ public partial class Game
 
 	public bool LoadData()
 	{
-		m_data = G.__95(Application.streamingAssetsPath + "/game.dat", false);
+		m_data = G.GetAsset(Application.streamingAssetsPath + "/game.dat", false);
 		if (m_data == null)
 			return false;
 
@@ -64,11 +64,11 @@ public partial class Game
 		int lutOffset = I(), lutSize = I();
 		for (int n = B(); n > 0; n--)
 			_217[Str()] = B();
-		G._126 = Opt();
+		G.m_noiseSprite = Opt();
 		m_effects = Arr(B(), () => { Effect e = new Effect(); e.Load(m_data); return e; });
 		ReadFx(_220);
 
-		m_sounds = Arr(S(), () => new Sound(Sound.TYPE.SOUND) { _358 = Str(), m_file = Str() });
+		m_sounds = Arr(S(), () => new Sound(Sound.TYPE.SOUND) { m_name = Str(), m_file = Str() });
 
 		_271 = new Obj[S()];
 		for (int i = 0; i < _271.Length; i++)
@@ -94,8 +94,8 @@ public partial class Game
 		_305 = S();
 		for (int n = S(); n > 0; n--)
 		{
-			Variable v = new Variable { _358 = Str(), _376 = Str() };
-			_283[v._358] = v;
+			Variable v = new Variable { m_name = Str(), m_value = Str() };
+			_283[v.m_name] = v;
 		}
 
 		_269 = Arr(S(), ReadScene);
@@ -134,7 +134,7 @@ public partial class Game
 			s.Init();
 
 		// The graphics kept loaded for the whole game
-		Asset gfx = G.__95(G._109, false);
+		Asset gfx = G.GetAsset(G.m_graphicsFile, false);
 		if (gfx == null)
 			return false;
 		foreach (FontType font in m_fonts)
@@ -142,11 +142,11 @@ public partial class Game
 				font.__75(gfx);
 		if (lutSize > 0)
 		{
-			gfx.__9(lutOffset);
+			gfx.Seek(lutOffset);
 			_216 = new Texture2D(4, 4);
-			_216.LoadImage(gfx.__15(lutSize));
+			_216.LoadImage(gfx.ReadBytes(lutSize));
 		}
-		List<Sprite> sprites = new List<Sprite>(m_slotSprites) { _156, _171, G._126 };
+		List<Sprite> sprites = new List<Sprite>(m_slotSprites) { _156, _171, G.m_noiseSprite };
 		foreach (Player p in _277)
 			sprites.Add(p._489);
 		foreach (Sprite s in sprites)
@@ -156,13 +156,13 @@ public partial class Game
 		return true;
 	}
 
-	int B() { return m_data.__18(); }
-	int S() { return m_data.__19(); }
-	int I() { return m_data.__21(); }
-	bool Q() { return m_data.__16(); }
-	string Str() { return m_data.__22(); }
-	Script Sc() { return m_data.__27(); }
-	float F() { return m_data.__21() / 1000f; }	// thousandths
+	int B() { return m_data.ReadByte(); }
+	int S() { return m_data.ReadSmallInt(); }
+	int I() { return m_data.ReadInt(); }
+	bool Q() { return m_data.ReadBool(); }
+	string Str() { return m_data.ReadString(); }
+	Script Sc() { return m_data.ReadScript(); }
+	float F() { return m_data.ReadInt() / 1000f; }	// thousandths
 	Rectangle Rc() { return new Rectangle(S(), S(), S(), S()); }
 	Color Col() { return new Color(B() / 255f, B() / 255f, B() / 255f, B() / 255f); }
 	string[] Strs() { return Arr(B(), Str); }

@@ -32,23 +32,23 @@ public struct Rectangle
         height = h;
     }
 
-    public int __81()
+    public int Right()
     {
         return x + width;
     }
 
-    public int __82()
+    public int Bottom()
     {
         return y + height;
     }
 
-    public Point __392()
+    public Point Center()
     {
         // Integer division rounds toward zero. A width of 5 puts the centre at x + 2.
         return new Point(x + width / 2, y + height / 2);
     }
 
-    public bool __393(int xx, int yy)
+    public bool Contains(int xx, int yy)
     {
         // The rectangle is half-open: points on the right and bottom edges are outside, and a
         // zero-sized rectangle contains nothing.

@@ -173,8 +173,8 @@ public class GraphicsDevice
 		float u0 = (float)(rc.x) / (float)width;
 		// V is flipped because texture rows count from the top while UV v counts from the bottom.
 		float v0 = 1 - (float)(rc.y) / (float)height;
-		float u1 = (float)(rc.__81()) / (float)width;
-		float v1 = 1 - (float)(rc.__82()) / (float)height;
+		float u1 = (float)(rc.Right()) / (float)width;
+		float v1 = 1 - (float)(rc.Bottom()) / (float)height;
 		
 		// The rotated cases swap u and v roles so that a region stored sideways in the atlas comes
 		// out upright. Flipped mirrors the result horizontally.
@@ -232,24 +232,24 @@ public class GraphicsDevice
 		SetClientRect(G.m_rcClient);
 
 		// レンダーターゲットを切り替え、描画済みのテクスチャを取得する
-		var oldRenderTarget = G.__145( G._128 );
+		var oldRenderTarget = G.SetRenderTarget( G.m_screenTarget );
 
-		G.__142();
+		G.ClearDepth();
 
 		// The finished frame is drawn from the render target that was current before the switch,
 		// stretched over the client rectangle.
-		G._133.mainTexture = oldRenderTarget;
-		Draw(G._133, 1.0f);
-		G._133.mainTexture = null;
+		G.m_frameMaterial.mainTexture = oldRenderTarget;
+		Draw(G.m_frameMaterial, 1.0f);
+		G.m_frameMaterial.mainTexture = null;
 
-		G.__140(oldRenderTarget);
+		G.ReleaseTransfer(oldRenderTarget);
 
 		// When the client area is smaller than the window, the spare space is filled with G._132
 		// bars. The choice of axis depends on m_screenLessGame, and an odd pixel of difference is
 		// dropped in the split cases.
 		if (G.m_screenLessGame)
 		{
-			switch (G._140._184)
+			switch (G.m_game._184)
 			{
 				case RATIOLESS.NONE:
 					return;
@@ -261,10 +261,10 @@ public class GraphicsDevice
 					{
 						SetClientRect(new Rectangle(0, 0,
 							G.m_rcWindow.width, halfHeight));
-						Draw(G._132, 1.0f);
+						Draw(G.m_colorMaterial, 1.0f);
 						SetClientRect(new Rectangle(0, G.m_rcWindow.height - halfHeight,
 							G.m_rcWindow.width, halfHeight));
-						Draw(G._132, 1.0f);
+						Draw(G.m_colorMaterial, 1.0f);
 					}
 					return;
 				}
@@ -276,7 +276,7 @@ public class GraphicsDevice
 					{
 						SetClientRect(new Rectangle(0, 0, 
 							G.m_rcWindow.width, top));
-						Draw(G._132, 1.0f);
+						Draw(G.m_colorMaterial, 1.0f);
 					}
 					return;
 				}
@@ -288,7 +288,7 @@ public class GraphicsDevice
 					{
 						SetClientRect(new Rectangle(0, G.m_rcWindow.height - bottom,
 							G.m_rcWindow.width, bottom));
-						Draw(G._132, 1.0f);
+						Draw(G.m_colorMaterial, 1.0f);
 					}					
 					return;
 				}
@@ -296,7 +296,7 @@ public class GraphicsDevice
 		}
 		else
 		{
-			switch (G._140._185)
+			switch (G.m_game._185)
 			{
 				case RATIOGREAT.NONE:
 					return;
@@ -309,11 +309,11 @@ public class GraphicsDevice
 						SetClientRect(new Rectangle(0, 0,
 							halfWidth, 
 							G.m_rcWindow.height));
-						Draw(G._132, 1.0f);
+						Draw(G.m_colorMaterial, 1.0f);
 						SetClientRect(new Rectangle(G.m_rcWindow.width - halfWidth, 0,
 							halfWidth, 
 							G.m_rcWindow.height));
-						Draw(G._132, 1.0f);
+						Draw(G.m_colorMaterial, 1.0f);
 					}
 					return;
 				}
@@ -325,7 +325,7 @@ public class GraphicsDevice
 					{
 						SetClientRect(new Rectangle(0, 0, 
 							width, G.m_rcWindow.height));
-						Draw(G._132, 1.0f);
+						Draw(G.m_colorMaterial, 1.0f);
 					}
 					return;
 				}
@@ -337,7 +337,7 @@ public class GraphicsDevice
 					{
 						SetClientRect(new Rectangle(G.m_rcWindow.width - width, 0,
 							width, G.m_rcWindow.height));
-						Draw(G._132, 1.0f);
+						Draw(G.m_colorMaterial, 1.0f);
 					}
 					return;
 				}
@@ -349,7 +349,7 @@ public class GraphicsDevice
 	// エフェクトをかけて描画する
 	public void DrawEffect(FXO fxo)
 	{
-		Fx fx = G._140.__243();
+		Fx fx = G.m_game.__243();
 
 		for (int i = 0; i < fx.Count(); i++)
 		{
@@ -364,14 +364,14 @@ public class GraphicsDevice
 			// G.__146() directly.
 			if (e.GetFxoCount() == 1)
 			{
-				var dest = G.__145(G.__137(false)); 
-				G.__143();
-				G._129.DrawTexture(dest, e);
-				G.__140(dest); 
+				var dest = G.SetRenderTarget(G.GetTransfer(false)); 
+				G.ClearBlack();
+				G.m_graphics.DrawTexture(dest, e);
+				G.ReleaseTransfer(dest); 
 			}
 			else
 			{
-				G._129.DrawTexture(G.__146(), e);
+				G.m_graphics.DrawTexture(G.GetRenderTarget(), e);
 			}
 		}
 	}
@@ -382,9 +382,9 @@ public class GraphicsDevice
 		SetViewRect(G.m_rcView);
 		if (effect == null)
 		{
-			G._134.mainTexture = texture;
-			Draw(G._134, 1.0f);
-			G._134.mainTexture = null;
+			G.m_textureMaterial.mainTexture = texture;
+			Draw(G.m_textureMaterial, 1.0f);
+			G.m_textureMaterial.mainTexture = null;
 		}
 		else
 		{
@@ -410,22 +410,22 @@ public class GraphicsDevice
 				if (effect == null)
 				{
 					SetViewRect(rc);
-					G.__142();
+					G.ClearDepth();
 					DrawMesh(sprite._11, m_3dMaterial, opacity, sprite._647);
 				}
 				else
 				{
 					// 一度テクスチャに描画してからエフェクトをかける
-					RenderTexture dest = G.__137(true);
-					RenderTexture oldRenderTarget = G.__145(dest);
+					RenderTexture dest = G.GetTransfer(true);
+					RenderTexture oldRenderTarget = G.SetRenderTarget(dest);
 					SetViewRect(rc);
-					G.__141();
+					G.ClearTransparent();
 					DrawMesh(sprite._11, m_3dMaterial, 1.0f);
-					G.__145(oldRenderTarget);
+					G.SetRenderTarget(oldRenderTarget);
 
 					effect.__71(dest, opacity, sprite._647);
 
-					G.__140(dest);
+					G.ReleaseTransfer(dest);
 				}
 			}
 
@@ -671,7 +671,7 @@ public class GraphicsDevice
 		m_3dMesh.colors32 = colors;
 		m_3dMesh.triangles = triangles;
 
-		G.__142();
+		G.ClearDepth();
 		DrawMesh(m_3dMesh, m_3dMaterial, opacity, blend);
 	}
 
@@ -680,10 +680,10 @@ public class GraphicsDevice
 	{
 		if (data != null)
 		{
-			m_3dMesh = G.__147(m_3dMesh, data, width, height, true);
+			m_3dMesh = G.CreateMeshFromData(m_3dMesh, data, width, height, true);
 
 			SetViewRect(rc);
-			G.__142();
+			G.ClearDepth();
 			DrawMesh(m_3dMesh, m_3dMaterial, 1.0f);
 		}
 	}
@@ -716,7 +716,7 @@ public class GraphicsDevice
 			{
 				// When the G._140._226 flag is set, only alpha carries the opacity. Otherwise all
 				// channels are scaled, which suits premultiplied alpha.
-				if (G._140._226)
+				if (G.m_game._226)
 				{
 					material.color = new Color(1, 1, 1, opacity);
 				}
@@ -803,19 +803,19 @@ public class GraphicsDevice
 		}
 		else
 		{
-			G._132.color = color;
+			G.m_colorMaterial.color = color;
 			Rectangle area;
 			if (ax == bx)
 			{
 				area = new Rectangle(ax, Mathf.Min(ay, by), size, Mathf.Abs(ay - by));
-				DrawMaterial(G._132, area);
+				DrawMaterial(G.m_colorMaterial, area);
 			}
 			else
 			{
 				if (ay == by)
 				{
 					area = new Rectangle(Mathf.Min(ax, bx), ay, Mathf.Abs(ax - bx), size);
-					DrawMaterial(G._132, area);
+					DrawMaterial(G.m_colorMaterial, area);
 				}
 				else
 				{
@@ -835,7 +835,7 @@ public class GraphicsDevice
 						t += incre;
 						temp.x = (int)(curPoint.x);
 						temp.y = (int)(curPoint.y);
-						DrawMaterial(G._132, temp);
+						DrawMaterial(G.m_colorMaterial, temp);
 					}
 				}
 			}
@@ -845,9 +845,9 @@ public class GraphicsDevice
     // 枠線を描画する
 	public void DrawRect(Rectangle rc, Color color, int size= 1)
 	{
-		DrawLine(rc.x, rc.y, rc.__81(), rc.y, color, size);
-		DrawLine(rc.x, rc.__82(), rc.__81(), rc.__82(), color, size);
-		DrawLine(rc.x, rc.y, rc.x, rc.__82(), color, size);
-		DrawLine(rc.__81(), rc.y, rc.__81(), rc.__82(), color, size);
+		DrawLine(rc.x, rc.y, rc.Right(), rc.y, color, size);
+		DrawLine(rc.x, rc.Bottom(), rc.Right(), rc.Bottom(), color, size);
+		DrawLine(rc.x, rc.y, rc.x, rc.Bottom(), color, size);
+		DrawLine(rc.Right(), rc.y, rc.Right(), rc.Bottom(), color, size);
 	}
 }

@@ -21,7 +21,7 @@ public class Json
     /// int cast limits this to streams under 2 GB, and a single Read call is assumed to fill the
     /// buffer.
     /// </summary>
-    public static JsonBuffer __304(Stream stream)
+    public static JsonBuffer ReadBuffer(Stream stream)
     {
         int sz = (int)(stream.Length - stream.Position);
         byte[] data = new byte[sz];
@@ -34,15 +34,15 @@ public class Json
         return ret;
     }
 
-    public static JsonBuffer __304(Asset asset)
+    public static JsonBuffer ReadBuffer(Asset asset)
     {
-        int sz = asset.__13();
+        int sz = asset.GetRemainingSize();
         JsonBuffer ret = new JsonBuffer(sz);
         // An empty asset gives an empty buffer of size 0.
         if (sz > 0)
         {
             byte[] data = new byte[sz];
-            asset.__15(data, sz);
+            asset.ReadBytes(data, sz);
             for (int i = 0; i < sz; i++)
             {
                 ret.data[i] = (char)(data[i]);
@@ -56,7 +56,7 @@ public class Json
     /// sequences. A first pass counts them so the output array is sized exactly. For example, a"b
     /// becomes a\"b, growing from 3 to 4 chars.
     /// </summary>
-    public static String __305(String src)
+    public static String Escape(String src)
     {
         if (src.Length == 0) return "";
         int count = 0;
@@ -125,7 +125,7 @@ public class Json
     /// backslash followed by b, f, n, r or t into that control character, so it undoes __305. A
     /// trailing backslash stays as it is.
     /// </summary>
-    public static String __306(String src)
+    public static String Unescape(String src)
     {
         if (src.Length == 0) return "";
         int count = 0;
@@ -196,17 +196,17 @@ public class Json
         return new String(data);
     }
 
-    public static JsonValue __307(ref String data)
+    public static JsonValue Parse(ref String data)
     {
         JsonBuffer buf = new JsonBuffer(data.Length);
         for (int i = 0; i < data.Length; i++)
         {
             buf.data[i] = data[i];
         }
-        return __307(buf);
+        return Parse(buf);
     }
 
-    public static JsonValue __307(Byte[] data)
+    public static JsonValue Parse(Byte[] data)
     {
         if (data == null) return null;
         JsonBuffer buf = new JsonBuffer(data.Length);
@@ -214,23 +214,23 @@ public class Json
         {
             buf.data[i] = (char)data[i];
         }
-        return __307(buf);
+        return Parse(buf);
     }
 
-    public static JsonValue __307(Stream stream)
+    public static JsonValue Parse(Stream stream)
     {
         if (stream == null) return null;
-        return __307(__304(stream));
+        return Parse(ReadBuffer(stream));
     }
 
     /// <summary>
     /// Skips leading chars up to the first '{' or '[' and parses from there. It returns null when
     /// neither appears or when parsing fails.
     /// </summary>
-    public static JsonValue __307(JsonBuffer content)
+    public static JsonValue Parse(JsonBuffer content)
     {
         JsonBuffer p = content;
-        while (!p.__356())
+        while (!p.IsEnd())
         {
             if (p.CharAt(0) == '{')
             {
@@ -251,25 +251,25 @@ public class Json
         return null;
     }
 
-    public static JsonObj __308()
+    public static JsonObj CreateObj()
     {
         return new JsonObj();
     }
 
-    public static JsonArray __309()
+    public static JsonArray CreateArray()
     {
         return new JsonArray();
     }
 
-    public static JsonObj __310(JsonValue json)
+    public static JsonObj AsObj(JsonValue json)
     {
         if (json == null) return null;
-        return json.__310();
+        return json.AsObj();
     }
 
-    public static JsonArray __311(JsonValue json)
+    public static JsonArray AsArray(JsonValue json)
     {
         if (json == null) return null;
-        return json.__311();
+        return json.AsArray();
     }
 }

@@ -21,7 +21,7 @@ public class JsonBuffer
 		return (i >= 0 && i < data.Length) ? data[i] : '\0';
 	}
 
-	public bool __356()
+	public bool IsEnd()
 	{
 		return m_pos >= data.Length;
 	}

@@ -31,7 +31,7 @@ public class JsonObj : JsonValue {
 		int count = Count();
 		for(int i=0 ; i<count ; ++i) {
 			result += "\"";
-			result += Json.__305(m_names[i]);
+			result += Json.Escape(m_names[i]);
 			result += "\":";
 			m_values[i].Serialize(ref result);
 			// A comma goes only between members, so a single member gives {"a":1} with no trailing
@@ -61,7 +61,7 @@ public class JsonObj : JsonValue {
 
 		for(int i=0 ; i<count ; ++i) {
 			Json.Write(stream, "\"");
-			Json.Write(stream, Json.__305(m_names[i]));
+			Json.Write(stream, Json.Escape(m_names[i]));
 			Json.Write(stream, "\":");
 			m_values[i].Serialize(stream, tab + 1);
 			if (i + 1 < count)
@@ -91,7 +91,7 @@ public class JsonObj : JsonValue {
 		if (stream == null)
 			return false;
 		// Reads the whole stream into a buffer and then parses it like any other source.
-		return Parse(Json.__304(stream));
+		return Parse(Json.ReadBuffer(stream));
 	}
 
 	/// <summary>
@@ -713,7 +713,7 @@ public class JsonArray : JsonValue {
 
 		if (stream == null)
 			return false;
-		return Parse(Json.__304(stream));
+		return Parse(Json.ReadBuffer(stream));
 	}
 
 	public override JsonValue Clone() {
@@ -991,14 +991,14 @@ public class JsonString : JsonValue {
 			return;
 
 		Json.Write(stream, "\"");
-		Json.Write(stream, Json.__305(m_value));
+		Json.Write(stream, Json.Escape(m_value));
 		Json.Write(stream, "\"");
 	}
 
 	public override void Serialize(ref string result)
 	{
 		result += "\"";
-		result += Json.__305(m_value);
+		result += Json.Escape(m_value);
 		result += "\"";
 	}
 
@@ -1014,7 +1014,7 @@ public class JsonString : JsonValue {
 
 		if(stream == null)
 			return false;
-		return Parse(Json.__304(stream));
+		return Parse(Json.ReadBuffer(stream));
 	}
 
 	public override JsonValue Clone() {
@@ -1088,7 +1088,7 @@ public class JsonNumber : JsonValue {
 
 		if (stream == null)
 			return false;
-		return Parse(Json.__304(stream));
+		return Parse(Json.ReadBuffer(stream));
 	}
 
 	public override JsonValue Clone() {
@@ -1201,7 +1201,7 @@ public class JsonConst : JsonValue {
 
 		if (stream == null)
 			return false;
-		return Parse(Json.__304(stream));
+		return Parse(Json.ReadBuffer(stream));
 	}
 
 	public override JsonValue Clone() {

@@ -23,8 +23,8 @@ public abstract class JsonValue
 	public virtual bool IsTrue() { return false; }
 	public virtual bool IsFalse() { return false; }
 
-	public JsonObj __310() { return this as JsonObj; }
-	public JsonArray __311() { return this as JsonArray; }
+	public JsonObj AsObj() { return this as JsonObj; }
+	public JsonArray AsArray() { return this as JsonArray; }
 
 	public static implicit operator JsonValue(string value) { return new JsonString(value); }
 
@@ -74,7 +74,7 @@ public abstract class JsonValue
 			if (c != ',')
 				break;
 		}
-		G.__163("JSON syntax error in array \"" + name + "\" at " + src.m_pos);
+		G.Alert("JSON syntax error in array \"" + name + "\" at " + src.m_pos);
 		return -1;
 	}
 
@@ -113,7 +113,7 @@ public abstract class JsonValue
 		if (Word(src, "null")) return new JsonConst(SUBTYPE.NULL);
 
 		int start = src.m_pos;
-		while ("+-0123456789.eE".IndexOf(src.CharAt(0)) >= 0 && !src.__356())
+		while ("+-0123456789.eE".IndexOf(src.CharAt(0)) >= 0 && !src.IsEnd())
 			src.Add(1);
 		string text = new string(src.data, start, src.m_pos - start);
 		long l;
@@ -140,7 +140,7 @@ public abstract class JsonValue
 		StringBuilder sb = new StringBuilder();
 		result = "";
 		src.Add(1);
-		while (!src.__356())
+		while (!src.IsEnd())
 		{
 			char c = src.CharAt(0);
 			src.Add(1);

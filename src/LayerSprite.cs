@@ -62,7 +62,7 @@ public class LayerSprite
 	{
 		for (int i = 0; i < _491.Length; i++)
 			_491[i].__76();
-		G.__149(_11);
+		G.Destroy(_11);
 		_11 = null;
 	}
 }

@@ -6,8 +6,8 @@ public class Localization
 	/// Seconds a speech page stays up: n counts characters for CJK text and line widths in pixels
 	/// otherwise (SceneObj.SceneObj_AdjustFlagAndSpeed).
 	/// </summary>
-	public static float __357(int n)
+	public static float GetTextDuration(int n)
 	{
-		return 1.5f + n * (G._140.GetAlphabetType() == ALPHABET.CJK ? 0.15f : 0.01f);
+		return 1.5f + n * (G.m_game.GetAlphabetType() == ALPHABET.CJK ? 0.15f : 0.01f);
 	}
 }

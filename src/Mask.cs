@@ -15,8 +15,8 @@ public class Mask {
             return;
         }
 
-        asset.__9(_514);
-        _516 = asset.__15(_515);
+        asset.Seek(_514);
+        _516 = asset.ReadBytes(_515);
     }
 
     public void __76() {

@@ -14,7 +14,7 @@ public class Menu
 	// loading or quitting.
 	public void Open(int mode, bool hideAnimation, bool saveLocked, bool dialogPause)
 	{
-		bool load = G.__155(0);
+		bool load = G.HasSave(0);
 		if (mode == 10)
 		{
 			m_items = new string[] { "The End", "Load", "Quit" };
@@ -55,8 +55,8 @@ public class Menu
 		switch (m_items[i])
 		{
 		case "Continue": Close(); break;
-		case "Save": G._140._353 = true; Close(); break;
-		case "Load": Close(); G._140.__210(0, restart: false); break;
+		case "Save": G.m_game._353 = true; Close(); break;
+		case "Load": Close(); G.m_game.__210(0, restart: false); break;
 		case "Quit": AgePlugin.Application_OpenExternalUrl(); break;
 		}
 	}
@@ -65,8 +65,8 @@ public class Menu
 	{
 		if (!m_open)
 			return;
-		m_anim = System.Math.Min(1f, m_anim + G._140.m_speed * 4f);
-		m_hover = MessageBox.HitRow(m_items.Length, false, G._140._154, G._140._155);
+		m_anim = System.Math.Min(1f, m_anim + G.m_game.m_speed * 4f);
+		m_hover = MessageBox.HitRow(m_items.Length, false, G.m_game._154, G.m_game._155);
 	}
 
 	public void Draw()

@@ -164,12 +164,12 @@ public class MenuDialog
 
 	public void Update()
 	{
-		if (m_dialog == null || (G._140._285.__34() && G._140._285.m_dialogPause))
+		if (m_dialog == null || (G.m_game._285.__34() && G.m_game._285.m_dialogPause))
 			return;
 		if (_43 == null)
 		{
 			if (m_choices.Count > 0)
-				_442 = MessageBox.HitRow(m_choices.Count, true, G._140._154, G._140._155);
+				_442 = MessageBox.HitRow(m_choices.Count, true, G.m_game._154, G.m_game._155);
 			return;
 		}
 		if (_43.SceneObj_IsReducingRot())
@@ -189,7 +189,7 @@ public class MenuDialog
 			return;
 		string[] rows = new string[m_choices.Count];
 		for (int i = 0; i < rows.Length; i++)
-			rows[i] = m_choices[i].m_term.__686();
+			rows[i] = m_choices[i].m_term.GetFirstParagraph();
 		MessageBox.DrawRows(rows, null, _442, true, 0);
 	}
 }

@@ -22,7 +22,7 @@ public class MessageBox
 		box.m_title = title;
 		box.m_buttons = popup == POPUP.QUESTION ? new string[] { "Yes", "No" } : new string[] { "OK" };
 		box.m_callback = callback;
-		G.__132(box.m_lines, text, G._140.GetFont(), Row(0, 1, false).width - 16, -1f, true);
+		G.BreakText(box.m_lines, text, G.m_game.GetFont(), Row(0, 1, false).width - 16, -1f, true);
 		m_queue.Add(box);
 	}
 
@@ -42,7 +42,7 @@ public class MessageBox
 	int Hit(MessageBox box, int x, int y)
 	{
 		for (int i = 0; i < box.m_buttons.Length; i++)
-			if (Button(box, i).__393(x, y))
+			if (Button(box, i).Contains(x, y))
 				return i;
 		return -1;
 	}
@@ -60,7 +60,7 @@ public class MessageBox
 	public void Update()
 	{
 		if (m_queue.Count > 0)
-			m_hover = Hit(m_queue[0], G._140._154, G._140._155);
+			m_hover = Hit(m_queue[0], G.m_game._154, G.m_game._155);
 	}
 
 	public void Draw()
@@ -81,15 +81,15 @@ public class MessageBox
 	public static Rectangle Row(int i, int n, bool bottom)
 	{
 		Rectangle ui = G.m_rcViewUI;
-		int h = G._140.GetFont().__78() + 8, w = ui.width * 3 / 4;
-		int y = bottom ? ui.__82() - 8 - n * h : ui.y + (ui.height - n * h) / 2;
+		int h = G.m_game.GetFont().__78() + 8, w = ui.width * 3 / 4;
+		int y = bottom ? ui.Bottom() - 8 - n * h : ui.y + (ui.height - n * h) / 2;
 		return new Rectangle(ui.x + (ui.width - w) / 2, y + i * h, w, h);
 	}
 
 	public static int HitRow(int n, bool bottom, int x, int y)
 	{
 		for (int i = 0; i < n; i++)
-			if (Row(i, n, bottom).__393(x, y))
+			if (Row(i, n, bottom).Contains(x, y))
 				return i;
 		return -1;
 	}
@@ -97,13 +97,13 @@ public class MessageBox
 	// A dark box behind n rows starting at first.
 	public static void DrawPanel(Rectangle first, int n, float alpha)
 	{
-		G._137.color = new Color(0f, 0f, 0f, alpha);
-		G._129.DrawMaterial(G._137, new Rectangle(first.x - 4, first.y - 4, first.width + 8, first.height * n + 8), 1f, BLEND.DEFAULT);
+		G.m_textBackMaterial.color = new Color(0f, 0f, 0f, alpha);
+		G.m_graphics.DrawMaterial(G.m_textBackMaterial, new Rectangle(first.x - 4, first.y - 4, first.width + 8, first.height * n + 8), 1f, BLEND.DEFAULT);
 	}
 
 	public static void DrawText(string text, Rectangle rc, Color color)
 	{
-		FontType font = G._140.GetFont();
+		FontType font = G.m_game.GetFont();
 		font.__71(text, rc.x + (rc.width - font.__79(text).x) / 2, rc.y + (rc.height - font.__78()) / 2, color);
 	}
 

@@ -66,8 +66,8 @@ public class Obj {
     
     public void __46(Asset asset) {
         // Reads sub and then killed, in the order the stream holds them.
-        _486.m_sub = asset.__18();
-        _496 = asset.__16();
+        _486.m_sub = asset.ReadByte();
+        _496 = asset.ReadBool();
     }
     
     public void __47(JsonObj json) {
@@ -191,11 +191,11 @@ public class Obj {
     }
 
 	public Player __250() {
-        for(int a=0; a<G._140._277.Length; a++) {
-            for(int b=0; b<G._140._277[a]._59.Count; b++) {
+        for(int a=0; a<G.m_game._277.Length; a++) {
+            for(int b=0; b<G.m_game._277[a]._59.Count; b++) {
                 // The object casts force a reference comparison, bypassing any overloaded ==.
-                if ((object)G._140._277[a]._59[b] == (object)this) {
-                    return G._140._277[a];
+                if ((object)G.m_game._277[a]._59[b] == (object)this) {
+                    return G.m_game._277[a];
                 }
             }
         }

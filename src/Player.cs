@@ -183,19 +183,19 @@ public class Player
     /// </summary>
     public void __46(Asset asset)
     {
-        _521 = asset.__16();
-        _522 = asset.__16();
-        _497 = G._140.__237(asset.__22());
-        int objInHandCount = asset.__21();
+        _521 = asset.ReadBool();
+        _522 = asset.ReadBool();
+        _497 = G.m_game.__237(asset.ReadString());
+        int objInHandCount = asset.ReadInt();
         for (int i = 0; i < objInHandCount; i++)
         {
             // Ids that resolve to null, and items already held, are dropped by __381.
-            __381(G._140.__237(asset.__22()), -1);
+            __381(G.m_game.__237(asset.ReadString()), -1);
         }
 
-        m_lastScene = G._140.__235(asset.__22());
-        m_lastX1K = asset.__21();
-        m_lastY1K = asset.__21();
+        m_lastScene = G.m_game.__235(asset.ReadString());
+        m_lastX1K = asset.ReadInt();
+        m_lastY1K = asset.ReadInt();
     }
 
     /**
@@ -205,8 +205,8 @@ public class Player
     {
         _521 = json.GetBool("scroll");
         _522 = json.GetBool("smooth");
-        _497 = G._140.__237(json.GetString("obj"));
-        m_lastScene = G._140.__235(json.GetString("lastScene"));
+        _497 = G.m_game.__237(json.GetString("obj"));
+        m_lastScene = G.m_game.__235(json.GetString("lastScene"));
         m_lastX1K = json.GetInt("lastX1K");
         m_lastY1K = json.GetInt("lastY1K");
         // The items array is optional. When it is missing, the carried list is left as it is.
@@ -215,7 +215,7 @@ public class Player
         {
             for (int i = 0; i < itemsNode.Count(); i++)
             {
-                __381(G._140.__237(itemsNode.GetString(i)), -1);
+                __381(G.m_game.__237(itemsNode.GetString(i)), -1);
             }
         }
     }
@@ -265,7 +265,7 @@ public class Player
             {
                 // The asset is opened for each added item and closed once the item's sprite has
                 // loaded from it.
-                Asset asset = G.__95(G._109, false);
+                Asset asset = G.GetAsset(G.m_graphicsFile, false);
                 if (asset != null)
                 {
                     Sprite sprite = obj.__373();
@@ -333,7 +333,7 @@ public class Player
         }
         // Example: with 5 slots and 8 items, n is -3, so an offset above 3 becomes 3. With 5 slots
         // and 3 items, n is 2 and the offset becomes 0.
-        int n = G._140._200 - _59.Count;
+        int n = G.m_game._200 - _59.Count;
         if (n >= 0)
         {
             _443 = 0;
@@ -341,7 +341,7 @@ public class Player
         }
         if (_443 > -n)
         {
-            _443 = _59.Count - G._140._200;
+            _443 = _59.Count - G.m_game._200;
             return;
         }
     }
@@ -351,21 +351,21 @@ public class Player
      */
     public Obj __386(int xView, int yView)
     {
-        if (!G._140._349 && !G._140._309)
+        if (!G.m_game._349 && !G.m_game._309)
         {
             return null;
         }
-        if (!G.m_rcView.__393(xView, yView))
+        if (!G.m_rcView.Contains(xView, yView))
         {
             return null;
         }
         // Slot i shows item _443 + i. Its screen rectangle is _199[_204 + i], matching the drawing
         // in __44.
         int m = _443;
-        for (int i = 0; i < G._140._200 && m < _59.Count; i++, m++)
+        for (int i = 0; i < G.m_game._200 && m < _59.Count; i++, m++)
         {
-            Rectangle rectangle = G._140._199[G._140._204 + i];
-            if (rectangle.__393(xView, yView))
+            Rectangle rectangle = G.m_game._199[G.m_game._204 + i];
+            if (rectangle.Contains(xView, yView))
             {
                 return _59[m];
             }
@@ -411,7 +411,7 @@ public class Player
         Router router = __252();
         if (router != null)
         {
-            router.__395();
+            router.ClearPath();
         }
     }
 
@@ -508,34 +508,34 @@ public class Player
     public void __44()
     {
         int index;
-        if (G._140.__219())
+        if (G.m_game.__219())
         {
             Router router = __252();
-            if (router != null && router._530.Count > 0)
+            if (router != null && router.m_path.Count > 0)
             {
                 // _530 is a flat list of tile x,y pairs. When _538 is set, the first two points (4
                 // ints) are skipped.
-                int pre_step = router._538 ? 4 : 0;
-                G._132.color = new Color(1, 1, 1);
+                int pre_step = router.m_started ? 4 : 0;
+                G.m_colorMaterial.color = new Color(1, 1, 1);
 
                 // Stopping at Count - 2 keeps i + 3 in range when the list length is even. A (0,0)
                 // pair counts as no point. A line is drawn only between two points that are more
                 // than one tile apart on either axis.
-                for (int i = pre_step; i < router._530.Count - 2; i = i + 2)
+                for (int i = pre_step; i < router.m_path.Count - 2; i = i + 2)
                 {
-                    int x1 = router._530[i];
-                    int y1 = router._530[i + 1];
-                    int x2 = router._530[i + 2];
-                    int y2 = router._530[i + 3];
+                    int x1 = router.m_path[i];
+                    int y1 = router.m_path[i + 1];
+                    int x2 = router.m_path[i + 2];
+                    int y2 = router.m_path[i + 3];
                     // Tiles are 16 pixels. Only x is shifted by the value from __249().__424().
                     // Adding 7 puts the line near the middle of the tile.
-                    int MX = x1 * 16 - G._140.__249().NScrollXToScrollX();
+                    int MX = x1 * 16 - G.m_game.__249().NScrollXToScrollX();
                     int MY = y1 * 16;
-                    int NX = x2 * 16 - G._140.__249().NScrollXToScrollX();
+                    int NX = x2 * 16 - G.m_game.__249().NScrollXToScrollX();
                     int NY = y2 * 16;
                     if ((x1 != 0 || y1 != 0) && (x2 != 0 || y2 != 0) && (Mathf.Abs(x1 - x2) > 1 || Mathf.Abs(y1 - y2) > 1))
                     {
-                        G._129.DrawLine(MX + 7, MY + 7, NX + 7, NY + 7, _520, 3);
+                        G.m_graphics.DrawLine(MX + 7, MY + 7, NX + 7, NY + 7, _520, 3);
                     }
                 }
 
@@ -551,9 +551,9 @@ public class Player
                 int MAX_STEP_COUNT = 0;
                 // Counts the non-(0,0) points so each array is sized exactly: 4 vertices and 6
                 // indices per point. This reads i + 1, so the list length must be even.
-                for (int i = pre_step; i < router._530.Count; i = i + 2)
+                for (int i = pre_step; i < router.m_path.Count; i = i + 2)
                 {
-                    if (router._530[i] == 0 && router._530[i + 1] == 0)
+                    if (router.m_path[i] == 0 && router.m_path[i + 1] == 0)
                     {
                         continue;
                     }
@@ -569,14 +569,14 @@ public class Player
 
                 int STEP = pre_step;
                 int STEP_COUNT = 0;
-                while (STEP < router._530.Count)
+                while (STEP < router.m_path.Count)
                 {
-                    int MX = router._530[STEP];
-                    int MY = router._530[STEP + 1];
+                    int MX = router.m_path[STEP];
+                    int MY = router.m_path[STEP + 1];
 
                     if (MX != 0 || MY != 0)
                     {
-                        int SX = MX * 16 - G._140.__249().NScrollXToScrollX();
+                        int SX = MX * 16 - G.m_game.__249().NScrollXToScrollX();
                         int SY = MY * 16;
 
                         int v = STEP_COUNT * 4;
@@ -624,31 +624,31 @@ public class Player
                     STEP = STEP + 2;
                 }
 
-                Material material = G._140._171 == null ? G._132 : G._140._171._62;
+                Material material = G.m_game._171 == null ? G.m_colorMaterial : G.m_game._171._62;
                 _525[_524].vertices = _362;
                 _525[_524].uv = _363;
                 _525[_524].triangles = _365;
 
                 if (_525[_524] != null)
                 {
-                    G._129.ResetMatrix();
-                    G._129.DrawMesh(_525[_524], material, 1, BLEND.DEFAULT);
+                    G.m_graphics.ResetMatrix();
+                    G.m_graphics.DrawMesh(_525[_524], material, 1, BLEND.DEFAULT);
                 }
 
                 _524 = 1 - _524;
                 // Restores the colour set to white above.
-                G._132.color = new Color(0, 0, 0);
+                G.m_colorMaterial.color = new Color(0, 0, 0);
             }
         }
         // do we need to draw items below the hands?
-        if (!G._140._349 && !G._140._309)
+        if (!G.m_game._349 && !G.m_game._309)
         {
             return;
         }
         {
             // Uses the same window of items and slots as the hit test in __386.
             int m = _443;
-            for (int i = 0; i < G._140._200 && m < _59.Count; i++, m++)
+            for (int i = 0; i < G.m_game._200 && m < _59.Count; i++, m++)
             {
                 Obj obj = _59[m];
                 if (obj == null)
@@ -658,23 +658,23 @@ public class Player
                 Sprite sprite = obj.__373();
                 if (sprite != null && sprite._62 != null)
                 {
-                    G._129.DrawMaterial(sprite._62, G._140._199[G._140._204 + i], 1, BLEND.DEFAULT);
+                    G.m_graphics.DrawMaterial(sprite._62, G.m_game._199[G.m_game._204 + i], 1, BLEND.DEFAULT);
                 }
             }
         }
         // Portraits start at slot _206. The index advances for every other entry, null ones
         // included, so each keeps its own slot.
-        index = G._140._206;
-        for (int i = 0; i < G._140._201.Length; i++)
+        index = G.m_game._206;
+        for (int i = 0; i < G.m_game._201.Length; i++)
         {
-            Player t = G._140._201[i];
+            Player t = G.m_game._201[i];
             if (t == this)
             {
                 continue;
             }
             if (t != null && t._489 != null && t._489._62 != null)
             {
-                G._129.DrawMaterial(t._489._62, G._140._199[index], 1, BLEND.DEFAULT);
+                G.m_graphics.DrawMaterial(t._489._62, G.m_game._199[index], 1, BLEND.DEFAULT);
             }
             index++;
         }

@@ -5,12 +5,12 @@ using System.Collections.Generic;
 public class Router
 {
 	Sheet m_sheet;
-	public List<int> _530 = new List<int>();	// tile pairs: the start, then the waypoints
-	public int _532;
-	public int _533;
-	public int _534;
-	public int _535;
-	public bool _538;
+	public List<int> m_path = new List<int>();	// tile pairs: the start, then the waypoints
+	public int m_waypointCount;
+	public int m_waypointIndex;
+	public int m_targetX;
+	public int m_targetY;
+	public bool m_started;
 	HashSet<int> m_cells;
 	static readonly int[] DX = { 1, -1, 0, 0, 1, 1, -1, -1 };
 	static readonly int[] DY = { 0, 0, 1, -1, 1, -1, 1, -1 };
@@ -35,15 +35,15 @@ public class Router
 	public void Deinit()
 	{
 		m_cells = null;
-		__395();
+		ClearPath();
 	}
 
-	public void __395()
+	public void ClearPath()
 	{
-		_530.Clear();
-		_532 = 0;
-		_533 = 0;
-		_538 = false;
+		m_path.Clear();
+		m_waypointCount = 0;
+		m_waypointIndex = 0;
+		m_started = false;
 	}
 
 	bool Open(int col, int row)
@@ -55,7 +55,7 @@ public class Router
 	// found, its waypoints being the tile centres where it turns, 0 otherwise.
 	public int FindPath(int posX, int posY, int col, int row, int toX, int toY)
 	{
-		__395();
+		ClearPath();
 		if (m_cells == null)
 			return 0;
 		if (Open(posX / 16000, posY / 16000))
@@ -92,17 +92,17 @@ public class Router
 		List<int> tiles = new List<int> { goal };
 		while (tiles[0] != start)
 			tiles.Insert(0, from[tiles[0]]);
-		_530.Add(col);
-		_530.Add(row);
+		m_path.Add(col);
+		m_path.Add(row);
 		for (int i = 1; i < tiles.Count || i == 1; i++)
 		{
 			int t = tiles[System.Math.Min(i, tiles.Count - 1)];
 			if (i + 1 < tiles.Count && tiles[i + 1] - t == t - tiles[i - 1])
 				continue;
-			_530.Add(t % 65536);
-			_530.Add(t / 65536);
+			m_path.Add(t % 65536);
+			m_path.Add(t / 65536);
 		}
-		_532 = _530.Count / 2 - 1;
+		m_waypointCount = m_path.Count / 2 - 1;
 		Aim();
 		return 1;
 	}
@@ -110,11 +110,11 @@ public class Router
 	// The current waypoint's tile centre, in 1/1000 px.
 	void Aim()
 	{
-		int i = 2 + System.Math.Min(_533, _532 - 1) * 2;
+		int i = 2 + System.Math.Min(m_waypointIndex, m_waypointCount - 1) * 2;
 		if (i < 2)
 			return;
-		_534 = _530[i] * 16000 + 8000;
-		_535 = _530[i + 1] * 16000 + 8000;
+		m_targetX = m_path[i] * 16000 + 8000;
+		m_targetY = m_path[i + 1] * 16000 + 8000;
 	}
 
 	// Moves step (1/1000 px) toward the current waypoint: true when it reaches or passes it, the
@@ -124,12 +124,12 @@ public class Router
 		Aim();
 		if (step == 0)
 			return false;
-		_538 = true;
-		long dx = _534 - posX, dy = _535 - posY;
+		m_started = true;
+		long dx = m_targetX - posX, dy = m_targetY - posY;
 		if (dx * dx + dy * dy > (long)step * step)
 			return false;
-		if (_533 < _532)
-			_533++;
+		if (m_waypointIndex < m_waypointCount)
+			m_waypointIndex++;
 		Aim();
 		return true;
 	}

@@ -11,14 +11,14 @@ public class Scenario
 
     public void Load(Asset asset)
     {
-        m_boxes = new Box[asset.__21()];
+        m_boxes = new Box[asset.ReadInt()];
         m_boxById = new Dictionary<int, Box>(m_boxes.Length);
 
         for (int i = 0; i < m_boxes.Length; ++i)
         {
             m_boxes[i] = new Box();
-            m_boxes[i].m_type = (Box.TYPE)asset.__19();
-            m_boxes[i].m_id = asset.__21();
+            m_boxes[i].m_type = (Box.TYPE)asset.ReadSmallInt();
+            m_boxes[i].m_id = asset.ReadInt();
             m_boxById.Add(m_boxes[i].m_id, m_boxes[i]);
 
             m_boxes[i].m_name = "";
@@ -27,31 +27,31 @@ public class Scenario
 
             if (m_boxes[i].m_type == Box.TYPE.CINEMATIC)
             {
-                m_boxes[i].m_name = asset.__22();
-                m_boxes[i].m_cinematic = asset.__22();
+                m_boxes[i].m_name = asset.ReadString();
+                m_boxes[i].m_cinematic = asset.ReadString();
             }
             else if (m_boxes[i].m_type == Box.TYPE.STEP)
             {
-                m_boxes[i].m_step = asset.__22();
+                m_boxes[i].m_step = asset.ReadString();
             }
 
-            m_boxes[i].m_onEnter = asset.__27();
+            m_boxes[i].m_onEnter = asset.ReadScript();
             // Each script keeps a back-reference to the box that owns it.
             m_boxes[i].m_onEnter._9 = m_boxes[i];
 
-            m_boxes[i].m_onExit = asset.__27();
+            m_boxes[i].m_onExit = asset.ReadScript();
             m_boxes[i].m_onExit._9 = m_boxes[i];
 
-            m_boxes[i].m_path = asset.__22();
+            m_boxes[i].m_path = asset.ReadString();
 
-            m_boxes[i].m_parentIds = new int[asset.__18()];
+            m_boxes[i].m_parentIds = new int[asset.ReadByte()];
             m_boxes[i].m_parents = new Box[m_boxes[i].m_parentIds.Length];
             for (int j = 0; j < m_boxes[i].m_parentIds.Length; ++j)
             {
-                m_boxes[i].m_parentIds[j] = asset.__21();
+                m_boxes[i].m_parentIds[j] = asset.ReadInt();
             }
 
-            m_boxes[i].m_childIds = new int[asset.__18()];
+            m_boxes[i].m_childIds = new int[asset.ReadByte()];
             m_boxes[i].m_children = new Box[m_boxes[i].m_childIds.Length];
             // The default and current child arrays start as the same instance; saving writes
             // "target" -1 only while they are still identical, so any branch choice must put a new
@@ -59,16 +59,16 @@ public class Scenario
             m_boxes[i].m_defaultChildren = m_boxes[i].m_children;
             for (int j = 0; j < m_boxes[i].m_childIds.Length; ++j)
             {
-                m_boxes[i].m_childIds[j] = asset.__21();
+                m_boxes[i].m_childIds[j] = asset.ReadInt();
             }
 
-            m_boxes[i].m_initialSuccess = (asset.__18() != 0);
+            m_boxes[i].m_initialSuccess = (asset.ReadByte() != 0);
 
             // The destiny choice id appears in the stream only when this setting is on, so it must
             // match the data being read or every later field is misread.
-            if (Config._140._227)
+            if (Config.m_game._227)
             {
-                m_boxes[i].m_idDestinyChoice = asset.__21();
+                m_boxes[i].m_idDestinyChoice = asset.ReadInt();
             }
         }
         for (int i = 0; i < m_boxes.Length; ++i)
@@ -117,9 +117,9 @@ public class Scenario
         {
             if (m_boxes[i].m_success)
             {
-                for (int j = 0; j < Config._140._284.Count; ++j)
+                for (int j = 0; j < Config.m_game._284.Count; ++j)
                 {
-                    Sentence son = Config._140._284[j];
+                    Sentence son = Config.m_game._284[j];
                     if (son.m_onSuccess == m_boxes[i].m_id && son.m_dialog.CanShow(son.m_id))
                     {
                         son.m_visible = true;
@@ -166,22 +166,22 @@ public class Scenario
     {
         for (int i = 0; i < m_boxes.Length; ++i)
         {
-            if (asset.__16())
+            if (asset.ReadBool())
             {
                 m_boxes[i].m_children = new Box[1];
-                m_boxes[i].m_children[0] = GetBox(asset.__21());
+                m_boxes[i].m_children[0] = GetBox(asset.ReadInt());
             }
-            m_boxes[i].m_success = asset.__16();
-            m_boxes[i].m_entered = asset.__16();
-            m_boxes[i].m_exited = asset.__16();
-            m_boxes[i].m_scripted = asset.__16();
+            m_boxes[i].m_success = asset.ReadBool();
+            m_boxes[i].m_entered = asset.ReadBool();
+            m_boxes[i].m_exited = asset.ReadBool();
+            m_boxes[i].m_scripted = asset.ReadBool();
         }
 
         m_stack.Clear();
-        int count = asset.__21();
+        int count = asset.ReadInt();
         for (int i = 0; i < count; ++i)
         {
-            m_stack.Add(GetBox(asset.__21()));
+            m_stack.Add(GetBox(asset.ReadInt()));
         }
     }
 
@@ -331,7 +331,7 @@ public class Scenario
                 case Box.TYPE.CINEMATIC:
                     if (!box.m_success)
                     {
-                        (Config._140._287).Request(box);
+                        (Config.m_game._287).Request(box);
                     }
                     break;
             }
@@ -354,7 +354,7 @@ public class Scenario
             // child if the chosen id is unknown.
             if (box.m_type == Box.TYPE.DESTINY && box.m_children.Length > 1)
             {
-                Box next = Config._140._268.GetBox(box.m_idDestinyChoice);
+                Box next = Config.m_game._268.GetBox(box.m_idDestinyChoice);
                 if (next == null)
                 {
                     next = box.m_children[0];
@@ -398,7 +398,7 @@ public class Scenario
                     }
                     else
                     {
-                        Config.__163("Step in/out error: " + box.m_step);
+                        Config.Alert("Step in/out error: " + box.m_step);
                     }
                 }
                 else if (m_steps.Count == 0)
@@ -411,18 +411,18 @@ public class Scenario
                 }
                 else
                 {
-                    Config.__163("Step in/out error: " + box.m_step);
+                    Config.Alert("Step in/out error: " + box.m_step);
                 }
             }
 
             // Only an END box with no children finishes the game.
             if (box.m_type == Box.TYPE.END && box.m_children.Length == 0)
             {
-                Config._140._349 = false;
-                Config._140.__254("", true, false);
-                Config._140._302 = true;
-                Config._140._285._461 = true;
-                Config._140._285.Open(10, false, true, false);
+                Config.m_game._349 = false;
+                Config.m_game.__254("", true, false);
+                Config.m_game._302 = true;
+                Config.m_game._285._461 = true;
+                Config.m_game._285.Open(10, false, true, false);
             }
         }
     }
@@ -465,10 +465,10 @@ public class Scenario
                     ln = ln + (box.m_parents[i].m_id).ToString() + ",";
                 }
             }
-            Config.__163("success failed (box not started) #" + box.m_id + "/" + ln);
+            Config.Alert("success failed (box not started) #" + box.m_id + "/" + ln);
             return false;
         }
-        Config._140.__213("success ok #" + id);
+        Config.m_game.__213("success ok #" + id);
         // Succeeding a box that has already succeeded returns true without running its exit script
         // again.
         if (box.m_success)
@@ -477,9 +477,9 @@ public class Scenario
         }
         box.Succeed();
 
-        for (int i = 0; i < Config._140._284.Count; ++i)
+        for (int i = 0; i < Config.m_game._284.Count; ++i)
         {
-            Sentence son = Config._140._284[i];
+            Sentence son = Config.m_game._284[i];
             if (son.m_onSuccess == id && son.m_dialog.CanShow(son.m_id))
             {
                 son.m_visible = true;

@@ -190,34 +190,34 @@ public class Scene
 		// The read order must match the asset layout exactly: a shader line, then for each mask a
 		// bool and a line, the back layer, the farbacks, label and door subs, then objects. The
 		// bool is read even for empty slots so the stream stays aligned.
-		G._140.GetShader(asset.__22());
+		G.m_game.GetShader(asset.ReadString());
 
 		for (int n = 0; n < 4; n++) {
 			if (m_masks[n] != null)
-				m_masks[n].Show(asset.__16());
+				m_masks[n].Show(asset.ReadBool());
 			else
-				asset.__16();
+				asset.ReadBool();
 
-			G._140.GetShader(asset.__22());
+			G.m_game.GetShader(asset.ReadString());
 		}
 
-		m_layerBack.Show(asset.__16());
-		G._140.GetShader(asset.__22());
+		m_layerBack.Show(asset.ReadBool());
+		G.m_game.GetShader(asset.ReadString());
 
 		for (int n = 0; n < 2; n++) {
 			if (m_farbacks[n] != null)
-				m_farbacks[n].Show(asset.__16());
+				m_farbacks[n].Show(asset.ReadBool());
 			else
-				asset.__16();
+				asset.ReadBool();
 
-			G._140.GetShader(asset.__22());
+			G.m_game.GetShader(asset.ReadString());
 		}
 
 		for (int n = 0; n < m_labels.Length; n++)
-			m_labels[n]._486.m_sub = asset.__21();
+			m_labels[n]._486.m_sub = asset.ReadInt();
 
 		for (int n = 0; n < m_doors.Length; n++)
-			m_doors[n]._486.m_sub = asset.__21();
+			m_doors[n]._486.m_sub = asset.ReadInt();
 
 		for (int n = 0; n < m_objs.Length; n++)
 			m_objs[n].SerializeSave(asset);
@@ -232,7 +232,7 @@ public class Scene
 		if (jsonFXs != null && jsonFXs.Count() > 0) {
 			m_shaders.Clear();
 			for (int n = 0; n < jsonFXs.Count(); n++)
-				m_shaders.Add(G._140.GetShader(jsonFXs.GetString(n)));
+				m_shaders.Add(G.m_game.GetShader(jsonFXs.GetString(n)));
 
 			// If no saved shader uid resolved to anything, the script shaders are restored rather
 			// than leaving the scene with none.
@@ -309,12 +309,12 @@ public class Scene
 
 	public void Start(bool ignoreSceneSong = false)
 	{
-		Asset asset = G.__95(G._109, false);
+		Asset asset = G.GetAsset(G.m_graphicsFile, false);
 		if (asset == null)
 			return;
 
 		if ((m_song != "") && !ignoreSceneSong)
-			G._140.PlayMusic(m_song, 1.0f);
+			G.m_game.PlayMusic(m_song, 1.0f);
 
 		m_layerBack.Start(asset);
 		for (int n = 0; n < 4; n++) {
@@ -333,7 +333,7 @@ public class Scene
 		m_sceneObjDark.Init(asset);
 		for (int n = 0; n < m_objs.Length; n++) {
 			if (m_objs[n].m_visible == -1)
-				G._140.__257(m_uid, m_objs[n].m_obj._0, true);
+				G.m_game.__257(m_uid, m_objs[n].m_obj._0, true);
 		}
 
 		for (int n = 0; n < m_goals.Length; n++)
@@ -382,8 +382,8 @@ public class Scene
 		// Music is stopped only for scenes that set their own song, so music carried over from
 		// elsewhere keeps playing.
 		if (m_song != "") {
-			G._140.m_musicSource.Stop();
-			G._140.m_musicClip = null;
+			G.m_game.m_musicSource.Stop();
+			G.m_game.m_musicClip = null;
 		}
 	}
 
@@ -478,16 +478,16 @@ public class Scene
 
 	public SceneObj HitTestSceneObj(int xView, int yView, bool excludePlayer)
 	{
-		if (!G.m_rcView.__393(xView, yView))
+		if (!G.m_rcView.Contains(xView, yView))
 			return null;
 		// In edit or multiplayer mode, clicks on the bottom strip of m_multiplayerHeight pixels
 		// belong to that panel and not to the scene.
-		if (G._140.m_edit || G._140.m_multiplayer) {
-			if (yView > (m_rcScene.height - G._140.m_multiplayerHeight))
+		if (G.m_game.m_edit || G.m_game.m_multiplayer) {
+			if (yView > (m_rcScene.height - G.m_game.m_multiplayerHeight))
 				return null;
 		}
 
-		Player player = G._140.__250();
+		Player player = G.m_game.__250();
 
 		for (int n = 0; n < m_placements.Length; n++) {
 			List<SceneObj> sceneObjs = m_placements[n];
@@ -517,7 +517,7 @@ public class Scene
 					if (useMergedMask && GetPixel(sceneObj, xView, yView) != null)
 						return sceneObj;
 
-					if (sceneObj.m_rcView.__393(xView, yView)) {
+					if (sceneObj.m_rcView.Contains(xView, yView)) {
 						if (!sceneObj.m_obj.m_ignoreTransparentPixels) {
 							Frame frame = sceneObj.GetFrame();
 							if (frame == null)
@@ -641,7 +641,7 @@ public class Scene
 
 		for (int n = 0; n < sceneObj.m_obj._493.Length; n++) {
 			if ((x0 >= frame._513[n].x && y0 >= frame._513[n].y) &&
-				(x0 < frame._513[n].__81() && y0 < frame._513[n].__82())) {
+				(x0 < frame._513[n].Right() && y0 < frame._513[n].Bottom())) {
 				return sceneObj.m_obj._493[n];
 			}
 		}
@@ -651,17 +651,17 @@ public class Scene
 
 	public SceneLabel HitTestLabel(int xView, int yView, bool forward)
 	{
-		if (!G.m_rcView.__393(xView, yView))
+		if (!G.m_rcView.Contains(xView, yView))
 			return null;
-		if (G._140.m_edit || G._140.m_multiplayer) {
-			if (yView > (m_rcScene.height - G._140.m_multiplayerHeight))
+		if (G.m_game.m_edit || G.m_game.m_multiplayer) {
+			if (yView > (m_rcScene.height - G.m_game.m_multiplayerHeight))
 				return null;
 		}
 
 		for (int n = 0; n < m_labels.Length; n++) {
 			// Labels that use the mouse description, or whose state text is empty, never take
 			// clicks.
-			if (m_labels[n]._640 == forward && m_labels[n]._21.__393(xView, yView) && m_labels[n]._486.Get() != "" && !m_labels[n]._487) {
+			if (m_labels[n]._640 == forward && m_labels[n]._21.Contains(xView, yView) && m_labels[n]._486.Get() != "" && !m_labels[n]._487) {
 				return m_labels[n];
 			}
 		}
@@ -671,15 +671,15 @@ public class Scene
 
 	public SceneDoor HitTestDoor(int xView, int yView)
 	{
-		if (!G.m_rcView.__393(xView, yView))
+		if (!G.m_rcView.Contains(xView, yView))
 			return null;
-		if (G._140.m_edit || G._140.m_multiplayer) {
-			if (yView > (m_rcScene.height - G._140.m_multiplayerHeight))
+		if (G.m_game.m_edit || G.m_game.m_multiplayer) {
+			if (yView > (m_rcScene.height - G.m_game.m_multiplayerHeight))
 				return null;
 		}
 
 		for (int n = 0; n < m_doors.Length; n++) {
-			if (m_doors[n]._21.__393(xView, yView) && m_doors[n]._486.Get() != "") {
+			if (m_doors[n]._21.Contains(xView, yView) && m_doors[n]._486.Get() != "") {
 				return m_doors[n];
 			}
 		}
@@ -773,7 +773,7 @@ public class Scene
 		// Steps the index back after removing, so the element shifted into this slot is still
 		// checked.
 		for (int n = 0; n < m_gotoGoals.Count; n++) {
-			if (G.Compare(m_gotoGoals[n]._358, goal.m_name) == 0) {
+			if (G.Compare(m_gotoGoals[n].m_name, goal.m_name) == 0) {
 				m_gotoGoals.RemoveAt(n);
 				--n;
 			}
@@ -804,7 +804,7 @@ public class Scene
 
 	public void UpdateGotoPlayer()
 	{
-		Player player = G._140.__250();
+		Player player = G.m_game.__250();
 		if (player != null && player._523 != null && player._521) {
 			int scrollTo = XtoScrollX(player._523.GetX(), true);
 
@@ -885,7 +885,7 @@ public class Scene
 
 	public bool IsSceneObjOffScreen(int x, int width)
 	{
-		return ((x > m_rcScene.__81()) || ((x + width) < 0));
+		return ((x > m_rcScene.Right()) || ((x + width) < 0));
 	}
 
 	#endregion
@@ -920,8 +920,8 @@ public class Scene
 					} else {
 						string[] areaAry = m_userEvents[n]._742.Split(new char[] { ',' });
 						if (areaAry.Length == 4) {
-							if (xDoc >= G.__113(areaAry[0]) && xDoc < G.__113(areaAry[2]) &&
-								yDoc >= G.__113(areaAry[1]) && yDoc < G.__113(areaAry[3])) {
+							if (xDoc >= G.ToInt(areaAry[0]) && xDoc < G.ToInt(areaAry[2]) &&
+								yDoc >= G.ToInt(areaAry[1]) && yDoc < G.ToInt(areaAry[3])) {
 								result = m_userEvents[n]._53.__487() == 0;
 							}
 						}
@@ -942,7 +942,7 @@ public class Scene
 	{
 		if (!CheckEvent(7, obj._0, label._358, false, false, null)) {
 			// Secondary event
-			Player player = G._140.__250();
+			Player player = G.m_game.__250();
 			if (player != null)
 				player.__374(7, obj._0, "*", false, false);
 		}
@@ -972,7 +972,7 @@ public class Scene
 	public bool CheckEvent(int type, string param1, string param2, bool alreadyFound = false, bool twice = false, Variable result = null)
 	{
 		if (result != null)
-			result._376 = "0";
+			result.m_value = "0";
 
 		bool found = false;
 		for (int n = 0; n < m_userEvents.Length; n++) {
@@ -985,7 +985,7 @@ public class Scene
 				int resultValue = m_userEvents[n]._53.__487();
 				if (result != null) {
 					if (resultValue != 0)
-						result._376 = resultValue.ToString();
+						result.m_value = resultValue.ToString();
 				}
 			}
 		}
@@ -1002,7 +1002,7 @@ public class Scene
 					int resultValue = m_userEvents[n]._53.__487();
 					if (result != null) {
 						if (resultValue != 0)
-							result._376 = resultValue.ToString();
+							result.m_value = resultValue.ToString();
 					}
 				}
 			}
@@ -1021,7 +1021,7 @@ public class Scene
 					int resultValue = m_userEvents[n]._53.__487();
 					if (result != null) {
 						if (resultValue != 0)
-							result._376 = resultValue.ToString();
+							result.m_value = resultValue.ToString();
 					}
 				}
 			}
@@ -1037,7 +1037,7 @@ public class Scene
 						int resultValue = m_userEvents[n]._53.__487();
 						if (result != null) {
 							if (resultValue != 0)
-								result._376 = resultValue.ToString();
+								result.m_value = resultValue.ToString();
 						}
 					}
 				}
@@ -1131,14 +1131,14 @@ public class Scene
 
 	public void HandleMazeScroll()
 	{
-		Player player = G._140.__250();
+		Player player = G.m_game.__250();
 		if (player == null || player._523 == null)
 			return;
 
 		float zoom = player._523.GetScaleZ(player._523.GetY());
 
 		if (m_gotoZoom != 0.0f && player._522) {
-			float speed = (0.05f * G._140.m_speed);
+			float speed = (0.05f * G.m_game.m_speed);
 			m_gotoZoom = zoom;
 			// The target is snapped to when the gap is under 0.0001, so floating-point drift
 			// cannot keep stepping zoom back and forth around the target.
@@ -1183,13 +1183,13 @@ public class Scene
 		m_rcZoom.height = Mathf.FloorToInt(zoomHeight);
 
 		// Update zoom X and Y to offset camera on player.
-		Player player = G._140.__250();
+		Player player = G.m_game.__250();
 		if (player != null && player._521 && player._523 != null && player._523.m_placing) {
 			m_zoomX = 0;
 			m_zoomY = 0;
 			int mx = OXtoVX(player._523.GetX());
 			int my = OYtoVY(player._523.GetY());
-			Point viewCenter = rcView.__392();
+			Point viewCenter = rcView.Center();
 			m_zoomX = mx - viewCenter.x;
 			m_zoomY = my - viewCenter.y;
 			if (m_zoomX < 0) {
@@ -1219,7 +1219,7 @@ public class Scene
 		if (!m_hasScrolling)
 			return;
 
-		Player player = G._140.__250();
+		Player player = G.m_game.__250();
 		if (player == null || player._523 == null || !player._521)
 			return;
 
@@ -1246,12 +1246,12 @@ public class Scene
 										(player._523.m_speedY * cw)) * player._523.m_scale * 0.7f;
 				float scrollTo = XtoScrollX(player._523.GetX(), true);
 				if (m_scroll < scrollTo) {
-					m_scroll += (perSecondSpeed * G._140.m_speed);
+					m_scroll += (perSecondSpeed * G.m_game.m_speed);
 					if (m_scroll > scrollTo) {
 						m_scroll = scrollTo;
 					}
 				} else {
-					m_scroll -= (perSecondSpeed * G._140.m_speed);
+					m_scroll -= (perSecondSpeed * G.m_game.m_speed);
 					if (m_scroll < scrollTo) {
 						m_scroll = scrollTo;
 					}
@@ -1263,7 +1263,7 @@ public class Scene
 			}
 			break;
 		case 1: // Scrolling to a completely new scene, not towards the Hero or an Event
-			m_gotoFarbackScroll += G._140.m_speed;
+			m_gotoFarbackScroll += G.m_game.m_speed;
 			if (m_gotoFarbackScroll > 1.0f)
 				m_gotoFarbackScroll = 1.0f;
 			// Eases out with sin over a quarter turn: progress 0.5 gives about 0.707 of the
@@ -1272,7 +1272,7 @@ public class Scene
 			break;
 		case 2: // Scroll towards new Event Player position
 			UpdateGotoPlayer();
-			m_gotoFarbackScroll += G._140.m_speed;
+			m_gotoFarbackScroll += G.m_game.m_speed;
 			if (m_gotoFarbackScroll > 1.0f)
 				m_gotoFarbackScroll = 1.0f;
 			m_scroll = G.LerpInt(Mathf.Sin(m_gotoFarbackScroll * ((float) Math.PI / 2.0f)), m_gotoScroll, m_gotoScrollSpeed);
@@ -1287,7 +1287,7 @@ public class Scene
 		if (!m_gotoStart)
 			return;
 
-		m_gotoCounter += G._140.m_speed;
+		m_gotoCounter += G.m_game.m_speed;
 		// A zero or negative loop time finishes the zoom in a single frame.
 		float value = (m_gotoZoomLoop <= 0.0f) ? 1.0f : G.Clamp(m_gotoCounter / m_gotoZoomLoop);
 		value = G.GetScale(value, 0f, 1.0f, true, true);
@@ -1321,10 +1321,10 @@ public class Scene
 		List<Delay> toRun = null;
 
 		for (int d = 0; d < m_gotoGoals.Count; d++) {
-			m_gotoGoals[d]._357 += G._140.m_speed;
+			m_gotoGoals[d].m_elapsed += G.m_game.m_speed;
 			// Due delays are removed before any of them run, so events fired by one delay can add
 			// new delays without disturbing this loop.
-			if (m_gotoGoals[d]._357 >= m_gotoGoals[d]._19) {
+			if (m_gotoGoals[d].m_elapsed >= m_gotoGoals[d].m_duration) {
 				if (toRun == null)
 					toRun = new List<Delay>();
 				toRun.Add(m_gotoGoals[d]);
@@ -1335,18 +1335,18 @@ public class Scene
 
 		if (toRun != null) {
 			for (int d = 0; d < toRun.Count; d++) {
-				switch (toRun[d]._20) {
+				switch (toRun[d].m_type) {
 				case 1:
-					CheckEvent(20, toRun[d]._358, "");
+					CheckEvent(20, toRun[d].m_name, "");
 					break;
 				case 2:
-					Goal goal = GetGoal(toRun[d]._358);
+					Goal goal = GetGoal(toRun[d].m_name);
 					if (goal != null) {
 						// Runs a delay only if the goal still expects that delay type; -1 means
 						// the goal takes no delays.
 						if (goal.m_selectedStateIndex != -1) {
-							if (goal.m_selectedStateIndex == toRun[d]._599)
-								goal.ChangeState(toRun[d]._600);
+							if (goal.m_selectedStateIndex == toRun[d].m_fromState)
+								goal.ChangeState(toRun[d].m_toState);
 						}
 					}
 					break;
@@ -1396,9 +1396,9 @@ public class Scene
 
 				// Tiles the layer to the right until the scene's right edge; off-screen tiles are
 				// skipped but still advance x.
-				while (rcFarback.x < m_rcAll.__81()) {
+				while (rcFarback.x < m_rcAll.Right()) {
 					if (!IsSceneObjOffScreen(rcFarback.x, rcFarback.width))
-						G._129.DrawSprite(m_farbacks[n], rcFarback, G._140.GetFx((FXO) ((int) FXO.SCENE_FARBACK + n)), 1.0f);
+						G.m_graphics.DrawSprite(m_farbacks[n], rcFarback, G.m_game.GetFx((FXO) ((int) FXO.SCENE_FARBACK + n)), 1.0f);
 
 					rcFarback.x += rcFarback.width;
 				}
@@ -1409,11 +1409,11 @@ public class Scene
 
 		// LayerBack
 		if (m_layerBack.IsVisible() && !IsSceneObjOffScreen(rect.x, rect.width)) {
-			G._129.DrawSprite(m_layerBack, rect, G._140.GetFx(FXO.BACK), 1.0f);
+			G.m_graphics.DrawSprite(m_layerBack, rect, G.m_game.GetFx(FXO.BACK), 1.0f);
 		}
-		G._129.DrawEffect(FXO.SCENE_BACK);
+		G.m_graphics.DrawEffect(FXO.SCENE_BACK);
 		DrawPlacement(PLACEMENT.BACK);
-		G._129.DrawEffect(FXO.SCENE_OBJECT);
+		G.m_graphics.DrawEffect(FXO.SCENE_OBJECT);
 
 		// Masks
 		for (int n = 3; n >= 0; n--) {
@@ -1421,7 +1421,7 @@ public class Scene
 				// Real-time opacity additions
 				float opacity = m_gotoMaskOpacityToValues[n];
 				if (m_gotoMaskOpacityCounters[n] != 0.0f) {
-					m_gotoMaskOpacityCounterSpeeds[n] += G._140.m_speed;
+					m_gotoMaskOpacityCounterSpeeds[n] += G.m_game.m_speed;
 					if (m_gotoMaskOpacityCounterSpeeds[n] >= m_gotoMaskOpacityAdditions[n])
 						m_gotoMaskOpacityCounterSpeeds[n] = m_gotoMaskOpacityAdditions[n];
 
@@ -1454,13 +1454,13 @@ public class Scene
 
 				float finalOpacity = 1.0f;
 				if (m_masks[n].m_minOpacity != 1.0f || m_masks[n].m_maxOpacity != 1.0f) {
-					finalOpacity = G.Interpolate(((Mathf.Cos(G._140._26 * m_masks[n].m_speedOpacity) + 1) * 0.5f), m_masks[n].m_minOpacity, m_masks[n].m_maxOpacity);
+					finalOpacity = G.Interpolate(((Mathf.Cos(G.m_game._26 * m_masks[n].m_speedOpacity) + 1) * 0.5f), m_masks[n].m_minOpacity, m_masks[n].m_maxOpacity);
 				}
 				float masksOpacity = opacity * finalOpacity;
-				while(rect.x < m_rcAll.__81()) {
+				while(rect.x < m_rcAll.Right()) {
 					if (!IsSceneObjOffScreen(rect.x, rect.width)) {
 						FXO renderState = (FXO) ((int) FXO.SCENE_MASK0 + n);
-						G._129.DrawSprite(m_masks[n], rect, G._140.GetFx(renderState), masksOpacity);
+						G.m_graphics.DrawSprite(m_masks[n], rect, G.m_game.GetFx(renderState), masksOpacity);
 					}
 					rect.x += rect.width;
 				}
@@ -1472,7 +1472,7 @@ public class Scene
 			case 3: DrawPlacement(PLACEMENT.MD); break;
 			}
 		}
-		G._129.DrawEffect(FXO.SCENE_MASK);
+		G.m_graphics.DrawEffect(FXO.SCENE_MASK);
 
 		// Labels
 		for (int n = 0; n < m_labels.Length; n++) {
@@ -1483,11 +1483,11 @@ public class Scene
 		// Copies the rendered transfer texture into the zoom rectangle before the hero objects are
 		// drawn, so hero objects and the top labels are not zoomed.
 		if (m_zoom != 1.0f) {
-			RenderTexture target = G.__145(G.__137(false));
-			G._133.mainTexture = target;
-			G._129.DrawMaterial(G._133, m_rcZoom, 1.0f, BLEND.DEFAULT);
-			G._133.mainTexture = null;
-			G.__140(target);
+			RenderTexture target = G.SetRenderTarget(G.GetTransfer(false));
+			G.m_frameMaterial.mainTexture = target;
+			G.m_graphics.DrawMaterial(G.m_frameMaterial, m_rcZoom, 1.0f, BLEND.DEFAULT);
+			G.m_frameMaterial.mainTexture = null;
+			G.ReleaseTransfer(target);
 		}
 
 		for (int n = 0; n < m_heroObjs.Length; n++) {
@@ -1509,8 +1509,8 @@ public class Scene
 			int wDiv3Left = wDiv3 / 2;
 			int wDiv3Right = wDiv3 / 2 + (wDiv3 % 2);
 
-			G._129.DrawMaterial(G._132, new Rectangle(0, 0, wDiv3Left, G.m_rcView.height), 1.0f, BLEND.DEFAULT);
-			G._129.DrawMaterial(G._132, new Rectangle(G.m_rcView.width - wDiv3Right, 0, wDiv3Right, G.m_rcView.height), 1.0f, BLEND.DEFAULT);
+			G.m_graphics.DrawMaterial(G.m_colorMaterial, new Rectangle(0, 0, wDiv3Left, G.m_rcView.height), 1.0f, BLEND.DEFAULT);
+			G.m_graphics.DrawMaterial(G.m_colorMaterial, new Rectangle(G.m_rcView.width - wDiv3Right, 0, wDiv3Right, G.m_rcView.height), 1.0f, BLEND.DEFAULT);
 		}
 	}
 

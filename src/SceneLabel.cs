@@ -75,7 +75,7 @@ public class SceneLabel
 		{
 			// Turns the two-character sequence backslash-n into a real line break before wrapping.
 			text = text.Replace("\\n", "\n");
-			FontType t = G._140.GetFont();
+			FontType t = G.m_game.GetFont();
 			this._642 = 1f;
 			if (this._515 > 0)
 			{
@@ -83,7 +83,7 @@ public class SceneLabel
 				// size of 0 or less keeps 1.
 				this._642 = (float)this._515 / (float)t._81;
 			}
-			G.__132(this._644, text, t, this._21.width, this._642, true);
+			G.BreakText(this._644, text, t, this._21.width, this._642, true);
 		}
 	}
 
@@ -108,7 +108,7 @@ public class SceneLabel
 		{
 			return;
 		}
-		FontType fontType = G._140.GetFont();
+		FontType fontType = G.m_game.GetFont();
 		int num = this.__452();
 		if (num == 0)
 		{
@@ -130,22 +130,22 @@ public class SceneLabel
 			}
 		}
 		int num3 = this._21.y;
-		if (G.__107(this._639, 16))
+		if (G.HasFlag(this._639, 16))
 		{
 			// Flag 16 centres the block, e.g. a 60-pixel block around centre y 100 starts at 70.
 			// Flag 32 aligns it to the bottom.
-			num3 = this._21.__392().y - num2 / 2;
+			num3 = this._21.Center().y - num2 / 2;
 		}
-		else if (G.__107(this._639, 32))
+		else if (G.HasFlag(this._639, 32))
 		{
-			num3 = this._21.__82() - num2;
+			num3 = this._21.Bottom() - num2;
 		}
 		int num4 = -1;
-		if (G.__107(this._639, 1))
+		if (G.HasFlag(this._639, 1))
 		{
 			num4 = 0;
 		}
-		else if (G.__107(this._639, 2))
+		else if (G.HasFlag(this._639, 2))
 		{
 			num4 = 1;
 		}
@@ -162,7 +162,7 @@ public class SceneLabel
 			}
 			else if (num4 == 1)
 			{
-				num5 = this._21.__81() - this._644.LineBounds[j].width;
+				num5 = this._21.Right() - this._644.LineBounds[j].width;
 			}
 			array[j] = this._644.Lines[j];
 			array2[j] = new Point(num5, num3);

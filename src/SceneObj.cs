@@ -147,7 +147,7 @@ public class SceneObj
 
     // Position is written only for the active scene; other scenes start from their start point on
     // load.
-    if ((object)G._140.__249() == (object)m_scene)
+    if ((object)G.m_game.__249() == (object)m_scene)
     {
       JsonObj position = json.AddObj("position");
       position.SetInt("x", GetX());
@@ -159,30 +159,30 @@ public class SceneObj
 
   public void SerializeSave(Asset asset)
   {
-    m_animStop = asset.__22();
-    m_animWalk = asset.__22();
-    m_animTalk = asset.__22();
-    m_flag = asset.__22();
-    m_visible = asset.__21();
-    m_pathIndex = asset.__21();
-    m_pathStarted = asset.__16();
-    m_sheetIndex = asset.__21();
-    UseAnim(asset.__22());
-    m_animGoal = m_scene.GetGoal(asset.__22());
-    m_animDialog = asset.__22();
-    m_animSentence = asset.__19();
-    SetDir(asset.__21());
-    m_chase = G._140.FindObj(m_scene.m_uid, asset.__22());
-    m_chaseCol = asset.__19();
-    m_chaseRow = asset.__19();
+    m_animStop = asset.ReadString();
+    m_animWalk = asset.ReadString();
+    m_animTalk = asset.ReadString();
+    m_flag = asset.ReadString();
+    m_visible = asset.ReadInt();
+    m_pathIndex = asset.ReadInt();
+    m_pathStarted = asset.ReadBool();
+    m_sheetIndex = asset.ReadInt();
+    UseAnim(asset.ReadString());
+    m_animGoal = m_scene.GetGoal(asset.ReadString());
+    m_animDialog = asset.ReadString();
+    m_animSentence = asset.ReadSmallInt();
+    SetDir(asset.ReadInt());
+    m_chase = G.m_game.FindObj(m_scene.m_uid, asset.ReadString());
+    m_chaseCol = asset.ReadSmallInt();
+    m_chaseRow = asset.ReadSmallInt();
     // A saved position is used once by the next Init, then cleared.
-    m_dataLoaded = asset.__16();
+    m_dataLoaded = asset.ReadBool();
     if (m_dataLoaded)
     {
-      m_loadedX = asset.__19();
-      m_loadedY = asset.__19();
-      m_loadedCol = asset.__19();
-      m_loadedRow = asset.__19();
+      m_loadedX = asset.ReadSmallInt();
+      m_loadedY = asset.ReadSmallInt();
+      m_loadedCol = asset.ReadSmallInt();
+      m_loadedRow = asset.ReadSmallInt();
     }
   }
 
@@ -201,7 +201,7 @@ public class SceneObj
     m_animDialog = json.GetString("animDialog");
     m_animSentence = json.GetInt("animSentence");
     SetDir(json.GetInt("dir"));
-    m_chase = G._140.FindObj(m_scene.m_uid, json.GetString("chase"));
+    m_chase = G.m_game.FindObj(m_scene.m_uid, json.GetString("chase"));
     m_chaseCol = json.GetInt("chaseCol");
     m_chaseRow = json.GetInt("chaseRow");
 
@@ -339,7 +339,7 @@ public class SceneObj
       for (int i = 0; i < m_anim._491.Count; i++)
         m_anim._491[i].__76();
 
-    G._140._313 = false;
+    G.m_game._313 = false;
     m_animGoal = null;
     m_animDialog = "";
     m_animSentence = 0;
@@ -365,7 +365,7 @@ public class SceneObj
     bool needsInit = m_anim._491 != null && m_anim._491.Count > 0 && m_anim._491[0]._62 == null;
     if (m_anim._491 != null && (!same || needsInit))
     {
-      Asset asset = G.__95(G._109, false);
+      Asset asset = G.GetAsset(G.m_graphicsFile, false);
       if (asset != null)
         for (int i = 0; i < m_anim._491.Count; i++)
           m_anim._491[i].__75(asset);
@@ -787,7 +787,7 @@ public class SceneObj
       if (!controlled)
       {
         sheet.m_router.MoveScanline(m_posX, m_posY, 0);
-        m_rotation = G.GetRotation(m_posX, m_posY, sheet.m_router._534, sheet.m_router._535);
+        m_rotation = G.GetRotation(m_posX, m_posY, sheet.m_router.m_targetX, sheet.m_router.m_targetY);
         if (m_rotation == -1.0f) m_rotation = 0.0f;
       }
 
@@ -846,7 +846,7 @@ public class SceneObj
 
       if (!controlled)
       {
-        G._140.__249().CheckEvent(9, m_obj._0, "ENTER", false, false, null);
+        G.m_game.__249().CheckEvent(9, m_obj._0, "ENTER", false, false, null);
         SceneObj_UpdatePath();
       }
     }
@@ -866,7 +866,7 @@ public class SceneObj
     // 2 waits in Update for the anim.
     if (m_message != null && m_message._360 == 1)
     {
-      Scene curScene = G._140.__249();
+      Scene curScene = G.m_game.__249();
       if (curScene == null) { m_message = null; return; }
 
       Message msg = m_message;
@@ -878,7 +878,7 @@ public class SceneObj
             m_message = null;
             if (msg._463 == -1) SetDir(msg._523);
             else SetDir(msg._463);
-            G._140.__265(msg._523.m_obj, msg.m_subObj);
+            G.m_game.__265(msg._523.m_obj, msg.m_subObj);
           }
           else
           {
@@ -896,7 +896,7 @@ public class SceneObj
             m_message = null;
             if (msg._463 == -1) SetDir(msg._523);
             else SetDir(msg._463);
-            G._140.__266(msg._523.m_obj, msg.m_subObj);
+            G.m_game.__266(msg._523.m_obj, msg.m_subObj);
           }
           else
           {
@@ -915,7 +915,7 @@ public class SceneObj
             if (msg._463 == -1) SetDir(msg._523);
             else SetDir(msg._463);
 
-            G._140.GiveObj(msg.m_objA, msg.m_objB, msg.m_subObj, msg.m_twice);
+            G.m_game.GiveObj(msg.m_objA, msg.m_objB, msg.m_subObj, msg.m_twice);
           }
           else
           {
@@ -950,7 +950,7 @@ public class SceneObj
           {
             m_message = null;
             if (msg._463 != -1) SetDir(msg._463);
-            G._140.GiveMoney(msg.m_objA);
+            G.m_game.GiveMoney(msg.m_objA);
           }
           else
           {
@@ -1022,7 +1022,7 @@ public class SceneObj
             if (msg._465 != null && msg._465.m_selectedStateIndex == msg._466)
               msg._465.NextState();
 
-            if (msg._34 != "") G._140.StartDialog(msg._34, msg._440);
+            if (msg._34 != "") G.m_game.StartDialog(msg._34, msg._440);
           }
           else
           {
@@ -1079,7 +1079,7 @@ public class SceneObj
       }
     }
 
-    G._140.ClearTextNarration();
+    G.m_game.ClearTextNarration();
   }
 
   public int StartRotReduction(Sentence sentence, int indexParagraph)
@@ -1148,12 +1148,12 @@ public class SceneObj
     m_textLine = 0;
     m_textLineCount = 0;
 
-    G.__132(m_textInfo, text[indexParagraph], G._140.GetFont(), maxTextWidth, -1.0f, true);
+    G.BreakText(m_textInfo, text[indexParagraph], G.m_game.GetFont(), maxTextWidth, -1.0f, true);
 
     SceneObj_AdjustFlagAndSpeed();
 
-    if (sentence.m_voice == null) G._140.ShowSubtitle("");
-    else G._140.ShowSubtitle(sentence.m_voice.GetFile(indexParagraph));
+    if (sentence.m_voice == null) G.m_game.ShowSubtitle("");
+    else G.m_game.ShowSubtitle(sentence.m_voice.GetFile(indexParagraph));
 
     return indexParagraph;
   }
@@ -1163,7 +1163,7 @@ public class SceneObj
     if (m_textLine == -1)
       return;
 
-    G._140._286._444 = G._140._26;
+    G.m_game._286._444 = G.m_game._26;
 
     // Skips past the lines just shown; running past the end stops the speech.
     m_textLine += m_textLineCount;
@@ -1199,10 +1199,10 @@ public class SceneObj
     m_textTime = 0.0f;
 
     // CJK text is timed by character count, other scripts by the summed line widths from _145.
-    if (G._140.GetAlphabetType() == Localization.ALPHABET.CJK)
-      m_textDuration = Localization.__357(ascii);
+    if (G.m_game.GetAlphabetType() == Localization.ALPHABET.CJK)
+      m_textDuration = Localization.GetTextDuration(ascii);
     else
-      m_textDuration = Localization.__357(length);
+      m_textDuration = Localization.GetTextDuration(length);
   }
 
   public bool SceneObj_IsReducingRot()
@@ -1216,13 +1216,13 @@ public class SceneObj
 
     if (SceneObj_IsReducingRot())
     {
-      m_textTime += G._140.m_speed;
+      m_textTime += G.m_game.m_speed;
       // A duration of -1 keeps the line until something else ends it.
       if (m_textTime >= m_textDuration && m_textDuration != -1)
       {
         // Does not advance past the last line while _344 is set, nor while the talk anim must
         // finish first.
-        if (!(G._140._344 != null && m_textLine + m_textLineCount >= m_textInfo.LineCount()))
+        if (!(G.m_game._344 != null && m_textLine + m_textLineCount >= m_textInfo.LineCount()))
           if (!m_textWaitAnim)
           {
             SceneObj_AdjustFlagAndSpeed();
@@ -1239,7 +1239,7 @@ public class SceneObj
       // time each.
       if (m_turnStep != -1)
       {
-        m_turnTime += G._140.m_speed;
+        m_turnTime += G.m_game.m_speed;
         if (m_turnTime >= m_obj._481)
         {
           m_turnTime = 0.0f;
@@ -1297,7 +1297,7 @@ public class SceneObj
     // update animation
 
     bool needAdvance = false;
-    m_frameTime += G._140.m_speed;
+    m_frameTime += G.m_game.m_speed;
 
     // Frames advance at _17 per second; the leftover time is dropped, not carried.
     if (m_frameTime >= 1.0f / anim._17)
@@ -1378,23 +1378,23 @@ public class SceneObj
           // so this frame.
           if (!sceneObjDirty && SceneObj_IsReducingRot())
           {
-            if (!(G._140._344 != null && m_textLine + m_textLineCount >= m_textInfo.LineCount()))
+            if (!(G.m_game._344 != null && m_textLine + m_textLineCount >= m_textInfo.LineCount()))
               SceneObj_AdjustFlagAndSpeed();
           }
 
           if (animGoal != null)
           {
-            G._140._313 = false;
+            G.m_game._313 = false;
             m_animGoal = null;
             animGoal.NextState();
           }
 
           if (animDialog != "")
           {
-            G._140._313 = false;
+            G.m_game._313 = false;
             m_animDialog = "";
             m_animSentence = 0;
-            G._140.StartDialog(animDialog, animSentence);
+            G.m_game.StartDialog(animDialog, animSentence);
           }
         }
       }
@@ -1404,7 +1404,7 @@ public class SceneObj
 
     // process messages
 
-    if (m_message != null && m_message._360 == 2 && G._140.__249() != null)
+    if (m_message != null && m_message._360 == 2 && G.m_game.__249() != null)
     {
       bool execute = false;
 
@@ -1441,7 +1441,7 @@ public class SceneObj
         // must copy these values because handling the message
         // may reset it
 
-        Scene curScene = G._140.__249();
+        Scene curScene = G.m_game.__249();
 
         int code = m_message._20;
         SceneObj sceneObj = m_message._523;
@@ -1462,11 +1462,11 @@ public class SceneObj
 
         switch (code)
         {
-          case 1: G._140.__265(sceneObj.m_obj, subObj); break;
-          case 2: G._140.__266(sceneObj.m_obj, subObj); break;
-          case 3: G._140.GiveObj(objA, objB, subObj, twice); break;
+          case 1: G.m_game.__265(sceneObj.m_obj, subObj); break;
+          case 2: G.m_game.__266(sceneObj.m_obj, subObj); break;
+          case 3: G.m_game.GiveObj(objA, objB, subObj, twice); break;
           case 4: curScene.CheckMagnifyClick(objA, label); break;
-          case 5: G._140.GiveMoney(objA); break;
+          case 5: G.m_game.GiveMoney(objA); break;
           case 6: curScene.CheckLabelClick(label); break;
           case 7: curScene.CheckDoorOpen(door); break;
           case 8: curScene.CheckMultiTouch(sceneObj.m_obj, post); break;
@@ -1475,7 +1475,7 @@ public class SceneObj
               goal.NextState();
 
             if (dialog != "")
-              G._140.StartDialog(dialog, startIndex);
+              G.m_game.StartDialog(dialog, startIndex);
             break;
         }
       }
@@ -1483,7 +1483,7 @@ public class SceneObj
 
     // motion trail
 
-    if (m_obj._477 && (G._140._26 - m_trailTime) > m_obj._478)
+    if (m_obj._477 && (G.m_game._26 - m_trailTime) > m_obj._478)
     {
       Frame frame = GetFrame();
 
@@ -1503,7 +1503,7 @@ public class SceneObj
           m_trailRects.RemoveRange(m_obj._479, m_trailRects.Count - m_obj._479);
         }
 
-        m_trailTime = G._140._26;
+        m_trailTime = G.m_game._26;
       }
     }
   }
@@ -1521,8 +1521,8 @@ public class SceneObj
     GetSpeed(out speedX, out speedY);
     m_scale = GetScale(GetY());
 
-    int scanX = sheet.m_router._534;
-    int scanY = sheet.m_router._535;
+    int scanX = sheet.m_router.m_targetX;
+    int scanY = sheet.m_router.m_targetY;
 
     int screenX = m_posX, screenY = m_posY;
 
@@ -1537,7 +1537,7 @@ public class SceneObj
     // Speed is split along the heading by |sin| and |cos| normalised to sum 1, then scaled by
     // depth and frame time. Positions are in thousandths of a pixel, so speedX 100, speedY 100,
     // scale 1, frame 0.016 gives step 1600.
-    int step = (int)((speedX * sinO + speedY * cosO) * m_scale * G._140.m_speed * 1000.0f);
+    int step = (int)((speedX * sinO + speedY * cosO) * m_scale * G.m_game.m_speed * 1000.0f);
     // Capped just under one tile (16000 units) so a single frame never skips a whole cell.
     if (step >= 15999) step = 15998;
 
@@ -1556,13 +1556,13 @@ public class SceneObj
       m_col = m_posX / 16000;
       m_row = m_posY / 16000;
 
-      m_rotation = G.GetRotation(m_posX, m_posY, sheet.m_router._534, sheet.m_router._535);
+      m_rotation = G.GetRotation(m_posX, m_posY, sheet.m_router.m_targetX, sheet.m_router.m_targetY);
       if (m_rotation == -1.0f) m_rotation = 0.0f;
     }
 
     // Arrived only once the scanline has consumed its whole path and the object sits on the target
     // tile.
-    bool arrived = (sheet.m_router._533 == sheet.m_router._532 && GetTileX() == sheet.m_router._534 / 16000 && GetTileY() == sheet.m_router._535 / 16000);
+    bool arrived = (sheet.m_router.m_waypointIndex == sheet.m_router.m_waypointCount && GetTileX() == sheet.m_router.m_targetX / 16000 && GetTileY() == sheet.m_router.m_targetY / 16000);
     // While following a walker, never arrive, so the chaser keeps its action pending until the
     // leader stops.
     if (m_chase != null && m_chase.m_walking != 0)
@@ -1579,13 +1579,13 @@ public class SceneObj
         // Arrival cells of these kinds snap the position through G.__123.
         if (cell.__448() || cell._602)
         {
-          m_posX = G.__123(m_posX);
-          m_posY = G.__123(m_posY);
+          m_posX = G.SnapToCellCenter(m_posX);
+          m_posY = G.SnapToCellCenter(m_posY);
         }
       }
 
       Stop();
-      G._140.__249().CheckEvent(9, m_obj._0, "EXIT", false, false, null);
+      G.m_game.__249().CheckEvent(9, m_obj._0, "EXIT", false, false, null);
     }
     else
     {
@@ -1636,8 +1636,8 @@ public class SceneObj
       // back to original position
       ResetWalking(false);
 
-      m_posX = G.__123(screenX);
-      m_posY = G.__123(screenY);
+      m_posX = G.SnapToCellCenter(screenX);
+      m_posY = G.SnapToCellCenter(screenY);
 
       m_col = m_posX / 16000;
       m_row = m_posY / 16000;
@@ -1664,7 +1664,7 @@ public class SceneObj
 
     if (spotPath._705 > 0.0f)
     {
-      spotPath._704 += G._140.m_speed;
+      spotPath._704 += G.m_game.m_speed;
       if (spotPath._704 < spotPath._705)
         return;
 
@@ -1673,7 +1673,7 @@ public class SceneObj
 
     // Distance to cover this frame in pixels; the loop consumes it across as many spots as it
     // reaches.
-    float loop = spot.index * G._140.m_speed;
+    float loop = spot.index * G.m_game.m_speed;
     float x = m_posX / 1000.0f;
     float y = m_posY / 1000.0f;
     int i = spotPath._5;
@@ -1761,7 +1761,7 @@ public class SceneObj
       return true;
     }
 
-    Scene curScene = G._140.__249();
+    Scene curScene = G.m_game.__249();
     if (curScene == null)
     {
       return true; // no current scene, walk
@@ -1782,7 +1782,7 @@ public class SceneObj
       curScene.CheckEvent(10, m_obj._0, m_flagTrigger, false, false, returnValue);
 
       // Any enter-trigger return other than "0" blocks the move.
-      if (returnValue._376 != "0")
+      if (returnValue.m_value != "0")
       {
         prevent = true;
       }
@@ -1938,18 +1938,18 @@ public class SceneObj
         {
           f.m_sprite.UpdateSpriteRenderer();
 
-          if (m_obj._470) G._129.DrawColorMeshFrame(f, flag, percent, m_blend);
+          if (m_obj._470) G.m_graphics.DrawColorMeshFrame(f, flag, percent, m_blend);
           else if (m_blend == BLEND.SOFTLIGHT)
           {
-            G._138.mainTexture = (Texture) f.m_sprite._10;
-            G._129.SetLayoutRect(flag);
-            G._129.SetUV(f.m_source, f.m_sprite._14, f.m_sprite._15, f._511, f._512);
-            G._129.Draw(G._138, percent, BLEND.DEFAULT);
-            G._129.ResetUV();
-            G._138.mainTexture = null;
+            G.m_softLightMaterial.mainTexture = (Texture) f.m_sprite._10;
+            G.m_graphics.SetLayoutRect(flag);
+            G.m_graphics.SetUV(f.m_source, f.m_sprite._14, f.m_sprite._15, f._511, f._512);
+            G.m_graphics.Draw(G.m_softLightMaterial, percent, BLEND.DEFAULT);
+            G.m_graphics.ResetUV();
+            G.m_softLightMaterial.mainTexture = null;
           }
-          else if (f.m_layer == -1) G._129.DrawFrame(f, flag, percent, m_blend);
-          else G._129.DrawFrameColors(m_obj._139, f, flag, percent, m_blend);
+          else if (f.m_layer == -1) G.m_graphics.DrawFrame(f, flag, percent, m_blend);
+          else G.m_graphics.DrawFrameColors(m_obj._139, f, flag, percent, m_blend);
 
           // Only trail frames are cleared here; the current frame's renderer is kept for the draw
           // below.
@@ -1963,24 +1963,24 @@ public class SceneObj
     {
       frame.m_sprite.UpdateSpriteRenderer();
 
-      if (m_obj._470) G._129.DrawColorMeshFrame(frame, m_rcPaint, 1.0f, m_blend);
+      if (m_obj._470) G.m_graphics.DrawColorMeshFrame(frame, m_rcPaint, 1.0f, m_blend);
       else if (m_blend == BLEND.SOFTLIGHT)
       {
-        G._138.mainTexture = (Texture) frame.m_sprite._10;
-        G._129.SetLayoutRect(m_rcPaint);
-        G._129.SetUV(frame.m_source, frame.m_sprite._14, frame.m_sprite._15, frame._511, frame._512);
-        G._129.Draw(G._138, 1.0f, BLEND.DEFAULT);
-        G._129.ResetUV();
-        G._138.mainTexture = null;
+        G.m_softLightMaterial.mainTexture = (Texture) frame.m_sprite._10;
+        G.m_graphics.SetLayoutRect(m_rcPaint);
+        G.m_graphics.SetUV(frame.m_source, frame.m_sprite._14, frame.m_sprite._15, frame._511, frame._512);
+        G.m_graphics.Draw(G.m_softLightMaterial, 1.0f, BLEND.DEFAULT);
+        G.m_graphics.ResetUV();
+        G.m_softLightMaterial.mainTexture = null;
       }
-      else if (frame.m_layer == -1) G._129.DrawFrame(frame, m_rcPaint, 1.0f, m_blend);
-      else G._129.DrawFrameColors(m_obj._139, frame, m_rcPaint, 1.0f, m_blend);
+      else if (frame.m_layer == -1) G.m_graphics.DrawFrame(frame, m_rcPaint, 1.0f, m_blend);
+      else G.m_graphics.DrawFrameColors(m_obj._139, frame, m_rcPaint, 1.0f, m_blend);
     }
   }
 
   public void PaintText()
   {
-    if (m_textLine == -1 || (int) G._140._291 == 0 || !G._140._151)
+    if (m_textLine == -1 || (int) G.m_game._291 == 0 || !G.m_game._151)
       return;
 
     // get real lines count
@@ -1999,15 +1999,15 @@ public class SceneObj
     string[] lines = new string[linesCount];
     Point[] origins = new Point[linesCount];
 
-    int borderX = G._140.GetFont()._82;
-    int borderY = G._140.GetFont()._81 / 2;
+    int borderX = G.m_game.GetFont()._82;
+    int borderY = G.m_game.GetFont()._81 / 2;
 
     int cx = 0, cy = 0;
 
     if (m_obj == null || m_obj._485)
     {
       cx = G.m_rcViewUI.x + G.m_rcViewUI.width / 2;
-      cy = G.m_rcViewUI.__82();
+      cy = G.m_rcViewUI.Bottom();
     }
     else
     {
@@ -2016,8 +2016,8 @@ public class SceneObj
     }
 
     // Keeps the text above the UI bottom edge by half a line.
-    if (cy > G.m_rcViewUI.__82() - borderY)
-      cy = G.m_rcViewUI.__82() - borderY;
+    if (cy > G.m_rcViewUI.Bottom() - borderY)
+      cy = G.m_rcViewUI.Bottom() - borderY;
 
     int totalMin = m_scene.m_width, totalMax = 0;
 
@@ -2028,7 +2028,7 @@ public class SceneObj
       {
         int xMin = m_scene.VXtoOX(cx - m_textInfo.LinePositions[index].x / 2 + m_textInfo.LineBounds[index].x);
         if (xMin < totalMin) totalMin = xMin;
-        xMin = m_scene.VXtoOX(cx - m_textInfo.LinePositions[index].x / 2 + m_textInfo.LineBounds[index].__81());
+        xMin = m_scene.VXtoOX(cx - m_textInfo.LinePositions[index].x / 2 + m_textInfo.LineBounds[index].Right());
         if (xMin > totalMax) totalMax = xMin;
       }
     }
@@ -2043,7 +2043,7 @@ public class SceneObj
 
       if (totalMinScene < G.m_rcViewUI.x)
         m_scene.StartGotoScene(totalMin, true);
-      else if (totalMaxScene > G.m_rcViewUI.__81())
+      else if (totalMaxScene > G.m_rcViewUI.Right())
         m_scene.StartGotoScene(totalMax, false);
     }
 
@@ -2067,9 +2067,9 @@ public class SceneObj
           px = borderX - px;
           if (px > localMin) localMin = px;
         }
-        else if (px + m_textInfo.LineBounds[index].width > G.m_rcViewUI.__81() - borderX)
+        else if (px + m_textInfo.LineBounds[index].width > G.m_rcViewUI.Right() - borderX)
         {
-          px = px + m_textInfo.LineBounds[index].width - (G.m_rcViewUI.__81() - borderX);
+          px = px + m_textInfo.LineBounds[index].width - (G.m_rcViewUI.Right() - borderX);
           if (px > localMax) localMax = px;
         }
       }
@@ -2095,9 +2095,9 @@ public class SceneObj
     }
 
     if (m_obj == null)
-      G._140.GetFont().__71(G._140._209, lines, origins, G._140._236, -1.0f);
+      G.m_game.GetFont().__71(G.m_game._209, lines, origins, G.m_game._236, -1.0f);
     else
-      G._140.GetFont().__71(m_obj._484, lines, origins, G._140._236, -1.0f);
+      G.m_game.GetFont().__71(m_obj._484, lines, origins, G.m_game._236, -1.0f);
   }
 
   // Run by Scene after every object's Update: rebuilds depth and rectangles from the final position.

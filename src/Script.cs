@@ -9,24 +9,24 @@ public class Script
     public void __67(Asset asset)
     {
         int num = 0;
-        int num2 = asset.__19();
+        int num2 = asset.ReadSmallInt();
         _714 = new Instruction[num2];
         for (int i = 0; i < num2; i++)
         {
             _714[i] = new Instruction();
             _714[i]._53 = this;
-            _714[i]._715 = asset.__19();
-            _714[i]._716 = asset.__19();
-            _714[i]._717 = (Instruction.COMMAND)asset.__18();
-            _714[i]._718 = asset.__22();
-            _714[i]._719 = asset.__22();
+            _714[i]._715 = asset.ReadSmallInt();
+            _714[i]._716 = asset.ReadSmallInt();
+            _714[i]._717 = (Instruction.COMMAND)asset.ReadByte();
+            _714[i]._718 = asset.ReadString();
+            _714[i]._719 = asset.ReadString();
             // _720 stores the argument count read here, and exactly that many strings follow in
             // the asset.
-            num = (_714[i]._720 = asset.__18());
+            num = (_714[i]._720 = asset.ReadByte());
             _714[i]._60 = new string[num];
             for (int j = 0; j < num; j++)
             {
-                _714[i]._60[j] = asset.__22();
+                _714[i]._60[j] = asset.ReadString();
             }
         }
     }
@@ -80,7 +80,7 @@ public class Script
                     {
                         return 0;
                     }
-                    return G.__113(instruction._718);
+                    return G.ToInt(instruction._718);
                 case Instruction.COMMAND.GOTO:
                     num2 = instruction._715;
                     break;

@@ -108,13 +108,13 @@ public class Sentence
 	/// </summary>
 	public void Load(Asset asset)
 	{
-		m_visible = asset.__16();
-		m_visited = asset.__16();
+		m_visible = asset.ReadBool();
+		m_visited = asset.ReadBool();
 		if (m_children != null)
 		{
 			for (int i = 0; i < m_children.Length; i++)
 			{
-				int index = IndexOfAge(asset.__18());
+				int index = IndexOfAge(asset.ReadByte());
 				m_children[index].Load(asset);
 			}
 		}
@@ -208,13 +208,13 @@ public class Sentence
 	{
 		if (m_isChoice || m_parent == null)
 		{
-			return G._140.__251();
+			return G.m_game.__251();
 		}
 		if (m_speaker == "VOICE-OVER")
 		{
-			return G._140.__249()?.m_sceneObjDark;
+			return G.m_game.__249()?.m_sceneObjDark;
 		}
-		return G._140.FindObj("", m_speaker);
+		return G.m_game.FindObj("", m_speaker);
 	}
 
 	/// <summary>
@@ -240,7 +240,7 @@ public class Sentence
 		{
 			if (m_children[i].m_visible && m_children[i].m_isChoice)
 			{
-				length += m_children[i].m_term.__686().Length;
+				length += m_children[i].m_term.GetFirstParagraph().Length;
 			}
 		}
 		return length;
@@ -374,7 +374,7 @@ public class Sentence
 		{
 			return false;
 		}
-		Box box = G._140._268.GetBox(m_onSuccess);
+		Box box = G.m_game._268.GetBox(m_onSuccess);
 		if (box == null || box.m_type != Box.TYPE.PUZZLE)
 		{
 			return false;

@@ -5,12 +5,12 @@ public class Sound
 {
 	public enum TYPE { SOUND, MUSIC, VOICE, CINEMATIC }
 
-	public string _358 = "";
+	public string m_name = "";
 	public string m_file = "";
-	public bool _707;
+	public bool m_loop;
 	public float m_volume = 1f;
-	public AudioSource _722;
-	public AudioClip _723;
+	public AudioSource m_source;
+	public AudioClip m_clip;
 	string m_path = "";
 	int m_loads;
 	bool m_play;
@@ -23,9 +23,9 @@ public class Sound
 
 	// Plays the file (by default the name) from its start; a file not loaded yet plays once
 	// FileBehavior has it. False when its load failed.
-	public bool __37(float volume)
+	public bool Play(float volume)
 	{
-		string path = Application.streamingAssetsPath + "/sounds/" + (m_file != "" ? m_file : _358);
+		string path = Application.streamingAssetsPath + "/sounds/" + (m_file != "" ? m_file : m_name);
 		m_volume = volume;
 		m_play = true;
 		if (path == m_path)
@@ -37,7 +37,7 @@ public class Sound
 		if (m_loads > 0)
 			FileBehavior.Instance.Cancel(this);
 		m_path = path;
-		_723 = null;
+		m_clip = null;
 		m_failed = false;
 		m_loads++;
 		FileBehavior.Instance.OpenAudioFile(this, path);
@@ -48,37 +48,37 @@ public class Sound
 	{
 		if (m_failed)
 			return;
-		if (_722 == null)
-			_722 = FileBehavior.Instance.gameObject.AddComponent<AudioSource>();
-		_722.clip = _723;
-		_722.loop = _707;
-		_722.volume = m_volume;
-		_722.Play();
+		if (m_source == null)
+			m_source = FileBehavior.Instance.gameObject.AddComponent<AudioSource>();
+		m_source.clip = m_clip;
+		m_source.loop = m_loop;
+		m_source.volume = m_volume;
+		m_source.Play();
 	}
 
 	public void Stop()
 	{
 		m_play = false;
-		if (_722 != null)
-			_722.Stop();
+		if (m_source != null)
+			m_source.Stop();
 	}
 
 	public void SetVolume(float volume)
 	{
 		m_volume = volume;
-		if (_722 != null)
-			_722.volume = volume;
+		if (m_source != null)
+			m_source.volume = volume;
 	}
 
-	public bool __678()
+	public bool IsPlaying()
 	{
-		return (m_play && m_loads > 0) || (_722 != null && _722.isPlaying);
+		return (m_play && m_loads > 0) || (m_source != null && m_source.isPlaying);
 	}
 
 	public void CallbackAboutGettingMusicSuccess(WWW www, string path)
 	{
 		m_loads--;
-		_723 = www.GetAudioClip(false, false);
+		m_clip = www.GetAudioClip(false, false);
 		if (m_play)
 			Begin();
 	}
@@ -88,7 +88,7 @@ public class Sound
 	{
 		m_loads--;
 		m_failed = true;
-		_723 = AudioClip.Create(_358, 1, 1, 44100, false);
+		m_clip = AudioClip.Create(m_name, 1, 1, 44100, false);
 	}
 
 	// Only an older load is cancelled: the newer one is still on its way.

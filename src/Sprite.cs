@@ -34,19 +34,19 @@ public class Sprite
 			return;
 		if (m_size != 0)
 		{
-			asset.__9(m_offset);
+			asset.Seek(m_offset);
 			_10 = new Texture2D(4, 4, TextureFormat.RGB24, false);
-			ImageConversion.LoadImage(_10, asset.__15(m_size));
+			ImageConversion.LoadImage(_10, asset.ReadBytes(m_size));
 			_10.filterMode = FilterMode.Bilinear;
 			_10.wrapMode = TextureWrapMode.Clamp;
 		}
-		_62 = G.__136(SHADER.TEXTURE, _10);
+		_62 = G.CreateMaterial(SHADER.TEXTURE, _10);
 	}
 
 	public void __76()
 	{
-		G.__149(_62);
-		G.__149(_10);
+		G.Destroy(_62);
+		G.Destroy(_10);
 		_62 = null;
 		_10 = null;
 	}
@@ -73,6 +73,6 @@ public class Sprite
 	public void Draw()
 	{
 		if (_62 != null && m_rect.width > 0)
-			G._129.DrawMaterial(_62, m_rect, 1f, BLEND.DEFAULT);
+			G.m_graphics.DrawMaterial(_62, m_rect, 1f, BLEND.DEFAULT);
 	}
 }

@@ -57,7 +57,7 @@ public class SteamworksBehavior : MonoBehaviour
     public bool Init(string appID)
     {
         // An unparsable or zero id fails before Steam is touched.
-        m_appID = (uint)G.__113(appID);
+        m_appID = (uint)G.ToInt(appID);
         if (m_appID == 0)
             return false;
 

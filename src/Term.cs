@@ -9,7 +9,7 @@ public class Term
 
 	public string[] GetParagraphs()
 	{
-		int language = G._140._289;
+		int language = G.m_game._289;
 		if (language >= m_texts.Length || m_texts[language].Length == 0)
 			return new string[] { "" };
 		return m_texts[language];
@@ -23,7 +23,7 @@ public class Term
 	}
 
 	// The first paragraph, whatever m_sub.
-	public string __686()
+	public string GetFirstParagraph()
 	{
 		return GetParagraphs()[0];
 	}

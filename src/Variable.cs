@@ -1,6 +1,6 @@
 // A script variable: its name and its value, always text.
 public class Variable
 {
-	public string _358 = "";
-	public string _376 = "0";
+	public string m_name = "";
+	public string m_value = "0";
 }

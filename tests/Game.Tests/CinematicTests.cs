@@ -33,9 +33,9 @@ public class CinematicTests
 		// A slow frame of 0.3 s: the game's clock takes 0.1 s of it, the pictures follow the sound.
 		Harness.Frames(20);
 		PlayerLoop.RunFrame(0.3f);
-		Assert.True(c.m_sound._722.isPlaying);
+		Assert.True(c.m_sound.m_source.isPlaying);
 		Assert.InRange(c.m_time, 0.7f, 0.8f);
-		Assert.Equal(c.m_sound._722.time, c.m_time);
+		Assert.Equal(c.m_sound.m_source.time, c.m_time);
 		Assert.Equal((int)(c.m_time * 10), c.m_frame);
 		if (format == 1)
 			Assert.Equal(64, c.m_texture.width);

@@ -64,8 +64,8 @@ public class DialogTests
 		Assert.Same(friend, g._286._43);
 		Assert.Equal("I keep this shop.", friend.m_textInfo.Lines[0]);
 		Assert.True(friend.m_textPos.y < friend.m_rcView.y);
-		Assert.Equal("hello.wav", g.m_voice._358);
-		Assert.True(g.m_voice.__678());
+		Assert.Equal("hello.wav", g.m_voice.m_name);
+		Assert.True(g.m_voice.IsPlaying());
 		Assert.Equal("1", Var("talking"));
 		Assert.Equal(new[] { "I keep this shop.", "Since long." }, Talk(g));
 		Assert.Equal("4,9", Choices(g));

@@ -5,7 +5,7 @@ using Xunit;
 // shaders or else the global ones; setShaders and setSceneShaders choose them.
 public class EffectTests
 {
-	static Effect Fx(string uid) { return G._140.GetShader(uid); }
+	static Effect Fx(string uid) { return G.m_game.GetShader(uid); }
 	static int Count(string rain) { return ((EffectItem_Rain)Fx(rain).m_items[0])._62.GetInt("_count"); }
 
 	// Globally rainA on the back layer (rain, then grayscale over it), bcs on mask A (drawn at half

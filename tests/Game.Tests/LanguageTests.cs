@@ -24,8 +24,8 @@ public class LanguageTests
 		Assert.Equal(text == 1, Harness.Var("t") != null);
 		Assert.Equal(audio == 1, Harness.Var("a") != null);
 		Assert.Equal(said, g.FindObj("", "hero").m_textInfo.Lines[0]);
-		Assert.Equal(voice, g.m_voice._358);
-		Assert.True(g.m_voice._722.isPlaying);
+		Assert.Equal(voice, g.m_voice.m_name);
+		Assert.True(g.m_voice.m_source.isPlaying);
 		Assert.Same(text == 1 ? g.m_fonts[1] : g.m_defaultFont, g.GetFont());
 		Assert.Equal(text == 1 ? Localization.ALPHABET.CJK : Localization.ALPHABET.LATIN, g.GetAlphabetType());
 	}

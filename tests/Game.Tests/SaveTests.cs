@@ -91,9 +91,9 @@ public class SaveTests
 		{
 			CultureInfo.CurrentCulture = culture;
 		}
-		JsonObj back = Json.__310(Json.__307(ref text));
+		JsonObj back = Json.AsObj(Json.Parse(ref text));
 		Assert.Equal((1.5, -1), (back.GetDouble("x"), back.GetInt("n")));
-		Assert.Equal("a\"\n\tb\\", Json.__306(Json.__305("a\"\n\tb\\")));
+		Assert.Equal("a\"\n\tb\\", Json.Unescape(Json.Escape("a\"\n\tb\\")));
 	}
 
 	// With autosave, a puzzle solved saves; a load brings back the song that was playing, not the
@@ -113,7 +113,7 @@ public class SaveTests
 		Frames(25);
 		Assert.True(File.Exists(path));
 		Frames(25);
-		Assert.Equal(("a.wav", 0.7f), (g._345._358, g._345.m_volume));
-		Assert.True(g._345._722.isPlaying);
+		Assert.Equal(("a.wav", 0.7f), (g._345.m_name, g._345.m_volume));
+		Assert.True(g._345.m_source.isPlaying);
 	}
 }

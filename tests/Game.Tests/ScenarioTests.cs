@@ -7,7 +7,7 @@ public class ScenarioTests
 {
 	const int PUZZLE = BoxDef.PUZZLE, START = BoxDef.START, STEP = BoxDef.STEP, CINEMATIC = BoxDef.CINEMATIC, END = BoxDef.END, DESTINY = BoxDef.DESTINY;
 
-	static Box Box(int id) { return G._140._268.GetBox(id); }
+	static Box Box(int id) { return G.m_game._268.GetBox(id); }
 
 	// The room with these boxes and scene events of type 20 (what `delay` raises), name -> script.
 	static Game Start(BoxDef[] boxes, params (string Name, string Script)[] events)

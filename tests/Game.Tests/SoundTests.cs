@@ -3,8 +3,8 @@ using Xunit;
 // Job 17: sounds and songs, streamed from sounds/ through FileBehavior into audio sources.
 public class SoundTests
 {
-	static Sound S(string name) { return G._140.__232(name); }
-	static bool Playing(Sound s) { return s != null && s._722 != null && s._722.isPlaying; }
+	static Sound S(string name) { return G.m_game.__232(name); }
+	static bool Playing(Sound s) { return s != null && s.m_source != null && s.m_source.isPlaying; }
 
 	// The room's own song (ambience) is amb.wav unless none is given; a hall without a song.
 	static GameDef Def(string start, params (string, string)[] events) { return Def("amb.wav", start, events); }
@@ -31,30 +31,30 @@ public class SoundTests
 			("z", "stopSong 500")));
 		Sound door = S("door");
 		Assert.True(Playing(door));
-		Assert.Equal((true, 0.5f, 0.4f), (door._722.loop, door._722.volume, door._723.length));
+		Assert.Equal((true, 0.5f, 0.4f), (door.m_source.loop, door.m_source.volume, door.m_clip.length));
 		Sound a = g._345;
-		Assert.Equal(("a.wav", 0.8f), (a._358, a._722.volume));
+		Assert.Equal(("a.wav", 0.8f), (a.m_name, a.m_source.volume));
 		Assert.Equal("amb.wav", g._347);
-		Assert.Same(a._722, g.m_musicSource);
+		Assert.Same(a.m_source, g.m_musicSource);
 
 		Harness.Frames(27);
 		Assert.Equal("1", Harness.Var("had"));
 		Assert.False(Playing(door));
 		Sound b = g._345;
-		Assert.Equal("b.wav", b._358);
+		Assert.Equal("b.wav", b.m_name);
 		Assert.True(Playing(a) && Playing(b));
-		Assert.InRange(b._722.volume, 0.1f, 0.5f);
-		Assert.InRange(a._722.volume, 0.1f, 0.7f);
+		Assert.InRange(b.m_source.volume, 0.1f, 0.5f);
+		Assert.InRange(a.m_source.volume, 0.1f, 0.7f);
 		Harness.Frames(60);
 		Assert.False(Playing(a));
-		Assert.Equal(0.6f, b._722.volume, 3);
+		Assert.Equal(0.6f, b.m_source.volume, 3);
 
 		Harness.Frames(30);
 		Assert.Same(a, g._345);
 		Assert.True(Playing(a) && !Playing(b));
-		Assert.InRange(a._722.volume, 0.31f, 0.79f);
+		Assert.InRange(a.m_source.volume, 0.31f, 0.79f);
 		Harness.Frames(30);
-		Assert.Equal(0.3f, a._722.volume, 3);
+		Assert.Equal(0.3f, a.m_source.volume, 3);
 		Harness.Frames(60);
 		Assert.Null(g._345);
 		Assert.False(Playing(a));
@@ -67,12 +67,12 @@ public class SoundTests
 	{
 		Game g = Harness.Start(Def("playSound door\nif hasSound door\n set loading 1\nend\nstopSound door\nplaySound gone\nplaySound bird"));
 		Assert.Equal("1", Harness.Var("loading"));
-		Assert.NotNull(S("door")._723);
-		Assert.False(S("door").__678());
-		Assert.False(S("gone").__678());
-		Assert.True(S("bird").__678());
+		Assert.NotNull(S("door").m_clip);
+		Assert.False(S("door").IsPlaying());
+		Assert.False(S("gone").IsPlaying());
+		Assert.True(S("bird").IsPlaying());
 		Harness.Frames(40);
-		Assert.False(S("bird").__678());
+		Assert.False(S("bird").IsPlaying());
 
 		// A load queued with no sound leaves the queue once done.
 		FileBehavior.Instance.OpenAudioFile(null, Harness.Data + "/sounds/door.wav");
@@ -91,7 +91,7 @@ public class SoundTests
 		Assert.True(Playing(g._345));
 		Harness.Frames(20);
 		Assert.Equal("hall", g.__249().m_uid);
-		Assert.Equal(after, g._345?._358);
+		Assert.Equal(after, g._345?.m_name);
 		Assert.Equal(after != null, Playing(g._345));
 	}
 }

@@ -14,7 +14,7 @@ public class WalkTests
 	}
 
 	static SceneObjDef Hero(GameDef d) { return d.Scenes[0].Objs[0]; }
-	static SceneObj Obj(string uid) { return G._140.__249().GetSceneObj(uid); }
+	static SceneObj Obj(string uid) { return G.m_game.__249().GetSceneObj(uid); }
 
 	// The pointer at window pixels, for a frame.
 	static void Pointer(int x, int y)
@@ -31,7 +31,7 @@ public class WalkTests
 		Click(200, 200);
 		Assert.Equal(1, hero.m_walking);
 		Assert.Equal("WALK", hero.m_anim._358);
-		List<int> route = g.__252()._530;
+		List<int> route = g.__252().m_path;
 		Assert.Equal((12, 12), (route[^2], route[^1]));
 		WalkOut(hero);
 		Assert.Equal((12, 12, "STOP", 1), (hero.GetTileX(), hero.GetTileY(), hero.m_anim._358, hero.m_dir));
