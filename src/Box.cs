@@ -69,12 +69,12 @@ public class Box
         if (m_success) return;
 
         m_success = true;
-        if (G.m_game._260)
+        if (G.m_game.m_autoSave)
         {
             Box.TYPE type = m_type;
             if (type == Box.TYPE.PUZZLE || type == Box.TYPE.DESTINY)
             {
-                G.m_game._353 = true;
+                G.m_game.m_saveRequested = true;
             }
         }
     }

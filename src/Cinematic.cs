@@ -19,9 +19,9 @@ public class Cinematic
 	/// </summary>
 	public CinematicText GetText(float time, int lastSub = 0)
 	{
-		for (int i = lastSub; i < m_subtitles[G.m_game._289].Count; i++)
+		for (int i = lastSub; i < m_subtitles[G.m_game.m_textLanguageIndex].Count; i++)
 		{
-			CinematicText cinematicText = m_subtitles[G.m_game._289][i];
+			CinematicText cinematicText = m_subtitles[G.m_game.m_textLanguageIndex][i];
 			if (time < cinematicText.m_start)
 				break;
 			if (time >= cinematicText.m_start && time < cinematicText.m_end)

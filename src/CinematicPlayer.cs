@@ -99,13 +99,13 @@ public class CinematicPlayer
 		// nothing plays.
 		Stop();
 		m_sound.Stop();
-		Cinematic cinematic = G.m_game.__241(box.m_cinematic);
+		Cinematic cinematic = G.m_game.GetCinematic(box.m_cinematic);
 		if (cinematic == null)
 		{
 			Complete(box);
 			return false;
 		}
-		string text = cinematic.m_videoFiles[G.m_game._290];
+		string text = cinematic.m_videoFiles[G.m_game.m_audioLanguageIndex];
 		if (text == "")
 		{
 			Complete(box);
@@ -146,7 +146,7 @@ public class CinematicPlayer
 			Complete(box);
 			return false;
 		}
-		string text = cinematic.m_soundFiles[G.m_game._290];
+		string text = cinematic.m_soundFiles[G.m_game.m_audioLanguageIndex];
 		m_sound.m_name = text;
 		// With a sound file, playback is held until the sound reports ready (see Update). Without
 		// one it starts at once.
@@ -237,7 +237,7 @@ public class CinematicPlayer
 	public void Complete(Box box)
 	{
 		box.m_success = true;
-		G.m_game.__270(box.m_name);
+		G.m_game.OnCinematicSucceeded(box.m_name);
 	}
 
 	/// <summary>
@@ -255,7 +255,7 @@ public class CinematicPlayer
 			m_waitAsset = false;
 			Box nextBox = m_nextBox;
 			m_nextBox = null;
-			Begin(G.m_game.__241(nextBox.m_cinematic), nextBox);
+			Begin(G.m_game.GetCinematic(nextBox.m_cinematic), nextBox);
 		}
 		if (m_waitSound)
 		{
@@ -336,7 +336,7 @@ public class CinematicPlayer
 				G.m_graphics.DrawData(m_frameData, m_width, m_height, m_rect);
 			}
 			G.m_graphics.DrawEffect(FXO.CINEMATIC_IMAGE);
-			if (G.m_game._291 != 0)
+			if (G.m_game.m_subtitleMode != 0)
 			{
 				CinematicText cinematicText = m_cinematic.GetText(m_time, m_subtitle);
 				if (cinematicText != null)

@@ -82,7 +82,7 @@ public class Dialog
 			if (sentence != null && !sentence.IsPuzzlePending() && !sentence.m_visited)
 			{
 				sentence.m_visible = true;
-				G.m_game._268.Succeed(sentence.m_onShow);
+				G.m_game.m_scenario.Succeed(sentence.m_onShow);
 			}
 		}
 	}

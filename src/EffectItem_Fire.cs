@@ -27,7 +27,7 @@ public class EffectItem_Fire : EffectItem
 		_62.mainTexture	= (Texture)texture;
 		// m_fusion and the screen ratio are set on every draw because they can change between frames.
 		_62.SetFloat("_fusion", m_fusion);
-		_62.SetFloat("_ratio", G.m_game._196);
+		_62.SetFloat("_ratio", G.m_game.ViewRatio);
 		_62.SetFloat("_speed", _75);
 		G.m_graphics.Draw(_62, opacity, blend);
 		_62.mainTexture	= null;

@@ -14,7 +14,7 @@ public class EffectItem_LUT : EffectItem
 
 		_62		= G.CreateMaterial(SHADER.LUT);
 		_73		= G.CreateMaterial(SHADER.GRAYSCALE);
-		_5		= G.m_game._217[m_params["Style"]];
+		_5		= G.m_game.m_lutStyleRows[m_params["Style"]];
 		// Style 1 maps to row 1.0, and each step up moves one 1/255 row down the LUT strip. Style
 		// 0 gives a value above 1 but is never used, since Draw draws grayscale for it.
 		_74		= 1.0f - (_5 - 1) / 255.0f;
@@ -42,7 +42,7 @@ public class EffectItem_LUT : EffectItem
 		else
 		{
 			_62.mainTexture	= (Texture)texture;
-			_62.SetTexture("_LutTex", (Texture)G.m_game._216);
+			_62.SetTexture("_LutTex", (Texture)G.m_game.m_lutTexture);
 			_62.SetFloat("_row", _74);
 			G.m_graphics.Draw(_62, opacity, blend);
 			_62.mainTexture	= null;

@@ -486,7 +486,7 @@ public class FontType
 			for (int jj = 0; jj < info.LineCount(); jj++)
 			{
 				int		xLoc	= G.m_rcViewUI.x + G.m_rcViewUI.width / 2 - info.LineBounds[jj].width / 2;
-				__71(info.Lines[jj], xLoc, yLoc, color, G.m_game._236);
+				__71(info.Lines[jj], xLoc, yLoc, color, G.m_game.m_drawTextBack);
 				yLoc			+= info.LineBounds[jj].height;
 			}
 		}
@@ -496,7 +496,7 @@ public class FontType
 			for (int jj = 0; jj < info.LineCount(); jj++)
 			{
 				int		xLoc	= G.m_rcViewUI.x + G.m_rcViewUI.width / 2 - info.LineBounds[jj].width / 2;
-				__71(info.Lines[jj], xLoc, yLoc, color, G.m_game._236);
+				__71(info.Lines[jj], xLoc, yLoc, color, G.m_game.m_drawTextBack);
 				yLoc			+= info.LineBounds[jj].height;
 			}
 		}

@@ -82,17 +82,17 @@ public static class G
 		float ratio = (float)m_rcView.width / m_rcView.height;
 		m_screenLessGame = m_windowRatio < ratio;
 		m_rcClient = m_rcWindow;
-		if (m_screenLessGame && m_game._184 != RATIOLESS.NONE)
+		if (m_screenLessGame && m_game.m_ratioLess != RATIOLESS.NONE)
 		{
 			m_rcClient.height = (int)(m_rcWindow.width / ratio);
 			int bar = m_rcWindow.height - m_rcClient.height;
-			m_rcClient.y = (m_game._184 == RATIOLESS.LETTERBOX) ? bar / 2 : (m_game._184 == RATIOLESS.LETTERBOX_TOP) ? bar : 0;
+			m_rcClient.y = (m_game.m_ratioLess == RATIOLESS.LETTERBOX) ? bar / 2 : (m_game.m_ratioLess == RATIOLESS.LETTERBOX_TOP) ? bar : 0;
 		}
-		else if (!m_screenLessGame && m_game._185 != RATIOGREAT.NONE)
+		else if (!m_screenLessGame && m_game.m_ratioGreat != RATIOGREAT.NONE)
 		{
 			m_rcClient.width = (int)(m_rcWindow.height * ratio);
 			int bar = m_rcWindow.width - m_rcClient.width;
-			m_rcClient.x = (m_game._185 == RATIOGREAT.LETTERBOX) ? bar / 2 : (m_game._185 == RATIOGREAT.LETTERBOX_LEFT) ? bar : 0;
+			m_rcClient.x = (m_game.m_ratioGreat == RATIOGREAT.LETTERBOX) ? bar / 2 : (m_game.m_ratioGreat == RATIOGREAT.LETTERBOX_LEFT) ? bar : 0;
 		}
 
 		// Transfer targets have the view's size: drop the free ones of an older size.
@@ -525,7 +525,7 @@ public static class G
 
 	public static void TrackEvent(string category, string action, float value)
 	{
-		if (m_game._262)
+		if (m_game.m_analyticsEnabled)
 			AnalyticsBehavior.Instance.CustomEvent(category, new string[] { action }, new float[] { value });
 	}
 

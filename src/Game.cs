@@ -10,57 +10,57 @@ using UnityEngine;
 public partial class Game
 {
 	// Data (filled by LoadData)
-	public Scenario _268 = new Scenario();
-	public Scene[] _269 = new Scene[0];
-	public Obj[] _271 = new Obj[0];
-	public Player[] _277 = new Player[0];
-	public Player[] _201 = new Player[0];	// portraits, from slot _206
+	public Scenario m_scenario = new Scenario();
+	public Scene[] m_scenes = new Scene[0];
+	public Obj[] m_objs = new Obj[0];
+	public Player[] m_players = new Player[0];
+	public Player[] m_playerList = new Player[0];	// portraits, from slot _206
 	public Dialog[] m_dialogs = new Dialog[0];
-	public List<Sentence> _284 = new List<Sentence>();
+	public List<Sentence> m_allSentences = new List<Sentence>();
 	public Cinematic[] m_cinematics = new Cinematic[0];
 	public Sound[] m_sounds = new Sound[0];
 	public Effect[] m_effects = new Effect[0];
-	public Fx _220 = new Fx(), _356 = new Fx();	// default and current global shaders
-	public Texture2D _216;
-	public Dictionary<string, int> _217 = new Dictionary<string, int>();
+	public Fx m_scriptShaders = new Fx(), m_shaders = new Fx();	// default and current global shaders
+	public Texture2D m_lutTexture;
+	public Dictionary<string, int> m_lutStyleRows = new Dictionary<string, int>();
 	public FontType[] m_fonts = new FontType[0];
 	public FontType m_defaultFont;
-	public string[] m_textLanguages = { "EN" }, _230 = { "EN" };
+	public string[] m_textLanguages = { "EN" }, m_audioLanguages = { "EN" };
 	public string m_firstScene = "", m_steamAppId = "";
 	public string[] m_allowedDomains = new string[0], m_symbols = new string[0];
-	public Dictionary<string, Variable> _283 = new Dictionary<string, Variable>();
-	public Sprite _156 = new Sprite(), _171;	// cursor, route marker
+	public Dictionary<string, Variable> m_variables = new Dictionary<string, Variable>();
+	public Sprite m_cursor = new Sprite(), m_routeMarker;	// cursor, route marker
 	public Sprite[] m_slotSprites = new Sprite[0];	// icons of the UI slots _199 (null: none)
 
 	// Settings
-	public RATIOLESS _184;
-	public RATIOGREAT _185;
-	public Rectangle[] _199 = new Rectangle[0];
-	public int _197 = 32, _198 = 32, _200, _202 = -1, _203 = -1, _204, _205 = -1, _206, _207 = -1, _208;
-	public Color _209 = Color.white;
-	public bool _151 = true, _225, _226, _227, _236, _255, _260, _262, _263;
-	public int _289, _290, _291 = 1;
+	public RATIOLESS m_ratioLess;
+	public RATIOGREAT m_ratioGreat;
+	public Rectangle[] m_rcSlots = new Rectangle[0];
+	public int m_iconWidth = 32, m_iconHeight = 32, m_inventorySlotCount, m_detachSlot = -1, m_upSlot = -1, m_firstItemSlot, m_downSlot = -1, m_firstPortraitSlot, m_menuSlot = -1, m_inventoryIconSlot;
+	public Color m_textColor = Color.white;
+	public bool m_showSpeechText = true, m_earlyAccess, m_alphaOnlyOpacity, m_debug, m_drawTextBack, m_inGameMenu, m_autoSave, m_analyticsEnabled, m_steamEnabled;
+	public int m_textLanguageIndex, m_audioLanguageIndex, m_subtitleMode = 1;
 	public bool m_edit, m_multiplayer;	// Scene's hit tests ask: no such modes here
 	public int m_multiplayerHeight;
 
 	// Runtime
-	public float m_speed, _26;
-	public InputManager _149;
-	public CinematicPlayer _287;
-	public Menu _285;
-	public MenuDialog _286;
-	public int _152, _153, _154, _155;
-	public int _303 = -1, _304 = -1, _305 = -1;
-	public Obj _306;
-	public SubObj _350;
-	public bool _302, _307 = true, _308 = true, _309, _310, _311, _312, _313, _349, _353;
+	public float m_speed, m_time;
+	public InputManager m_inputManager;
+	public CinematicPlayer m_cinematicPlayer;
+	public Menu m_menu;
+	public MenuDialog m_menuDialog;
+	public int m_pointerSceneX, m_pointerSceneY, m_pointerViewX, m_pointerViewY;
+	public int m_sceneIndex = -1, m_oldSceneIndex = -1, m_playerIndex = -1;
+	public Obj m_heldObj;
+	public SubObj m_actionSubObj;
+	public bool m_gameFinished, m_showCursor = true, m_showInventoryIcon = true, m_showInventory, m_locked, m_saveMenuLocked, m_inventoryLocked, m_animLock, m_inventoryOpen, m_saveRequested;
 	public int m_fade, m_shake;
-	public float _317, _318, _319, _320, _327, _328, _329, _330;
-	public string _321 = "", _326 = "";
-	public bool _322, _323 = true, _324, _325;
-	public Sound _345, m_voice = new Sound(Sound.TYPE.VOICE);
-	public string _347 = "";
-	public float _348 = 1f;
+	public float m_fadeDuration, m_fadeBlackDuration, m_fadeHalfDuration, m_fadeTime, m_shakeDuration, m_shakeScale, m_shakeDamping, m_shakeTime;
+	public string m_fadeScene = "", m_shakeAxis = "";
+	public bool m_fadeSwitchScene, m_fadeOut = true, m_fadeBlack, m_fadeIn;
+	public Sound m_currentSong, m_voice = new Sound(Sound.TYPE.VOICE);
+	public string m_lastSong = "";
+	public float m_lastSongVolume = 1f;
 	AudioSource m_noMusic;
 	Dictionary<string, Sound> m_songs = new Dictionary<string, Sound>();
 	Sound m_oldSong;
@@ -75,9 +75,9 @@ public partial class Game
 	public void Begin()
 	{
 		// Started outside Steam, Steam starts the game again itself: this copy quits and plays nothing.
-		if (_263)
+		if (m_steamEnabled)
 		{
-			_263 = SteamworksBehavior.Instance.Init(m_steamAppId);
+			m_steamEnabled = SteamworksBehavior.Instance.Init(m_steamAppId);
 			if (SteamworksBehavior.Instance.NeedToQuit())
 			{
 				Application.Quit();
@@ -86,15 +86,15 @@ public partial class Game
 		}
 		else
 			SteamworksBehavior.Instance.Disable();
-		_149 = new InputManager();
-		_287 = new CinematicPlayer();
-		_287.Init();
-		_285 = new Menu();
-		_286 = new MenuDialog();
+		m_inputManager = new InputManager();
+		m_cinematicPlayer = new CinematicPlayer();
+		m_cinematicPlayer.Init();
+		m_menu = new Menu();
+		m_menuDialog = new MenuDialog();
 		MessageBox._467 = new MessageBox();
 		m_noMusic = new GameObject("Music").AddComponent<AudioSource>();
-		if (_305 == -1)
-			_305 = Array.FindIndex(_277, p => p.__380());
+		if (m_playerIndex == -1)
+			m_playerIndex = Array.FindIndex(m_players, p => p.__380());
 		if (File.Exists(ValuesPath))
 		{
 			string text = File.ReadAllText(ValuesPath);
@@ -102,11 +102,11 @@ public partial class Game
 			for (int i = 0; j != null && i < j.Count(); i++)
 				m_values[j.GetName(i)] = j.GetString(i);
 		}
-		if (!_262)
+		if (!m_analyticsEnabled)
 			AnalyticsBehavior.Instance.Disable();
 		// The new game is the state as loaded, the scenes put in their starting state: taken as a
 		// save document and loaded, it enters m_firstScene through __254.
-		foreach (Scene s in _269)
+		foreach (Scene s in m_scenes)
 			s.Reset();
 		Load(SaveDoc());
 	}
@@ -122,29 +122,29 @@ public partial class Game
 	//===============================================
 	// Scenes
 
-	public Scene __235(string uid) { return Find(_269, s => s.m_uid, uid); }
-	public Scene __249() { return _303 == -1 ? null : _269[_303]; }
+	public Scene FindScene(string uid) { return Find(m_scenes, s => s.m_uid, uid); }
+	public Scene GetScene() { return m_sceneIndex == -1 ? null : m_scenes[m_sceneIndex]; }
 
 	/// <summary>
 	/// Leaves the current scene and starts the one named ("" leaves it for none). stopAll stops
 	/// the sounds and the song first; the scene's own song is not started when ignoreSceneSong.
 	/// The player takes the shape of its object there, where it last stood if it left from there.
 	/// </summary>
-	public void __254(string uid, bool stopAll, bool ignoreSceneSong)
+	public void ChangeScene(string uid, bool stopAll, bool ignoreSceneSong)
 	{
-		Scene cur = __249(), next = __235(uid);
-		Player pl = __250();
+		Scene cur = GetScene(), next = FindScene(uid);
+		Player pl = GetPlayer();
 		if (stopAll)
 		{
-			__229();
-			__223(0f);
+			StopAllSounds();
+			StopSong(0f);
 		}
 		if (cur != null)
 		{
 			cur.End(next);
-			_304 = _303;
+			m_oldSceneIndex = m_sceneIndex;
 		}
-		_303 = Array.IndexOf(_269, next);
+		m_sceneIndex = Array.IndexOf(m_scenes, next);
 		if (pl != null)
 			pl._523 = null;
 		if (next == null)
@@ -165,9 +165,9 @@ public partial class Game
 	}
 
 	// Shows or hides an object in the scene named, or in every scene for "".
-	public void __257(string scene, string obj, bool visible)
+	public void SetObjVisible(string scene, string obj, bool visible)
 	{
-		foreach (Scene s in _269)
+		foreach (Scene s in m_scenes)
 		{
 			SceneObj so = (scene == "" || G.Compare(s.m_uid, scene) == 0) ? s.GetSceneObj(obj) : null;
 			if (so != null)
@@ -178,23 +178,23 @@ public partial class Game
 	// A scene object of the scene named ("" the current one).
 	public SceneObj FindObj(string scene, string obj)
 	{
-		Scene s = scene == "" ? __249() : __235(scene);
+		Scene s = scene == "" ? GetScene() : FindScene(scene);
 		return s == null ? null : s.GetSceneObj(obj);
 	}
 
 	//===============================================
 	// Objects, players and their actions
 
-	public Obj __237(string uid) { return Find(_271, o => o._0, uid); }
-	public Player __239(string id) { return Find(_277, p => p._0, id); }
-	public Player __250() { return _305 == -1 ? null : _277[_305]; }
-	public SceneObj __251() { return __250() == null ? null : __250()._523; }
-	public Router __252() { return __250() == null ? null : __250().__252(); }
+	public Obj GetObj(string uid) { return Find(m_objs, o => o._0, uid); }
+	public Player FindPlayer(string id) { return Find(m_players, p => p._0, id); }
+	public Player GetPlayer() { return m_playerIndex == -1 ? null : m_players[m_playerIndex]; }
+	public SceneObj GetPlayerSceneObj() { return GetPlayer() == null ? null : GetPlayer()._523; }
+	public Router GetRouter() { return GetPlayer() == null ? null : GetPlayer().__252(); }
 
-	public Player __248()
+	public Player GetDumpPlayer()
 	{
 		if (m_dump == null)
-			m_dump = Array.Find(_277, p => p.m_dump) ?? new Player { m_dump = true, _494 = new UserEvent[0] };
+			m_dump = Array.Find(m_players, p => p.m_dump) ?? new Player { m_dump = true, _494 = new UserEvent[0] };
 		return m_dump;
 	}
 
@@ -202,12 +202,12 @@ public partial class Game
 	/// The player takes control: the one leaving keeps its place, and the new one is found in
 	/// its last scene, else in the current one.
 	/// </summary>
-	public bool __255(string id)
+	public bool SwitchPlayer(string id)
 	{
-		Player p = __239(id), cur = __250();
+		Player p = FindPlayer(id), cur = GetPlayer();
 		if (p == null || p == cur)
 			return false;
-		Scene scene = __249();
+		Scene scene = GetScene();
 		if (cur != null && cur._523 != null)
 		{
 			cur.m_lastScene = scene;
@@ -215,30 +215,30 @@ public partial class Game
 			cur.m_lastY1K = cur._523.m_posY;
 			cur._523 = null;
 		}
-		_305 = Array.IndexOf(_277, p);
-		_306 = null;
-		_349 = false;
+		m_playerIndex = Array.IndexOf(m_players, p);
+		m_heldObj = null;
+		m_inventoryOpen = false;
 		if (p.m_lastScene != null && p.m_lastScene != scene)
-			__254(p.m_lastScene.m_uid, false, false);
+			ChangeScene(p.m_lastScene.m_uid, false, false);
 		else if (scene != null)
 			p._523 = scene.GetSceneObj(p._497);
 		return true;
 	}
 
-	public void __256(string[] ids)
+	public void SetPlayerList(string[] ids)
 	{
-		_201 = Array.ConvertAll(ids, __239);
+		m_playerList = Array.ConvertAll(ids, FindPlayer);
 	}
 
 	// The portrait under the point: slots from _206, the current player's portrait left out.
-	public Player __264(int x, int y)
+	public Player HitTestPortrait(int x, int y)
 	{
-		int index = _206;
-		foreach (Player p in _201)
+		int index = m_firstPortraitSlot;
+		foreach (Player p in m_playerList)
 		{
-			if (p == __250())
+			if (p == GetPlayer())
 				continue;
-			if (p != null && _199[index].Contains(x, y))
+			if (p != null && m_rcSlots[index].Contains(x, y))
 				return p;
 			index++;
 		}
@@ -252,8 +252,8 @@ public partial class Game
 	/// </summary>
 	bool RaiseEvent(int type, string p1, string p2, bool twice, Obj a, Obj b = null)
 	{
-		Scene scene = __249();
-		Player pl = __250();
+		Scene scene = GetScene();
+		Player pl = GetPlayer();
 		for (int k = 0; k < 3; k++)
 		{
 			string q1 = k == 2 ? "*" : p1, q2 = k == 0 ? p2 : "*";
@@ -273,45 +273,45 @@ public partial class Game
 	}
 
 	// Look (event 1), use (2), an object used on another (6) and a held object detached (8).
-	public void __265(Obj obj, SubObj sub) { _350 = sub; RaiseEvent(1, obj._0, sub == null ? "" : sub._358, false, obj); }
-	public void __266(Obj obj, SubObj sub) { _350 = sub; RaiseEvent(2, obj._0, sub == null ? "" : sub._358, false, obj); }
-	public void GiveObj(Obj cursor, Obj target, SubObj sub, bool twice) { _350 = sub; RaiseEvent(6, cursor._0, target._0, twice, target, cursor); }
+	public void LookAtObj(Obj obj, SubObj sub) { m_actionSubObj = sub; RaiseEvent(1, obj._0, sub == null ? "" : sub._358, false, obj); }
+	public void SelectObj(Obj obj, SubObj sub) { m_actionSubObj = sub; RaiseEvent(2, obj._0, sub == null ? "" : sub._358, false, obj); }
+	public void GiveObj(Obj cursor, Obj target, SubObj sub, bool twice) { m_actionSubObj = sub; RaiseEvent(6, cursor._0, target._0, twice, target, cursor); }
 	public void GiveMoney(Obj obj) { RaiseEvent(8, obj._0, "", false, obj); }
 
 	// The icon of an object just taken flies from the pointer to the inventory icon.
-	public void __263(Obj obj)
+	public void StartTakeEffect(Obj obj)
 	{
 		m_takeObj = obj;
-		m_takeTime = _26;
-		m_takeFrom = new Rectangle(_154 - _197 / 2, _155 - _198 / 2, _197, _198);
+		m_takeTime = m_time;
+		m_takeFrom = new Rectangle(m_pointerViewX - m_iconWidth / 2, m_pointerViewY - m_iconHeight / 2, m_iconWidth, m_iconHeight);
 	}
 
-	public bool __262(int box) { return _268.IsSucceeded(box); }
+	public bool IsSucceeded(int box) { return m_scenario.IsSucceeded(box); }
 
 	//===============================================
 	// Input, locks and the inventory bar
 
 	// The four-finger gesture: the menu, as the menu button opens it.
-	public void __217(bool hideAnimation)
+	public void ShowMenu(bool hideAnimation)
 	{
-		if (_285.__34())
+		if (m_menu.__34())
 			return;
-		_306 = null;
-		_349 = false;
-		_285.Open(_255 ? 3 : 2, hideAnimation, _311, false);
+		m_heldObj = null;
+		m_inventoryOpen = false;
+		m_menu.Open(m_inGameMenu ? 3 : 2, hideAnimation, m_saveMenuLocked, false);
 	}
 
-	public bool __218() { return !_313 && !__220(); }
-	public bool __219() { return _307 && !__220() && !_286.__34(); }
-	public bool __220() { return _310; }
-	public bool __221() { return (_349 || _309) && !_312; }
+	public bool CanAct() { return !m_animLock && !IsLocked(); }
+	public bool CanShowRoute() { return m_showCursor && !IsLocked() && !m_menuDialog.__34(); }
+	public bool IsLocked() { return m_locked; }
+	public bool IsInventoryActive() { return (m_inventoryOpen || m_showInventory) && !m_inventoryLocked; }
 
 	//===============================================
 	// Dialogs
 
-	public Dialog __238(string uid) { return Find(m_dialogs, d => d.m_uid, uid); }
-	public void StartDialog(string uid, int start) { _286.Open(__238(uid), start); }
-	public void __260() { _286.Quit(); }
+	public Dialog GetDialog(string uid) { return Find(m_dialogs, d => d.m_uid, uid); }
+	public void StartDialog(string uid, int start) { m_menuDialog.Open(GetDialog(uid), start); }
+	public void StopDialog() { m_menuDialog.Quit(); }
 
 	// Plays the voice of a speech paragraph, or stops it for "".
 	public void ShowSubtitle(string file)
@@ -325,13 +325,13 @@ public partial class Game
 	public void ClearTextNarration() { m_voice.Stop(); }
 
 	// The voice while it plays: a speech's last line waits for it.
-	public Sound _344 { get { return m_voice.IsPlaying() ? m_voice : null; } }
+	public Sound PlayingVoice { get { return m_voice.IsPlaying() ? m_voice : null; } }
 
 	//===============================================
 	// Cinematics
 
-	public Cinematic __241(string uid) { return Find(m_cinematics, c => c.m_uid, uid); }
-	public void __270(string box) { __213("cinematic ok " + box); }
+	public Cinematic GetCinematic(string uid) { return Find(m_cinematics, c => c.m_uid, uid); }
+	public void OnCinematicSucceeded(string box) { Trace("cinematic ok " + box); }
 
 	//===============================================
 	// Effects
@@ -339,57 +339,57 @@ public partial class Game
 	public Effect GetShader(string uid) { return Find(m_effects, e => e.m_uid, uid); }
 
 	// The shaders of this frame: the scene's when it has some, else the global ones.
-	public Fx __243()
+	public Fx GetCurrentShaders()
 	{
-		Scene s = __249();
-		return s != null && s.m_shaders.Count() > 0 && !_287.IsActive() ? s.m_shaders : _356;
+		Scene s = GetScene();
+		return s != null && s.m_shaders.Count() > 0 && !m_cinematicPlayer.IsActive() ? s.m_shaders : m_shaders;
 	}
 
 	// The effect drawn with one layer.
 	public Effect GetFx(FXO fxo)
 	{
-		Fx fx = __243();
+		Fx fx = GetCurrentShaders();
 		for (int i = 0; i < fx.Count(); i++)
 			if (fx.Get(i).IsSame(fxo))
 				return fx.Get(i);
 		return null;
 	}
 
-	public float _196 { get { return (float)G.m_rcView.width / G.m_rcView.height; } }
+	public float ViewRatio { get { return (float)G.m_rcView.width / G.m_rcView.height; } }
 
 	//===============================================
 	// Fonts and languages
 
-	public FontType GetFont() { return _289 < m_fonts.Length && m_fonts[_289] != null ? m_fonts[_289] : m_defaultFont; }
+	public FontType GetFont() { return m_textLanguageIndex < m_fonts.Length && m_fonts[m_textLanguageIndex] != null ? m_fonts[m_textLanguageIndex] : m_defaultFont; }
 	public Localization.ALPHABET GetAlphabetType() { return GetFont()._80; }
-	public string __174() { return m_textLanguages[_289]; }
-	public string __176() { return _230[_290]; }
+	public string GetTextLanguage() { return m_textLanguages[m_textLanguageIndex]; }
+	public string GetAudioLanguage() { return m_audioLanguages[m_audioLanguageIndex]; }
 
 	//===============================================
 	// Sounds and music
 
-	public Sound __232(string name) { return Find(m_sounds, s => s.m_name, name); }
+	public Sound GetSound(string name) { return Find(m_sounds, s => s.m_name, name); }
 
-	public void __229()
+	public void StopAllSounds()
 	{
 		foreach (Sound s in m_sounds)
 			s.Stop();
 	}
 
-	public bool PlayMusic(string song, float volume) { return __226(song, 0f, volume, false); }
+	public bool PlayMusic(string song, float volume) { return CrossfadeSong(song, 0f, volume, false); }
 
 	/// <summary>
 	/// Crossfades to the song over the seconds given. The song playing is kept, only brought to
 	/// the volume, unless restart. False when no other song started.
 	/// </summary>
-	public bool __226(string song, float seconds, float volume, bool restart)
+	public bool CrossfadeSong(string song, float seconds, float volume, bool restart)
 	{
-		if (_345 != null && G.Compare(_345.m_name, song) == 0 && _345.IsPlaying() && !restart)
+		if (m_currentSong != null && G.Compare(m_currentSong.m_name, song) == 0 && m_currentSong.IsPlaying() && !restart)
 		{
-			__224(volume, seconds);
+			SetSongVolume(volume, seconds);
 			return false;
 		}
-		__223(seconds);
+		StopSong(seconds);
 		if (song == "")
 			return false;
 		Sound s;
@@ -399,25 +399,25 @@ public partial class Game
 			m_oldSong = null;
 		if (!s.Play(seconds > 0f ? 0f : volume))
 			return false;
-		_345 = s;
-		__224(volume, seconds);
+		m_currentSong = s;
+		SetSongVolume(volume, seconds);
 		return true;
 	}
 
 	// Fades the song out over the seconds given; it stays the last song for crossfadeLastSong.
-	public void __223(float seconds)
+	public void StopSong(float seconds)
 	{
-		if (_345 == null)
+		if (m_currentSong == null)
 			return;
-		_347 = _345.m_name;
-		_348 = m_songTo;
+		m_lastSong = m_currentSong.m_name;
+		m_lastSongVolume = m_songTo;
 		if (m_oldSong != null)
 			m_oldSong.Stop();
-		m_oldSong = _345;
-		m_oldVolume = _345.m_volume;
+		m_oldSong = m_currentSong;
+		m_oldVolume = m_currentSong.m_volume;
 		m_oldTime = 0f;
 		m_oldDuration = seconds;
-		_345 = null;
+		m_currentSong = null;
 		if (seconds <= 0f)
 		{
 			m_oldSong.Stop();
@@ -425,29 +425,29 @@ public partial class Game
 		}
 	}
 
-	public void __224(float volume, float seconds)
+	public void SetSongVolume(float volume, float seconds)
 	{
-		if (_345 == null)
+		if (m_currentSong == null)
 			return;
-		m_songFrom = _345.m_volume;
+		m_songFrom = m_currentSong.m_volume;
 		m_songTo = volume;
 		m_songTime = 0f;
 		m_songDuration = seconds;
 		if (seconds <= 0f)
-			_345.SetVolume(volume);
+			m_currentSong.SetVolume(volume);
 	}
 
 	// The song's audio source, which a scene with its own song stops when it ends, then clears
 	// the clip: that stops the song.
-	public AudioSource m_musicSource { get { return _345 != null && _345.m_source != null ? _345.m_source : m_noMusic; } }
-	public AudioClip m_musicClip { set { if (value == null) __223(0f); } }
+	public AudioSource m_musicSource { get { return m_currentSong != null && m_currentSong.m_source != null ? m_currentSong.m_source : m_noMusic; } }
+	public AudioClip m_musicClip { set { if (value == null) StopSong(0f); } }
 
 	public void UpdateMusic()
 	{
-		if (_345 != null && m_songTime < m_songDuration)
+		if (m_currentSong != null && m_songTime < m_songDuration)
 		{
 			m_songTime += m_speed;
-			_345.SetVolume(G.Interpolate(G.Clamp(m_songTime / m_songDuration), m_songFrom, m_songTo));
+			m_currentSong.SetVolume(G.Interpolate(G.Clamp(m_songTime / m_songDuration), m_songFrom, m_songTo));
 		}
 		if (m_oldSong != null)
 		{
@@ -465,10 +465,10 @@ public partial class Game
 	//===============================================
 	// Checks and logs
 
-	public bool __205(string symbol) { return Array.Exists(m_symbols, s => G.Compare(s, symbol) == 0); }
+	public bool HasSymbol(string symbol) { return Array.Exists(m_symbols, s => G.Compare(s, symbol) == 0); }
 
 	// The page's address against the allowed domains (or their subdomains); no page, no domain.
-	public bool _223
+	public bool IsAllowedDomain
 	{
 		get
 		{
@@ -479,25 +479,25 @@ public partial class Game
 		}
 	}
 
-	public void __213(string text) { Debug.Log("[trace] " + text); }
-	public void __214(string text) { Debug.Log("[log] " + text); }
+	public void Trace(string text) { Debug.Log("[trace] " + text); }
+	public void Log(string text) { Debug.Log("[log] " + text); }
 
 	//===============================================
 	// Variables and game values
 
-	public Variable __245(string name)
+	public Variable GetVariable(string name)
 	{
 		Variable v;
-		return _283.TryGetValue(name, out v) ? v : null;
+		return m_variables.TryGetValue(name, out v) ? v : null;
 	}
 
 	// Each %name% of a variable that exists is replaced by its value.
-	public string __246(ref string arg)
+	public string ReplaceVariables(ref string arg)
 	{
 		for (int i = arg.IndexOf('%'); i >= 0 && i + 1 < arg.Length; i = arg.IndexOf('%', i + 1))
 		{
 			int j = arg.IndexOf('%', i + 1);
-			Variable v = j < 0 ? null : __245(arg.Substring(i + 1, j - i - 1));
+			Variable v = j < 0 ? null : GetVariable(arg.Substring(i + 1, j - i - 1));
 			if (v != null)
 			{
 				arg = arg.Substring(0, i) + v.m_value + arg.Substring(j + 1);
@@ -510,19 +510,19 @@ public partial class Game
 	// Game values outlive the games played: they are kept in values.json beside the saves.
 	static string ValuesPath { get { return Path.Combine(Application.persistentDataPath, "values.json"); } }
 
-	public void __207()
+	public void ClearGameValues()
 	{
 		m_values.Clear();
 		WriteValues();
 	}
 
-	public bool __208(string key, string value)
+	public bool WriteGameValue(string key, string value)
 	{
 		m_values[key] = value;
 		return WriteValues();
 	}
 
-	public string __209(string key)
+	public string ReadGameValue(string key)
 	{
 		string v;
 		return m_values.TryGetValue(key, out v) ? v : "";
@@ -562,7 +562,7 @@ public partial class Game
 	/// shipped in the data folder (a save document too). The frame driver loads it once the
 	/// scenario has run, so a box script asking for it does not go on in the loaded game.
 	/// </summary>
-	public bool __210(int slot, bool restart)
+	public bool RequestLoad(int slot, bool restart)
 	{
 		string path = restart ? Path.Combine(Application.streamingAssetsPath, "chapter" + slot + ".json") : G.SavePath(slot);
 		if (!File.Exists(path))
@@ -575,30 +575,30 @@ public partial class Game
 	JsonObj SaveDoc()
 	{
 		JsonObj j = new JsonObj();
-		_268.SaveJson(j.AddObj("scenario"));
+		m_scenario.SaveJson(j.AddObj("scenario"));
 		Put(j, "dialogs", m_dialogs, (d, o) => d.Save(o));
-		Put(j, "objects", _271, (x, o) => x.__45(o));
-		Put(j, "players", _277, (p, o) => p.__45(o));
-		Put(j, "scenes", _269, (s, o) => s.SaveSettings(o));
+		Put(j, "objects", m_objs, (x, o) => x.__45(o));
+		Put(j, "players", m_players, (p, o) => p.__45(o));
+		Put(j, "scenes", m_scenes, (s, o) => s.SaveSettings(o));
 		JsonObj v = j.AddObj("variables");
-		foreach (Variable x in _283.Values)
+		foreach (Variable x in m_variables.Values)
 			v.AddString(x.m_name, x.m_value);
-		j.AddString("scene", _303 == -1 ? m_firstScene : _269[_303].m_uid);
-		j.AddInt("oldScene", _304);
-		j.AddInt("player", _305);
+		j.AddString("scene", m_sceneIndex == -1 ? m_firstScene : m_scenes[m_sceneIndex].m_uid);
+		j.AddInt("oldScene", m_oldSceneIndex);
+		j.AddInt("player", m_playerIndex);
 		JsonArray a = j.AddArray("portraits");
-		foreach (Player p in _201)
-			a.AddInt(Array.IndexOf(_277, p));
+		foreach (Player p in m_playerList)
+			a.AddInt(Array.IndexOf(m_players, p));
 		a = j.AddArray("flags");
-		foreach (bool b in new bool[] { _307, _308, _309, _310, _311, _312 })
+		foreach (bool b in new bool[] { m_showCursor, m_showInventoryIcon, m_showInventory, m_locked, m_saveMenuLocked, m_inventoryLocked })
 			a.AddBool(b);
 		a = j.AddArray("shaders");
-		for (int i = 0; i < _356.Count(); i++)
-			a.AddString(_356.Get(i).m_uid);
-		j.AddString("song", _345 == null ? "" : _345.m_name);
+		for (int i = 0; i < m_shaders.Count(); i++)
+			a.AddString(m_shaders.Get(i).m_uid);
+		j.AddString("song", m_currentSong == null ? "" : m_currentSong.m_name);
 		j.AddInt("volume", (int)(m_songTo * 1000f));
-		j.AddString("lastSong", _347);
-		j.AddInt("lastVolume", (int)(_348 * 1000f));
+		j.AddString("lastSong", m_lastSong);
+		j.AddInt("lastVolume", (int)(m_lastSongVolume * 1000f));
 		return j;
 	}
 
@@ -610,66 +610,66 @@ public partial class Game
 	{
 		if (j == null)
 			return false;
-		_287.Stop();
-		__260();
+		m_cinematicPlayer.Stop();
+		StopDialog();
 		m_voice.Stop();
-		__229();
-		__223(0f);
-		_303 = _304 = -1;
-		_306 = null;
-		_350 = null;
-		_302 = _313 = _349 = false;
+		StopAllSounds();
+		StopSong(0f);
+		m_sceneIndex = m_oldSceneIndex = -1;
+		m_heldObj = null;
+		m_actionSubObj = null;
+		m_gameFinished = m_animLock = m_inventoryOpen = false;
 		m_fade = 0;
-		_323 = true;
-		_324 = _325 = false;
-		_268.Reset();
-		_268.m_stack.Clear();
+		m_fadeOut = true;
+		m_fadeBlack = m_fadeIn = false;
+		m_scenario.Reset();
+		m_scenario.m_stack.Clear();
 		foreach (Dialog d in m_dialogs)
 			d.Reset();
-		foreach (Obj o in _271)
+		foreach (Obj o in m_objs)
 			o.Reset();
-		foreach (Player p in _277)
+		foreach (Player p in m_players)
 			p.Reset();
-		foreach (Scene s in _269)
+		foreach (Scene s in m_scenes)
 			s.Reset();
-		_283.Clear();
+		m_variables.Clear();
 
-		_268.LoadJson(j.GetObj("scenario", true));
-		Each(j, "dialogs", o => __238(o.GetString("uid"))?.LoadJson(o));
-		Each(j, "objects", o => __237(o.GetString("uid"))?.__47(o));
-		Each(j, "players", o => __239(o.GetString("uid"))?.__47(o));
-		Each(j, "scenes", o => __235(o.GetString("uid"))?.LoadSettings(o));
+		m_scenario.LoadJson(j.GetObj("scenario", true));
+		Each(j, "dialogs", o => GetDialog(o.GetString("uid"))?.LoadJson(o));
+		Each(j, "objects", o => GetObj(o.GetString("uid"))?.__47(o));
+		Each(j, "players", o => FindPlayer(o.GetString("uid"))?.__47(o));
+		Each(j, "scenes", o => FindScene(o.GetString("uid"))?.LoadSettings(o));
 		JsonObj v = j.GetObj("variables", true);
 		for (int i = 0; i < v.Count(); i++)
-			_283[v.GetName(i)] = new Variable { m_name = v.GetName(i), m_value = v.GetString(i) };
-		_305 = j.GetInt("player");
+			m_variables[v.GetName(i)] = new Variable { m_name = v.GetName(i), m_value = v.GetString(i) };
+		m_playerIndex = j.GetInt("player");
 		JsonArray a = j.GetArray("portraits", true);
-		_201 = new Player[a.Count()];
-		for (int i = 0; i < _201.Length; i++)
-			_201[i] = a.GetInt(i) == -1 ? null : _277[a.GetInt(i)];
+		m_playerList = new Player[a.Count()];
+		for (int i = 0; i < m_playerList.Length; i++)
+			m_playerList[i] = a.GetInt(i) == -1 ? null : m_players[a.GetInt(i)];
 		a = j.GetArray("flags", true);
 		if (a.Count() == 6)
 		{
-			_307 = a.GetBool(0); _308 = a.GetBool(1); _309 = a.GetBool(2);
-			_310 = a.GetBool(3); _311 = a.GetBool(4); _312 = a.GetBool(5);
+			m_showCursor = a.GetBool(0); m_showInventoryIcon = a.GetBool(1); m_showInventory = a.GetBool(2);
+			m_locked = a.GetBool(3); m_saveMenuLocked = a.GetBool(4); m_inventoryLocked = a.GetBool(5);
 		}
 		a = j.GetArray("shaders", true);
-		_356.Clear();
+		m_shaders.Clear();
 		for (int i = 0; i < a.Count(); i++)
-			_356.Add(GetShader(a.GetString(i)));
-		if (_356.Count() == 0)
-			_356.Copy(_220);
+			m_shaders.Add(GetShader(a.GetString(i)));
+		if (m_shaders.Count() == 0)
+			m_shaders.Copy(m_scriptShaders);
 
 		string song = j.GetString("song");
-		__254(j.GetString("scene"), true, song != "");
-		_304 = j.GetInt("oldScene");
+		ChangeScene(j.GetString("scene"), true, song != "");
+		m_oldSceneIndex = j.GetInt("oldScene");
 		if (song != "")
 			PlayMusic(song, j.GetInt("volume") / 1000f);
-		_347 = j.GetString("lastSong");
-		_348 = j.GetInt("lastVolume") / 1000f;
-		foreach (Box box in _268.m_stack)
+		m_lastSong = j.GetString("lastSong");
+		m_lastSongVolume = j.GetInt("lastVolume") / 1000f;
+		foreach (Box box in m_scenario.m_stack)
 			if (box.m_type == Box.TYPE.CINEMATIC && box.m_entered && !box.m_success)
-				_287.Request(box);
+				m_cinematicPlayer.Request(box);
 		return true;
 	}
 
@@ -699,73 +699,73 @@ public partial class Game
 	{
 		if (m_fade != 0)
 		{
-			_320 += m_speed;
-			if (_323 && _320 >= _319)
+			m_fadeTime += m_speed;
+			if (m_fadeOut && m_fadeTime >= m_fadeHalfDuration)
 			{
-				_323 = false;
-				_324 = true;
-				_320 -= _319;
-				if (_322)
-					__254(_321, false, false);
+				m_fadeOut = false;
+				m_fadeBlack = true;
+				m_fadeTime -= m_fadeHalfDuration;
+				if (m_fadeSwitchScene)
+					ChangeScene(m_fadeScene, false, false);
 			}
-			if (_324 && _320 >= _318)
+			if (m_fadeBlack && m_fadeTime >= m_fadeBlackDuration)
 			{
-				_324 = false;
-				_325 = true;
-				_320 -= _318;
+				m_fadeBlack = false;
+				m_fadeIn = true;
+				m_fadeTime -= m_fadeBlackDuration;
 			}
-			if (_325 && _320 >= _319)
+			if (m_fadeIn && m_fadeTime >= m_fadeHalfDuration)
 			{
-				_325 = false;
-				_323 = true;
+				m_fadeIn = false;
+				m_fadeOut = true;
 				m_fade = 0;
-				_287.Play(null);
+				m_cinematicPlayer.Play(null);
 			}
 		}
 	}
 
-	public bool _301 { get { return m_fade != 0; } }
+	public bool IsFading { get { return m_fade != 0; } }
 
 	// The UI slots: the inventory icon in the top bar, the menu button, the bar's arrows and the
 	// detach button while something is held.
 	public void DrawSlots()
 	{
-		DrawSlot(_308 && !_309 ? _208 : -1);
-		DrawSlot(_207);
-		if (__221())
+		DrawSlot(m_showInventoryIcon && !m_showInventory ? m_inventoryIconSlot : -1);
+		DrawSlot(m_menuSlot);
+		if (IsInventoryActive())
 		{
-			DrawSlot(_203);
-			DrawSlot(_205);
-			DrawSlot(_306 != null ? _202 : -1);
+			DrawSlot(m_upSlot);
+			DrawSlot(m_downSlot);
+			DrawSlot(m_heldObj != null ? m_detachSlot : -1);
 		}
 	}
 
 	void DrawSlot(int i)
 	{
 		if (i >= 0 && i < m_slotSprites.Length && m_slotSprites[i] != null && m_slotSprites[i]._62 != null)
-			G.m_graphics.DrawMaterial(m_slotSprites[i]._62, _199[i], 1f, BLEND.DEFAULT);
+			G.m_graphics.DrawMaterial(m_slotSprites[i]._62, m_rcSlots[i], 1f, BLEND.DEFAULT);
 	}
 
 	// The icon taken, the held item or the cursor, then the fade's black.
 	public void DrawTop()
 	{
 		// The flight of an icon taken lasts half a second.
-		float t = (_26 - m_takeTime) / 0.5f;
+		float t = (m_time - m_takeTime) / 0.5f;
 		Sprite s = m_takeObj == null || t >= 1f ? null : m_takeObj.__373();
 		if (s != null && s._62 != null)
 		{
-			Rectangle to = _199[_208];
+			Rectangle to = m_rcSlots[m_inventoryIconSlot];
 			Rectangle rc = new Rectangle(G.LerpInt(t, m_takeFrom.x, to.x), G.LerpInt(t, m_takeFrom.y, to.y), G.LerpInt(t, m_takeFrom.width, to.width), G.LerpInt(t, m_takeFrom.height, to.height));
 			G.m_graphics.DrawMaterial(s._62, rc, 1f - t * 0.5f, BLEND.DEFAULT);
 		}
-		if (_306 != null && _306.__373() != null)
-			_306.__373().Draw();
-		else if (_307 && !G.m_touchMode)
-			_156.Draw();
+		if (m_heldObj != null && m_heldObj.__373() != null)
+			m_heldObj.__373().Draw();
+		else if (m_showCursor && !G.m_touchMode)
+			m_cursor.Draw();
 		if (m_fade != 0)
 		{
-			float alpha = _324 ? 1f : _319 <= 0f ? 1f : G.Clamp(_320 / _319);
-			G.m_colorMaterial.color = new Color(0, 0, 0, _325 ? 1f - alpha : alpha);
+			float alpha = m_fadeBlack ? 1f : m_fadeHalfDuration <= 0f ? 1f : G.Clamp(m_fadeTime / m_fadeHalfDuration);
+			G.m_colorMaterial.color = new Color(0, 0, 0, m_fadeIn ? 1f - alpha : alpha);
 			G.m_graphics.DrawMaterial(G.m_colorMaterial, G.m_rcView, 1f, BLEND.DEFAULT);
 			G.m_colorMaterial.color = new Color(0, 0, 0);
 		}
@@ -777,10 +777,10 @@ public partial class Game
 	/// </summary>
 	public Point ShakeOffset()
 	{
-		if (_330 >= _327)
+		if (m_shakeTime >= m_shakeDuration)
 			return Point.Zero;
-		float amp = m_shake * _328 / 1000f * (1f - _329 / 1000f * _330 / _327) * G.m_rcClient.width / G.m_rcView.width;
-		float a = _330 * 90f;
-		return new Point(_326 == "y" ? 0 : (int)(amp * Mathf.Sin(a)), _326 == "x" ? 0 : (int)(amp * Mathf.Cos(a * 1.3f)));
+		float amp = m_shake * m_shakeScale / 1000f * (1f - m_shakeDamping / 1000f * m_shakeTime / m_shakeDuration) * G.m_rcClient.width / G.m_rcView.width;
+		float a = m_shakeTime * 90f;
+		return new Point(m_shakeAxis == "y" ? 0 : (int)(amp * Mathf.Sin(a)), m_shakeAxis == "x" ? 0 : (int)(amp * Mathf.Cos(a * 1.3f)));
 	}
 }

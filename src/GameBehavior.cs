@@ -9,35 +9,35 @@ public class GameBehavior : MonoBehaviour
 	void Update()
 	{
 		Game g = G.m_game;
-		if (g == null || g._149 == null)
+		if (g == null || g.m_inputManager == null)
 			return;
 		g.m_speed = System.Math.Min(Time.deltaTime, 0.1f);
-		g._26 += g.m_speed;
+		g.m_time += g.m_speed;
 		if (Screen.width != G.m_rcWindow.width || Screen.height != G.m_rcWindow.height)
 		{
 			G.m_rcWindow = new Rectangle(0, 0, Screen.width, Screen.height);
 			G.Layout();
-			g._287.UpdateRect();
+			g.m_cinematicPlayer.UpdateRect();
 		}
-		g._149.__43();
+		g.m_inputManager.__43();
 		g.UpdateFade();
-		if (g._330 < g._327)
-			g._330 += g.m_speed;
-		if (g._287.IsActive())
-			g._287.Update();
+		if (g.m_shakeTime < g.m_shakeDuration)
+			g.m_shakeTime += g.m_speed;
+		if (g.m_cinematicPlayer.IsActive())
+			g.m_cinematicPlayer.Update();
 		else
 		{
-			Scene scene = g.__249();
+			Scene scene = g.GetScene();
 			if (scene != null)
 				scene.Update();
-			g._286.Update();
-			g._285.Update();
+			g.m_menuDialog.Update();
+			g.m_menu.Update();
 			MessageBox._467.Update();
 		}
-		g._268.Process();
-		if (g._353)
+		g.m_scenario.Process();
+		if (g.m_saveRequested)
 		{
-			g._353 = false;
+			g.m_saveRequested = false;
 			g.Save(0);
 		}
 		if (g.m_loadDoc != null)
@@ -51,26 +51,26 @@ public class GameBehavior : MonoBehaviour
 	void OnRenderObject()
 	{
 		Game g = G.m_game;
-		if (g == null || g._149 == null)
+		if (g == null || g.m_inputManager == null)
 			return;
 		G.m_graphics.ResetMatrix();
 		G.SetRenderTarget(G.GetTransfer(false));
 		G.ClearBlack();
-		Scene scene = g.__249();
-		if (g._287.IsActive())
-			g._287.Draw();
+		Scene scene = g.GetScene();
+		if (g.m_cinematicPlayer.IsActive())
+			g.m_cinematicPlayer.Draw();
 		else if (scene != null)
 		{
 			scene.Draw();
 			foreach (SceneObj so in scene.m_objs)
 				so.PaintText();
 			scene.m_sceneObjDark.PaintText();
-			if (g.__250() != null)
-				g.__250().__44();
+			if (g.GetPlayer() != null)
+				g.GetPlayer().__44();
 			g.DrawSlots();
-			g._286.Draw();
+			g.m_menuDialog.Draw();
 		}
-		g._285.Draw();
+		g.m_menu.Draw();
 		MessageBox._467.Draw();
 		g.DrawTop();
 		// The shake moves the whole picture within the window while it is drawn there.

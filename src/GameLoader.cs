@@ -21,31 +21,31 @@ public partial class Game
 		m_steamAppId = Str();
 		G.m_rcView = new Rectangle(0, 0, S(), S());
 		G.m_rcViewUI = Rc();
-		_184 = (RATIOLESS)B();
-		_185 = (RATIOGREAT)B();
+		m_ratioLess = (RATIOLESS)B();
+		m_ratioGreat = (RATIOGREAT)B();
 		G.Layout();
-		_151 = Q(); _225 = Q(); _226 = Q(); _227 = Q(); _236 = Q(); _255 = Q(); _260 = Q(); _262 = Q(); _263 = Q();
-		_291 = B();
-		_209 = Col();
-		_197 = S(); _198 = S();
-		_199 = new Rectangle[B()];
-		m_slotSprites = new Sprite[_199.Length];
-		for (int i = 0; i < _199.Length; i++)
+		m_showSpeechText = Q(); m_earlyAccess = Q(); m_alphaOnlyOpacity = Q(); m_debug = Q(); m_drawTextBack = Q(); m_inGameMenu = Q(); m_autoSave = Q(); m_analyticsEnabled = Q(); m_steamEnabled = Q();
+		m_subtitleMode = B();
+		m_textColor = Col();
+		m_iconWidth = S(); m_iconHeight = S();
+		m_rcSlots = new Rectangle[B()];
+		m_slotSprites = new Sprite[m_rcSlots.Length];
+		for (int i = 0; i < m_rcSlots.Length; i++)
 		{
-			_199[i] = Rc();
+			m_rcSlots[i] = Rc();
 			m_slotSprites[i] = Opt();
 		}
-		_200 = S(); _202 = S(); _203 = S(); _204 = S(); _205 = S(); _206 = S(); _207 = S(); _208 = S();
-		_156 = Opt() ?? _156;
-		_171 = Opt();
+		m_inventorySlotCount = S(); m_detachSlot = S(); m_upSlot = S(); m_firstItemSlot = S(); m_downSlot = S(); m_firstPortraitSlot = S(); m_menuSlot = S(); m_inventoryIconSlot = S();
+		m_cursor = Opt() ?? m_cursor;
+		m_routeMarker = Opt();
 		m_allowedDomains = Strs();
 		m_symbols = Strs();
 
 		// Languages and texts
 		m_textLanguages = Strs();
-		_230 = Strs();
-		_289 = B();
-		_290 = B();
+		m_audioLanguages = Strs();
+		m_textLanguageIndex = B();
+		m_audioLanguageIndex = B();
 		m_texts = Arr(S(), () => Arr(m_textLanguages.Length, Strs));
 
 		// Fonts: the built-in one, then per text language the game's own or none
@@ -63,44 +63,44 @@ public partial class Game
 		// The LUT (image in the graphics file, style rows), the rain noise, the effects
 		int lutOffset = I(), lutSize = I();
 		for (int n = B(); n > 0; n--)
-			_217[Str()] = B();
+			m_lutStyleRows[Str()] = B();
 		G.m_noiseSprite = Opt();
 		m_effects = Arr(B(), () => { Effect e = new Effect(); e.Load(m_data); return e; });
-		ReadFx(_220);
+		ReadFx(m_scriptShaders);
 
 		m_sounds = Arr(S(), () => new Sound(Sound.TYPE.SOUND) { m_name = Str(), m_file = Str() });
 
-		_271 = new Obj[S()];
-		for (int i = 0; i < _271.Length; i++)
-			_271[i] = ReadObj();
+		m_objs = new Obj[S()];
+		for (int i = 0; i < m_objs.Length; i++)
+			m_objs[i] = ReadObj();
 
-		_277 = new Player[S()];
-		string[] lastScenes = new string[_277.Length];
-		for (int i = 0; i < _277.Length; i++)
+		m_players = new Player[S()];
+		string[] lastScenes = new string[m_players.Length];
+		for (int i = 0; i < m_players.Length; i++)
 		{
-			Player p = _277[i] = new Player { _0 = Str(), m_dump = Q(), _489 = Opt(), _519 = Q(), _520 = Col(), _517 = Q(), _518 = Q() };
+			Player p = m_players[i] = new Player { _0 = Str(), m_dump = Q(), _489 = Opt(), _519 = Q(), _520 = Col(), _517 = Q(), _518 = Q() };
 			// The state loaded is the new game's (Begin): scroll and smooth start as their defaults.
 			p._521 = p._517;
 			p._522 = p._518;
 			int obj = S();
-			p._497 = obj < 0 ? null : _271[obj];
+			p._497 = obj < 0 ? null : m_objs[obj];
 			for (int n = B(); n > 0; n--)
-				p._59.Add(_271[S()]);
+				p._59.Add(m_objs[S()]);
 			lastScenes[i] = Str();
 			p._494 = Events();
 			p.__75();
 		}
-		_201 = Arr(B(), () => { int i = S(); return i < 0 ? null : _277[i]; });
-		_305 = S();
+		m_playerList = Arr(B(), () => { int i = S(); return i < 0 ? null : m_players[i]; });
+		m_playerIndex = S();
 		for (int n = S(); n > 0; n--)
 		{
 			Variable v = new Variable { m_name = Str(), m_value = Str() };
-			_283[v.m_name] = v;
+			m_variables[v.m_name] = v;
 		}
 
-		_269 = Arr(S(), ReadScene);
-		for (int i = 0; i < _277.Length; i++)
-			_277[i].m_lastScene = __235(lastScenes[i]);
+		m_scenes = Arr(S(), ReadScene);
+		for (int i = 0; i < m_players.Length; i++)
+			m_players[i].m_lastScene = FindScene(lastScenes[i]);
 
 		m_dialogs = Arr(S(), () =>
 		{
@@ -111,8 +111,8 @@ public partial class Game
 
 		m_cinematics = Arr(S(), () =>
 		{
-			Cinematic c = new Cinematic { m_uid = Str(), m_flag = Q(), m_videoFiles = new string[_230.Length], m_soundFiles = new string[_230.Length], m_subtitles = new List<CinematicText>[m_textLanguages.Length] };
-			for (int i = 0; i < _230.Length; i++)
+			Cinematic c = new Cinematic { m_uid = Str(), m_flag = Q(), m_videoFiles = new string[m_audioLanguages.Length], m_soundFiles = new string[m_audioLanguages.Length], m_subtitles = new List<CinematicText>[m_textLanguages.Length] };
+			for (int i = 0; i < m_audioLanguages.Length; i++)
 			{
 				c.m_videoFiles[i] = Str();
 				c.m_soundFiles[i] = Str();
@@ -126,11 +126,11 @@ public partial class Game
 			return c;
 		});
 
-		_268.Load(m_data);
+		m_scenario.Load(m_data);
 		m_data.Close();
 		m_data = null;
 		m_texts = null;
-		foreach (Scene s in _269)
+		foreach (Scene s in m_scenes)
 			s.Init();
 
 		// The graphics kept loaded for the whole game
@@ -143,11 +143,11 @@ public partial class Game
 		if (lutSize > 0)
 		{
 			gfx.Seek(lutOffset);
-			_216 = new Texture2D(4, 4);
-			_216.LoadImage(gfx.ReadBytes(lutSize));
+			m_lutTexture = new Texture2D(4, 4);
+			m_lutTexture.LoadImage(gfx.ReadBytes(lutSize));
 		}
-		List<Sprite> sprites = new List<Sprite>(m_slotSprites) { _156, _171, G.m_noiseSprite };
-		foreach (Player p in _277)
+		List<Sprite> sprites = new List<Sprite>(m_slotSprites) { m_cursor, m_routeMarker, G.m_noiseSprite };
+		foreach (Player p in m_players)
 			sprites.Add(p._489);
 		foreach (Sprite s in sprites)
 			if (s != null)
@@ -214,7 +214,7 @@ public partial class Game
 	{
 		Obj o = new Obj { _0 = Str() };
 		int parent = S();
-		o._469 = parent < 0 ? null : _271[parent];
+		o._469 = parent < 0 ? null : m_objs[parent];
 		o._470 = Q(); o._471 = S(); o._472 = S();
 		o._477 = Q(); o._478 = F(); o._479 = B(); o._480 = Q(); o._481 = F();
 		o._483 = Q(); o._484 = Col(); o._485 = Q();
@@ -319,7 +319,7 @@ public partial class Game
 	SceneObj ReadSceneObj(Scene s)
 	{
 		int obj = S();
-		SceneObj so = new SceneObj { m_scene = s, m_obj = obj < 0 ? null : _271[obj], m_id = S(), m_startX = S(), m_startY = S(), m_zOffset = S(), m_fixedZ = Q(), m_fixedX = Q(), m_speedX = S(), m_speedY = S(), m_blend = (BLEND)B(), m_placement = (PLACEMENT)B(), m_allDone = Q() };
+		SceneObj so = new SceneObj { m_scene = s, m_obj = obj < 0 ? null : m_objs[obj], m_id = S(), m_startX = S(), m_startY = S(), m_zOffset = S(), m_fixedZ = Q(), m_fixedX = Q(), m_speedX = S(), m_speedY = S(), m_blend = (BLEND)B(), m_placement = (PLACEMENT)B(), m_allDone = Q() };
 		so.m_scaleLimits = Depths(out so.m_scaleValues);
 		so.m_zoomLimits = Depths(out so.m_zoomValues);
 		so.m_spotPaths = new SpotPath[8];
@@ -390,7 +390,7 @@ public partial class Game
 		s.m_visible = s.m_visibleAtStart;
 		if (s.m_id != 0)
 			d.m_sentences[s.m_id] = s;
-		_284.Add(s);
+		m_allSentences.Add(s);
 		int n = B();
 		if (n > 0)
 			s.m_children = Arr(n, () => ReadSentence(d, s));

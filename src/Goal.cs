@@ -178,7 +178,7 @@ public class Goal
     // 現在のシーンにゴールの情報を渡す
     public void NotifyStateChanged()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if(scene != null)
         {
             scene.RemoveDelays(this);

@@ -249,7 +249,7 @@ public class GraphicsDevice
 		// dropped in the split cases.
 		if (G.m_screenLessGame)
 		{
-			switch (G.m_game._184)
+			switch (G.m_game.m_ratioLess)
 			{
 				case RATIOLESS.NONE:
 					return;
@@ -296,7 +296,7 @@ public class GraphicsDevice
 		}
 		else
 		{
-			switch (G.m_game._185)
+			switch (G.m_game.m_ratioGreat)
 			{
 				case RATIOGREAT.NONE:
 					return;
@@ -349,7 +349,7 @@ public class GraphicsDevice
 	// エフェクトをかけて描画する
 	public void DrawEffect(FXO fxo)
 	{
-		Fx fx = G.m_game.__243();
+		Fx fx = G.m_game.GetCurrentShaders();
 
 		for (int i = 0; i < fx.Count(); i++)
 		{
@@ -716,7 +716,7 @@ public class GraphicsDevice
 			{
 				// When the G._140._226 flag is set, only alpha carries the opacity. Otherwise all
 				// channels are scaled, which suits premultiplied alpha.
-				if (G.m_game._226)
+				if (G.m_game.m_alphaOnlyOpacity)
 				{
 					material.color = new Color(1, 1, 1, opacity);
 				}

@@ -51,7 +51,7 @@ public class InputManager
             // click.
             if (_373)
             {
-                if (!b && G.m_game._26 - _374 > 0.1f)
+                if (!b && G.m_game.m_time - _374 > 0.1f)
                 {
                     _373 = false;
                     _374 = 0;
@@ -62,13 +62,13 @@ public class InputManager
                 if (b)
                 {
                     _373 = true;
-                    _374 = G.m_game._26;
+                    _374 = G.m_game.m_time;
                     // The mouse press is routed through isUpMouse so that mouse and touch end up
                     // on the same OnAction path.
                     isUpMouse = true;
                 }
             }
-            if (G.m_game._227 && G.m_game._286.__34() && G.m_game._286._43 != null && (Input.GetKey(KeyCode.Z) || Input.GetKeyDown(KeyCode.X)))
+            if (G.m_game.m_debug && G.m_game.m_menuDialog.__34() && G.m_game.m_menuDialog._43 != null && (Input.GetKey(KeyCode.Z) || Input.GetKeyDown(KeyCode.X)))
             {
                 isKeyDown = true;
             }
@@ -79,11 +79,11 @@ public class InputManager
             // handling for this frame.
             if (Input.touchCount >= 4)
             {
-                G.m_game.__217(false);
+                G.m_game.ShowMenu(false);
                 return;
             }
 
-            if (G.m_game._227 && G.m_game._286.__34() && G.m_game._286._43 != null && Input.touchCount == 3)
+            if (G.m_game.m_debug && G.m_game.m_menuDialog.__34() && G.m_game.m_menuDialog._43 != null && Input.touchCount == 3)
             {
                 isKeyDown = true;
             }
@@ -96,7 +96,7 @@ public class InputManager
                 if (m_isSecondDownTime == 0)
                 {
                     isTouchSecond = true;
-                    m_isSecondDownTime = G.m_game._26;
+                    m_isSecondDownTime = G.m_game.m_time;
                 }
             }
             else
@@ -114,7 +114,7 @@ public class InputManager
                     if (!_373)
                     {
                         _373 = true;
-                        _374 = G.m_game._26;
+                        _374 = G.m_game.m_time;
                     }
                     break;
                 case TouchPhase.Moved:
@@ -122,14 +122,14 @@ public class InputManager
                     if (!_373)
                     {
                         _373 = true;
-                        _374 = G.m_game._26;
+                        _374 = G.m_game.m_time;
                     }
                     break;
                 case TouchPhase.Stationary:
                     if (!_373)
                     {
                         _373 = true;
-                        _374 = G.m_game._26;
+                        _374 = G.m_game.m_time;
                     }
                     break;
                 // In touch mode the lift of the finger acts as the click, unlike mouse mode, where
@@ -158,7 +158,7 @@ public class InputManager
             bool b = Input.GetMouseButton(1);
             if (m_isRightDown)
             {
-                if (!b && G.m_game._26 - m_isRightDownTime > 0.1f)
+                if (!b && G.m_game.m_time - m_isRightDownTime > 0.1f)
                 {
                     m_isRightDown = false;
                     m_isRightDownTime = 0;
@@ -169,14 +169,14 @@ public class InputManager
                 if (b)
                 {
                     m_isRightDown = true;
-                    m_isRightDownTime = G.m_game._26;
+                    m_isRightDownTime = G.m_game.m_time;
                     isDownMouse = true;
                 }
             }
         }
 
         // Update scene view position.
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (!G.m_touchMode)
         {
             // Maps window pixels to view pixels. Unity's y axis points up, so y is flipped against
@@ -223,20 +223,20 @@ public class InputManager
                 _371 = _372 = _369 = _370 = -65535;
             }
         }
-        G.m_game._154 = _371;
-        G.m_game._155 = _372;
-        G.m_game._152 = _369;
-        G.m_game._153 = _370;
+        G.m_game.m_pointerViewX = _371;
+        G.m_game.m_pointerViewY = _372;
+        G.m_game.m_pointerSceneX = _369;
+        G.m_game.m_pointerSceneY = _370;
         // Recenters the cursor rectangle and each held item's four rectangles on the pointer every
         // frame, so they follow the finger or mouse.
-        G.m_game._156.Set(_371 - G.m_game._197 / 2, _372 - G.m_game._198 / 2, G.m_game._197, G.m_game._198);
-        if (G.m_game._306 != null)
+        G.m_game.m_cursor.Set(_371 - G.m_game.m_iconWidth / 2, _372 - G.m_game.m_iconHeight / 2, G.m_game.m_iconWidth, G.m_game.m_iconHeight);
+        if (G.m_game.m_heldObj != null)
         {
             for(int i=0; i<4; i++)
             {
-                if (G.m_game._306._490[i] != null)
+                if (G.m_game.m_heldObj._490[i] != null)
                 {
-                    G.m_game._306._490[i].Set(_371 - G.m_game._197 / 2, _372 - G.m_game._198 / 2, G.m_game._197, G.m_game._198);
+                    G.m_game.m_heldObj._490[i].Set(_371 - G.m_game.m_iconWidth / 2, _372 - G.m_game.m_iconHeight / 2, G.m_game.m_iconWidth, G.m_game.m_iconHeight);
                 }
             }
         }
@@ -256,15 +256,15 @@ public class InputManager
         if (MessageBox._467.__34()) return;
         if (isKeyDown)
         {
-            G.m_game._286._43.SceneObj_AdjustFlagAndSpeed();
-            G.m_game._286._442 = -1;
+            G.m_game.m_menuDialog._43.SceneObj_AdjustFlagAndSpeed();
+            G.m_game.m_menuDialog._442 = -1;
         }
 
         // View event for scene objects.
-        Router router = G.m_game.__252();
+        Router router = G.m_game.GetRouter();
         if (router != null)
         {
-            Player pl = G.m_game.__250();
+            Player pl = G.m_game.GetPlayer();
             if (pl != null && pl._519 && pl._523 != null)
             {
                 bool inView = G.m_rcView.Contains(_371, _372);
@@ -306,9 +306,9 @@ public class InputManager
     /// </summary>
     public void __303()
     {
-        Router router = G.m_game.__252();
+        Router router = G.m_game.GetRouter();
         if (router == null) return;
-        Player pl = G.m_game.__250();
+        Player pl = G.m_game.GetPlayer();
         if (pl == null || !pl._519 || pl._523 == null) return;
         bool inView = G.m_rcView.Contains(_371, _372);
         if (!inView) return;
@@ -329,31 +329,31 @@ public class InputManager
     private void OnAction(bool isTouchDown, bool isTouchMove, bool isTouchSecond)
     {
         bool b    = (isTouchDown || isTouchMove || isTouchSecond);
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
 
-        if (G.m_game._301) return;
+        if (G.m_game.IsFading) return;
 
         if (MessageBox._467.__34())
         {
             if (!b) MessageBox._467.__359(_371, _372);
             return;
         }
-        else if (G.m_game._287.IsActive())
+        else if (G.m_game.m_cinematicPlayer.IsActive())
         {
-            if (!b && !G.m_game.__220() && G.m_game._287.m_cinematic.m_flag)
-                G.m_game._287.Finish();
+            if (!b && !G.m_game.IsLocked() && G.m_game.m_cinematicPlayer.m_cinematic.m_flag)
+                G.m_game.m_cinematicPlayer.Finish();
             return;
         }
         else
         {
-            if (G.m_game._285.__34())
+            if (G.m_game.m_menu.__34())
             {
-                if (!b) G.m_game._285.__359(_371, _372);
+                if (!b) G.m_game.m_menu.__359(_371, _372);
                 return;
             }
-            if (G.m_game._286.__34())
+            if (G.m_game.m_menuDialog.__34())
             {
-                if (!b) G.m_game._286.__359(_371, _372);
+                if (!b) G.m_game.m_menuDialog.__359(_371, _372);
                 return;
             }
         }
@@ -364,60 +364,60 @@ public class InputManager
         // afterwards and the method exits if either is gone.
         if (!b) {
             isMouseChecked = scene.CheckGravity();
-            scene = G.m_game.__249();     if (scene == null) return;
+            scene = G.m_game.GetScene();     if (scene == null) return;
         }
-        Player pl = G.m_game.__250();     if (pl == null) return;
+        Player pl = G.m_game.GetPlayer();     if (pl == null) return;
         if (!isMouseChecked) {
             pl.__388();
-            scene = G.m_game.__249();     pl = G.m_game.__250();
+            scene = G.m_game.GetScene();     pl = G.m_game.GetPlayer();
             if (scene == null || pl == null) return;
         }
         if (pl._523 == null) return;
         SceneObj sceneObj = pl._523;
 
         // Check scene animation.
-        if (!G.m_game.__218()) return;
+        if (!G.m_game.CanAct()) return;
 
         // A second finger only toggles _349, and only while an item is held.
         if (isTouchSecond)
         {
-            if (G.m_game._306 != null) G.m_game._349 = !G.m_game._349;
+            if (G.m_game.m_heldObj != null) G.m_game.m_inventoryOpen = !G.m_game.m_inventoryOpen;
             return;
         }
 
         // Check GUI.
-        if (!G.m_game._312 && !G.m_game._309 && _372 < G.m_rcViewUI.y + G.m_game._198 && G.m_game._199[G.m_game._208].Contains(_371, _372))
+        if (!G.m_game.m_inventoryLocked && !G.m_game.m_showInventory && _372 < G.m_rcViewUI.y + G.m_game.m_iconHeight && G.m_game.m_rcSlots[G.m_game.m_inventoryIconSlot].Contains(_371, _372))
         {
             if (!b)
             {
-                G.m_game._349 = !G.m_game._349;
+                G.m_game.m_inventoryOpen = !G.m_game.m_inventoryOpen;
             }
-            else if (isTouchMove && G.m_game._306 != null)
+            else if (isTouchMove && G.m_game.m_heldObj != null)
             {
-                G.m_game._349 = false;
+                G.m_game.m_inventoryOpen = false;
             }
             return;
         }
         // In touch mode, dragging over the up or down inventory buttons scrolls at most once every
         // 0.5 of G._140._26 (timed by _375), so a held drag does not scroll on every frame.
-        if (G.m_touchMode && G.m_game._203 != -1)
+        if (G.m_touchMode && G.m_game.m_upSlot != -1)
         {
-            if (isTouchMove && G.m_game._306 != null && G.m_game.__221())
+            if (isTouchMove && G.m_game.m_heldObj != null && G.m_game.IsInventoryActive())
             {
-                if (_372 > G.m_rcViewUI.Bottom() - G.m_game._198 && G.m_game._26 - _375 > 0.5f)
+                if (_372 > G.m_rcViewUI.Bottom() - G.m_game.m_iconHeight && G.m_game.m_time - _375 > 0.5f)
                 {
-                    if (G.m_game._199[G.m_game._203].Contains(_371, _372))
+                    if (G.m_game.m_rcSlots[G.m_game.m_upSlot].Contains(_371, _372))
                     {
                         pl._443--;
                         pl.__385();
-                        _375 = G.m_game._26;
+                        _375 = G.m_game.m_time;
                         return;
                     }
-                    else if (G.m_game._199[G.m_game._205].Contains(_371, _372))
+                    else if (G.m_game.m_rcSlots[G.m_game.m_downSlot].Contains(_371, _372))
                     {
                         pl._443++;
                         pl.__385();
-                        _375 = G.m_game._26;
+                        _375 = G.m_game.m_time;
                         return;
                     }
                 }
@@ -427,7 +427,7 @@ public class InputManager
         // Moves end here. Only taps and clicks go on to pick a target.
         if (isTouchMove) return;
 
-        if(G.m_game.__221() && _372 > G.m_rcViewUI.Bottom() - G.m_game._198)
+        if(G.m_game.IsInventoryActive() && _372 > G.m_rcViewUI.Bottom() - G.m_game.m_iconHeight)
         {
             Obj objTap = pl.__386(_371, _372);
             // Inventory
@@ -435,9 +435,9 @@ public class InputManager
             {
                 // Tapping an item with nothing held picks it up and clears its four rectangles,
                 // which are set again when the pointer moves.
-                if (G.m_game._306 == null)
+                if (G.m_game.m_heldObj == null)
                 {
-                    G.m_game._306 = objTap;
+                    G.m_game.m_heldObj = objTap;
                     for(int i=0; i<4; i++)
                     {
                         if (objTap._490[i] != null)
@@ -446,58 +446,58 @@ public class InputManager
                         }
                     }
                 }
-                else if (!b && objTap != G.m_game._306)
+                else if (!b && objTap != G.m_game.m_heldObj)
                 {
-                    G.m_game._349 = false;
-                    CallUseEvent(pl, G.m_game._306, objTap, null, null, true, null);
+                    G.m_game.m_inventoryOpen = false;
+                    CallUseEvent(pl, G.m_game.m_heldObj, objTap, null, null, true, null);
                 }
             }
             else if (!isTouchDown)
             {
                 // Detach
-                if (G.m_game._202 != -1 && G.m_game._199[G.m_game._202].Contains(_371, _372))
+                if (G.m_game.m_detachSlot != -1 && G.m_game.m_rcSlots[G.m_game.m_detachSlot].Contains(_371, _372))
                 {
-                    if (G.m_game._306 != null)
+                    if (G.m_game.m_heldObj != null)
                     {
-                        G.m_game._349 = false;
-                        CallDetachEvent(pl, G.m_game._306);
+                        G.m_game.m_inventoryOpen = false;
+                        CallDetachEvent(pl, G.m_game.m_heldObj);
                     }
                 }
                 else
                 {
-                    Player proPlayer = G.m_game.__264(_371, _372);
+                    Player proPlayer = G.m_game.HitTestPortrait(_371, _372);
                     // Status
                     if (proPlayer != null)
                     {
-                        if (G.m_game._306 == null)
+                        if (G.m_game.m_heldObj == null)
                         {
-                            G.m_game.__255(proPlayer._0);
+                            G.m_game.SwitchPlayer(proPlayer._0);
                         }
                         else
                         {
                             if (proPlayer._497 != null)
                             {
-                                CallUseEvent(pl, G.m_game._306, proPlayer._497, null, null, false, null);
+                                CallUseEvent(pl, G.m_game.m_heldObj, proPlayer._497, null, null, false, null);
                             }
                         }
                     }
-                    else if (G.m_game._207 != -1 && G.m_game._199[G.m_game._207].Contains(_371, _372))
+                    else if (G.m_game.m_menuSlot != -1 && G.m_game.m_rcSlots[G.m_game.m_menuSlot].Contains(_371, _372))
                     {
-                        G.m_game._306 = null;
-                        G.m_game._349 = false;
-                        G.m_game._285.Open(G.m_game._255 ? 3 : 2, false, G.m_game._311, false);
+                        G.m_game.m_heldObj = null;
+                        G.m_game.m_inventoryOpen = false;
+                        G.m_game.m_menu.Open(G.m_game.m_inGameMenu ? 3 : 2, false, G.m_game.m_saveMenuLocked, false);
                     }
                     // Up
-                    else if (G.m_game._203 != -1 && G.m_game._199[G.m_game._203].Contains(_371, _372))
+                    else if (G.m_game.m_upSlot != -1 && G.m_game.m_rcSlots[G.m_game.m_upSlot].Contains(_371, _372))
                     {
-                        if (G.m_touchMode) G.m_game._306 = null;
+                        if (G.m_touchMode) G.m_game.m_heldObj = null;
                         pl._443--;
                         pl.__385();
                     }
                     // Down
-                    else if (G.m_game._205 != -1 && G.m_game._199[G.m_game._205].Contains(_371, _372))
+                    else if (G.m_game.m_downSlot != -1 && G.m_game.m_rcSlots[G.m_game.m_downSlot].Contains(_371, _372))
                     {
-                        if (G.m_touchMode) G.m_game._306 = null;
+                        if (G.m_touchMode) G.m_game.m_heldObj = null;
                         pl._443++;
                         pl.__385();
                     }
@@ -506,11 +506,11 @@ public class InputManager
                         // In touch mode, tapping an empty inventory slot drops the held item.
                         if (G.m_touchMode)
                         {
-                            for (int i = 0; i < G.m_game._200; i++)
+                            for (int i = 0; i < G.m_game.m_inventorySlotCount; i++)
                             {
-                                if (G.m_game._199[G.m_game._204 + i].Contains(_371, _372))
+                                if (G.m_game.m_rcSlots[G.m_game.m_firstItemSlot + i].Contains(_371, _372))
                                 {
-                                    G.m_game._306 = null;
+                                    G.m_game.m_heldObj = null;
                                     return;
                                 }
                             }
@@ -524,7 +524,7 @@ public class InputManager
         // A touch-down outside the inventory bar does nothing. Scene actions fire on release.
         if (isTouchDown) return;
 
-        G.m_game._349 = false;
+        G.m_game.m_inventoryOpen = false;
 
         // Labels flagged true are checked before objects so they take precedence. Other labels are
         // checked only after no object was hit.
@@ -535,28 +535,28 @@ public class InputManager
         // Obj specified.
         if (lb == null)
         {
-            spec = scene.HitTestSceneObj(_369, _370, G.m_game._306 == null);
+            spec = scene.HitTestSceneObj(_369, _370, G.m_game.m_heldObj == null);
             if (spec != null)
             {
                 subObjSpec = scene.GetPixel(spec, _369, _370);
                 if (spec == sceneObj)
                 {
-                    if (G.m_game._306 != null)
+                    if (G.m_game.m_heldObj != null)
                     {
-                        CallUseEvent(pl, G.m_game._306, spec.m_obj, spec, subObjSpec, false, null);
+                        CallUseEvent(pl, G.m_game.m_heldObj, spec.m_obj, spec, subObjSpec, false, null);
                         return;
                     }
                 }
                 else
                 {
-                    if(G.m_game._306 == null)
+                    if(G.m_game.m_heldObj == null)
                     {
                         SceneCell c2 = sceneObj.GetSceneCellFromObj(spec.m_obj);
                         // When no walk cell is found, the look runs at once without walking.
                         if (c2 == null)
                         {
                             sceneObj.ResetWalking(false);
-                            G.m_game.__265(spec.m_obj, subObjSpec);
+                            G.m_game.LookAtObj(spec.m_obj, subObjSpec);
                             return;
                         }
 
@@ -567,7 +567,7 @@ public class InputManager
                         msg.m_subObj = subObjSpec;
                         // A cell condition of 0, or one that __262 accepts, adds the
                         // walk-with-text fields to the message.
-                        if (c2._611 == 0 || G.m_game.__262(c2._611))
+                        if (c2._611 == 0 || G.m_game.IsSucceeded(c2._611))
                         {
                             msg._47 = pl._497.__372(c2._612);
                             msg._463 = c2._613;
@@ -579,7 +579,7 @@ public class InputManager
                     }
                     else
                     {
-                        CallUseEvent(pl, G.m_game._306, spec.m_obj, spec, subObjSpec, false, null);
+                        CallUseEvent(pl, G.m_game.m_heldObj, spec.m_obj, spec, subObjSpec, false, null);
                         return;
                     }
                 }
@@ -594,7 +594,7 @@ public class InputManager
         }
         if (lb != null)
         {
-            if (G.m_game._306 == null)
+            if (G.m_game.m_heldObj == null)
             {
                 SceneCell c = sceneObj.GetSceneCellFromLabel(lb);
                 if (c == null)
@@ -608,7 +608,7 @@ public class InputManager
                 msg._462 = pl;
                 msg._20 = 6;
                 msg.m_label = lb;
-                    if (c._615 == 0 || G.m_game.__262(c._615))
+                    if (c._615 == 0 || G.m_game.IsSucceeded(c._615))
                 {
                     msg._47 = pl._497.__372(c._616);
                     msg._463 = c._617;
@@ -619,15 +619,15 @@ public class InputManager
             }
             else
             {
-                CallUseEvent(pl, G.m_game._306, null, null, null, false, lb);
+                CallUseEvent(pl, G.m_game.m_heldObj, null, null, null, false, lb);
             }
             return;
         }
 
         // Clicking empty space or a door while holding an item only drops the item.
-        if (G.m_game._306 != null)
+        if (G.m_game.m_heldObj != null)
         {
-            G.m_game._306 = null;
+            G.m_game.m_heldObj = null;
             return;
         }
 
@@ -656,7 +656,7 @@ public class InputManager
             msg._462 = pl;
             msg._20 = 7;
             msg.m_door = doorTap;
-            if (c._619 == 0 || G.m_game.__262(c._619))
+            if (c._619 == 0 || G.m_game.IsSucceeded(c._619))
             {
                 msg._47 = pl._497.__372(c._620);
                 msg._463 = c._621;
@@ -676,7 +676,7 @@ public class InputManager
             {
                 return;
             }
-            Player pActive = G.m_game.__250();
+            Player pActive = G.m_game.GetPlayer();
             if (pActive == pl && pActive._523 == sceneObj)
             {
                 sceneObj.Touch(p.x, p.y, null, true);
@@ -691,22 +691,22 @@ public class InputManager
     private void OnAltAction()
     {
         if (MessageBox._467.__34()) return;
-        if (G.m_game._286.__34() && G.m_game._286._441)
+        if (G.m_game.m_menuDialog.__34() && G.m_game.m_menuDialog._441)
         {
-            if (!G.m_game._286._310)
+            if (!G.m_game.m_menuDialog._310)
             {
-                G.m_game._286.Quit();
+                G.m_game.m_menuDialog.Quit();
             }
             return;
         }
 
-        if (G.m_game.__249() == null) return;
-        Player pl = G.m_game.__250();     if (pl == null || pl._523 == null) return;
+        if (G.m_game.GetScene() == null) return;
+        Player pl = G.m_game.GetPlayer();     if (pl == null || pl._523 == null) return;
 
         // Check scene animation.
-        if (!G.m_game.__218()) return;
+        if (!G.m_game.CanAct()) return;
 
-        if (!G.m_game._312) G.m_game._349 = !G.m_game._349;
+        if (!G.m_game.m_inventoryLocked) G.m_game.m_inventoryOpen = !G.m_game.m_inventoryOpen;
     }
 
     /// <summary>
@@ -729,7 +729,7 @@ public class InputManager
         if (c == null)
         {
             player._523.ResetWalking(false);
-            G.m_game._306 = null;
+            G.m_game.m_heldObj = null;
 
             if (objTrg != null)
             {
@@ -737,7 +737,7 @@ public class InputManager
             }
             else
             {
-                Scene scene = G.m_game.__249();
+                Scene scene = G.m_game.GetScene();
                 if (scene != null)
                 {
                     scene.CheckMagnifyClick(objCursor, labelTrg);
@@ -756,16 +756,16 @@ public class InputManager
         msg.m_label = labelTrg;
         msg.m_twice = twice;
 
-        G.m_game._306 = null;
+        G.m_game.m_heldObj = null;
         if (objTrg == null)
         {
-            if (c._629 == 0 || G.m_game.__262(c._629))
+            if (c._629 == 0 || G.m_game.IsSucceeded(c._629))
             {
                 msg._47 = player._497.__372(c._630);
                 msg._463 = c._631;
             }
         }
-        else if (c._624 == 0 || G.m_game.__262(c._624))
+        else if (c._624 == 0 || G.m_game.IsSucceeded(c._624))
         {
             msg._47 = player._497.__372(c._625);
             msg._463 = c._626;
@@ -785,7 +785,7 @@ public class InputManager
         if (c == null)
         {
             player._523.ResetWalking(false);
-            G.m_game._306 = null;
+            G.m_game.m_heldObj = null;
             G.m_game.GiveMoney(obj);
             return;
         }
@@ -800,8 +800,8 @@ public class InputManager
         msg.m_label = null;
         msg.m_twice = false;
 
-        G.m_game._306 = null;
-        if (c._633 == 0 || G.m_game.__262(c._633))
+        G.m_game.m_heldObj = null;
+        if (c._633 == 0 || G.m_game.IsSucceeded(c._633))
         {
             msg._47 = player._497.__372(c._634);
             msg._463 = c._635;

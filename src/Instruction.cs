@@ -18,20 +18,20 @@ public class Instruction
     /// rejected. A nonzero second argument is a delay in milliseconds: 1500 becomes a 1.5 s Delay
     /// that targets the last index, __51() - 1, instead of changing state now.
     /// </summary>
-    public bool __553() { Scene scene = G.m_game.__249(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.GetGoal(this.__489(0)); if (goal == null) { goal = this._53._465; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this._720 >= 2) ? G.ToInt(this.__489(1)) : 0; if (num == 0) { goal.ChangeState(goal.GetStateCount() - 1); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = goal.GetStateCount() - 1 }; scene.m_gotoGoals.Add(item); } return true; }
+    public bool __553() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.GetGoal(this.__489(0)); if (goal == null) { goal = this._53._465; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this._720 >= 2) ? G.ToInt(this.__489(1)) : 0; if (num == 0) { goal.ChangeState(goal.GetStateCount() - 1); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = goal.GetStateCount() - 1 }; scene.m_gotoGoals.Add(item); } return true; }
 
     /// <summary>
     /// Same goal lookup as the method above. When delayed, the target is the index after the
     /// current one, or -1 once _360 + 1 reaches __51(). With 4 states and _360 = 3 the queued
     /// target is -1, while the immediate path calls __280.
     /// </summary>
-    public bool __554() { Scene scene = G.m_game.__249(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.GetGoal(this.__489(0)); if (goal == null) { goal = this._53._465; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this._720 >= 2) ? G.ToInt(this.__489(1)) : 0; if (num == 0) { goal.NextState(); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex + 1 < goal.GetStateCount()) ? (goal.m_selectedStateIndex + 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
+    public bool __554() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.GetGoal(this.__489(0)); if (goal == null) { goal = this._53._465; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this._720 >= 2) ? G.ToInt(this.__489(1)) : 0; if (num == 0) { goal.NextState(); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex + 1 < goal.GetStateCount()) ? (goal.m_selectedStateIndex + 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
 
     /// <summary>
     /// Mirror of the method above. The delayed target is _360 - 1, or -1 when the current index is
     /// 0, so a queued step never goes below the first state.
     /// </summary>
-    public bool __555() { Scene scene = G.m_game.__249(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.GetGoal(this.__489(0)); if (goal == null) { goal = this._53._465; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this._720 >= 2) ? G.ToInt(this.__489(1)) : 0; if (num == 0) { goal.PrevState(); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex - 1 >= 0) ? (goal.m_selectedStateIndex - 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
+    public bool __555() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.GetGoal(this.__489(0)); if (goal == null) { goal = this._53._465; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this._720 >= 2) ? G.ToInt(this.__489(1)) : 0; if (num == 0) { goal.PrevState(); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex - 1 >= 0) ? (goal.m_selectedStateIndex - 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
 
     /// <summary>
     /// An empty first argument skips the scene lookup and falls back to the script's own goal.
@@ -39,31 +39,31 @@ public class Instruction
     /// __276, to the goal's current index. With one argument there is nothing to match, so the
     /// result is false.
     /// </summary>
-    public bool __556() { Scene scene = G.m_game.__249(); if (scene == null) { return false; } string text = this.__489(0); Goal goal = (text.Length == 0) ? null : scene.GetGoal(text); if (goal == null) { goal = this._53._465; } if (goal == null) { return false; } for (int i = 1; i < this._720; i++) { int num = goal.GetStateIndex(this.__489(i)); if (goal.m_selectedStateIndex == num) { return true; } } return false; }
+    public bool __556() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } string text = this.__489(0); Goal goal = (text.Length == 0) ? null : scene.GetGoal(text); if (goal == null) { goal = this._53._465; } if (goal == null) { return false; } for (int i = 1; i < this._720; i++) { int num = goal.GetStateIndex(this.__489(i)); if (goal.m_selectedStateIndex == num) { return true; } } return false; }
 
     /// <summary>
     /// _303 is an index into _269, with -1 meaning unset, which always yields false. The test is
     /// true if any argument equals that entry's name under G.Compare.
     /// </summary>
-    public bool __557() { if (this._720 == 0 || G.m_game._303 == -1) { return false; } for (int i = 0; i < this._720; i++) { if (G.Compare(this.__489(i), G.m_game._269[G.m_game._303].m_uid) == 0) { return true; } } return false; }
+    public bool __557() { if (this._720 == 0 || G.m_game.m_sceneIndex == -1) { return false; } for (int i = 0; i < this._720; i++) { if (G.Compare(this.__489(i), G.m_game.m_scenes[G.m_game.m_sceneIndex].m_uid) == 0) { return true; } } return false; }
 
     /// <summary>
     /// Same test as the method above, but against the _304 index instead of _303.
     /// </summary>
-    public bool __558() { if (this._720 == 0 || G.m_game._304 == -1) { return false; } for (int i = 0; i < this._720; i++) { if (G.Compare(this.__489(i), G.m_game._269[G.m_game._304].m_uid) == 0) { return true; } } return false; }
+    public bool __558() { if (this._720 == 0 || G.m_game.m_oldSceneIndex == -1) { return false; } for (int i = 0; i < this._720; i++) { if (G.Compare(this.__489(i), G.m_game.m_scenes[G.m_game.m_oldSceneIndex].m_uid) == 0) { return true; } } return false; }
 
     /// <summary>
     /// The jump fails when __235 finds no scene by that name. If __488 is false, the switch through
     /// __254 happens at once. Otherwise a two-phase fade is armed, with each half taking half the
     /// total. Example: an argument of 800 ms gives _317 = 0.8 and _319 = 0.4.
     /// </summary>
-    public bool __559() { string text = this.__489(0); if (G.m_game.__235(text) == null) { return false; } if (!this._53.__488()) { G.m_game.__254(text, false, false); } else { G.m_game._322 = true; G.m_game._323 = true; G.m_game._324 = false; G.m_game._325 = false; G.m_game._321 = text; G.m_game._317 = (float)G.ToInt(this.__489(1)) / 1000f; G.m_game._318 = 0f; G.m_game._319 = G.m_game._317 / 2f; G.m_game._320 = 0f; G.m_game.m_fade = 1; } return true; }
+    public bool __559() { string text = this.__489(0); if (G.m_game.FindScene(text) == null) { return false; } if (!this._53.__488()) { G.m_game.ChangeScene(text, false, false); } else { G.m_game.m_fadeSwitchScene = true; G.m_game.m_fadeOut = true; G.m_game.m_fadeBlack = false; G.m_game.m_fadeIn = false; G.m_game.m_fadeScene = text; G.m_game.m_fadeDuration = (float)G.ToInt(this.__489(1)) / 1000f; G.m_game.m_fadeBlackDuration = 0f; G.m_game.m_fadeHalfDuration = G.m_game.m_fadeDuration / 2f; G.m_game.m_fadeTime = 0f; G.m_game.m_fade = 1; } return true; }
 
     /// <summary>
     /// Jumps to the scene stored at index _304 of _269 and fails while that index is -1. The fade
     /// duration comes from the first argument here, because there is no scene-name argument.
     /// </summary>
-    public bool __560() { if (G.m_game._304 == -1) { return false; } string text = G.m_game._269[G.m_game._304].m_uid; if (!this._53.__488()) { G.m_game.__254(text, false, false); } else { G.m_game._322 = true; G.m_game._323 = true; G.m_game._324 = false; G.m_game._325 = false; G.m_game._321 = text; G.m_game._317 = (float)G.ToInt(this.__489(0)) / 1000f; G.m_game._318 = 0f; G.m_game._319 = G.m_game._317 / 2f; G.m_game._320 = 0f; G.m_game.m_fade = 1; } return true; }
+    public bool __560() { if (G.m_game.m_oldSceneIndex == -1) { return false; } string text = G.m_game.m_scenes[G.m_game.m_oldSceneIndex].m_uid; if (!this._53.__488()) { G.m_game.ChangeScene(text, false, false); } else { G.m_game.m_fadeSwitchScene = true; G.m_game.m_fadeOut = true; G.m_game.m_fadeBlack = false; G.m_game.m_fadeIn = false; G.m_game.m_fadeScene = text; G.m_game.m_fadeDuration = (float)G.ToInt(this.__489(0)) / 1000f; G.m_game.m_fadeBlackDuration = 0f; G.m_game.m_fadeHalfDuration = G.m_game.m_fadeDuration / 2f; G.m_game.m_fadeTime = 0f; G.m_game.m_fade = 1; } return true; }
 
     public bool __561() { Scene scene = this.__249(0); if (scene == null) { return false; } scene.m_layerBack.Show(value: true); return true; }
 
@@ -75,13 +75,13 @@ public class Instruction
     /// mask appears at once and _587 is cleared. _587 = 1 marks a fade in progress, _588 is the
     /// elapsed time and _589 is the total in seconds.
     /// </summary>
-    public bool __563() { Scene scene = this.__249(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.__489(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float num = (this._720 >= 3) ? ((float)G.ToInt(this.__489(2)) / 1000f) : 0f; if (num == 0f || scene != G.m_game.__249()) { scene.m_masks[sceneMask].Show(value: true); scene.m_gotoMaskOpacityCounters[sceneMask] = 0f; } else { scene.m_masks[sceneMask].Show(value: true); scene.m_gotoMaskOpacityCounters[sceneMask] = 1f; scene.m_gotoMaskOpacityCounterSpeeds[sceneMask] = 0f; scene.m_gotoMaskOpacityAdditions[sceneMask] = num; } return true; }
+    public bool __563() { Scene scene = this.__249(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.__489(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float num = (this._720 >= 3) ? ((float)G.ToInt(this.__489(2)) / 1000f) : 0f; if (num == 0f || scene != G.m_game.GetScene()) { scene.m_masks[sceneMask].Show(value: true); scene.m_gotoMaskOpacityCounters[sceneMask] = 0f; } else { scene.m_masks[sceneMask].Show(value: true); scene.m_gotoMaskOpacityCounters[sceneMask] = 1f; scene.m_gotoMaskOpacityCounterSpeeds[sceneMask] = 0f; scene.m_gotoMaskOpacityAdditions[sceneMask] = num; } return true; }
 
     /// <summary>
     /// Hiding with a fade leaves the mask enabled and sets _587 to -1, so the disabling happens
     /// through that fade state. Only the instant path calls Show(false) directly.
     /// </summary>
-    public bool __564() { Scene scene = this.__249(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.__489(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float num = (this._720 >= 3) ? ((float)G.ToInt(this.__489(2)) / 1000f) : 0f; if (num == 0f || scene != G.m_game.__249()) { scene.m_masks[sceneMask].Show(value: false); scene.m_gotoMaskOpacityCounters[sceneMask] = 0f; } else { scene.m_gotoMaskOpacityCounters[sceneMask] = -1f; scene.m_gotoMaskOpacityCounterSpeeds[sceneMask] = 0f; scene.m_gotoMaskOpacityAdditions[sceneMask] = num; } return true; }
+    public bool __564() { Scene scene = this.__249(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.__489(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float num = (this._720 >= 3) ? ((float)G.ToInt(this.__489(2)) / 1000f) : 0f; if (num == 0f || scene != G.m_game.GetScene()) { scene.m_masks[sceneMask].Show(value: false); scene.m_gotoMaskOpacityCounters[sceneMask] = 0f; } else { scene.m_gotoMaskOpacityCounters[sceneMask] = -1f; scene.m_gotoMaskOpacityCounterSpeeds[sceneMask] = 0f; scene.m_gotoMaskOpacityAdditions[sceneMask] = num; } return true; }
 
     /// <summary>
     /// Opacity is given as a percentage, and the result of G.Clamp on the value divided by 100 is
@@ -123,50 +123,50 @@ public class Instruction
     /// every scene object gets back its flag, sheet and path values, default STOP/TALK/WALK
     /// animations, direction 1 and a stopped state, and is made visible.
     /// </summary>
-    public bool __573() { for (int i = 0; i < G.m_game._271.Length; i++) { G.m_game._271[i]._486.m_sub = 0; } Scene scene = G.m_game.__249(); if (scene != null) { for (int j = 0; j < scene.m_objs.Length; j++) { SceneObj sceneObj = scene.m_objs[j]; sceneObj.m_flag = ""; sceneObj.m_sheetIndex = 0; sceneObj.m_pathIndex = 0; sceneObj.m_pathStarted = false; sceneObj.m_animStop = "STOP"; sceneObj.m_animTalk = "TALK"; sceneObj.m_animWalk = "WALK"; sceneObj.SetDir(1); sceneObj.ResetWalking(keepCurAnim: false); G.m_game.__257(scene.m_uid, sceneObj.m_obj._0, visible: true); } } return true; }
+    public bool __573() { for (int i = 0; i < G.m_game.m_objs.Length; i++) { G.m_game.m_objs[i]._486.m_sub = 0; } Scene scene = G.m_game.GetScene(); if (scene != null) { for (int j = 0; j < scene.m_objs.Length; j++) { SceneObj sceneObj = scene.m_objs[j]; sceneObj.m_flag = ""; sceneObj.m_sheetIndex = 0; sceneObj.m_pathIndex = 0; sceneObj.m_pathStarted = false; sceneObj.m_animStop = "STOP"; sceneObj.m_animTalk = "TALK"; sceneObj.m_animWalk = "WALK"; sceneObj.SetDir(1); sceneObj.ResetWalking(keepCurAnim: false); G.m_game.SetObjVisible(scene.m_uid, sceneObj.m_obj._0, visible: true); } } return true; }
 
     /// <summary>
     /// Revival only clears _496. The next method does the same but also reloads the object's data
     /// from the asset, through __75.
     /// </summary>
-    public bool __574() { for (int i = 0; i < this._720; i++) { string text = this.__489(i); Obj obj = G.m_game.__237(text); if (obj != null && obj._496) { obj._496 = false; } } return true; }
+    public bool __574() { for (int i = 0; i < this._720; i++) { string text = this.__489(i); Obj obj = G.m_game.GetObj(text); if (obj != null && obj._496) { obj._496 = false; } } return true; }
 
     /// <summary>
     /// The asset is opened once for the whole list and closed after the loop. If it cannot be
     /// opened, no object is touched and the result is false.
     /// </summary>
-    public bool __575() { Asset asset = G.GetAsset(G.m_graphicsFile, write: false); if (asset == null) { return false; } for (int i = 0; i < this._720; i++) { string text = this.__489(i); Obj obj = G.m_game.__237(text); if (obj != null && obj._496) { obj._496 = false; obj.__75(asset, G.m_game.__249()); } } asset.Close(); return true; }
+    public bool __575() { Asset asset = G.GetAsset(G.m_graphicsFile, write: false); if (asset == null) { return false; } for (int i = 0; i < this._720; i++) { string text = this.__489(i); Obj obj = G.m_game.GetObj(text); if (obj != null && obj._496) { obj._496 = false; obj.__75(asset, G.m_game.GetScene()); } } asset.Close(); return true; }
 
-    public bool __576() { for (int i = 0; i < this._720; i++) { string text = this.__489(i); Obj obj = G.m_game.__237(text); if (obj != null && !obj._496) { obj._496 = true; } } return true; }
+    public bool __576() { for (int i = 0; i < this._720; i++) { string text = this.__489(i); Obj obj = G.m_game.GetObj(text); if (obj != null && !obj._496) { obj._496 = true; } } return true; }
 
     /// <summary>
     /// The object is hidden everywhere, through an empty scene name, before it is marked dead. __76
     /// then runs only when the object was alive.
     /// </summary>
-    public bool __577() { for (int i = 0; i < this._720; i++) { string text = this.__489(i); G.m_game.__257("", text, visible: false); Obj obj = G.m_game.__237(text); if (obj != null && !obj._496) { obj._496 = true; obj.__76(null, null); } } return true; }
+    public bool __577() { for (int i = 0; i < this._720; i++) { string text = this.__489(i); G.m_game.SetObjVisible("", text, visible: false); Obj obj = G.m_game.GetObj(text); if (obj != null && !obj._496) { obj._496 = true; obj.__76(null, null); } } return true; }
 
     /// <summary>
     /// Components missing from the color argument fall back to the current color _209, scaled from
     /// 0..1 to 0..255. The color text is upper-cased before parsing.
     /// </summary>
-    public bool __578() { Obj obj = G.m_game.__237(this.__489(0)); if (obj == null) { return false; } UnityEngine.Color curColor = G.m_game._209; obj._484 = G.ToColorWithDefaults(this.__489(1).ToUpper(), (int)(curColor.r * 255f), (int)(curColor.g * 255f), (int)(curColor.b * 255f)); return true; }
+    public bool __578() { Obj obj = G.m_game.GetObj(this.__489(0)); if (obj == null) { return false; } UnityEngine.Color curColor = G.m_game.m_textColor; obj._484 = G.ToColorWithDefaults(this.__489(1).ToUpper(), (int)(curColor.r * 255f), (int)(curColor.g * 255f), (int)(curColor.b * 255f)); return true; }
 
-    public bool __579() { Obj obj = G.m_game.__237(this.__489(0)); if (obj == null) { return false; } obj._486.m_sub = G.ToInt(this.__489(1)); return true; }
+    public bool __579() { Obj obj = G.m_game.GetObj(this.__489(0)); if (obj == null) { return false; } obj._486.m_sub = G.ToInt(this.__489(1)); return true; }
 
     /// <summary>
     /// The icon index is clamped to 0..3. Requesting the current index returns false and reloads
     /// nothing. Otherwise the old icon's __76 runs before _489 changes, and the new icon, where the
     /// slot has one, is loaded from the asset.
     /// </summary>
-    public bool __580() { Obj obj = G.m_game.__237(this.__489(0)); if (obj == null) { return false; } int b = G.Clamp(G.ToInt(this.__489(1)), 0, 3); if (b == obj._489) { return false; } if (obj.__373() != null) { obj.__373().__76(); } obj._489 = b; Asset asset = G.GetAsset(G.m_graphicsFile, write: false); if (asset != null) { if (obj.__373() != null) { obj.__373().__75(asset); } asset.Close(); } return true; }
+    public bool __580() { Obj obj = G.m_game.GetObj(this.__489(0)); if (obj == null) { return false; } int b = G.Clamp(G.ToInt(this.__489(1)), 0, 3); if (b == obj._489) { return false; } if (obj.__373() != null) { obj.__373().__76(); } obj._489 = b; Asset asset = G.GetAsset(G.m_graphicsFile, write: false); if (asset != null) { if (obj.__373() != null) { obj.__373().__75(asset); } asset.Close(); } return true; }
 
     /// <summary>
     /// Each argument may carry a scene and object pair split by __106. The two strings are reused
     /// across iterations and receive new values on each pass.
     /// </summary>
-    public bool __581() { string text = ""; string text2 = ""; for (int i = 0; i < this._720; i++) { G.SplitSceneAndObj(this.__489(i), ref text, ref text2); G.m_game.__257(text, text2, visible: true); } return true; }
+    public bool __581() { string text = ""; string text2 = ""; for (int i = 0; i < this._720; i++) { G.SplitSceneAndObj(this.__489(i), ref text, ref text2); G.m_game.SetObjVisible(text, text2, visible: true); } return true; }
 
-    public bool __582() { string text = ""; string text2 = ""; for (int i = 0; i < this._720; i++) { G.SplitSceneAndObj(this.__489(i), ref text, ref text2); G.m_game.__257(text, text2, visible: false); } return true; }
+    public bool __582() { string text = ""; string text2 = ""; for (int i = 0; i < this._720; i++) { G.SplitSceneAndObj(this.__489(i), ref text, ref text2); G.m_game.SetObjVisible(text, text2, visible: false); } return true; }
 
     /// <summary>
     /// True as soon as any listed scene object exists with _643 equal to 1.
@@ -214,12 +214,12 @@ public class Instruction
     /// </summary>
     public bool __592() { SceneObj sceneObj = this.__490(0); if (sceneObj == null || sceneObj.m_spotPaths == null) { return false; } int num = (this._720 >= 2) ? G.ToInt(this.__489(1)) : 0; if (num < 0 || num >= 8 || sceneObj.m_spotPaths[num] == null) { return false; } sceneObj.m_pathIndex = num; sceneObj.m_pathStarted = false; return true; }
 
-    public bool __593() { Dialog dialog = G.m_game.__238(this.__489(0)); if (dialog == null) { return false; } Sentence sentence = dialog.m_root.FindSentence(G.ToInt(this.__489(1))); if (sentence == null) { return false; } return sentence.m_visited; }
+    public bool __593() { Dialog dialog = G.m_game.GetDialog(this.__489(0)); if (dialog == null) { return false; } Sentence sentence = dialog.m_root.FindSentence(G.ToInt(this.__489(1))); if (sentence == null) { return false; } return sentence.m_visited; }
 
     /// <summary>
     /// A sentence that is not active (_38 false) always reports false, whatever _54 holds.
     /// </summary>
-    public bool __594() { Dialog dialog = G.m_game.__238(this.__489(0)); if (dialog == null) { return false; } Sentence sentence = dialog.m_root.FindSentence(G.ToInt(this.__489(1))); if (sentence == null || !sentence.m_isChoice) { return false; } return sentence.m_visible; }
+    public bool __594() { Dialog dialog = G.m_game.GetDialog(this.__489(0)); if (dialog == null) { return false; } Sentence sentence = dialog.m_root.FindSentence(G.ToInt(this.__489(1))); if (sentence == null || !sentence.m_isChoice) { return false; } return sentence.m_visible; }
 
     /// <summary>
     /// Showing a choice whose m_onShow links to a PUZZLE box also resolves that box through __42.
@@ -227,52 +227,52 @@ public class Instruction
     /// shown, the unfinished prerequisite ids are logged, and the result is false. Missing dialogs
     /// or sentences still return true.
     /// </summary>
-    public bool __595() { Dialog dialog = G.m_game.__238(this.__489(0)); if (dialog != null) { Sentence sentence = dialog.m_root.FindSentence(G.ToInt(this.__489(1))); if (sentence != null && sentence.m_isChoice) { sentence.m_visible = true; Box box = G.m_game._268.GetBox(sentence.m_onShow); if (box != null && box.m_type == Box.TYPE.PUZZLE) { if (box.m_entered) { box.Succeed(); G.m_game.__213("success ok from ShowChoice #" + box.m_id); } else { string text = ""; for (int i = 0; i < box.m_parents.Length; i++) { if (!box.m_parents[i].m_success) { text = text + box.m_parents[i].m_id + ","; } } G.Alert("success failed from ShowChoice (box not started) #" + box.m_id + "/" + text); return false; } } } } return true; }
+    public bool __595() { Dialog dialog = G.m_game.GetDialog(this.__489(0)); if (dialog != null) { Sentence sentence = dialog.m_root.FindSentence(G.ToInt(this.__489(1))); if (sentence != null && sentence.m_isChoice) { sentence.m_visible = true; Box box = G.m_game.m_scenario.GetBox(sentence.m_onShow); if (box != null && box.m_type == Box.TYPE.PUZZLE) { if (box.m_entered) { box.Succeed(); G.m_game.Trace("success ok from ShowChoice #" + box.m_id); } else { string text = ""; for (int i = 0; i < box.m_parents.Length; i++) { if (!box.m_parents[i].m_success) { text = text + box.m_parents[i].m_id + ","; } } G.Alert("success failed from ShowChoice (box not started) #" + box.m_id + "/" + text); return false; } } } } return true; }
 
-    public bool __596() { Dialog dialog = G.m_game.__238(this.__489(0)); if (dialog != null) { Sentence sentence = dialog.m_root.FindSentence(G.ToInt(this.__489(1))); if (sentence != null && sentence.m_isChoice) { sentence.m_visible = false; } } return true; }
+    public bool __596() { Dialog dialog = G.m_game.GetDialog(this.__489(0)); if (dialog != null) { Sentence sentence = dialog.m_root.FindSentence(G.ToInt(this.__489(1))); if (sentence != null && sentence.m_isChoice) { sentence.m_visible = false; } } return true; }
 
     public bool __597() { G.m_game.StartDialog(this.__489(0), G.ToInt(this.__489(1))); return true; }
 
-    public bool __598() { G.m_game.__260(); return true; }
+    public bool __598() { G.m_game.StopDialog(); return true; }
 
     /// <summary>
     /// The dialog sub-choice number _445 is compared as text, so the arguments must match its
     /// ToString form exactly.
     /// </summary>
-    public bool __599() { string text = G.m_game._286._445.ToString(); for (int i = 0; i < this._720; i++) { if (this.__489(i) == text) { return true; } } return false; }
+    public bool __599() { string text = G.m_game.m_menuDialog._445.ToString(); for (int i = 0; i < this._720; i++) { if (this.__489(i) == text) { return true; } } return false; }
 
-    public bool __600() => G.m_game._286.__34();
+    public bool __600() => G.m_game.m_menuDialog.__34();
 
     /// <summary>
     /// The new controlled object is always stored, but the scene link _523 is rebuilt only when
     /// this player is the active one (__250) and the scene is loaded. __427 then runs again for
     /// that scene.
     /// </summary>
-    public bool __601() { Player player = G.m_game.__239(this.__489(0)); if (player == null) { return false; } player._497 = G.m_game.__237(this.__489(1)); player._523 = null; Scene scene = G.m_game.__249(); if (scene != null && player == G.m_game.__250() && player._497 != null) { player._523 = scene.GetSceneObj(player._497); scene.UpdateGotoPlayer(); } return true; }
+    public bool __601() { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } player._497 = G.m_game.GetObj(this.__489(1)); player._523 = null; Scene scene = G.m_game.GetScene(); if (scene != null && player == G.m_game.GetPlayer() && player._497 != null) { player._523 = scene.GetSceneObj(player._497); scene.UpdateGotoPlayer(); } return true; }
 
-    public bool __602() => G.m_game.__255(this.__489(0));
+    public bool __602() => G.m_game.SwitchPlayer(this.__489(0));
 
-    public bool __603() { if (this._720 == 0) { G.m_game.__256(new string[0]); } else { string[] array = new string[this._720]; for (int i = 0; i < this._720; i++) { array[i] = this.__489(i); } G.m_game.__256(array); } return true; }
+    public bool __603() { if (this._720 == 0) { G.m_game.SetPlayerList(new string[0]); } else { string[] array = new string[this._720]; for (int i = 0; i < this._720; i++) { array[i] = this.__489(i); } G.m_game.SetPlayerList(array); } return true; }
 
-    public bool __604() { if (G.m_game._305 == -1) { return false; } for (int i = 0; i < this._720; i++) { if (G.Compare(this.__489(i), G.m_game._277[G.m_game._305]._0) == 0) { return true; } } return false; }
+    public bool __604() { if (G.m_game.m_playerIndex == -1) { return false; } for (int i = 0; i < this._720; i++) { if (G.Compare(this.__489(i), G.m_game.m_players[G.m_game.m_playerIndex]._0) == 0) { return true; } } return false; }
 
     /// <summary>
     /// The position is reset to -1/-1, which is left for the scene entry code to interpret.
     /// </summary>
-    public bool __605() { Player player = G.m_game.__239(this.__489(0)); if (player == null) { return false; } player.m_lastScene = G.m_game.__235(this.__489(1)); player.m_lastX1K = -1; player.m_lastY1K = -1; return true; }
+    public bool __605() { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } player.m_lastScene = G.m_game.FindScene(this.__489(1)); player.m_lastX1K = -1; player.m_lastY1K = -1; return true; }
 
     /// <summary>
     /// Each item held is moved in turn, so a player named twice keeps its items. Items are appended
     /// to the target with index -1.
     /// </summary>
-    public bool __606() { Player player = G.m_game.__239(this.__489(0)); Player player2 = G.m_game.__239(this.__489(1)); if (player != null && player2 != null) { foreach (Obj obj in player._59.ToArray()) { player.__382(obj); player2.__381(obj, -1); } return true; } return false; }
+    public bool __606() { Player player = G.m_game.FindPlayer(this.__489(0)); Player player2 = G.m_game.FindPlayer(this.__489(1)); if (player != null && player2 != null) { foreach (Obj obj in player._59.ToArray()) { player.__382(obj); player2.__381(obj, -1); } return true; } return false; }
 
     /// <summary>
     /// Effects are only allowed when __488 holds. Each item is hidden in every scene named by its
     /// argument, removed from its current owner, and appended to the player. The effect __263 needs
     /// the object to have an icon (__373).
     /// </summary>
-    public bool __607(bool withFx) { Player player = G.m_game.__239(this.__489(0)); if (player == null) { return false; } if (!this._53.__488()) { withFx = false; } string str = ""; string str2 = ""; for (int i = 1; i < this._720; i++) { G.SplitSceneAndObj(this.__489(i), ref str, ref str2); G.m_game.__257(str, str2, visible: false); Obj obj = G.m_game.__237(str2); if (obj == null) { continue; } Player player2 = obj.__250(); if (player2 != null) { player2.__382(obj); } player.__381(obj, -1); if (withFx && obj.__373() != null) { G.m_game.__263(obj); } } return true; }
+    public bool __607(bool withFx) { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } if (!this._53.__488()) { withFx = false; } string str = ""; string str2 = ""; for (int i = 1; i < this._720; i++) { G.SplitSceneAndObj(this.__489(i), ref str, ref str2); G.m_game.SetObjVisible(str, str2, visible: false); Obj obj = G.m_game.GetObj(str2); if (obj == null) { continue; } Player player2 = obj.__250(); if (player2 != null) { player2.__382(obj); } player.__381(obj, -1); if (withFx && obj.__373() != null) { G.m_game.StartTakeEffect(obj); } } return true; }
 
     /// <summary>
     /// The replaced item (argument 1) must belong to this player and the new item (argument 2) must
@@ -281,35 +281,35 @@ public class Instruction
     /// index. The old item goes to the player from __248, and the new item is placed into that
     /// slot.
     /// </summary>
-    public bool __608(bool withFx) { Player player = G.m_game.__239(this.__489(0)); if (player == null) { return false; } if (!this._53.__488()) { withFx = false; } string[] array = new string[2]; string[] array2 = new string[2]; Obj[] array3 = new Obj[2]; Player[] array4 = new Player[2]; for (int i = 0; i < 2; i++) { array[i] = ""; array2[i] = ""; G.SplitSceneAndObj(this.__489(i + 1), ref array[i], ref array2[i]); G.m_game.__257(array[i], array2[i], visible: false); array3[i] = G.m_game.__237(array2[i]); array4[i] = (array3[i] != null) ? array3[i].__250() : null; } if (array4[0] == null || player != array4[0] || array3[1] == null) { return false; } if (player.__384(array3[0]) == -1) { return false; } if (array4[1] != null) { array4[1].__382(array3[1]); } int num = player.__384(array3[0]); if (num == -1) { return false; } array4[0].__382(array3[0]); G.m_game.__248().__381(array3[0], -1); player.__381(array3[1], num); if (withFx && array3[1].__373() != null) { G.m_game.__263(array3[1]); } return true; }
+    public bool __608(bool withFx) { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } if (!this._53.__488()) { withFx = false; } string[] array = new string[2]; string[] array2 = new string[2]; Obj[] array3 = new Obj[2]; Player[] array4 = new Player[2]; for (int i = 0; i < 2; i++) { array[i] = ""; array2[i] = ""; G.SplitSceneAndObj(this.__489(i + 1), ref array[i], ref array2[i]); G.m_game.SetObjVisible(array[i], array2[i], visible: false); array3[i] = G.m_game.GetObj(array2[i]); array4[i] = (array3[i] != null) ? array3[i].__250() : null; } if (array4[0] == null || player != array4[0] || array3[1] == null) { return false; } if (player.__384(array3[0]) == -1) { return false; } if (array4[1] != null) { array4[1].__382(array3[1]); } int num = player.__384(array3[0]); if (num == -1) { return false; } array4[0].__382(array3[0]); G.m_game.GetDumpPlayer().__381(array3[0], -1); player.__381(array3[1], num); if (withFx && array3[1].__373() != null) { G.m_game.StartTakeEffect(array3[1]); } return true; }
 
     /// <summary>
     /// The items go to the player returned by __248 after leaving their current owner.
     /// </summary>
-    public bool __609() { string item = ""; string item2 = ""; for (int i = 0; i < this._720; i++) { G.SplitSceneAndObj(this.__489(i), ref item, ref item2); G.m_game.__257(item, item2, visible: false); Obj obj = G.m_game.__237(item2); if (obj == null) { continue; } Player player = obj.__250(); if (player != null) { player.__382(obj); } G.m_game.__248().__381(obj, -1); } return true; }
+    public bool __609() { string item = ""; string item2 = ""; for (int i = 0; i < this._720; i++) { G.SplitSceneAndObj(this.__489(i), ref item, ref item2); G.m_game.SetObjVisible(item, item2, visible: false); Obj obj = G.m_game.GetObj(item2); if (obj == null) { continue; } Player player = obj.__250(); if (player != null) { player.__382(obj); } G.m_game.GetDumpPlayer().__381(obj, -1); } return true; }
 
-    public bool __610() { Player player = G.m_game.__239(this.__489(0)); if (player == null) { return false; } for (int i = 1; i < this._720; i++) { if (player.__383(G.m_game.__237(this.__489(i)))) { return true; } } return false; }
+    public bool __610() { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } for (int i = 1; i < this._720; i++) { if (player.__383(G.m_game.GetObj(this.__489(i)))) { return true; } } return false; }
 
     /// <summary>
     /// After enabling scrolling, __427 is re-run on the current scene so the change takes effect.
     /// </summary>
-    public bool __611() { Player player = G.m_game.__239(this.__489(0)); if (player == null) { return false; } player._521 = true; Scene scene = G.m_game.__249(); if (scene != null) { scene.UpdateGotoPlayer(); } return true; }
+    public bool __611() { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } player._521 = true; Scene scene = G.m_game.GetScene(); if (scene != null) { scene.UpdateGotoPlayer(); } return true; }
 
-    public bool __612() { Player player = G.m_game.__239(this.__489(0)); if (player == null) { return false; } player._521 = false; return true; }
+    public bool __612() { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } player._521 = false; return true; }
 
     /// <summary>
     /// Sound commands do nothing and fail when __488 is false. The volume is a percentage, 1 when
     /// omitted. A nonzero third argument makes the sound loop.
     /// </summary>
-    public bool __613() { if (!this._53.__488()) { return false; } string text = this.__489(1); float volume = (text == "") ? 1f : G.Clamp((float)G.ToInt(text) / 100f); bool infinite = G.ToInt(this.__489(2)) != 0; Sound sound = G.m_game.__232(this.__489(0)); if (sound != null) { sound.m_loop = infinite; sound.Play(volume); } return true; }
+    public bool __613() { if (!this._53.__488()) { return false; } string text = this.__489(1); float volume = (text == "") ? 1f : G.Clamp((float)G.ToInt(text) / 100f); bool infinite = G.ToInt(this.__489(2)) != 0; Sound sound = G.m_game.GetSound(this.__489(0)); if (sound != null) { sound.m_loop = infinite; sound.Play(volume); } return true; }
 
     /// <summary>
     /// An empty argument stops every sound through __229 and ends the loop. Named sounds listed
     /// after it are not processed.
     /// </summary>
-    public bool __614() { if (!this._53.__488()) { return false; } for (int i = 0; i < this._720; i++) { if (this.__489(i) == "") { G.m_game.__229(); break; } Sound sound = G.m_game.__232(this.__489(i)); if (sound != null) { sound.Stop(); } } return true; }
+    public bool __614() { if (!this._53.__488()) { return false; } for (int i = 0; i < this._720; i++) { if (this.__489(i) == "") { G.m_game.StopAllSounds(); break; } Sound sound = G.m_game.GetSound(this.__489(i)); if (sound != null) { sound.Stop(); } } return true; }
 
-    public bool __615() { if (!this._53.__488()) { return false; } for (int i = 0; i < this._720; i++) { Sound sound = G.m_game.__232(this.__489(i)); if (sound != null && sound.IsPlaying()) { return true; } } return false; }
+    public bool __615() { if (!this._53.__488()) { return false; } for (int i = 0; i < this._720; i++) { Sound sound = G.m_game.GetSound(this.__489(i)); if (sound != null && sound.IsPlaying()) { return true; } } return false; }
 
     /// <summary>
     /// The volume defaults to 1 and is otherwise a clamped percentage.
@@ -321,37 +321,37 @@ public class Instruction
     /// in milliseconds, clamped to 0..10 s, and defaults to 2 s. The volume is a percentage that
     /// defaults to 1.
     /// </summary>
-    public bool __617() { if (G.m_game._345 != null && G.Compare(this.__489(0), G.m_game._345.m_name) == 0) { return false; } float num = (this._720 >= 2) ? G.Clamp((float)G.ToInt(this.__489(1)) / 1000f, 0f, 10f) : 2f; float num2 = (this._720 >= 3) ? G.Clamp((float)G.ToInt(this.__489(2)) / 100f) : 1f; return G.m_game.__226(this.__489(0), num, num2, false); }
+    public bool __617() { if (G.m_game.m_currentSong != null && G.Compare(this.__489(0), G.m_game.m_currentSong.m_name) == 0) { return false; } float num = (this._720 >= 2) ? G.Clamp((float)G.ToInt(this.__489(1)) / 1000f, 0f, 10f) : 2f; float num2 = (this._720 >= 3) ? G.Clamp((float)G.ToInt(this.__489(2)) / 100f) : 1f; return G.m_game.CrossfadeSong(this.__489(0), num, num2, false); }
 
     /// <summary>
     /// Returns to the song stored in _347 at its saved volume _348. The duration follows the same
     /// 0..10 s clamp with a 2 s default.
     /// </summary>
-    public bool __618() { float num = (this._720 >= 1) ? G.Clamp((float)G.ToInt(this.__489(0)) / 1000f, 0f, 10f) : 2f; return G.m_game.__226(G.m_game._347, num, G.m_game._348, false); }
+    public bool __618() { float num = (this._720 >= 1) ? G.Clamp((float)G.ToInt(this.__489(0)) / 1000f, 0f, 10f) : 2f; return G.m_game.CrossfadeSong(G.m_game.m_lastSong, num, G.m_game.m_lastSongVolume, false); }
 
     /// <summary>
     /// With no argument the song stops instantly, because the fade-out is 0.
     /// </summary>
-    public bool __619() { float fadeOutDuration = (this._720 == 0) ? 0f : G.Clamp((float)G.ToInt(this.__489(0)) / 1000f, 0f, 10f); G.m_game.__223(fadeOutDuration); return true; }
+    public bool __619() { float fadeOutDuration = (this._720 == 0) ? 0f : G.Clamp((float)G.ToInt(this.__489(0)) / 1000f, 0f, 10f); G.m_game.StopSong(fadeOutDuration); return true; }
 
     /// <summary>
     /// Exactly one argument means an instant volume change. Otherwise the second argument is the
     /// ramp time in milliseconds.
     /// </summary>
-    public bool __620() { float volume = G.Clamp((float)G.ToInt(this.__489(0)) / 100f); float duration = (this._720 == 1) ? 0f : ((float)G.ToInt(this.__489(1)) / 1000f); G.m_game.__224(volume, duration); return true; }
+    public bool __620() { float volume = G.Clamp((float)G.ToInt(this.__489(0)) / 100f); float duration = (this._720 == 1) ? 0f : ((float)G.ToInt(this.__489(1)) / 1000f); G.m_game.SetSongVolume(volume, duration); return true; }
 
     /// <summary>
     /// Locking also clears _349 and _306, as the inventory lock below does.
     /// </summary>
-    public bool __621() { G.m_game._310 = true; G.m_game._349 = false; G.m_game._306 = null; return true; }
+    public bool __621() { G.m_game.m_locked = true; G.m_game.m_inventoryOpen = false; G.m_game.m_heldObj = null; return true; }
 
-    public bool __622() { G.m_game._310 = false; G.m_game._349 = false; return true; }
+    public bool __622() { G.m_game.m_locked = false; G.m_game.m_inventoryOpen = false; return true; }
 
-    public bool __623() => G.m_game.__220();
+    public bool __623() => G.m_game.IsLocked();
 
-    public bool __624() { G.m_game._307 = true; return true; }
+    public bool __624() { G.m_game.m_showCursor = true; return true; }
 
-    public bool __625() { G.m_game._307 = false; return true; }
+    public bool __625() { G.m_game.m_showCursor = false; return true; }
 
     /// <summary>
     /// Always false when __86 holds. Otherwise each argument is passed to Unity's Input.GetKey as a
@@ -362,7 +362,7 @@ public class Instruction
     /// <summary>
     /// The menu opens in mode 3 when _255 is set and in mode 2 otherwise.
     /// </summary>
-    public bool __627() { G.m_game._306 = null; G.m_game._349 = false; G.m_game._285.Open(G.m_game._255 ? 3 : 2, hideAnimation: false, G.m_game._311, dialogPause: false); return true; }
+    public bool __627() { G.m_game.m_heldObj = null; G.m_game.m_inventoryOpen = false; G.m_game.m_menu.Open(G.m_game.m_inGameMenu ? 3 : 2, hideAnimation: false, G.m_game.m_saveMenuLocked, dialogPause: false); return true; }
 
     /// <summary>
     /// True if at least one listed button changed.
@@ -371,60 +371,60 @@ public class Instruction
 
     public bool __629() { bool result = false; for (int i = 0; i < this._720; i++) { if (G.SetUserButtonVisible(G.ToInt(this.__489(i)), show: false)) { result = true; } } return result; }
 
-    public bool __630() { G.m_game._311 = true; return true; }
+    public bool __630() { G.m_game.m_saveMenuLocked = true; return true; }
 
-    public bool __631() { G.m_game._311 = false; return true; }
+    public bool __631() { G.m_game.m_saveMenuLocked = false; return true; }
 
-    public bool __632() { G.m_game._312 = true; G.m_game._349 = false; G.m_game._306 = null; return true; }
+    public bool __632() { G.m_game.m_inventoryLocked = true; G.m_game.m_inventoryOpen = false; G.m_game.m_heldObj = null; return true; }
 
-    public bool __633() { G.m_game._312 = false; G.m_game._349 = false; return true; }
+    public bool __633() { G.m_game.m_inventoryLocked = false; G.m_game.m_inventoryOpen = false; return true; }
 
-    public bool __634() { G.m_game._308 = true; return true; }
+    public bool __634() { G.m_game.m_showInventoryIcon = true; return true; }
 
-    public bool __635() { G.m_game._308 = false; return true; }
+    public bool __635() { G.m_game.m_showInventoryIcon = false; return true; }
 
-    public bool __636() { G.m_game._309 = true; return true; }
+    public bool __636() { G.m_game.m_showInventory = true; return true; }
 
-    public bool __637() { G.m_game._309 = false; return true; }
+    public bool __637() { G.m_game.m_showInventory = false; return true; }
 
     /// <summary>
     /// The language comparison ignores case.
     /// </summary>
-    public bool __638() { for (int i = 0; i < this._720; i++) { if (this.__489(i).ToUpper() == G.m_game.__176().ToUpper()) { return true; } } return false; }
+    public bool __638() { for (int i = 0; i < this._720; i++) { if (this.__489(i).ToUpper() == G.m_game.GetAudioLanguage().ToUpper()) { return true; } } return false; }
 
-    public bool __639() { for (int i = 0; i < this._720; i++) { if (this.__489(i).ToUpper() == G.m_game.__174().ToUpper()) { return true; } } return false; }
+    public bool __639() { for (int i = 0; i < this._720; i++) { if (this.__489(i).ToUpper() == G.m_game.GetTextLanguage().ToUpper()) { return true; } } return false; }
 
-    public bool __640() => G.m_game._225;
+    public bool __640() => G.m_game.m_earlyAccess;
 
-    public bool __641() { for (int i = 0; i < this._720; i++) { if (G.m_game.__205(this.__489(i))) { return true; } } return false; }
+    public bool __641() { for (int i = 0; i < this._720; i++) { if (G.m_game.HasSymbol(this.__489(i))) { return true; } } return false; }
 
-    public bool __642() => G.m_game._223;
+    public bool __642() => G.m_game.IsAllowedDomain;
 
     /// <summary>
     /// Global counterpart of the scene shader command: all arguments are names, and an empty result
     /// copies _220.
     /// </summary>
-    public bool __643() { G.m_game._356.Clear(); for (int i = 0; i < this._720; i++) { G.m_game._356.Add(G.m_game.GetShader(this.__489(i))); } if (G.m_game._356.Count() == 0) { G.m_game._356.Copy(G.m_game._220); } return true; }
+    public bool __643() { G.m_game.m_shaders.Clear(); for (int i = 0; i < this._720; i++) { G.m_game.m_shaders.Add(G.m_game.GetShader(this.__489(i))); } if (G.m_game.m_shaders.Count() == 0) { G.m_game.m_shaders.Copy(G.m_game.m_scriptShaders); } return true; }
 
-    public bool __644() { G.m_game.__207(); return true; }
+    public bool __644() { G.m_game.ClearGameValues(); return true; }
 
-    public bool __645() => G.m_game.__208(this.__489(0), this.__489(1));
+    public bool __645() => G.m_game.WriteGameValue(this.__489(0), this.__489(1));
 
     /// <summary>
     /// Stores the game value read by __209 under argument 1 into the variable named by argument 0.
     /// A new variable is created only when __110 accepts the name. Unlike set, a rejected name
     /// still returns true.
     /// </summary>
-    public bool __646() { string text = G.m_game.__209(this.__489(1)); string text2 = this.__489(0); Variable variable = G.m_game.__245(text2); if (variable == null) { if (G.IsValidVariableName(ref text2)) { Variable variable2 = new Variable(); variable2.m_name = text2; variable2.m_value = text; G.m_game._283.Add(text2, variable2); } } else { variable.m_value = text; } return true; }
+    public bool __646() { string text = G.m_game.ReadGameValue(this.__489(1)); string text2 = this.__489(0); Variable variable = G.m_game.GetVariable(text2); if (variable == null) { if (G.IsValidVariableName(ref text2)) { Variable variable2 = new Variable(); variable2.m_name = text2; variable2.m_value = text; G.m_game.m_variables.Add(text2, variable2); } } else { variable.m_value = text; } return true; }
 
     /// <summary>
     /// Loading only proceeds when __155(0) passes.
     /// </summary>
-    public bool __647() { if (!G.HasSave(0)) { return false; } return G.m_game.__210(0, false); }
+    public bool __647() { if (!G.HasSave(0)) { return false; } return G.m_game.RequestLoad(0, false); }
 
-    public bool __648() { G.m_game._353 = true; return true; }
+    public bool __648() { G.m_game.m_saveRequested = true; return true; }
 
-    public bool __649() => G.m_game.__210(G.ToInt(this.__489(0)), restart: true);
+    public bool __649() => G.m_game.RequestLoad(G.ToInt(this.__489(0)), restart: true);
 
     public bool __650() { AgePlugin.Application_OpenExternalUrl(); return true; }
 
@@ -456,9 +456,9 @@ public class Instruction
     /// </summary>
     public bool __661() { string text = this.__489(0); for (int i = 1; i < this._720; i++) { text += "\n"; text += this.__489(i); } G.Alert(text); return true; }
 
-    public bool __662() { G.m_game.__214(this.__489(0)); return true; }
+    public bool __662() { G.m_game.Log(this.__489(0)); return true; }
 
-    public bool __663() => G.m_game._227;
+    public bool __663() => G.m_game.m_debug;
 
     public bool __664() => AgePlugin.Callback(this.__489(0), this.__489(1));
 
@@ -468,18 +468,18 @@ public class Instruction
     /// arguments give 2 pairs, from indices 1 to 4. The mode chooses the enter, exit or custom
     /// call.
     /// </summary>
-    public bool __665(int mode) { if (!G.m_game._262) { return false; } int num = (this._720 - 1) / 2; string[] array = new string[num]; float[] array2 = new float[num]; int i = 0; for (int num2 = 1; i < num; i++) { array[i] = this.__489(num2); array2[i] = G.ToFloat(this.__489(num2 + 1)); num2 += 2; } switch (mode) { case 0: G.TrackEnterEvent(this.__489(0), array, array2); break; case 1: G.TrackExitEvent(this.__489(0), array, array2); break; case 2: G.TrackCustomEvent(this.__489(0), array, array2); break; } return true; }
+    public bool __665(int mode) { if (!G.m_game.m_analyticsEnabled) { return false; } int num = (this._720 - 1) / 2; string[] array = new string[num]; float[] array2 = new float[num]; int i = 0; for (int num2 = 1; i < num; i++) { array[i] = this.__489(num2); array2[i] = G.ToFloat(this.__489(num2 + 1)); num2 += 2; } switch (mode) { case 0: G.TrackEnterEvent(this.__489(0), array, array2); break; case 1: G.TrackExitEvent(this.__489(0), array, array2); break; case 2: G.TrackCustomEvent(this.__489(0), array, array2); break; } return true; }
 
-    public bool __666() { if (!G.m_game._263) { return false; } SteamworksBehavior.Instance.ResetAchievements(); return true; }
+    public bool __666() { if (!G.m_game.m_steamEnabled) { return false; } SteamworksBehavior.Instance.ResetAchievements(); return true; }
 
     /// <summary>
     /// With _263 set, the result is true if any listed achievement was locked.
     /// </summary>
-    public bool __667() { if (!G.m_game._263) { return false; } bool result = false; for (int i = 0; i < this._720; i++) { if (SteamworksBehavior.Instance.LockAchievement(this.__489(i))) { result = true; } } return result; }
+    public bool __667() { if (!G.m_game.m_steamEnabled) { return false; } bool result = false; for (int i = 0; i < this._720; i++) { if (SteamworksBehavior.Instance.LockAchievement(this.__489(i))) { result = true; } } return result; }
 
-    public bool __668() { if (!G.m_game._263) { return false; } bool result = false; for (int i = 0; i < this._720; i++) { if (SteamworksBehavior.Instance.UnlockAchievement(this.__489(i))) { result = true; } } return result; }
+    public bool __668() { if (!G.m_game.m_steamEnabled) { return false; } bool result = false; for (int i = 0; i < this._720; i++) { if (SteamworksBehavior.Instance.UnlockAchievement(this.__489(i))) { result = true; } } return result; }
 
-    public bool __669() { if (!G.m_game._263) { return false; } for (int i = 0; i < this._720; i++) { if (SteamworksBehavior.Instance.HasAchievement(this.__489(i))) { return true; } } return false; }
+    public bool __669() { if (!G.m_game.m_steamEnabled) { return false; } for (int i = 0; i < this._720; i++) { if (SteamworksBehavior.Instance.HasAchievement(this.__489(i))) { return true; } } return false; }
 
     public bool __670() => false;
 
@@ -501,14 +501,14 @@ public class Instruction
         string arg = this._60[index];
         // Every argument passes through __246 before use. The stored _60 entry is copied into a
         // local so the array itself is not rewritten.
-        return G.m_game.__246(ref arg);
+        return G.m_game.ReplaceVariables(ref arg);
     }
 
     public Scene __249(int index)
     {
         string text = this.__489(index);
         // An empty argument means the current scene.
-        return (text.Length != 0) ? G.m_game.__235(text) : G.m_game.__249();
+        return (text.Length != 0) ? G.m_game.FindScene(text) : G.m_game.GetScene();
     }
 
     public SceneObj __490(int index)
@@ -526,7 +526,7 @@ public class Instruction
         // to the current scene. The result is true only when both the scene and the object are
         // found.
         G.SplitSceneAndObj(uid, ref scnNam, ref objName);
-        scene = ((scnNam.Length != 0) ? G.m_game.__235(scnNam) : G.m_game.__249());
+        scene = ((scnNam.Length != 0) ? G.m_game.FindScene(scnNam) : G.m_game.GetScene());
         if (scene == null)
         {
             return false;
@@ -546,7 +546,7 @@ public class Instruction
         }
 
         string cVarName = this.__489(0);
-        Variable variable = G.m_game.__245(cVarName);
+        Variable variable = G.m_game.GetVariable(cVarName);
         if (variable == null)
         {
             // A new variable is created only when __110 accepts the name. __110 may also rewrite
@@ -556,7 +556,7 @@ public class Instruction
                 variable = new Variable();
                 variable.m_name = cVarName;
                 variable.m_value = text;
-                G.m_game._283.Add(cVarName, variable);
+                G.m_game.m_variables.Add(cVarName, variable);
             }
             else
             {
@@ -574,7 +574,7 @@ public class Instruction
     public bool __493()
     {
         string cVarName = this.__489(0);
-        Variable variable = G.m_game.__245(cVarName);
+        Variable variable = G.m_game.GetVariable(cVarName);
         if (variable == null)
         {
             // A variable that does not exist matches only an empty candidate value.
@@ -603,7 +603,7 @@ public class Instruction
     public bool __494()
     {
         string cVarName = this.__489(0);
-        Variable variable = G.m_game.__245(cVarName);
+        Variable variable = G.m_game.GetVariable(cVarName);
         if (variable == null)
         {
             // A new variable takes the raw argument text, unparsed. An existing one is parsed with
@@ -613,7 +613,7 @@ public class Instruction
                 variable = new Variable();
                 variable.m_name = cVarName;
                 variable.m_value = this.__489(1);
-                G.m_game._283.Add(cVarName, variable);
+                G.m_game.m_variables.Add(cVarName, variable);
             }
             else
             {
@@ -631,7 +631,7 @@ public class Instruction
     public bool __495()
     {
         string cVarName = this.__489(0);
-        Variable variable = G.m_game.__245(cVarName);
+        Variable variable = G.m_game.GetVariable(cVarName);
         if (variable == null)
         {
             // A missing variable counts as 0, so it takes the negated operand.
@@ -640,7 +640,7 @@ public class Instruction
                 variable = new Variable();
                 variable.m_name = cVarName;
                 variable.m_value = (-G.ToInt(this.__489(1))).ToString();
-                G.m_game._283.Add(cVarName, variable);
+                G.m_game.m_variables.Add(cVarName, variable);
             }
             else
             {
@@ -658,7 +658,7 @@ public class Instruction
     public bool __496()
     {
         string cVarName = this.__489(0);
-        Variable variable = G.m_game.__245(cVarName);
+        Variable variable = G.m_game.GetVariable(cVarName);
         if (variable == null)
         {
             // A missing variable starts at "0" rather than being multiplied.
@@ -667,7 +667,7 @@ public class Instruction
                 variable = new Variable();
                 variable.m_name = cVarName;
                 variable.m_value = "0";
-                G.m_game._283.Add(cVarName, variable);
+                G.m_game.m_variables.Add(cVarName, variable);
             }
             else
             {
@@ -685,7 +685,7 @@ public class Instruction
     public bool __497()
     {
         string cVarName = this.__489(0);
-        Variable variable = G.m_game.__245(cVarName);
+        Variable variable = G.m_game.GetVariable(cVarName);
         if (variable == null)
         {
             if (G.IsValidVariableName(ref cVarName))
@@ -693,7 +693,7 @@ public class Instruction
                 variable = new Variable();
                 variable.m_name = cVarName;
                 variable.m_value = "0";
-                G.m_game._283.Add(cVarName, variable);
+                G.m_game.m_variables.Add(cVarName, variable);
             }
             else
             {
@@ -714,7 +714,7 @@ public class Instruction
     public bool __498()
     {
         string cVarName = this.__489(0);
-        Variable variable = G.m_game.__245(cVarName);
+        Variable variable = G.m_game.GetVariable(cVarName);
         if (variable == null)
         {
             if (G.IsValidVariableName(ref cVarName))
@@ -722,7 +722,7 @@ public class Instruction
                 variable = new Variable();
                 variable.m_name = cVarName;
                 variable.m_value = "0";
-                G.m_game._283.Add(cVarName, variable);
+                G.m_game.m_variables.Add(cVarName, variable);
             }
             else
             {
@@ -743,7 +743,7 @@ public class Instruction
     public bool __499()
     {
         string cVarName = this.__489(0);
-        Variable variable = G.m_game.__245(cVarName);
+        Variable variable = G.m_game.GetVariable(cVarName);
         if (variable == null)
         {
             if (G.IsValidVariableName(ref cVarName))
@@ -751,7 +751,7 @@ public class Instruction
                 variable = new Variable();
                 variable.m_name = cVarName;
                 variable.m_value = this.__489(1);
-                G.m_game._283.Add(cVarName, variable);
+                G.m_game.m_variables.Add(cVarName, variable);
             }
             else
             {
@@ -772,7 +772,7 @@ public class Instruction
         // variable is looked up.
         string text = G.Random(G.ToInt(this.__489(1)), G.ToInt(this.__489(2))).ToString();
         string cVarName = this.__489(0);
-        Variable variable = G.m_game.__245(cVarName);
+        Variable variable = G.m_game.GetVariable(cVarName);
         if (variable == null)
         {
             if (G.IsValidVariableName(ref cVarName))
@@ -780,7 +780,7 @@ public class Instruction
                 variable = new Variable();
                 variable.m_name = cVarName;
                 variable.m_value = text;
-                G.m_game._283.Add(cVarName, variable);
+                G.m_game.m_variables.Add(cVarName, variable);
             }
             else
             {
@@ -869,7 +869,7 @@ public class Instruction
         return false;
     }
 
-    public bool __506() => G.m_game._268.Succeed(G.ToInt(this.__489(0)));
+    public bool __506() => G.m_game.m_scenario.Succeed(G.ToInt(this.__489(0)));
 
     /// <summary>
     /// Only a DESTINY box that has started can be resolved. Otherwise the ids of unfinished
@@ -877,7 +877,7 @@ public class Instruction
     /// </summary>
     public bool __507()
     {
-        Box box = G.m_game._268.GetBox(G.ToInt(this.__489(0)));
+        Box box = G.m_game.m_scenario.GetBox(G.ToInt(this.__489(0)));
         if (box == null || box.m_type != Box.TYPE.DESTINY)
         {
             return false;
@@ -898,10 +898,10 @@ public class Instruction
             return false;
         }
 
-        G.m_game.__213("destiny ok #" + box.m_id);
+        G.m_game.Trace("destiny ok #" + box.m_id);
         // The outcome is the box given by argument 1, or a random entry of _549 when it is absent
         // or unknown.
-        Box box2 = (this._720 <= 1) ? null : G.m_game._268.GetBox(G.ToInt(this.__489(1)));
+        Box box2 = (this._720 <= 1) ? null : G.m_game.m_scenario.GetBox(G.ToInt(this.__489(1)));
         if (box2 == null)
         {
             box2 = box.m_children[G.Random(box.m_children.Length)];
@@ -919,7 +919,7 @@ public class Instruction
     {
         for (int i = 0; i < this._720; i++)
         {
-            if (G.m_game._268.IsSucceeded(G.ToInt(this.__489(i))))
+            if (G.m_game.m_scenario.IsSucceeded(G.ToInt(this.__489(i))))
             {
                 return true;
             }
@@ -932,7 +932,7 @@ public class Instruction
     {
         for (int i = 0; i < this._720; i++)
         {
-            if (G.m_game._268.IsActive(G.ToInt(this.__489(i))))
+            if (G.m_game.m_scenario.IsActive(G.ToInt(this.__489(i))))
             {
                 return true;
             }
@@ -945,7 +945,7 @@ public class Instruction
     {
         for (int i = 0; i < this._720; i++)
         {
-            if (G.m_game._268.IsInStep(this.__489(i)))
+            if (G.m_game.m_scenario.IsInStep(this.__489(i)))
             {
                 return true;
             }
@@ -956,7 +956,7 @@ public class Instruction
 
     public bool __511()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -971,13 +971,13 @@ public class Instruction
 
     public bool __512()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
         }
 
-        Player player = G.m_game.__239(this.__489(0));
+        Player player = G.m_game.FindPlayer(this.__489(0));
         if (player == null)
         {
             return false;
@@ -998,7 +998,7 @@ public class Instruction
         if (sceneCell == null)
         {
             player._523.Stop();
-            G.m_game.__266(sceneObj.m_obj, subObj);
+            G.m_game.SelectObj(sceneObj.m_obj, subObj);
         }
         else
         {
@@ -1019,7 +1019,7 @@ public class Instruction
 
     public bool __513()
     {
-        Player player = G.m_game.__250();
+        Player player = G.m_game.GetPlayer();
         if (player == null)
         {
             return false;
@@ -1033,34 +1033,34 @@ public class Instruction
 
     public bool __514()
     {
-        G.m_game._322 = false;
-        G.m_game._321 = this.__489(0);
+        G.m_game.m_fadeSwitchScene = false;
+        G.m_game.m_fadeScene = this.__489(0);
         // The default total is 2 s, split evenly into two halves. Example: 3000 ms gives 1.5 s for
         // each phase.
-        G.m_game._317 = ((this._720 == 1) ? 2f : ((float)G.ToInt(this.__489(1)) / 1000f));
-        G.m_game._318 = G.m_game._317 / 2f;
-        G.m_game._319 = G.m_game._317 / 2f;
-        G.m_game._320 = 0f;
+        G.m_game.m_fadeDuration = ((this._720 == 1) ? 2f : ((float)G.ToInt(this.__489(1)) / 1000f));
+        G.m_game.m_fadeBlackDuration = G.m_game.m_fadeDuration / 2f;
+        G.m_game.m_fadeHalfDuration = G.m_game.m_fadeDuration / 2f;
+        G.m_game.m_fadeTime = 0f;
         G.m_game.m_fade = 1;
         return true;
     }
 
     public bool __515()
     {
-        G.m_game._326 = this.__489(0);
+        G.m_game.m_shakeAxis = this.__489(0);
         // Defaults: strength 1, duration 1 s, 1000 and 0 for the last two settings. The elapsed
         // time _330 is reset.
         G.m_game.m_shake = ((this._720 <= 1) ? 1 : G.ToInt(this.__489(1)));
-        G.m_game._327 = ((this._720 <= 2) ? 1f : ((float)G.ToInt(this.__489(2)) / 1000f));
-        G.m_game._328 = ((this._720 <= 3) ? 1000f : G.ToInt(this.__489(3)));
-        G.m_game._329 = ((this._720 <= 4) ? 0f : G.ToInt(this.__489(4)));
-        G.m_game._330 = 0f;
+        G.m_game.m_shakeDuration = ((this._720 <= 2) ? 1f : ((float)G.ToInt(this.__489(2)) / 1000f));
+        G.m_game.m_shakeScale = ((this._720 <= 3) ? 1000f : G.ToInt(this.__489(3)));
+        G.m_game.m_shakeDamping = ((this._720 <= 4) ? 0f : G.ToInt(this.__489(4)));
+        G.m_game.m_shakeTime = 0f;
         return true;
     }
 
     public bool __516()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1075,7 +1075,7 @@ public class Instruction
 
     public bool __517()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1110,7 +1110,7 @@ public class Instruction
 
     public bool __518()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1207,14 +1207,14 @@ public class Instruction
 
     public bool __519()
     {
-        if (G.m_game._350 == null)
+        if (G.m_game.m_actionSubObj == null)
         {
             return false;
         }
 
         for (int i = 0; i < this._720; i++)
         {
-            if (G.Compare(this.__489(i), G.m_game._350._358) == 0)
+            if (G.Compare(this.__489(i), G.m_game.m_actionSubObj._358) == 0)
             {
                 return true;
             }
@@ -1231,10 +1231,10 @@ public class Instruction
         }
 
         string aRGVAL_SCNOBJ_HOVER = "";
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene != null)
         {
-            SceneObj sceneObj = scene.HitTestSceneObj(G.m_game._149._369, G.m_game._149._370, true);
+            SceneObj sceneObj = scene.HitTestSceneObj(G.m_game.m_inputManager._369, G.m_game.m_inputManager._370, true);
             if (sceneObj != null)
             {
                 aRGVAL_SCNOBJ_HOVER = sceneObj.m_obj._0;
@@ -1242,7 +1242,7 @@ public class Instruction
         }
 
         string cVarName = this.__489(0);
-        Variable variable = G.m_game.__245(cVarName);
+        Variable variable = G.m_game.GetVariable(cVarName);
         if (variable == null)
         {
             if (G.IsValidVariableName(ref cVarName))
@@ -1250,7 +1250,7 @@ public class Instruction
                 variable = new Variable();
                 variable.m_name = cVarName;
                 variable.m_value = aRGVAL_SCNOBJ_HOVER;
-                G.m_game._283.Add(cVarName, variable);
+                G.m_game.m_variables.Add(cVarName, variable);
             }
         }
         else
@@ -1263,7 +1263,7 @@ public class Instruction
 
     public bool __521()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1283,7 +1283,7 @@ public class Instruction
 
     public bool __522()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1313,7 +1313,7 @@ public class Instruction
 
         Message message = null;
         Goal goal = scene.GetGoal(this.__489(2));
-        Dialog dialog = G.m_game.__238(this.__489(4));
+        Dialog dialog = G.m_game.GetDialog(this.__489(4));
         // A message is attached only when there is something to trigger on arrival: a running
         // goal, a dialog, a face target or a number. Otherwise the walk goes ahead with a null
         // message.
@@ -1344,7 +1344,7 @@ public class Instruction
 
     public bool __523()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1372,7 +1372,7 @@ public class Instruction
 
     public bool __524()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1394,7 +1394,7 @@ public class Instruction
 
     public bool __525()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1417,13 +1417,13 @@ public class Instruction
         sceneObj.m_posX = sceneCell.__446() * 1000;
         sceneObj.m_posY = sceneCell.__447() * 1000;
         sceneObj.SceneObj_CheckFlagAndSpeed();
-        G.m_game._149.__303();
+        G.m_game.m_inputManager.__303();
         return true;
     }
 
     public bool __526()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1440,13 +1440,13 @@ public class Instruction
         sceneObj.m_posX = G.ToInt(this.__489(1)) * 16000 + 8000;
         sceneObj.m_posY = G.ToInt(this.__489(2)) * 16000 + 8000;
         sceneObj.SceneObj_CheckFlagAndSpeed();
-        G.m_game._149.__303();
+        G.m_game.m_inputManager.__303();
         return true;
     }
 
     public bool __527()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1461,13 +1461,13 @@ public class Instruction
         sceneObj.m_posX = G.ToInt(this.__489(1)) * 1000;
         sceneObj.m_posY = G.ToInt(this.__489(2)) * 1000;
         sceneObj.SceneObj_CheckFlagAndSpeed();
-        G.m_game._149.__303();
+        G.m_game.m_inputManager.__303();
         return true;
     }
 
     public bool __528()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1485,7 +1485,7 @@ public class Instruction
         {
             string text = (i == 0) ? sceneObj.GetTileX().ToString() : sceneObj.GetTileY().ToString();
             string cVarName = this.__489(i + 1);
-            Variable variable = G.m_game.__245(cVarName);
+            Variable variable = G.m_game.GetVariable(cVarName);
             if (variable == null)
             {
                 if (G.IsValidVariableName(ref cVarName))
@@ -1493,7 +1493,7 @@ public class Instruction
                     variable = new Variable();
                     variable.m_name = cVarName;
                     variable.m_value = text;
-                    G.m_game._283.Add(cVarName, variable);
+                    G.m_game.m_variables.Add(cVarName, variable);
                 }
             }
             else
@@ -1507,7 +1507,7 @@ public class Instruction
 
     public bool __529()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1523,7 +1523,7 @@ public class Instruction
         {
             string text = (i == 0) ? sceneObj.GetX().ToString() : sceneObj.GetY().ToString();
             string cVarName = this.__489(i + 1);
-            Variable variable = G.m_game.__245(cVarName);
+            Variable variable = G.m_game.GetVariable(cVarName);
             if (variable == null)
             {
                 if (G.IsValidVariableName(ref cVarName))
@@ -1531,7 +1531,7 @@ public class Instruction
                     variable = new Variable();
                     variable.m_name = cVarName;
                     variable.m_value = text;
-                    G.m_game._283.Add(cVarName, variable);
+                    G.m_game.m_variables.Add(cVarName, variable);
                 }
             }
             else
@@ -1545,7 +1545,7 @@ public class Instruction
 
     public bool __530()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1573,7 +1573,7 @@ public class Instruction
 
     public bool __531()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1607,7 +1607,7 @@ public class Instruction
     public bool __532()
     {
         int num = G.ToInt(this.__489(2));
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1642,7 +1642,7 @@ public class Instruction
 
     public bool __533(bool withLock)
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1665,7 +1665,7 @@ public class Instruction
                 // animation to report back to.
                 if (withLock)
                 {
-                    G.m_game._313 = true;
+                    G.m_game.m_animLock = true;
                 }
 
                 sceneObj.m_animGoal = scene.GetGoal(this.__489(3));
@@ -1675,7 +1675,7 @@ public class Instruction
             {
                 if (withLock)
                 {
-                    G.m_game._313 = true;
+                    G.m_game.m_animLock = true;
                 }
 
                 sceneObj.m_animDialog = this.__489(4);
@@ -1698,7 +1698,7 @@ public class Instruction
 
     public bool __534()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1729,7 +1729,7 @@ public class Instruction
 
     public bool __535()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1760,7 +1760,7 @@ public class Instruction
 
     public bool __536()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1784,7 +1784,7 @@ public class Instruction
 
     public bool __537()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1802,7 +1802,7 @@ public class Instruction
 
     public bool __538()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1820,7 +1820,7 @@ public class Instruction
 
     public bool __539()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1838,7 +1838,7 @@ public class Instruction
 
     public bool __540()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1856,7 +1856,7 @@ public class Instruction
 
     public bool __541()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1893,7 +1893,7 @@ public class Instruction
 
     public bool __542()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1925,7 +1925,7 @@ public class Instruction
 
     public bool __543()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1950,7 +1950,7 @@ public class Instruction
 
     public bool __544()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1973,7 +1973,7 @@ public class Instruction
 
     public bool __545()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -1991,7 +1991,7 @@ public class Instruction
 
     public bool __546()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -2009,7 +2009,7 @@ public class Instruction
 
     public bool __547()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -2027,7 +2027,7 @@ public class Instruction
 
     public bool __548()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -2045,7 +2045,7 @@ public class Instruction
 
     public bool __549()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -2063,7 +2063,7 @@ public class Instruction
 
     public bool __550()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -2083,7 +2083,7 @@ public class Instruction
 
     public bool __551()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;
@@ -2133,7 +2133,7 @@ public class Instruction
 
     public bool __552()
     {
-        Scene scene = G.m_game.__249();
+        Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
             return false;

@@ -55,8 +55,8 @@ public class Menu
 		switch (m_items[i])
 		{
 		case "Continue": Close(); break;
-		case "Save": G.m_game._353 = true; Close(); break;
-		case "Load": Close(); G.m_game.__210(0, restart: false); break;
+		case "Save": G.m_game.m_saveRequested = true; Close(); break;
+		case "Load": Close(); G.m_game.RequestLoad(0, restart: false); break;
 		case "Quit": AgePlugin.Application_OpenExternalUrl(); break;
 		}
 	}
@@ -66,7 +66,7 @@ public class Menu
 		if (!m_open)
 			return;
 		m_anim = System.Math.Min(1f, m_anim + G.m_game.m_speed * 4f);
-		m_hover = MessageBox.HitRow(m_items.Length, false, G.m_game._154, G.m_game._155);
+		m_hover = MessageBox.HitRow(m_items.Length, false, G.m_game.m_pointerViewX, G.m_game.m_pointerViewY);
 	}
 
 	public void Draw()

@@ -164,12 +164,12 @@ public class MenuDialog
 
 	public void Update()
 	{
-		if (m_dialog == null || (G.m_game._285.__34() && G.m_game._285.m_dialogPause))
+		if (m_dialog == null || (G.m_game.m_menu.__34() && G.m_game.m_menu.m_dialogPause))
 			return;
 		if (_43 == null)
 		{
 			if (m_choices.Count > 0)
-				_442 = MessageBox.HitRow(m_choices.Count, true, G.m_game._154, G.m_game._155);
+				_442 = MessageBox.HitRow(m_choices.Count, true, G.m_game.m_pointerViewX, G.m_game.m_pointerViewY);
 			return;
 		}
 		if (_43.SceneObj_IsReducingRot())

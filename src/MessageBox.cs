@@ -60,7 +60,7 @@ public class MessageBox
 	public void Update()
 	{
 		if (m_queue.Count > 0)
-			m_hover = Hit(m_queue[0], G.m_game._154, G.m_game._155);
+			m_hover = Hit(m_queue[0], G.m_game.m_pointerViewX, G.m_game.m_pointerViewY);
 	}
 
 	public void Draw()

@@ -191,11 +191,11 @@ public class Obj {
     }
 
 	public Player __250() {
-        for(int a=0; a<G.m_game._277.Length; a++) {
-            for(int b=0; b<G.m_game._277[a]._59.Count; b++) {
+        for(int a=0; a<G.m_game.m_players.Length; a++) {
+            for(int b=0; b<G.m_game.m_players[a]._59.Count; b++) {
                 // The object casts force a reference comparison, bypassing any overloaded ==.
-                if ((object)G.m_game._277[a]._59[b] == (object)this) {
-                    return G.m_game._277[a];
+                if ((object)G.m_game.m_players[a]._59[b] == (object)this) {
+                    return G.m_game.m_players[a];
                 }
             }
         }

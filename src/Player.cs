@@ -185,15 +185,15 @@ public class Player
     {
         _521 = asset.ReadBool();
         _522 = asset.ReadBool();
-        _497 = G.m_game.__237(asset.ReadString());
+        _497 = G.m_game.GetObj(asset.ReadString());
         int objInHandCount = asset.ReadInt();
         for (int i = 0; i < objInHandCount; i++)
         {
             // Ids that resolve to null, and items already held, are dropped by __381.
-            __381(G.m_game.__237(asset.ReadString()), -1);
+            __381(G.m_game.GetObj(asset.ReadString()), -1);
         }
 
-        m_lastScene = G.m_game.__235(asset.ReadString());
+        m_lastScene = G.m_game.FindScene(asset.ReadString());
         m_lastX1K = asset.ReadInt();
         m_lastY1K = asset.ReadInt();
     }
@@ -205,8 +205,8 @@ public class Player
     {
         _521 = json.GetBool("scroll");
         _522 = json.GetBool("smooth");
-        _497 = G.m_game.__237(json.GetString("obj"));
-        m_lastScene = G.m_game.__235(json.GetString("lastScene"));
+        _497 = G.m_game.GetObj(json.GetString("obj"));
+        m_lastScene = G.m_game.FindScene(json.GetString("lastScene"));
         m_lastX1K = json.GetInt("lastX1K");
         m_lastY1K = json.GetInt("lastY1K");
         // The items array is optional. When it is missing, the carried list is left as it is.
@@ -215,7 +215,7 @@ public class Player
         {
             for (int i = 0; i < itemsNode.Count(); i++)
             {
-                __381(G.m_game.__237(itemsNode.GetString(i)), -1);
+                __381(G.m_game.GetObj(itemsNode.GetString(i)), -1);
             }
         }
     }
@@ -333,7 +333,7 @@ public class Player
         }
         // Example: with 5 slots and 8 items, n is -3, so an offset above 3 becomes 3. With 5 slots
         // and 3 items, n is 2 and the offset becomes 0.
-        int n = G.m_game._200 - _59.Count;
+        int n = G.m_game.m_inventorySlotCount - _59.Count;
         if (n >= 0)
         {
             _443 = 0;
@@ -341,7 +341,7 @@ public class Player
         }
         if (_443 > -n)
         {
-            _443 = _59.Count - G.m_game._200;
+            _443 = _59.Count - G.m_game.m_inventorySlotCount;
             return;
         }
     }
@@ -351,7 +351,7 @@ public class Player
      */
     public Obj __386(int xView, int yView)
     {
-        if (!G.m_game._349 && !G.m_game._309)
+        if (!G.m_game.m_inventoryOpen && !G.m_game.m_showInventory)
         {
             return null;
         }
@@ -362,9 +362,9 @@ public class Player
         // Slot i shows item _443 + i. Its screen rectangle is _199[_204 + i], matching the drawing
         // in __44.
         int m = _443;
-        for (int i = 0; i < G.m_game._200 && m < _59.Count; i++, m++)
+        for (int i = 0; i < G.m_game.m_inventorySlotCount && m < _59.Count; i++, m++)
         {
-            Rectangle rectangle = G.m_game._199[G.m_game._204 + i];
+            Rectangle rectangle = G.m_game.m_rcSlots[G.m_game.m_firstItemSlot + i];
             if (rectangle.Contains(xView, yView))
             {
                 return _59[m];
@@ -508,7 +508,7 @@ public class Player
     public void __44()
     {
         int index;
-        if (G.m_game.__219())
+        if (G.m_game.CanShowRoute())
         {
             Router router = __252();
             if (router != null && router.m_path.Count > 0)
@@ -529,9 +529,9 @@ public class Player
                     int y2 = router.m_path[i + 3];
                     // Tiles are 16 pixels. Only x is shifted by the value from __249().__424().
                     // Adding 7 puts the line near the middle of the tile.
-                    int MX = x1 * 16 - G.m_game.__249().NScrollXToScrollX();
+                    int MX = x1 * 16 - G.m_game.GetScene().NScrollXToScrollX();
                     int MY = y1 * 16;
-                    int NX = x2 * 16 - G.m_game.__249().NScrollXToScrollX();
+                    int NX = x2 * 16 - G.m_game.GetScene().NScrollXToScrollX();
                     int NY = y2 * 16;
                     if ((x1 != 0 || y1 != 0) && (x2 != 0 || y2 != 0) && (Mathf.Abs(x1 - x2) > 1 || Mathf.Abs(y1 - y2) > 1))
                     {
@@ -576,7 +576,7 @@ public class Player
 
                     if (MX != 0 || MY != 0)
                     {
-                        int SX = MX * 16 - G.m_game.__249().NScrollXToScrollX();
+                        int SX = MX * 16 - G.m_game.GetScene().NScrollXToScrollX();
                         int SY = MY * 16;
 
                         int v = STEP_COUNT * 4;
@@ -624,7 +624,7 @@ public class Player
                     STEP = STEP + 2;
                 }
 
-                Material material = G.m_game._171 == null ? G.m_colorMaterial : G.m_game._171._62;
+                Material material = G.m_game.m_routeMarker == null ? G.m_colorMaterial : G.m_game.m_routeMarker._62;
                 _525[_524].vertices = _362;
                 _525[_524].uv = _363;
                 _525[_524].triangles = _365;
@@ -641,14 +641,14 @@ public class Player
             }
         }
         // do we need to draw items below the hands?
-        if (!G.m_game._349 && !G.m_game._309)
+        if (!G.m_game.m_inventoryOpen && !G.m_game.m_showInventory)
         {
             return;
         }
         {
             // Uses the same window of items and slots as the hit test in __386.
             int m = _443;
-            for (int i = 0; i < G.m_game._200 && m < _59.Count; i++, m++)
+            for (int i = 0; i < G.m_game.m_inventorySlotCount && m < _59.Count; i++, m++)
             {
                 Obj obj = _59[m];
                 if (obj == null)
@@ -658,23 +658,23 @@ public class Player
                 Sprite sprite = obj.__373();
                 if (sprite != null && sprite._62 != null)
                 {
-                    G.m_graphics.DrawMaterial(sprite._62, G.m_game._199[G.m_game._204 + i], 1, BLEND.DEFAULT);
+                    G.m_graphics.DrawMaterial(sprite._62, G.m_game.m_rcSlots[G.m_game.m_firstItemSlot + i], 1, BLEND.DEFAULT);
                 }
             }
         }
         // Portraits start at slot _206. The index advances for every other entry, null ones
         // included, so each keeps its own slot.
-        index = G.m_game._206;
-        for (int i = 0; i < G.m_game._201.Length; i++)
+        index = G.m_game.m_firstPortraitSlot;
+        for (int i = 0; i < G.m_game.m_playerList.Length; i++)
         {
-            Player t = G.m_game._201[i];
+            Player t = G.m_game.m_playerList[i];
             if (t == this)
             {
                 continue;
             }
             if (t != null && t._489 != null && t._489._62 != null)
             {
-                G.m_graphics.DrawMaterial(t._489._62, G.m_game._199[index], 1, BLEND.DEFAULT);
+                G.m_graphics.DrawMaterial(t._489._62, G.m_game.m_rcSlots[index], 1, BLEND.DEFAULT);
             }
             index++;
         }

@@ -66,7 +66,7 @@ public class Scenario
 
             // The destiny choice id appears in the stream only when this setting is on, so it must
             // match the data being read or every later field is misread.
-            if (Config.m_game._227)
+            if (Config.m_game.m_debug)
             {
                 m_boxes[i].m_idDestinyChoice = asset.ReadInt();
             }
@@ -117,9 +117,9 @@ public class Scenario
         {
             if (m_boxes[i].m_success)
             {
-                for (int j = 0; j < Config.m_game._284.Count; ++j)
+                for (int j = 0; j < Config.m_game.m_allSentences.Count; ++j)
                 {
-                    Sentence son = Config.m_game._284[j];
+                    Sentence son = Config.m_game.m_allSentences[j];
                     if (son.m_onSuccess == m_boxes[i].m_id && son.m_dialog.CanShow(son.m_id))
                     {
                         son.m_visible = true;
@@ -331,7 +331,7 @@ public class Scenario
                 case Box.TYPE.CINEMATIC:
                     if (!box.m_success)
                     {
-                        (Config.m_game._287).Request(box);
+                        (Config.m_game.m_cinematicPlayer).Request(box);
                     }
                     break;
             }
@@ -354,7 +354,7 @@ public class Scenario
             // child if the chosen id is unknown.
             if (box.m_type == Box.TYPE.DESTINY && box.m_children.Length > 1)
             {
-                Box next = Config.m_game._268.GetBox(box.m_idDestinyChoice);
+                Box next = Config.m_game.m_scenario.GetBox(box.m_idDestinyChoice);
                 if (next == null)
                 {
                     next = box.m_children[0];
@@ -418,11 +418,11 @@ public class Scenario
             // Only an END box with no children finishes the game.
             if (box.m_type == Box.TYPE.END && box.m_children.Length == 0)
             {
-                Config.m_game._349 = false;
-                Config.m_game.__254("", true, false);
-                Config.m_game._302 = true;
-                Config.m_game._285._461 = true;
-                Config.m_game._285.Open(10, false, true, false);
+                Config.m_game.m_inventoryOpen = false;
+                Config.m_game.ChangeScene("", true, false);
+                Config.m_game.m_gameFinished = true;
+                Config.m_game.m_menu._461 = true;
+                Config.m_game.m_menu.Open(10, false, true, false);
             }
         }
     }
@@ -468,7 +468,7 @@ public class Scenario
             Config.Alert("success failed (box not started) #" + box.m_id + "/" + ln);
             return false;
         }
-        Config.m_game.__213("success ok #" + id);
+        Config.m_game.Trace("success ok #" + id);
         // Succeeding a box that has already succeeded returns true without running its exit script
         // again.
         if (box.m_success)
@@ -477,9 +477,9 @@ public class Scenario
         }
         box.Succeed();
 
-        for (int i = 0; i < Config.m_game._284.Count; ++i)
+        for (int i = 0; i < Config.m_game.m_allSentences.Count; ++i)
         {
-            Sentence son = Config.m_game._284[i];
+            Sentence son = Config.m_game.m_allSentences[i];
             if (son.m_onSuccess == id && son.m_dialog.CanShow(son.m_id))
             {
                 son.m_visible = true;

@@ -333,7 +333,7 @@ public class Scene
 		m_sceneObjDark.Init(asset);
 		for (int n = 0; n < m_objs.Length; n++) {
 			if (m_objs[n].m_visible == -1)
-				G.m_game.__257(m_uid, m_objs[n].m_obj._0, true);
+				G.m_game.SetObjVisible(m_uid, m_objs[n].m_obj._0, true);
 		}
 
 		for (int n = 0; n < m_goals.Length; n++)
@@ -487,7 +487,7 @@ public class Scene
 				return null;
 		}
 
-		Player player = G.m_game.__250();
+		Player player = G.m_game.GetPlayer();
 
 		for (int n = 0; n < m_placements.Length; n++) {
 			List<SceneObj> sceneObjs = m_placements[n];
@@ -804,7 +804,7 @@ public class Scene
 
 	public void UpdateGotoPlayer()
 	{
-		Player player = G.m_game.__250();
+		Player player = G.m_game.GetPlayer();
 		if (player != null && player._523 != null && player._521) {
 			int scrollTo = XtoScrollX(player._523.GetX(), true);
 
@@ -942,7 +942,7 @@ public class Scene
 	{
 		if (!CheckEvent(7, obj._0, label._358, false, false, null)) {
 			// Secondary event
-			Player player = G.m_game.__250();
+			Player player = G.m_game.GetPlayer();
 			if (player != null)
 				player.__374(7, obj._0, "*", false, false);
 		}
@@ -1131,7 +1131,7 @@ public class Scene
 
 	public void HandleMazeScroll()
 	{
-		Player player = G.m_game.__250();
+		Player player = G.m_game.GetPlayer();
 		if (player == null || player._523 == null)
 			return;
 
@@ -1183,7 +1183,7 @@ public class Scene
 		m_rcZoom.height = Mathf.FloorToInt(zoomHeight);
 
 		// Update zoom X and Y to offset camera on player.
-		Player player = G.m_game.__250();
+		Player player = G.m_game.GetPlayer();
 		if (player != null && player._521 && player._523 != null && player._523.m_placing) {
 			m_zoomX = 0;
 			m_zoomY = 0;
@@ -1219,7 +1219,7 @@ public class Scene
 		if (!m_hasScrolling)
 			return;
 
-		Player player = G.m_game.__250();
+		Player player = G.m_game.GetPlayer();
 		if (player == null || player._523 == null || !player._521)
 			return;
 
@@ -1454,7 +1454,7 @@ public class Scene
 
 				float finalOpacity = 1.0f;
 				if (m_masks[n].m_minOpacity != 1.0f || m_masks[n].m_maxOpacity != 1.0f) {
-					finalOpacity = G.Interpolate(((Mathf.Cos(G.m_game._26 * m_masks[n].m_speedOpacity) + 1) * 0.5f), m_masks[n].m_minOpacity, m_masks[n].m_maxOpacity);
+					finalOpacity = G.Interpolate(((Mathf.Cos(G.m_game.m_time * m_masks[n].m_speedOpacity) + 1) * 0.5f), m_masks[n].m_minOpacity, m_masks[n].m_maxOpacity);
 				}
 				float masksOpacity = opacity * finalOpacity;
 				while(rect.x < m_rcAll.Right()) {

@@ -147,7 +147,7 @@ public class SceneObj
 
     // Position is written only for the active scene; other scenes start from their start point on
     // load.
-    if ((object)G.m_game.__249() == (object)m_scene)
+    if ((object)G.m_game.GetScene() == (object)m_scene)
     {
       JsonObj position = json.AddObj("position");
       position.SetInt("x", GetX());
@@ -339,7 +339,7 @@ public class SceneObj
       for (int i = 0; i < m_anim._491.Count; i++)
         m_anim._491[i].__76();
 
-    G.m_game._313 = false;
+    G.m_game.m_animLock = false;
     m_animGoal = null;
     m_animDialog = "";
     m_animSentence = 0;
@@ -846,7 +846,7 @@ public class SceneObj
 
       if (!controlled)
       {
-        G.m_game.__249().CheckEvent(9, m_obj._0, "ENTER", false, false, null);
+        G.m_game.GetScene().CheckEvent(9, m_obj._0, "ENTER", false, false, null);
         SceneObj_UpdatePath();
       }
     }
@@ -866,7 +866,7 @@ public class SceneObj
     // 2 waits in Update for the anim.
     if (m_message != null && m_message._360 == 1)
     {
-      Scene curScene = G.m_game.__249();
+      Scene curScene = G.m_game.GetScene();
       if (curScene == null) { m_message = null; return; }
 
       Message msg = m_message;
@@ -878,7 +878,7 @@ public class SceneObj
             m_message = null;
             if (msg._463 == -1) SetDir(msg._523);
             else SetDir(msg._463);
-            G.m_game.__265(msg._523.m_obj, msg.m_subObj);
+            G.m_game.LookAtObj(msg._523.m_obj, msg.m_subObj);
           }
           else
           {
@@ -896,7 +896,7 @@ public class SceneObj
             m_message = null;
             if (msg._463 == -1) SetDir(msg._523);
             else SetDir(msg._463);
-            G.m_game.__266(msg._523.m_obj, msg.m_subObj);
+            G.m_game.SelectObj(msg._523.m_obj, msg.m_subObj);
           }
           else
           {
@@ -1163,7 +1163,7 @@ public class SceneObj
     if (m_textLine == -1)
       return;
 
-    G.m_game._286._444 = G.m_game._26;
+    G.m_game.m_menuDialog._444 = G.m_game.m_time;
 
     // Skips past the lines just shown; running past the end stops the speech.
     m_textLine += m_textLineCount;
@@ -1222,7 +1222,7 @@ public class SceneObj
       {
         // Does not advance past the last line while _344 is set, nor while the talk anim must
         // finish first.
-        if (!(G.m_game._344 != null && m_textLine + m_textLineCount >= m_textInfo.LineCount()))
+        if (!(G.m_game.PlayingVoice != null && m_textLine + m_textLineCount >= m_textInfo.LineCount()))
           if (!m_textWaitAnim)
           {
             SceneObj_AdjustFlagAndSpeed();
@@ -1378,20 +1378,20 @@ public class SceneObj
           // so this frame.
           if (!sceneObjDirty && SceneObj_IsReducingRot())
           {
-            if (!(G.m_game._344 != null && m_textLine + m_textLineCount >= m_textInfo.LineCount()))
+            if (!(G.m_game.PlayingVoice != null && m_textLine + m_textLineCount >= m_textInfo.LineCount()))
               SceneObj_AdjustFlagAndSpeed();
           }
 
           if (animGoal != null)
           {
-            G.m_game._313 = false;
+            G.m_game.m_animLock = false;
             m_animGoal = null;
             animGoal.NextState();
           }
 
           if (animDialog != "")
           {
-            G.m_game._313 = false;
+            G.m_game.m_animLock = false;
             m_animDialog = "";
             m_animSentence = 0;
             G.m_game.StartDialog(animDialog, animSentence);
@@ -1404,7 +1404,7 @@ public class SceneObj
 
     // process messages
 
-    if (m_message != null && m_message._360 == 2 && G.m_game.__249() != null)
+    if (m_message != null && m_message._360 == 2 && G.m_game.GetScene() != null)
     {
       bool execute = false;
 
@@ -1441,7 +1441,7 @@ public class SceneObj
         // must copy these values because handling the message
         // may reset it
 
-        Scene curScene = G.m_game.__249();
+        Scene curScene = G.m_game.GetScene();
 
         int code = m_message._20;
         SceneObj sceneObj = m_message._523;
@@ -1462,8 +1462,8 @@ public class SceneObj
 
         switch (code)
         {
-          case 1: G.m_game.__265(sceneObj.m_obj, subObj); break;
-          case 2: G.m_game.__266(sceneObj.m_obj, subObj); break;
+          case 1: G.m_game.LookAtObj(sceneObj.m_obj, subObj); break;
+          case 2: G.m_game.SelectObj(sceneObj.m_obj, subObj); break;
           case 3: G.m_game.GiveObj(objA, objB, subObj, twice); break;
           case 4: curScene.CheckMagnifyClick(objA, label); break;
           case 5: G.m_game.GiveMoney(objA); break;
@@ -1483,7 +1483,7 @@ public class SceneObj
 
     // motion trail
 
-    if (m_obj._477 && (G.m_game._26 - m_trailTime) > m_obj._478)
+    if (m_obj._477 && (G.m_game.m_time - m_trailTime) > m_obj._478)
     {
       Frame frame = GetFrame();
 
@@ -1503,7 +1503,7 @@ public class SceneObj
           m_trailRects.RemoveRange(m_obj._479, m_trailRects.Count - m_obj._479);
         }
 
-        m_trailTime = G.m_game._26;
+        m_trailTime = G.m_game.m_time;
       }
     }
   }
@@ -1585,7 +1585,7 @@ public class SceneObj
       }
 
       Stop();
-      G.m_game.__249().CheckEvent(9, m_obj._0, "EXIT", false, false, null);
+      G.m_game.GetScene().CheckEvent(9, m_obj._0, "EXIT", false, false, null);
     }
     else
     {
@@ -1761,7 +1761,7 @@ public class SceneObj
       return true;
     }
 
-    Scene curScene = G.m_game.__249();
+    Scene curScene = G.m_game.GetScene();
     if (curScene == null)
     {
       return true; // no current scene, walk
@@ -1980,7 +1980,7 @@ public class SceneObj
 
   public void PaintText()
   {
-    if (m_textLine == -1 || (int) G.m_game._291 == 0 || !G.m_game._151)
+    if (m_textLine == -1 || (int) G.m_game.m_subtitleMode == 0 || !G.m_game.m_showSpeechText)
       return;
 
     // get real lines count
@@ -2095,9 +2095,9 @@ public class SceneObj
     }
 
     if (m_obj == null)
-      G.m_game.GetFont().__71(G.m_game._209, lines, origins, G.m_game._236, -1.0f);
+      G.m_game.GetFont().__71(G.m_game.m_textColor, lines, origins, G.m_game.m_drawTextBack, -1.0f);
     else
-      G.m_game.GetFont().__71(m_obj._484, lines, origins, G.m_game._236, -1.0f);
+      G.m_game.GetFont().__71(m_obj._484, lines, origins, G.m_game.m_drawTextBack, -1.0f);
   }
 
   // Run by Scene after every object's Update: rebuilds depth and rectangles from the final position.

@@ -208,11 +208,11 @@ public class Sentence
 	{
 		if (m_isChoice || m_parent == null)
 		{
-			return G.m_game.__251();
+			return G.m_game.GetPlayerSceneObj();
 		}
 		if (m_speaker == "VOICE-OVER")
 		{
-			return G.m_game.__249()?.m_sceneObjDark;
+			return G.m_game.GetScene()?.m_sceneObjDark;
 		}
 		return G.m_game.FindObj("", m_speaker);
 	}
@@ -374,7 +374,7 @@ public class Sentence
 		{
 			return false;
 		}
-		Box box = G.m_game._268.GetBox(m_onSuccess);
+		Box box = G.m_game.m_scenario.GetBox(m_onSuccess);
 		if (box == null || box.m_type != Box.TYPE.PUZZLE)
 		{
 			return false;

@@ -9,7 +9,7 @@ public class SentenceVoice
 	/// </summary>
 	public SentenceVoice()
 	{
-		m_files = new List<string>[G.m_game._230.Length];
+		m_files = new List<string>[G.m_game.m_audioLanguages.Length];
 		for (int i = 0; i < m_files.Length; i++)
 		{
 			m_files[i] = new List<string>();
@@ -21,14 +21,14 @@ public class SentenceVoice
 	/// </summary>
 	public string GetFile(int index)
 	{
-		if (G.m_game._290 >= m_files.Length)
+		if (G.m_game.m_audioLanguageIndex >= m_files.Length)
 		{
 			return "";
 		}
-		if (index < 0 || index >= m_files[G.m_game._290].Count)
+		if (index < 0 || index >= m_files[G.m_game.m_audioLanguageIndex].Count)
 		{
 			return "";
 		}
-		return m_files[G.m_game._290][index];
+		return m_files[G.m_game.m_audioLanguageIndex][index];
 	}
 }

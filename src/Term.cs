@@ -9,7 +9,7 @@ public class Term
 
 	public string[] GetParagraphs()
 	{
-		int language = G.m_game._289;
+		int language = G.m_game.m_textLanguageIndex;
 		if (language >= m_texts.Length || m_texts[language].Length == 0)
 			return new string[] { "" };
 		return m_texts[language];

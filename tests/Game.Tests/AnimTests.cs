@@ -27,15 +27,15 @@ public class AnimTests
 		d.Scenes[0].Objs[0].Sheets[1] = SheetDef.Grid(0, 12, 20, 1);
 		d.Scenes[0].Goals.Add(new GoalDef { Name = "trip", States = { new StateDef("go"), new StateDef("back") } });
 		Game g = Start(d);
-		Scene sc = g.__249();
-		SceneObj me = g.__251(), friend = sc.GetSceneObj("friend");
+		Scene sc = g.GetScene();
+		SceneObj me = g.GetPlayerSceneObj(), friend = sc.GetSceneObj("friend");
 
 		Run("wave", 15);
-		Assert.Equal(("1", "1", "WAVE", RIGHT, true), (Var("a"), Var("f"), me.m_anim._358, me.m_dir, g._313));
+		Assert.Equal(("1", "1", "WAVE", RIGHT, true), (Var("a"), Var("f"), me.m_anim._358, me.m_dir, g.m_animLock));
 		Click(200, 150);
 		Assert.Equal(0, me.m_walking);
 		Frames(20);
-		Assert.Equal(("STOP", false, "back"), (me.m_anim._358, g._313, sc.GetGoal("trip").GetStateName()));
+		Assert.Equal(("STOP", false, "back"), (me.m_anim._358, g.m_animLock, sc.GetGoal("trip").GetStateName()));
 
 		Run("turn");
 		Assert.Equal(("1", "1", null, BACK, RIGHT), (Var("l"), Var("fr"), Var("l2"), me.m_dir, friend.m_dir));
@@ -72,7 +72,7 @@ public class AnimTests
 		a.LoopCount = 1;
 		d.Objs[0].Anims.Add(a);
 		Game g = Start(d);
-		SceneObj me = g.__251();
+		SceneObj me = g.GetPlayerSceneObj();
 		List<string> seen = new List<string>();
 		Run("play", 0);
 		for (int i = 0; i < 60; i++, Frames(1))
@@ -93,7 +93,7 @@ public class AnimTests
 		hero.TurnTime = 0.1f;
 		hero.Anims[0] = Sample.Anim("STOP", 1, 16, 32, 0x4060A0FF, RIGHT, LEFT, FRONT, BACK, FL, FR, BL, BR);
 		Game g = Start(d);
-		SceneObj me = g.__251();
+		SceneObj me = g.GetPlayerSceneObj();
 		Run("go");
 		WalkOut(me);
 		List<int> dirs = new List<int>();
@@ -117,7 +117,7 @@ public class AnimTests
 		a.Profile = 7;
 		d.Objs[0].Anims.Add(a);
 		Game g = Start(d);
-		SceneObj me = g.__251();
+		SceneObj me = g.GetPlayerSceneObj();
 		await Task.Run(() => Run("play", 120)).WaitAsync(System.TimeSpan.FromSeconds(20));
 		Assert.Equal("MUMBLE", me.m_anim._358);
 		Assert.InRange(me.m_frame, 0, frames == 3 ? 2 : 0);

@@ -28,7 +28,7 @@ public class CinematicTests
 	public void PlaysInStepWithItsSoundWithSubtitlesThenCompletesItsBox(int format)
 	{
 		Game g = Harness.Start(Def(format, false, "intro.wav"));
-		CinematicPlayer c = g._287;
+		CinematicPlayer c = g.m_cinematicPlayer;
 		Assert.True(c.IsActive());
 		// A slow frame of 0.3 s: the game's clock takes 0.1 s of it, the pictures follow the sound.
 		Harness.Frames(20);
@@ -46,7 +46,7 @@ public class CinematicTests
 		Assert.False(After());
 		Harness.Frames(40);
 		Assert.False(c.IsActive());
-		Assert.True(g._268.GetBox(2).m_success);
+		Assert.True(g.m_scenario.GetBox(2).m_success);
 		Assert.True(After());
 	}
 
@@ -59,7 +59,7 @@ public class CinematicTests
 	{
 		Game g = Harness.Start(Def(1, skip, "intro.wav", start));
 		Harness.Click(160, 120);
-		Assert.Equal(playing, g._287.IsActive());
+		Assert.Equal(playing, g.m_cinematicPlayer.IsActive());
 		Assert.Equal(!playing, After());
 	}
 
@@ -69,7 +69,7 @@ public class CinematicTests
 	public void FailuresAndFadesDoNotHoldTheBox()
 	{
 		Game g = Harness.Start(Def(1, false, "missing.wav"));
-		Assert.True(g._287.IsActive());
+		Assert.True(g.m_cinematicPlayer.IsActive());
 		Harness.Frames(70);
 		Assert.True(After());
 
@@ -79,9 +79,9 @@ public class CinematicTests
 		Assert.True(After());
 
 		g = Harness.Start(Def(1, false, "intro.wav", "fade \"\" 1000"));
-		Assert.False(g._287.IsActive());
+		Assert.False(g.m_cinematicPlayer.IsActive());
 		Harness.Frames(85);
-		Assert.True(g._287.IsActive());
+		Assert.True(g.m_cinematicPlayer.IsActive());
 		Harness.Frames(80);
 		Assert.True(After());
 	}
@@ -96,8 +96,8 @@ public class CinematicTests
 		d.Boxes[2].Enter = "readGameValue n loads\nifnot equal %n% 1\n writeGameValue loads 1\n load\nelse\n set after 1\nend";
 		Game g = Harness.Start(d);
 		Harness.Frames(70);
-		Assert.True(g._287.IsActive());
-		Assert.False(g._268.GetBox(2).m_success);
+		Assert.True(g.m_cinematicPlayer.IsActive());
+		Assert.False(g.m_scenario.GetBox(2).m_success);
 		Assert.False(After());
 		Harness.Frames(80);
 		Assert.True(After());

@@ -69,6 +69,6 @@ public class EffectTests
 		Assert.Same(Fx("bcs"), g.GetFx(FXO.SCENE_MASK0));
 		Harness.Frames(20);
 		Assert.Same(Fx("rainC"), g.GetFx(FXO.BACK));
-		Assert.Same(Fx("rainB"), g._356.Get(0));
+		Assert.Same(Fx("rainB"), g.m_shaders.Get(0));
 	}
 }

@@ -22,7 +22,7 @@ public class GoalTests
 		Game g = Start(string.Join("\n", "ifnot isGoal door", " cat r n", "end", "startGoal door open", "if isGoal door", " cat r g", "end",
 			"if isState door open", " cat r s", "end", "prevState door", "nextState door", "lastState door", "firstState door", "toState door open",
 			"toState door broken 500", "delay later 1000"), "stopGoal door\nifnot isGoal door\n cat r x\nend", "door", State("closed"), State("open"), State("broken"));
-		Goal door = g.__249().GetGoal("door");
+		Goal door = g.GetScene().GetGoal("door");
 		Assert.Equal("ngs", Var("r"));
 		Assert.Equal("oOcCoObBcCo", Var("t"));
 		Assert.Equal(1, door.m_selectedStateIndex);
@@ -43,7 +43,7 @@ public class GoalTests
 		Game g = Start(string.Join("\n", "ifnot nextState g", " cat r 1", "end", "startGoal g zz", "ifnot isGoal g", " cat r 2", "end", "startGoal g",
 			"ifnot toState g zz", " cat r 3", "end", "prevState g", "if isState g x b a", " cat r 4", "end", "toState g b 300", "nextState g", "prevState g",
 			"delay later 600"), "nextState g\nnextState g 300", "g", State("a"), State("b"));
-		Goal goal = g.__249().GetGoal("g");
+		Goal goal = g.GetScene().GetGoal("g");
 		Assert.Equal("1234", Var("r"));
 		Assert.Equal("aAbBa", Var("t"));
 		Frames(40);

@@ -62,7 +62,7 @@ static class Harness
 		main.AddComponent<FileBehavior>();
 		main.AddComponent<InitBehavior>();
 		// InitBehavior's thread moves it on: frames go on until G.Done has begun the game or quit it.
-		for (int i = 0; i < 1000 && (G.m_game == null || G.m_game._149 == null) && !Application.isQuitRequested; i++)
+		for (int i = 0; i < 1000 && (G.m_game == null || G.m_game.m_inputManager == null) && !Application.isQuitRequested; i++)
 		{
 			PlayerLoop.RunFrame(Step);
 			Thread.Sleep(2);
@@ -71,10 +71,10 @@ static class Harness
 		return G.m_game;
 	}
 
-	public static string Var(string name) { return G.m_game.__245(name)?.m_value; }
+	public static string Var(string name) { return G.m_game.GetVariable(name)?.m_value; }
 
 	// Raises the scene's event of type 20 (as a `delay` that ends), then runs the frames.
-	public static void Run(string name, int frames = 1) { G.m_game.__249().CheckEvent(20, name, ""); Frames(frames); }
+	public static void Run(string name, int frames = 1) { G.m_game.GetScene().CheckEvent(20, name, ""); Frames(frames); }
 
 	// Frames until the object stops walking; the tiles it was on.
 	public static List<(int, int)> WalkOut(SceneObj so)

@@ -43,9 +43,9 @@ public class InputTests
 		Click(200, 35);
 		Assert.Equal("1", Var("looks"));
 		Click(100, 100, 1);
-		Assert.True(g._349);
+		Assert.True(g.m_inventoryOpen);
 		Click(100, 100, 1);
-		Assert.False(g._349);
+		Assert.False(g.m_inventoryOpen);
 
 		// Touch: a tap acts where the finger lifts; a tap on the inventory icon opens the bar, a
 		// finger down on an item takes it, a second finger closes the bar, a drag drops the item
@@ -53,16 +53,16 @@ public class InputTests
 		Tap(200, 35);
 		Assert.Equal("2", Var("looks"));
 		Tap(16, 12);
-		Assert.True(g._349);
+		Assert.True(g.m_inventoryOpen);
 		Touch((TouchPhase.Began, 48, 226));
-		Assert.Equal("coin", g._306._0);
+		Assert.Equal("coin", g.m_heldObj._0);
 		Touch((TouchPhase.Stationary, 48, 226), (TouchPhase.Began, 100, 100));
-		Assert.False(g._349);
+		Assert.False(g.m_inventoryOpen);
 		Touch((TouchPhase.Moved, 150, 150));
 		Touch((TouchPhase.Ended, 200, 35));
 		Touch();
 		Assert.Equal("1", Var("used"));
-		Assert.Null(g._306);
+		Assert.Null(g.m_heldObj);
 
 		// isKey holds for any key named that is down.
 		Input.SetKey("space", true);
@@ -70,9 +70,9 @@ public class InputTests
 		Input.SetKey("space", false);
 		Assert.Equal("1", Var("key"));
 
-		Assert.False(g._285.__34());
+		Assert.False(g.m_menu.__34());
 		Touch((TouchPhase.Began, 10, 100), (TouchPhase.Began, 50, 100), (TouchPhase.Began, 90, 100), (TouchPhase.Began, 130, 100));
-		Assert.True(g._285.__34());
+		Assert.True(g.m_menu.__34());
 	}
 
 	// The debug skip of a line (Z, or three fingers) works only in a game built for debugging.
@@ -89,12 +89,12 @@ public class InputTests
 		lines.Root.Children.Add(new SentenceDef { Id = 10, Speaker = "hero", Text = "A long line that lasts a while" });
 		d.Dialogs.Add(lines);
 		Game g = Start(d);
-		Assert.True(g._286.__34());
+		Assert.True(g.m_menuDialog.__34());
 		if (touch)
 			Touch((TouchPhase.Stationary, 10, 100), (TouchPhase.Stationary, 50, 100), (TouchPhase.Stationary, 90, 100));
 		else
 			Input.SetKey("z", true);
 		Frames(2);
-		Assert.Equal(!debug, g._286.__34());
+		Assert.Equal(!debug, g.m_menuDialog.__34());
 	}
 }

@@ -41,7 +41,7 @@ public class InteractionTests
 	public void ClickWalksToTheCellThenRaisesTheEventOfObjectLabelOrDoor()
 	{
 		Game g = Start(Room());
-		SceneObj hero = g.__251();
+		SceneObj hero = g.GetPlayerSceneObj();
 		(int x, int y, string var, int col, int row)[] targets = { (200, 195, "looked", 12, 12), (130, 50, "read", 8, 9), (300, 200, "opened", 18, 13) };
 		foreach (var t in targets)
 		{
@@ -59,7 +59,7 @@ public class InteractionTests
 	public void NoCellActsAtOnceAndASecondTapOnTheDoorRunsItsCloseEvent()
 	{
 		Game g = Start(Room());
-		SceneObj hero = g.__251();
+		SceneObj hero = g.GetPlayerSceneObj();
 		Click(280, 140);
 		Assert.Equal("friend", Var("looked"));
 		Assert.Equal((40000, 200000), (hero.m_posX, hero.m_posY));
@@ -80,20 +80,20 @@ public class InteractionTests
 		(int x, int y, string used)[] uses = { (200, 195, "coinbox"), (130, 50, "coinsign"), (130, 225, "coinfriend"), (70, 225, "gemcoin") };
 		foreach (var u in uses)
 		{
-			if (!g._349)
+			if (!g.m_inventoryOpen)
 				Click(100, 100, 1);
 			Click(40, 225);
-			Assert.Equal("coin", g._306?._0);
+			Assert.Equal("coin", g.m_heldObj?._0);
 			Click(u.x, u.y);
 			Frames(300);
 			Assert.Equal(u.used, Var("used"));
-			Assert.Null(g._306);
+			Assert.Null(g.m_heldObj);
 		}
 		Click(100, 100, 1);
 		Click(40, 225);
 		Click(100, 150);
-		Assert.Null(g._306);
-		Assert.Equal(0, g.__251().m_walking);
+		Assert.Null(g.m_heldObj);
+		Assert.Equal(0, g.GetPlayerSceneObj().m_walking);
 	}
 
 	// Exact params first, wherever they are (the object's events, tried first, wait with a

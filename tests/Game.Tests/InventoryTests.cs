@@ -37,9 +37,9 @@ public class InventoryTests
 	public async Task TakeReplaceDumpTransferAndHasMoveTheItems()
 	{
 		Game g = await Task.Run(() => Harness.Start(Game("take \"\" coin ghost key\nsilentTake \"\" gem\nreplace \"\" key ticket\ndump ghost gem\ntransfer friend \"\"\ntransfer \"\" \"\"\nif has \"\" ring ticket\n set has 1\nend\nifnot has friend ring\n set gone 1\nend"))).WaitAsync(System.TimeSpan.FromSeconds(20));
-		Assert.Equal("coin,ticket,ring", Items(g.__250()));
-		Assert.Equal("key,gem", Items(g.__248()));
-		Assert.Equal("", Items(g.__239("friend")));
+		Assert.Equal("coin,ticket,ring", Items(g.GetPlayer()));
+		Assert.Equal("key,gem", Items(g.GetDumpPlayer()));
+		Assert.Equal("", Items(g.FindPlayer("friend")));
 		Assert.Equal(0, g.FindObj("", "key").m_visible);
 		Assert.Equal(("1", "1"), (Var("has"), Var("gone")));
 	}
@@ -55,18 +55,18 @@ public class InventoryTests
 		Game g = Harness.Start(d);
 		for (int i = 0; i < 3; i++)
 			Click(300, 225);
-		Assert.Equal(2, g.__250()._443);
+		Assert.Equal(2, g.GetPlayer()._443);
 		Click(10, 225);
 		Click(40, 225);
-		Assert.Equal("gem", g._306?._0);
+		Assert.Equal("gem", g.m_heldObj?._0);
 		Click(270, 225);
 		Assert.Equal("gem", Var("detached"));
-		Assert.Null(g._306);
+		Assert.Null(g.m_heldObj);
 		Click(125, 225);
-		Assert.Equal("friend", g.__250()._0);
+		Assert.Equal("friend", g.GetPlayer()._0);
 		Click(100, 180);
 		Frames(300);
-		Assert.Equal((6, 11), (g.__251().m_col, g.__251().m_row));
+		Assert.Equal((6, 11), (g.GetPlayerSceneObj().m_col, g.GetPlayerSceneObj().m_row));
 		Assert.Equal((40000, 200000), (g.FindObj("", "hero").m_posX, g.FindObj("", "hero").m_posY));
 	}
 
@@ -79,18 +79,18 @@ public class InventoryTests
 		Click(100, 180);
 		Frames(300);
 		Click(150, 35);
-		Assert.Equal(("yard", "friend"), (g.__249().m_uid, Var("p")));
-		Assert.Equal(100000, g.__251().m_posX);
+		Assert.Equal(("yard", "friend"), (g.GetScene().m_uid, Var("p")));
+		Assert.Equal(100000, g.GetPlayerSceneObj().m_posX);
 		Click(100, 100, 1);
 		Click(125, 225);
-		Assert.Equal("room", g.__249().m_uid);
-		Assert.Equal((6, 11), (g.__251().m_col, g.__251().m_row));
+		Assert.Equal("room", g.GetScene().m_uid);
+		Assert.Equal((6, 11), (g.GetPlayerSceneObj().m_col, g.GetPlayerSceneObj().m_row));
 		Click(240, 35);
-		Assert.Equal("friend", g.__251().m_obj._0);
+		Assert.Equal("friend", g.GetPlayerSceneObj().m_obj._0);
 		Click(100, 200);
 		Frames(300);
-		Assert.Equal((6, 12), (g.__251().m_col, g.__251().m_row));
-		Assert.Equal("", g.__250()._0);
+		Assert.Equal((6, 12), (g.GetPlayerSceneObj().m_col, g.GetPlayerSceneObj().m_row));
+		Assert.Equal("", g.GetPlayer()._0);
 	}
 
 	// Locked, neither the icon nor the right button opens the bar; showInventory keeps it open.
@@ -102,20 +102,20 @@ public class InventoryTests
 		Game g = Harness.Start(d);
 		Click(10, 10);
 		Click(40, 225);
-		Assert.Equal("coin", g._306?._0);
+		Assert.Equal("coin", g.m_heldObj?._0);
 		Click(100, 150);
-		Assert.Null(g._306);
+		Assert.Null(g.m_heldObj);
 		Click(150, 35);
 		Click(10, 10);
-		Assert.False(g._349);
+		Assert.False(g.m_inventoryOpen);
 		Click(100, 100, 1);
-		Assert.False(g._349);
+		Assert.False(g.m_inventoryOpen);
 		Click(180, 35);
 		Click(40, 225);
-		Assert.Equal("coin", g._306?._0);
+		Assert.Equal("coin", g.m_heldObj?._0);
 		Click(100, 150);
 		Click(210, 35);
 		Click(40, 225);
-		Assert.Null(g._306);
+		Assert.Null(g.m_heldObj);
 	}
 }

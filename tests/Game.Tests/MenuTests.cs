@@ -31,14 +31,14 @@ public class MenuTests
 	{
 		Game g = Harness.Start(Game(("lm", 150, "lockSaveMenu\nshowMenu"), ("um", 180, "unlockSaveMenu\nshowMenu")));
 		Click(150, 35);
-		Assert.True(g._285.__34());
+		Assert.True(g.m_menu.__34());
 		Row(1, 4);
-		Assert.True(g._285.__34());
+		Assert.True(g.m_menu.__34());
 		Row(0, 4);
-		Assert.False(g._285.__34());
+		Assert.False(g.m_menu.__34());
 		Click(180, 35);
 		Row(1, 4);
-		Assert.False(g._285.__34());
+		Assert.False(g.m_menu.__34());
 		Assert.True(File.Exists(Path.Combine(Saves, "save0.json")));
 	}
 
@@ -51,11 +51,11 @@ public class MenuTests
 		Assert.True(MessageBox._467.__34());
 		Click(100, 200);
 		Row(1, 3);
-		Assert.Equal(0, g.__251().m_walking);
+		Assert.Equal(0, g.GetPlayerSceneObj().m_walking);
 		Row(2, 3, 1, 2);
 		Assert.False(MessageBox._467.__34());
 		Click(100, 200);
-		Assert.Equal(1, g.__251().m_walking);
+		Assert.Equal(1, g.GetPlayerSceneObj().m_walking);
 	}
 
 	// lock holds clicks until unlock (from a delay); hideCursor also hides the route; a user button
@@ -69,15 +69,15 @@ public class MenuTests
 		Game g = Harness.Start(d);
 		Click(150, 35);
 		Assert.Equal("1", Var("locked"));
-		Assert.False(g.__219());
+		Assert.False(g.CanShowRoute());
 		Click(100, 200);
-		Assert.Equal(0, g.__251().m_walking);
+		Assert.Equal(0, g.GetPlayerSceneObj().m_walking);
 		Frames(30);
-		Assert.False(g.__220());
-		Assert.False(g.__219());
+		Assert.False(g.IsLocked());
+		Assert.False(g.CanShowRoute());
 		Click(180, 35);
 		Assert.Equal("1", Var("user"));
-		Assert.True(g.__219());
+		Assert.True(g.CanShowRoute());
 	}
 
 	// The END box leaves the scene for the end menu: The End (off), Load (no save: off), Quit.
@@ -88,11 +88,11 @@ public class MenuTests
 		d.Boxes.Add(new BoxDef { Type = BoxDef.START, Id = 1, Children = new[] { 2 } });
 		d.Boxes.Add(new BoxDef { Type = BoxDef.END, Id = 2, Parents = new[] { 1 } });
 		Game g = Harness.Start(d);
-		Assert.True(g._285.__34());
-		Assert.Null(g.__249());
+		Assert.True(g.m_menu.__34());
+		Assert.Null(g.GetScene());
 		Row(0, 3);
 		Row(1, 3);
-		Assert.True(g._285.__34());
+		Assert.True(g.m_menu.__34());
 		Assert.False(UnityEngine.Application.isQuitRequested);
 		Row(2, 3);
 		Assert.True(UnityEngine.Application.isQuitRequested);

@@ -29,8 +29,8 @@ public class ObjectTests
 			("revive", "reviveNow key\nshow key"),
 			("reset", "resetObjects"),
 			("blank", "setIcon key 2")));
-		Obj key = g.__237("key");
-		SceneObj so = g.__249().GetSceneObj("key");
+		Obj key = g.GetObj("key");
+		SceneObj so = g.GetScene().GetSceneObj("key");
 		Sprite frame = so.GetFrame().m_sprite;
 		Assert.Equal((1, "Key"), (so.m_visible, key._486.Get()));
 		Run("a");
@@ -59,11 +59,11 @@ public class ObjectTests
 		GameDef d = Things(("kill", "kill key\njump hall 0"));
 		d.Scenes.Add(new SceneDef { Uid = "hall", Events = { new EventDef(20, "back", "", "jump room 0") } });
 		Game g = Start(d);
-		SceneObj so = g.__249().GetSceneObj("key");
+		SceneObj so = g.GetScene().GetSceneObj("key");
 		Run("kill", 3);
-		Assert.Equal(("hall", 1), (g.__249().m_uid, so.m_visible));
+		Assert.Equal(("hall", 1), (g.GetScene().m_uid, so.m_visible));
 		Run("back", 3);
-		Assert.Equal(("room", true, 0), (g.__249().m_uid, g.__237("key")._496, so.m_visible));
+		Assert.Equal(("room", true, 0), (g.GetScene().m_uid, g.GetObj("key")._496, so.m_visible));
 	}
 
 	// A motion trail keeps the frames and places of its length, however long the object stays.
@@ -74,6 +74,6 @@ public class ObjectTests
 		d.Objs[0].Trail = true;
 		Game g = Start(d);
 		Frames(60);
-		Assert.Equal((8, 8), (g.__251().m_trailFrames.Count, g.__251().m_trailRects.Count));
+		Assert.Equal((8, 8), (g.GetPlayerSceneObj().m_trailFrames.Count, g.GetPlayerSceneObj().m_trailRects.Count));
 	}
 }

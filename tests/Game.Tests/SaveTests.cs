@@ -32,19 +32,19 @@ public class SaveTests
 		string saved = File.ReadAllText(Path.Combine(Saves, "save0.json"));
 		Assert.Contains("\"score\"", saved);
 		Frames(20);
-		Assert.Equal("hall", g.__249().m_uid);
+		Assert.Equal("hall", g.GetScene().m_uid);
 		Assert.Equal("9", Var("score"));
-		Assert.Empty(g.__250()._59);
+		Assert.Empty(g.GetPlayer()._59);
 
 		Click(200, 112);
-		Assert.Equal("room", g.__249().m_uid);
+		Assert.Equal("room", g.GetScene().m_uid);
 		Assert.Equal("5", Var("score"));
 		Assert.Equal("Zoë\"日本\\", Var("name"));
 		Assert.Null(Var("extra"));
-		Assert.Equal("key", Assert.Single(g.__250()._59)._0);
+		Assert.Equal("key", Assert.Single(g.GetPlayer()._59)._0);
 		Assert.Equal(0, g.FindObj("", "key").m_visible);
-		Assert.Equal(10, g.__251().GetTileX());
-		Assert.Equal(12, g.__251().GetTileY());
+		Assert.Equal(10, g.GetPlayerSceneObj().GetTileX());
+		Assert.Equal(12, g.GetPlayerSceneObj().GetTileY());
 	}
 
 	// No save: load answers false. Game values live beside the saves, outside the game's state; a
@@ -65,10 +65,10 @@ public class SaveTests
 		Assert.Contains("kept", values);
 		Assert.DoesNotContain("best", values);
 		Frames(30);
-		Assert.Equal("hall", g.__249().m_uid);
+		Assert.Equal("hall", g.GetScene().m_uid);
 		Assert.Equal("2", Var("ch"));
 		Assert.Null(Var("got"));
-		Assert.Equal("1", g.__209("kept"));
+		Assert.Equal("1", g.ReadGameValue("kept"));
 		Run("sv", 3);
 		Assert.Contains("\"target\":-1", File.ReadAllText(Path.Combine(Saves, "save0.json")).Replace(" ", ""));
 	}
@@ -113,7 +113,7 @@ public class SaveTests
 		Frames(25);
 		Assert.True(File.Exists(path));
 		Frames(25);
-		Assert.Equal(("a.wav", 0.7f), (g._345.m_name, g._345.m_volume));
-		Assert.True(g._345.m_source.isPlaying);
+		Assert.Equal(("a.wav", 0.7f), (g.m_currentSong.m_name, g.m_currentSong.m_volume));
+		Assert.True(g.m_currentSong.m_source.isPlaying);
 	}
 }

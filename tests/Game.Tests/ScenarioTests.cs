@@ -7,7 +7,7 @@ public class ScenarioTests
 {
 	const int PUZZLE = BoxDef.PUZZLE, START = BoxDef.START, STEP = BoxDef.STEP, CINEMATIC = BoxDef.CINEMATIC, END = BoxDef.END, DESTINY = BoxDef.DESTINY;
 
-	static Box Box(int id) { return G.m_game._268.GetBox(id); }
+	static Box Box(int id) { return G.m_game.m_scenario.GetBox(id); }
 
 	// The room with these boxes and scene events of type 20 (what `delay` raises), name -> script.
 	static Game Start(BoxDef[] boxes, params (string Name, string Script)[] events)
@@ -36,17 +36,17 @@ public class ScenarioTests
 			("choose", "destiny 4 6"));
 		Assert.Equal("S2", Var("log"));
 		Assert.True(Box(3).m_entered && !Box(3).m_success);
-		Assert.Equal(new[] { "act" }, g._268.m_steps);
+		Assert.Equal(new[] { "act" }, g.m_scenario.m_steps);
 		Frames(30);
-		Assert.True(g._287.IsActive());
+		Assert.True(g.m_cinematicPlayer.IsActive());
 		Assert.Equal("S2RA3V46", Var("log"));
-		for (int i = 0; i < 300 && !g._302; i++)
+		for (int i = 0; i < 300 && !g.m_gameFinished; i++)
 			Frames(1);
 		Assert.Equal("S2RA3V46X7E", Var("log"));
 		Assert.False(Box(5).m_entered);
-		Assert.Empty(g._268.m_steps);
-		Assert.True(g._285.__34());
-		Assert.Null(g.__249());
+		Assert.Empty(g.m_scenario.m_steps);
+		Assert.True(g.m_menu.__34());
+		Assert.Null(g.GetScene());
 	}
 
 	// A box waits for every parent as deep as it or shallower, but for only one deeper parent; a
@@ -109,7 +109,7 @@ public class ScenarioTests
 			new BoxDef { Type = STEP, Id = 4, Step = "four", Path = "a.2", Parents = new[] { 2 } },
 		});
 		Game g = Harness.Start(d);
-		Assert.Equal(new[] { step }, g._268.m_steps);
+		Assert.Equal(new[] { step }, g.m_scenario.m_steps);
 	}
 
 	// "_in" pushes a step and "_out" pops it only from the top; a plain name replaces the single
@@ -123,7 +123,7 @@ public class ScenarioTests
 			boxes.Add(new BoxDef { Type = STEP, Id = i + 2, Step = names[i], Parents = new[] { i + 1 }, Children = new[] { i + 3 } });
 		boxes.Add(new BoxDef { Type = PUZZLE, Id = names.Length + 2, Parents = new[] { names.Length + 1 }, Enter = "if isStep e\n cat r e\nend\nifnot isStep a c d x\n cat r n\nend" });
 		Game g = Start(boxes.ToArray());
-		Assert.Equal(new[] { "e", "b" }, g._268.m_steps);
+		Assert.Equal(new[] { "e", "b" }, g.m_scenario.m_steps);
 		Assert.Equal("en", Var("r"));
 	}
 }

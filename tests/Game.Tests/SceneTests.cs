@@ -16,23 +16,23 @@ public class SceneTests
 		d.Scenes[1].Events.Add(new EventDef(20, "back", "", "if isScene hall\n set s 1\nend\nif isOldScene room\n set o 1\nend\njumpBack 200"));
 		Game g = Start(d);
 		Run("go", 27);
-		Assert.Equal(("room", 1, true), (g.__249().m_uid, g.m_fade, g._301));
+		Assert.Equal(("room", 1, true), (g.GetScene().m_uid, g.m_fade, g.IsFading));
 		Frames(6);
-		Assert.Equal(("hall", 100), (g.__249().m_uid, g.__251().GetX()));
+		Assert.Equal(("hall", 100), (g.GetScene().m_uid, g.GetPlayerSceneObj().GetX()));
 		Frames(30);
-		Assert.Equal((0, false), (g.m_fade, g._301));
+		Assert.Equal((0, false), (g.m_fade, g.IsFading));
 		Run("back", 20);
-		Assert.Equal(("1", "1", "room", 0), (Var("s"), Var("o"), g.__249().m_uid, g.m_fade));
+		Assert.Equal(("1", "1", "room", 0), (Var("s"), Var("o"), g.GetScene().m_uid, g.m_fade));
 
 		// A fade alone stays in the scene and holds clicks back; the shake moves the picture along x.
 		Run("fade", 0);
 		Click(200, 200);
-		Assert.Equal((1, 0), (g.m_fade, g.__251().m_walking));
+		Assert.Equal((1, 0), (g.m_fade, g.GetPlayerSceneObj().m_walking));
 		bool shook = false;
 		for (int i = 0; i < 40; i++, Frames(1))
 			shook |= g.ShakeOffset().x != 0 && g.ShakeOffset().y == 0;
 		Assert.True(shook);
-		Assert.Equal((0, "room"), (g.m_fade, g.__249().m_uid));
+		Assert.Equal((0, "room"), (g.m_fade, g.GetScene().m_uid));
 		Assert.Equal(Point.Zero, g.ShakeOffset());
 	}
 
@@ -52,22 +52,22 @@ public class SceneTests
 		s.Doors.Add(new DoorDef { Name = "exit", X = 280, Y = 100, W = 40, H = 100, Title = "\nOpen door" });
 		s.Events.Add(new EventDef(4, "exit", "", "set opened 1"));
 		Game g = Start(d);
-		Scene sc = g.__249();
+		Scene sc = g.GetScene();
 		SceneLabel sign = sc.GetLabel("sign");
 		Assert.NotNull(sc.m_farbacks[0]._491[0]._62);
-		Assert.Equal((true, false, "bcs"), (sc.m_masks[0].IsVisible(), sc.m_masks[1].IsVisible(), g.__243().Get(0).m_uid));
+		Assert.Equal((true, false, "bcs"), (sc.m_masks[0].IsVisible(), sc.m_masks[1].IsVisible(), g.GetCurrentShaders().Get(0).m_uid));
 		// A door without a title takes no clicks.
 		Click(300, 150);
 		Assert.Null(Var("opened"));
 		Run("a");
-		Assert.Equal((false, true, 0.4f, "gray"), (sc.m_layerBack.IsVisible(), sc.m_masks[1].IsVisible(), sc.m_gotoMaskOpacityToValues[0], g.__243().Get(0).m_uid));
+		Assert.Equal((false, true, 0.4f, "gray"), (sc.m_layerBack.IsVisible(), sc.m_masks[1].IsVisible(), sc.m_gotoMaskOpacityToValues[0], g.GetCurrentShaders().Get(0).m_uid));
 		Assert.Equal((false, "Old sign", "Two"), (sign._643, sign._486.Get(), sign.__450()));
 		Click(300, 150);
 		Assert.Equal("1", Var("opened"));
 		Run("b", 15);
 		Assert.True(sc.m_masks[1].IsVisible());
 		Frames(30);
-		Assert.Equal((true, false, true, "bcs", "Paid!"), (sc.m_layerBack.IsVisible(), sc.m_masks[1].IsVisible(), sign._643, g.__243().Get(0).m_uid, sign.__450()));
+		Assert.Equal((true, false, true, "bcs", "Paid!"), (sc.m_layerBack.IsVisible(), sc.m_masks[1].IsVisible(), sign._643, g.GetCurrentShaders().Get(0).m_uid, sign.__450()));
 		Assert.Equal("Paid!", sign._644.Lines[0]);
 	}
 
@@ -82,8 +82,8 @@ public class SceneTests
 		s.Back = new LayerDef { Img = new Img(640, 240) };
 		s.Objs[0].Sheets[0] = SheetDef.Grid(0, 8, 40, 7);
 		Game g = Start(d);
-		Scene sc = g.__249();
-		SceneObj hero = g.__251();
+		Scene sc = g.GetScene();
+		SceneObj hero = g.GetPlayerSceneObj();
 		Assert.Equal((true, 0), (sc.m_hasScrolling, sc.NScrollXToScrollX()));
 		Click(300, 200);
 		WalkOut(hero);
@@ -112,10 +112,10 @@ public class SceneTests
 		d.Scenes[0].W = 200;
 		d.Scenes[0].Back = new LayerDef { Img = new Img(200, 240) };
 		Game g = Start(d);
-		Assert.Equal((60, false), (g.__249().m_rcScene.x, g.__249().m_hasScrolling));
+		Assert.Equal((60, false), (g.GetScene().m_rcScene.x, g.GetScene().m_hasScrolling));
 		Click(160, 200);
-		WalkOut(g.__251());
-		Assert.Equal(104, g.__251().GetX());
+		WalkOut(g.GetPlayerSceneObj());
+		Assert.Equal(104, g.GetPlayerSceneObj().GetX());
 	}
 
 	// The hero's depth sets the zoom, clicks land through it, and a tracking shot zooms to its
@@ -129,8 +129,8 @@ public class SceneTests
 		s.Objs[0].ZoomValues = new[] { 1f, 2f };
 		s.Goals.Add(new GoalDef { Name = "shot", States = { new StateDef("a"), new StateDef("b") } });
 		Game g = Start(d);
-		Scene sc = g.__249();
-		SceneObj hero = g.__251();
+		Scene sc = g.GetScene();
+		SceneObj hero = g.GetPlayerSceneObj();
 		float z = 1f + 42f / 64f;
 		Assert.Equal(z, sc.m_zoom, 3);
 		Assert.Equal((int)(320 * z), sc.m_rcZoom.width);

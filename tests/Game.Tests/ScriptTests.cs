@@ -70,9 +70,9 @@ public class ScriptTests
 		d.Vars["wall"] = wall;
 		d.Scenes[0].Events.Add(new EventDef(19, "room", "", "if equal %wall% on\n return 1\nend\nreturn 0"));
 		Game g = Start(d);
-		int x = g.__251().m_posX;
+		int x = g.GetPlayerSceneObj().m_posX;
 		Click(200, 200);
 		Frames(30);
-		Assert.Equal(walks, g.__251().m_posX != x);
+		Assert.Equal(walks, g.GetPlayerSceneObj().m_posX != x);
 	}
 }

@@ -3,7 +3,7 @@ using Xunit;
 // Job 17: sounds and songs, streamed from sounds/ through FileBehavior into audio sources.
 public class SoundTests
 {
-	static Sound S(string name) { return G.m_game.__232(name); }
+	static Sound S(string name) { return G.m_game.GetSound(name); }
 	static bool Playing(Sound s) { return s != null && s.m_source != null && s.m_source.isPlaying; }
 
 	// The room's own song (ambience) is amb.wav unless none is given; a hall without a song.
@@ -32,15 +32,15 @@ public class SoundTests
 		Sound door = S("door");
 		Assert.True(Playing(door));
 		Assert.Equal((true, 0.5f, 0.4f), (door.m_source.loop, door.m_source.volume, door.m_clip.length));
-		Sound a = g._345;
+		Sound a = g.m_currentSong;
 		Assert.Equal(("a.wav", 0.8f), (a.m_name, a.m_source.volume));
-		Assert.Equal("amb.wav", g._347);
+		Assert.Equal("amb.wav", g.m_lastSong);
 		Assert.Same(a.m_source, g.m_musicSource);
 
 		Harness.Frames(27);
 		Assert.Equal("1", Harness.Var("had"));
 		Assert.False(Playing(door));
-		Sound b = g._345;
+		Sound b = g.m_currentSong;
 		Assert.Equal("b.wav", b.m_name);
 		Assert.True(Playing(a) && Playing(b));
 		Assert.InRange(b.m_source.volume, 0.1f, 0.5f);
@@ -50,13 +50,13 @@ public class SoundTests
 		Assert.Equal(0.6f, b.m_source.volume, 3);
 
 		Harness.Frames(30);
-		Assert.Same(a, g._345);
+		Assert.Same(a, g.m_currentSong);
 		Assert.True(Playing(a) && !Playing(b));
 		Assert.InRange(a.m_source.volume, 0.31f, 0.79f);
 		Harness.Frames(30);
 		Assert.Equal(0.3f, a.m_source.volume, 3);
 		Harness.Frames(60);
-		Assert.Null(g._345);
+		Assert.Null(g.m_currentSong);
 		Assert.False(Playing(a));
 	}
 
@@ -88,10 +88,10 @@ public class SoundTests
 	public void LeavingASceneStopsOnlyItsOwnSong(string song, string start, string after)
 	{
 		Game g = Harness.Start(Def(song, start + "\ndelay j 300", ("j", "jump hall")));
-		Assert.True(Playing(g._345));
+		Assert.True(Playing(g.m_currentSong));
 		Harness.Frames(20);
-		Assert.Equal("hall", g.__249().m_uid);
-		Assert.Equal(after, g._345?.m_name);
-		Assert.Equal(after != null, Playing(g._345));
+		Assert.Equal("hall", g.GetScene().m_uid);
+		Assert.Equal(after, g.m_currentSong?.m_name);
+		Assert.Equal(after != null, Playing(g.m_currentSong));
 	}
 }

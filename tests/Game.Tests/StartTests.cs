@@ -8,10 +8,10 @@ public class StartTests
 	public void SampleGameStartsIntoItsFirstScene()
 	{
 		Game g = Harness.Start(Sample.Build());
-		for (int i = 0; i < 3000 && g.__249()?.m_uid != "street"; i++)
+		for (int i = 0; i < 3000 && g.GetScene()?.m_uid != "street"; i++)
 			Harness.Frames(1);
-		Assert.Equal("street", g.__249().m_uid);
-		Assert.False(g._287.IsActive());
+		Assert.Equal("street", g.GetScene().m_uid);
+		Assert.False(g.m_cinematicPlayer.IsActive());
 	}
 
 	// The 320 x 240 view fitted into a window resized while the game runs, with bars where the

@@ -14,7 +14,7 @@ public class WalkTests
 	}
 
 	static SceneObjDef Hero(GameDef d) { return d.Scenes[0].Objs[0]; }
-	static SceneObj Obj(string uid) { return G.m_game.__249().GetSceneObj(uid); }
+	static SceneObj Obj(string uid) { return G.m_game.GetScene().GetSceneObj(uid); }
 
 	// The pointer at window pixels, for a frame.
 	static void Pointer(int x, int y)
@@ -27,11 +27,11 @@ public class WalkTests
 	public void ClickOnTheFloorWalksThePlayerThereWithTheRouteShown()
 	{
 		Game g = Start(Walks());
-		SceneObj hero = g.__251();
+		SceneObj hero = g.GetPlayerSceneObj();
 		Click(200, 200);
 		Assert.Equal(1, hero.m_walking);
 		Assert.Equal("WALK", hero.m_anim._358);
-		List<int> route = g.__252().m_path;
+		List<int> route = g.GetRouter().m_path;
 		Assert.Equal((12, 12), (route[^2], route[^1]));
 		WalkOut(hero);
 		Assert.Equal((12, 12, "STOP", 1), (hero.GetTileX(), hero.GetTileY(), hero.m_anim._358, hero.m_dir));
@@ -49,7 +49,7 @@ public class WalkTests
 		GameDef d = Walks();
 		d.Objs[0].Anims.Clear();
 		Game g = Start(d);
-		SceneObj hero = g.__251();
+		SceneObj hero = g.GetPlayerSceneObj();
 		Click(8, 200);
 		WalkOut(hero);
 		Assert.Equal((0, 12), (hero.GetTileX(), hero.GetTileY()));
@@ -71,7 +71,7 @@ public class WalkTests
 		d.Objs.Add(new ObjDef { Uid = "friend", Title = "Friend", HotX = 8, HotY = 30, Anims = { Sample.Anim("STOP", 1, 16, 32, 0x30A050FF, 0, 1), Sample.Anim("WALK", 4, 16, 32, 0x30B060FF, 0, 1) } });
 		d.Scenes[0].Objs.Add(new SceneObjDef { Obj = "friend", X = 168, Y = 168, Sheets = { [0] = SheetDef.Grid(0, 8, 20, 7) } });
 		Game g = Start(d);
-		SceneObj hero = g.__251();
+		SceneObj hero = g.GetPlayerSceneObj();
 		Pointer(168, 150);
 		Run("a");
 		Assert.Equal(("5", "12", "100", "180"), (Var("cx"), Var("cy"), Var("px"), Var("py")));
@@ -94,7 +94,7 @@ public class WalkTests
 		Assert.Equal((hero.GetTileX() + 1, hero.GetTileY()), (friend.GetTileX(), friend.GetTileY()));
 		Run("b");
 		WalkOut(hero);
-		Assert.Equal((0, "there"), (hero.m_dir, g.__249().GetGoal("trip").GetStateName()));
+		Assert.Equal((0, "there"), (hero.m_dir, g.GetScene().GetGoal("trip").GetStateName()));
 		WalkOut(friend);
 		Assert.Equal((16, 12), (friend.GetTileX(), friend.GetTileY()));
 	}
@@ -137,7 +137,7 @@ public class WalkTests
 		sheet.Cells.RemoveAll(c => c.Col == 10 && c.Row < 14 || c.Col == 16);
 		d.Scenes[0].Events.Add(new EventDef(19, "room", "0,0,32,120", "return 1"));
 		Game g = Start(d);
-		SceneObj hero = g.__251();
+		SceneObj hero = g.GetPlayerSceneObj();
 		Click(200, 168);
 		List<(int, int)> tiles = WalkOut(hero);
 		Assert.Equal((12, 10), (hero.GetTileX(), hero.GetTileY()));
@@ -160,7 +160,7 @@ public class WalkTests
 		d.Scenes[0].Events.Add(new EventDef(10, "hero", "puddle", "add n 1\nif greater %n% 1\n return 1\nend"));
 		d.Scenes[0].Events.Add(new EventDef(11, "hero", "puddle", "set out 1"));
 		Game g = Start(d);
-		SceneObj hero = g.__251();
+		SceneObj hero = g.GetPlayerSceneObj();
 		Click(200, 200);
 		WalkOut(hero);
 		Assert.Equal((12, 12, "1", "1"), (hero.GetTileX(), hero.GetTileY(), Var("n"), Var("out")));
