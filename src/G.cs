@@ -500,7 +500,7 @@ public static class G
 	// The popup command passes null, false, false, true after the type: they select nothing more.
 	public static void ShowPopup(string title, string text, string callback, object param, POPUP type, bool flag1, bool flag2, bool flag3)
 	{
-		MessageBox._467.Open(title, text, callback, type);
+		MessageBox.Instance.Open(title, text, callback, type);
 	}
 
 	// Shows or hides a user button; true when that changed its state.

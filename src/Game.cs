@@ -91,7 +91,7 @@ public partial class Game
 		m_cinematicPlayer.Init();
 		m_menu = new Menu();
 		m_menuDialog = new MenuDialog();
-		MessageBox._467 = new MessageBox();
+		MessageBox.Instance = new MessageBox();
 		m_noMusic = new GameObject("Music").AddComponent<AudioSource>();
 		if (m_playerIndex == -1)
 			m_playerIndex = Array.FindIndex(m_players, p => p.__380());
@@ -294,7 +294,7 @@ public partial class Game
 	// The four-finger gesture: the menu, as the menu button opens it.
 	public void ShowMenu(bool hideAnimation)
 	{
-		if (m_menu.__34())
+		if (m_menu.IsActive())
 			return;
 		m_heldObj = null;
 		m_inventoryOpen = false;
@@ -302,7 +302,7 @@ public partial class Game
 	}
 
 	public bool CanAct() { return !m_animLock && !IsLocked(); }
-	public bool CanShowRoute() { return m_showCursor && !IsLocked() && !m_menuDialog.__34(); }
+	public bool CanShowRoute() { return m_showCursor && !IsLocked() && !m_menuDialog.IsActive(); }
 	public bool IsLocked() { return m_locked; }
 	public bool IsInventoryActive() { return (m_inventoryOpen || m_showInventory) && !m_inventoryLocked; }
 

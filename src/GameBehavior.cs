@@ -19,7 +19,7 @@ public class GameBehavior : MonoBehaviour
 			G.Layout();
 			g.m_cinematicPlayer.UpdateRect();
 		}
-		g.m_inputManager.__43();
+		g.m_inputManager.Update();
 		g.UpdateFade();
 		if (g.m_shakeTime < g.m_shakeDuration)
 			g.m_shakeTime += g.m_speed;
@@ -32,7 +32,7 @@ public class GameBehavior : MonoBehaviour
 				scene.Update();
 			g.m_menuDialog.Update();
 			g.m_menu.Update();
-			MessageBox._467.Update();
+			MessageBox.Instance.Update();
 		}
 		g.m_scenario.Process();
 		if (g.m_saveRequested)
@@ -71,7 +71,7 @@ public class GameBehavior : MonoBehaviour
 			g.m_menuDialog.Draw();
 		}
 		g.m_menu.Draw();
-		MessageBox._467.Draw();
+		MessageBox.Instance.Draw();
 		g.DrawTop();
 		// The shake moves the whole picture within the window while it is drawn there.
 		Rectangle client = G.m_rcClient;

@@ -190,7 +190,7 @@ public partial class Game
 
 	UserEvent[] Events()
 	{
-		return Arr(S(), () => new UserEvent { _20 = B(), _741 = Str(), _742 = Str(), _53 = Sc() });
+		return Arr(S(), () => new UserEvent { m_type = B(), m_param1 = Str(), m_param2 = Str(), m_script = Sc() });
 	}
 
 	Sprite Opt() { return Q() ? Spr() : null; }
@@ -268,8 +268,8 @@ public partial class Game
 		ReadFx(s.m_scriptShaders);
 		s.m_objs = Arr(S(), () => ReadSceneObj(s));
 		s.m_sceneObjDark = ReadSceneObj(s);
-		s.m_labels = Arr(S(), () => new SceneLabel { _636 = s, _37 = S(), _358 = Str(), _369 = S(), _370 = S(), _14 = S(), _15 = S(), _486 = T(), _6 = T(), _637 = Q(), _640 = Q(), _487 = Q(), _515 = S(), _638 = Col(), _639 = B() });
-		s.m_doors = Arr(S(), () => new SceneDoor { _636 = s, _37 = S(), _358 = Str(), _369 = S(), _370 = S(), _14 = S(), _15 = S(), _486 = T() });
+		s.m_labels = Arr(S(), () => new SceneLabel { m_scene = s, m_id = S(), m_name = Str(), m_x = S(), m_y = S(), m_width = S(), m_height = S(), m_title = T(), m_term = T(), m_fixed = Q(), m_forward = Q(), m_isDescription = Q(), m_size = S(), m_color = Col(), m_alignment = B() });
+		s.m_doors = Arr(S(), () => new SceneDoor { m_scene = s, m_id = S(), m_name = Str(), m_x = S(), m_y = S(), m_width = S(), m_height = S(), m_title = T() });
 		s.m_userEvents = Events();
 		s.m_goals = Arr(B(), () =>
 		{
@@ -305,11 +305,11 @@ public partial class Game
 		s.m_nameToDoor = new Dictionary<string, SceneDoor>(ic);
 		s.m_idxToDoor = new Dictionary<int, SceneDoor>();
 		foreach (SceneDoor d in s.m_doors)
-			s.m_nameToDoor[d._358] = s.m_idxToDoor[d._37] = d;
+			s.m_nameToDoor[d.m_name] = s.m_idxToDoor[d.m_id] = d;
 		s.m_nameToLabel = new Dictionary<string, SceneLabel>(ic);
 		s.m_idxToLabel = new Dictionary<int, SceneLabel>();
 		foreach (SceneLabel l in s.m_labels)
-			s.m_nameToLabel[l._358] = s.m_idxToLabel[l._37] = l;
+			s.m_nameToLabel[l.m_name] = s.m_idxToLabel[l.m_id] = l;
 		s.m_nameToGoal = new Dictionary<string, Goal>(ic);
 		foreach (Goal g in s.m_goals)
 			s.m_nameToGoal[g.m_name] = g;
@@ -325,7 +325,7 @@ public partial class Game
 		so.m_spotPaths = new SpotPath[8];
 		for (int i = 0; i < 8; i++)
 			if (Q())
-				so.m_spotPaths[i] = new SpotPath { _703 = Arr(B(), () => new Spot { spotName = Str(), column = S(), row = S(), index = S(), valueA = F(), valueB = F() }) };
+				so.m_spotPaths[i] = new SpotPath { m_spots = Arr(B(), () => new Spot { spotName = Str(), column = S(), row = S(), index = S(), valueA = F(), valueB = F() }) };
 		so.m_sheets = new Sheet[8];
 		for (int i = 0; i < 8; i++)
 			if (Q())
@@ -351,9 +351,9 @@ public partial class Game
 		Sheet sh = new Sheet { m_cells = Arr(S(), Cell), m_extraCells = Arr(S(), Cell), m_mapCellByIndex = new Dictionary<int, SceneCell>(), m_mapCellByName = new Dictionary<string, SceneCell>(StringComparer.OrdinalIgnoreCase) };
 		foreach (SceneCell c in sh.m_cells)
 		{
-			sh.m_mapCellByIndex[c._74 * s._563 + c._601] = c;
-			if (c._358 != "")
-				sh.m_mapCellByName[c._358] = c;
+			sh.m_mapCellByIndex[c.m_row * s.m_columns + c.m_col] = c;
+			if (c.m_name != "")
+				sh.m_mapCellByName[c.m_name] = c;
 		}
 		if (Q())
 			sh.m_router = new Router(sh);
@@ -365,16 +365,16 @@ public partial class Game
 	// A cell, then its six approach groups: target key(s), condition box (0 none), anim, direction.
 	SceneCell Cell()
 	{
-		SceneCell c = new SceneCell { _601 = S(), _74 = S(), _602 = Q(), _603 = Q(), _605 = Str(), _358 = Str(), _607 = Str(), _608 = F(), _609 = F(),
-			_610 = Str(), _611 = I(), _612 = Str(), _613 = (sbyte)B(),
-			_614 = Str(), _615 = I(), _616 = Str(), _617 = (sbyte)B(),
-			_618 = Str(), _619 = I(), _620 = Str(), _621 = (sbyte)B(),
-			_622 = Str(), _623 = Str(), _624 = I(), _625 = Str(), _626 = (sbyte)B(),
-			_627 = Str(), _628 = Str(), _629 = I(), _630 = Str(), _631 = (sbyte)B(),
-			_632 = Str(), _633 = I(), _634 = Str(), _635 = (sbyte)B() };
+		SceneCell c = new SceneCell { m_col = S(), m_row = S(), m_snapToCenter = Q(), m_isDestination = Q(), m_walkAnim = Str(), m_name = Str(), m_flag = Str(), m_speedFactorX = F(), m_speedFactorY = F(),
+			m_objUid = Str(), m_objCondition = I(), m_objAnim = Str(), m_objDir = (sbyte)B(),
+			m_labelName = Str(), m_labelCondition = I(), m_labelAnim = Str(), m_labelDir = (sbyte)B(),
+			m_doorName = Str(), m_doorCondition = I(), m_doorAnim = Str(), m_doorDir = (sbyte)B(),
+			m_useObjCursorUid = Str(), m_useObjTargetUid = Str(), m_useObjCondition = I(), m_useObjAnim = Str(), m_useObjDir = (sbyte)B(),
+			m_useLabelCursorUid = Str(), m_useLabelName = Str(), m_useLabelCondition = I(), m_useLabelAnim = Str(), m_useLabelDir = (sbyte)B(),
+			m_detachUid = Str(), m_detachCondition = I(), m_detachAnim = Str(), m_detachDir = (sbyte)B() };
 		int facings = B();
 		for (int d = 0; d < 8; d++)
-			c._606[d] = (facings >> d & 1) != 0;
+			c.m_allowedDirs[d] = (facings >> d & 1) != 0;
 		return c;
 	}
 

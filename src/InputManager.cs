@@ -7,19 +7,19 @@ using UnityEngine;
 /// </summary>
 public class InputManager
 {
-    public int _369 = 0;
-    public int _370 = 0;
-    public int _371 = 0;
-    public int _372 = 0;
-    public bool _373 = false;
-    public float _374 = 0;
-    public float _375 = 0;
+    public int m_x = 0;
+    public int m_y = 0;
+    public int m_viewX = 0;
+    public int m_viewY = 0;
+    public bool m_isDown = false;
+    public float m_isDownTime = 0;
+    public float m_inventoryScrollTime = 0;
 
     public float m_isSecondDownTime = 0;
     public bool  m_isRightDown      = false;
     public float m_isRightDownTime  = 0;
 
-    public void __43()
+    public void Update()
     {
         bool isTouchDown   = false;
         bool isTouchMove   = false;
@@ -49,26 +49,26 @@ public class InputManager
             // A press is latched in _373 and only released once the button is up and more than 0.1
             // of G._140._26 has passed since the press, so a quick release is not read as a second
             // click.
-            if (_373)
+            if (m_isDown)
             {
-                if (!b && G.m_game.m_time - _374 > 0.1f)
+                if (!b && G.m_game.m_time - m_isDownTime > 0.1f)
                 {
-                    _373 = false;
-                    _374 = 0;
+                    m_isDown = false;
+                    m_isDownTime = 0;
                 }
             }
             else
             {
                 if (b)
                 {
-                    _373 = true;
-                    _374 = G.m_game.m_time;
+                    m_isDown = true;
+                    m_isDownTime = G.m_game.m_time;
                     // The mouse press is routed through isUpMouse so that mouse and touch end up
                     // on the same OnAction path.
                     isUpMouse = true;
                 }
             }
-            if (G.m_game.m_debug && G.m_game.m_menuDialog.__34() && G.m_game.m_menuDialog._43 != null && (Input.GetKey(KeyCode.Z) || Input.GetKeyDown(KeyCode.X)))
+            if (G.m_game.m_debug && G.m_game.m_menuDialog.IsActive() && G.m_game.m_menuDialog.m_speaker != null && (Input.GetKey(KeyCode.Z) || Input.GetKeyDown(KeyCode.X)))
             {
                 isKeyDown = true;
             }
@@ -83,7 +83,7 @@ public class InputManager
                 return;
             }
 
-            if (G.m_game.m_debug && G.m_game.m_menuDialog.__34() && G.m_game.m_menuDialog._43 != null && Input.touchCount == 3)
+            if (G.m_game.m_debug && G.m_game.m_menuDialog.IsActive() && G.m_game.m_menuDialog.m_speaker != null && Input.touchCount == 3)
             {
                 isKeyDown = true;
             }
@@ -111,45 +111,45 @@ public class InputManager
                 {
                 case TouchPhase.Began:
                     isTouchDown = true;
-                    if (!_373)
+                    if (!m_isDown)
                     {
-                        _373 = true;
-                        _374 = G.m_game.m_time;
+                        m_isDown = true;
+                        m_isDownTime = G.m_game.m_time;
                     }
                     break;
                 case TouchPhase.Moved:
                     isTouchMove = true;
-                    if (!_373)
+                    if (!m_isDown)
                     {
-                        _373 = true;
-                        _374 = G.m_game.m_time;
+                        m_isDown = true;
+                        m_isDownTime = G.m_game.m_time;
                     }
                     break;
                 case TouchPhase.Stationary:
-                    if (!_373)
+                    if (!m_isDown)
                     {
-                        _373 = true;
-                        _374 = G.m_game.m_time;
+                        m_isDown = true;
+                        m_isDownTime = G.m_game.m_time;
                     }
                     break;
                 // In touch mode the lift of the finger acts as the click, unlike mouse mode, where
                 // the press acts as the click.
                 case TouchPhase.Ended:
                     isUpMouse = true;
-                    _373 = false;
-                    _374 = 0;
+                    m_isDown = false;
+                    m_isDownTime = 0;
                     break;
                 // Canceled or any other phase clears the latch without raising an action.
                 default:
-                    _373 = false;
-                    _374 = 0;
+                    m_isDown = false;
+                    m_isDownTime = 0;
                     break;
                 }
             }
             else
             {
-                _373 = false;
-                _374 = 0;
+                m_isDown = false;
+                m_isDownTime = 0;
             }
         }
 
@@ -182,22 +182,22 @@ public class InputManager
             // Maps window pixels to view pixels. Unity's y axis points up, so y is flipped against
             // the window height. For example, with a window height of 600, a client rectangle at
             // (0,0) of size 800x600 and a view of 400x300, a mouse at (400,150) gives (200,225).
-            _371 = (int)((Input.mousePosition.x - G.m_rcClient.x) / G.m_rcClient.width * G.m_rcView.width);
-            _372 = (int)(((float)G.m_rcWindow.height - Input.mousePosition.y - G.m_rcClient.y) / G.m_rcClient.height * G.m_rcView.height);
+            m_viewX = (int)((Input.mousePosition.x - G.m_rcClient.x) / G.m_rcClient.width * G.m_rcView.width);
+            m_viewY = (int)(((float)G.m_rcWindow.height - Input.mousePosition.y - G.m_rcClient.y) / G.m_rcClient.height * G.m_rcView.height);
             if (scene == null) {
-                _369 = _371;
-                _370 = _372;
+                m_x = m_viewX;
+                m_y = m_viewY;
             }
             else {
-                int tmp = scene.NXtoOX(scene.VXtoOX(_371), true),
-                    tmp2 = scene.NYtoOY(scene.VYtoOY(_372));
+                int tmp = scene.NXtoOX(scene.VXtoOX(m_viewX), true),
+                    tmp2 = scene.NYtoOY(scene.VYtoOY(m_viewY));
                 // Only mouse mode tracks hover, so a scene position that differs from last frame
                 // counts as movement.
-                if (tmp != _369 || tmp2 != _370) {
+                if (tmp != m_x || tmp2 != m_y) {
                     isMoved = true;
                 }
-                _369 = tmp;
-                _370 = tmp2;
+                m_x = tmp;
+                m_y = tmp2;
             }
         }
         else
@@ -205,38 +205,38 @@ public class InputManager
             if (Input.touchCount > 0)
             {
                 Vector2 v = Input.GetTouch(0).position;
-                _371 = (int)((v.x - G.m_rcClient.x) / G.m_rcClient.width  * G.m_rcView.width);
-                _372 = (int)(((float)G.m_rcWindow.height - v.y - G.m_rcClient.y) / G.m_rcClient.height * G.m_rcView.height);
+                m_viewX = (int)((v.x - G.m_rcClient.x) / G.m_rcClient.width  * G.m_rcView.width);
+                m_viewY = (int)(((float)G.m_rcWindow.height - v.y - G.m_rcClient.y) / G.m_rcClient.height * G.m_rcView.height);
                 if (scene == null) {
-                    _369 = _371;
-                    _370 = _372;
+                    m_x = m_viewX;
+                    m_y = m_viewY;
                 }
                 else {
-                    _369 = scene.NXtoOX(scene.VXtoOX(_371), true);
-                    _370 = scene.NYtoOY(scene.VYtoOY(_372));
+                    m_x = scene.NXtoOX(scene.VXtoOX(m_viewX), true);
+                    m_y = scene.NYtoOY(scene.VYtoOY(m_viewY));
                 }
             }
             else
             {
                 // With no touch the pointer is parked at -65535, well outside any view rectangle,
                 // so nothing is hit.
-                _371 = _372 = _369 = _370 = -65535;
+                m_viewX = m_viewY = m_x = m_y = -65535;
             }
         }
-        G.m_game.m_pointerViewX = _371;
-        G.m_game.m_pointerViewY = _372;
-        G.m_game.m_pointerSceneX = _369;
-        G.m_game.m_pointerSceneY = _370;
+        G.m_game.m_pointerViewX = m_viewX;
+        G.m_game.m_pointerViewY = m_viewY;
+        G.m_game.m_pointerSceneX = m_x;
+        G.m_game.m_pointerSceneY = m_y;
         // Recenters the cursor rectangle and each held item's four rectangles on the pointer every
         // frame, so they follow the finger or mouse.
-        G.m_game.m_cursor.Set(_371 - G.m_game.m_iconWidth / 2, _372 - G.m_game.m_iconHeight / 2, G.m_game.m_iconWidth, G.m_game.m_iconHeight);
+        G.m_game.m_cursor.Set(m_viewX - G.m_game.m_iconWidth / 2, m_viewY - G.m_game.m_iconHeight / 2, G.m_game.m_iconWidth, G.m_game.m_iconHeight);
         if (G.m_game.m_heldObj != null)
         {
             for(int i=0; i<4; i++)
             {
                 if (G.m_game.m_heldObj._490[i] != null)
                 {
-                    G.m_game.m_heldObj._490[i].Set(_371 - G.m_game.m_iconWidth / 2, _372 - G.m_game.m_iconHeight / 2, G.m_game.m_iconWidth, G.m_game.m_iconHeight);
+                    G.m_game.m_heldObj._490[i].Set(m_viewX - G.m_game.m_iconWidth / 2, m_viewY - G.m_game.m_iconHeight / 2, G.m_game.m_iconWidth, G.m_game.m_iconHeight);
                 }
             }
         }
@@ -253,11 +253,11 @@ public class InputManager
             OnAltAction();
         }
         // An open message box blocks the key shortcut and the routing updates below.
-        if (MessageBox._467.__34()) return;
+        if (MessageBox.Instance.IsActive()) return;
         if (isKeyDown)
         {
-            G.m_game.m_menuDialog._43.SceneObj_AdjustFlagAndSpeed();
-            G.m_game.m_menuDialog._442 = -1;
+            G.m_game.m_menuDialog.m_speaker.SceneObj_AdjustFlagAndSpeed();
+            G.m_game.m_menuDialog.m_hover = -1;
         }
 
         // View event for scene objects.
@@ -267,7 +267,7 @@ public class InputManager
             Player pl = G.m_game.GetPlayer();
             if (pl != null && pl._519 && pl._523 != null)
             {
-                bool inView = G.m_rcView.Contains(_371, _372);
+                bool inView = G.m_rcView.Contains(m_viewX, m_viewY);
                 if (inView)
                 {
                     // The pointer is sent for network play only on input or movement, when
@@ -275,17 +275,17 @@ public class InputManager
                     // the pointer is idle.
                     if (isDownMouse || isUpMouse || isMoved || isTouchDown || isTouchMove)
                     {
-                        __303();
+                        UpdatePointerPath();
                         return;
                     }
                     else if(scene.m_gotoStart)
                     {
-                        __303();
+                        UpdatePointerPath();
                         return;
                     }
                     else if (pl._523.m_walking == (byte)1 && !pl._523.SceneObj_IsReducingRot() && pl._523.m_turnStep == -1)
                     {
-                        __303();
+                        UpdatePointerPath();
                         return;
                     }
                 }
@@ -304,21 +304,21 @@ public class InputManager
     /// the object's _697 to _700 values. It exits without sending if any prerequisite is missing or
     /// the pointer is outside the view.
     /// </summary>
-    public void __303()
+    public void UpdatePointerPath()
     {
         Router router = G.m_game.GetRouter();
         if (router == null) return;
         Player pl = G.m_game.GetPlayer();
         if (pl == null || !pl._519 || pl._523 == null) return;
-        bool inView = G.m_rcView.Contains(_371, _372);
+        bool inView = G.m_rcView.Contains(m_viewX, m_viewY);
         if (!inView) return;
 
-        Point pt = new Point(_369, _370);
+        Point pt = new Point(m_x, m_y);
         // Converts the pointer position in place through _636 before the cell lookup.
         pl._523.m_scene.OToN(ref pt);
         SceneCell c = pl._523.GetSceneCellAt(pt.x, pt.y);
         if (c == null) return;
-        router.FindPath(pl._523.m_posX, pl._523.m_posY, pl._523.m_col, pl._523.m_row, c.__446(), c.__447());
+        router.FindPath(pl._523.m_posX, pl._523.m_posY, pl._523.m_col, pl._523.m_row, c.GetX(), c.GetY());
     }
 
     /// <summary>
@@ -333,9 +333,9 @@ public class InputManager
 
         if (G.m_game.IsFading) return;
 
-        if (MessageBox._467.__34())
+        if (MessageBox.Instance.IsActive())
         {
-            if (!b) MessageBox._467.__359(_371, _372);
+            if (!b) MessageBox.Instance.Click(m_viewX, m_viewY);
             return;
         }
         else if (G.m_game.m_cinematicPlayer.IsActive())
@@ -346,14 +346,14 @@ public class InputManager
         }
         else
         {
-            if (G.m_game.m_menu.__34())
+            if (G.m_game.m_menu.IsActive())
             {
-                if (!b) G.m_game.m_menu.__359(_371, _372);
+                if (!b) G.m_game.m_menu.Click(m_viewX, m_viewY);
                 return;
             }
-            if (G.m_game.m_menuDialog.__34())
+            if (G.m_game.m_menuDialog.IsActive())
             {
-                if (!b) G.m_game.m_menuDialog.__359(_371, _372);
+                if (!b) G.m_game.m_menuDialog.Click(m_viewX, m_viewY);
                 return;
             }
         }
@@ -386,7 +386,7 @@ public class InputManager
         }
 
         // Check GUI.
-        if (!G.m_game.m_inventoryLocked && !G.m_game.m_showInventory && _372 < G.m_rcViewUI.y + G.m_game.m_iconHeight && G.m_game.m_rcSlots[G.m_game.m_inventoryIconSlot].Contains(_371, _372))
+        if (!G.m_game.m_inventoryLocked && !G.m_game.m_showInventory && m_viewY < G.m_rcViewUI.y + G.m_game.m_iconHeight && G.m_game.m_rcSlots[G.m_game.m_inventoryIconSlot].Contains(m_viewX, m_viewY))
         {
             if (!b)
             {
@@ -404,20 +404,20 @@ public class InputManager
         {
             if (isTouchMove && G.m_game.m_heldObj != null && G.m_game.IsInventoryActive())
             {
-                if (_372 > G.m_rcViewUI.Bottom() - G.m_game.m_iconHeight && G.m_game.m_time - _375 > 0.5f)
+                if (m_viewY > G.m_rcViewUI.Bottom() - G.m_game.m_iconHeight && G.m_game.m_time - m_inventoryScrollTime > 0.5f)
                 {
-                    if (G.m_game.m_rcSlots[G.m_game.m_upSlot].Contains(_371, _372))
+                    if (G.m_game.m_rcSlots[G.m_game.m_upSlot].Contains(m_viewX, m_viewY))
                     {
                         pl._443--;
                         pl.__385();
-                        _375 = G.m_game.m_time;
+                        m_inventoryScrollTime = G.m_game.m_time;
                         return;
                     }
-                    else if (G.m_game.m_rcSlots[G.m_game.m_downSlot].Contains(_371, _372))
+                    else if (G.m_game.m_rcSlots[G.m_game.m_downSlot].Contains(m_viewX, m_viewY))
                     {
                         pl._443++;
                         pl.__385();
-                        _375 = G.m_game.m_time;
+                        m_inventoryScrollTime = G.m_game.m_time;
                         return;
                     }
                 }
@@ -427,9 +427,9 @@ public class InputManager
         // Moves end here. Only taps and clicks go on to pick a target.
         if (isTouchMove) return;
 
-        if(G.m_game.IsInventoryActive() && _372 > G.m_rcViewUI.Bottom() - G.m_game.m_iconHeight)
+        if(G.m_game.IsInventoryActive() && m_viewY > G.m_rcViewUI.Bottom() - G.m_game.m_iconHeight)
         {
-            Obj objTap = pl.__386(_371, _372);
+            Obj objTap = pl.__386(m_viewX, m_viewY);
             // Inventory
             if (objTap != null)
             {
@@ -455,7 +455,7 @@ public class InputManager
             else if (!isTouchDown)
             {
                 // Detach
-                if (G.m_game.m_detachSlot != -1 && G.m_game.m_rcSlots[G.m_game.m_detachSlot].Contains(_371, _372))
+                if (G.m_game.m_detachSlot != -1 && G.m_game.m_rcSlots[G.m_game.m_detachSlot].Contains(m_viewX, m_viewY))
                 {
                     if (G.m_game.m_heldObj != null)
                     {
@@ -465,7 +465,7 @@ public class InputManager
                 }
                 else
                 {
-                    Player proPlayer = G.m_game.HitTestPortrait(_371, _372);
+                    Player proPlayer = G.m_game.HitTestPortrait(m_viewX, m_viewY);
                     // Status
                     if (proPlayer != null)
                     {
@@ -481,21 +481,21 @@ public class InputManager
                             }
                         }
                     }
-                    else if (G.m_game.m_menuSlot != -1 && G.m_game.m_rcSlots[G.m_game.m_menuSlot].Contains(_371, _372))
+                    else if (G.m_game.m_menuSlot != -1 && G.m_game.m_rcSlots[G.m_game.m_menuSlot].Contains(m_viewX, m_viewY))
                     {
                         G.m_game.m_heldObj = null;
                         G.m_game.m_inventoryOpen = false;
                         G.m_game.m_menu.Open(G.m_game.m_inGameMenu ? 3 : 2, false, G.m_game.m_saveMenuLocked, false);
                     }
                     // Up
-                    else if (G.m_game.m_upSlot != -1 && G.m_game.m_rcSlots[G.m_game.m_upSlot].Contains(_371, _372))
+                    else if (G.m_game.m_upSlot != -1 && G.m_game.m_rcSlots[G.m_game.m_upSlot].Contains(m_viewX, m_viewY))
                     {
                         if (G.m_touchMode) G.m_game.m_heldObj = null;
                         pl._443--;
                         pl.__385();
                     }
                     // Down
-                    else if (G.m_game.m_downSlot != -1 && G.m_game.m_rcSlots[G.m_game.m_downSlot].Contains(_371, _372))
+                    else if (G.m_game.m_downSlot != -1 && G.m_game.m_rcSlots[G.m_game.m_downSlot].Contains(m_viewX, m_viewY))
                     {
                         if (G.m_touchMode) G.m_game.m_heldObj = null;
                         pl._443++;
@@ -508,7 +508,7 @@ public class InputManager
                         {
                             for (int i = 0; i < G.m_game.m_inventorySlotCount; i++)
                             {
-                                if (G.m_game.m_rcSlots[G.m_game.m_firstItemSlot + i].Contains(_371, _372))
+                                if (G.m_game.m_rcSlots[G.m_game.m_firstItemSlot + i].Contains(m_viewX, m_viewY))
                                 {
                                     G.m_game.m_heldObj = null;
                                     return;
@@ -528,17 +528,17 @@ public class InputManager
 
         // Labels flagged true are checked before objects so they take precedence. Other labels are
         // checked only after no object was hit.
-        SceneLabel lb = scene.HitTestLabel(_369, _370, true);
+        SceneLabel lb = scene.HitTestLabel(m_x, m_y, true);
         SceneObj   spec = null;
         SubObj     subObjSpec = null;
 
         // Obj specified.
         if (lb == null)
         {
-            spec = scene.HitTestSceneObj(_369, _370, G.m_game.m_heldObj == null);
+            spec = scene.HitTestSceneObj(m_x, m_y, G.m_game.m_heldObj == null);
             if (spec != null)
             {
-                subObjSpec = scene.GetPixel(spec, _369, _370);
+                subObjSpec = scene.GetPixel(spec, m_x, m_y);
                 if (spec == sceneObj)
                 {
                     if (G.m_game.m_heldObj != null)
@@ -561,20 +561,20 @@ public class InputManager
                         }
 
                         Message msg = new Message();
-                        msg._20 = 1;// WALK_TO_OBJ_LOOK
-                        msg._462 = pl;
-                        msg._523 = spec;
+                        msg.m_type = 1;// WALK_TO_OBJ_LOOK
+                        msg.m_player = pl;
+                        msg.m_sceneObj = spec;
                         msg.m_subObj = subObjSpec;
                         // A cell condition of 0, or one that __262 accepts, adds the
                         // walk-with-text fields to the message.
-                        if (c2._611 == 0 || G.m_game.IsSucceeded(c2._611))
+                        if (c2.m_objCondition == 0 || G.m_game.IsSucceeded(c2.m_objCondition))
                         {
-                            msg._47 = pl._497.__372(c2._612);
-                            msg._463 = c2._613;
+                            msg.m_anim = pl._497.__372(c2.m_objAnim);
+                            msg.m_dir = c2.m_objDir;
                         }
-                        msg._464 = -2;
-                        msg._360 = 1;
-                        sceneObj.Touch(c2.__446(), c2.__447(), msg, true);
+                        msg.m_actionFrame = -2;
+                        msg.m_state = 1;
+                        sceneObj.Touch(c2.GetX(), c2.GetY(), msg, true);
                         return;
                     }
                     else
@@ -590,7 +590,7 @@ public class InputManager
         // Label specified.
         if (lb == null)
         {
-            lb = scene.HitTestLabel(_369, _370, false);
+            lb = scene.HitTestLabel(m_x, m_y, false);
         }
         if (lb != null)
         {
@@ -605,17 +605,17 @@ public class InputManager
                 }
 
                 Message msg = new Message();
-                msg._462 = pl;
-                msg._20 = 6;
+                msg.m_player = pl;
+                msg.m_type = 6;
                 msg.m_label = lb;
-                    if (c._615 == 0 || G.m_game.IsSucceeded(c._615))
+                    if (c.m_labelCondition == 0 || G.m_game.IsSucceeded(c.m_labelCondition))
                 {
-                    msg._47 = pl._497.__372(c._616);
-                    msg._463 = c._617;
+                    msg.m_anim = pl._497.__372(c.m_labelAnim);
+                    msg.m_dir = c.m_labelDir;
                 }
-                msg._464 = -2;
-                msg._360 = 1;
-                sceneObj.Touch(c.__446(), c.__447(), msg, true);
+                msg.m_actionFrame = -2;
+                msg.m_state = 1;
+                sceneObj.Touch(c.GetX(), c.GetY(), msg, true);
             }
             else
             {
@@ -631,7 +631,7 @@ public class InputManager
             return;
         }
 
-        SceneDoor doorTap = scene.HitTestDoor(_369, _370);
+        SceneDoor doorTap = scene.HitTestDoor(m_x, m_y);
         // Door.
         if (doorTap != null)
         {
@@ -646,29 +646,29 @@ public class InputManager
             Message m = pl._523.m_message;
             // A second tap on the door already targeted by the pending walk message runs the door
             // at once.
-            if (m != null && m._20 == 7 && m.m_door == doorTap)
+            if (m != null && m.m_type == 7 && m.m_door == doorTap)
             {
                 scene.CheckDoorClose(doorTap);
                 return;
             }
 
             Message msg = new Message();
-            msg._462 = pl;
-            msg._20 = 7;
+            msg.m_player = pl;
+            msg.m_type = 7;
             msg.m_door = doorTap;
-            if (c._619 == 0 || G.m_game.IsSucceeded(c._619))
+            if (c.m_doorCondition == 0 || G.m_game.IsSucceeded(c.m_doorCondition))
             {
-                msg._47 = pl._497.__372(c._620);
-                msg._463 = c._621;
+                msg.m_anim = pl._497.__372(c.m_doorAnim);
+                msg.m_dir = c.m_doorDir;
             }
-            msg._464 = -2;
-            msg._360 = 1;
-            pl._523.Touch(c.__446(), c.__447(), msg, true);
+            msg.m_actionFrame = -2;
+            msg.m_state = 1;
+            pl._523.Touch(c.GetX(), c.GetY(), msg, true);
         }
         // Background.
         else
         {
-            Point p = new Point(_369, _370);
+            Point p = new Point(m_x, m_y);
             scene.OToN(ref p);
             // Walking happens only when the background point passes __431. Otherwise the tap is
             // ignored.
@@ -690,10 +690,10 @@ public class InputManager
     /// </summary>
     private void OnAltAction()
     {
-        if (MessageBox._467.__34()) return;
-        if (G.m_game.m_menuDialog.__34() && G.m_game.m_menuDialog._441)
+        if (MessageBox.Instance.IsActive()) return;
+        if (G.m_game.m_menuDialog.IsActive() && G.m_game.m_menuDialog.m_choicesShown)
         {
-            if (!G.m_game.m_menuDialog._310)
+            if (!G.m_game.m_menuDialog.m_locked)
             {
                 G.m_game.m_menuDialog.Quit();
             }
@@ -747,9 +747,9 @@ public class InputManager
         }
 
         Message msg = new Message();
-        msg._20 = (objTrg != null) ? (byte)3 : (byte)4;//HIT_OBJ_OBJ:HIT_OBJ_LABEL
-        msg._462 = player;
-        msg._523 = sceneObjTrg;
+        msg.m_type = (objTrg != null) ? (byte)3 : (byte)4;//HIT_OBJ_OBJ:HIT_OBJ_LABEL
+        msg.m_player = player;
+        msg.m_sceneObj = sceneObjTrg;
         msg.m_subObj = subObjTrg;
         msg.m_objA = objCursor;
         msg.m_objB = objTrg;
@@ -759,20 +759,20 @@ public class InputManager
         G.m_game.m_heldObj = null;
         if (objTrg == null)
         {
-            if (c._629 == 0 || G.m_game.IsSucceeded(c._629))
+            if (c.m_useLabelCondition == 0 || G.m_game.IsSucceeded(c.m_useLabelCondition))
             {
-                msg._47 = player._497.__372(c._630);
-                msg._463 = c._631;
+                msg.m_anim = player._497.__372(c.m_useLabelAnim);
+                msg.m_dir = c.m_useLabelDir;
             }
         }
-        else if (c._624 == 0 || G.m_game.IsSucceeded(c._624))
+        else if (c.m_useObjCondition == 0 || G.m_game.IsSucceeded(c.m_useObjCondition))
         {
-            msg._47 = player._497.__372(c._625);
-            msg._463 = c._626;
+            msg.m_anim = player._497.__372(c.m_useObjAnim);
+            msg.m_dir = c.m_useObjDir;
         }
-        msg._464 = -2;
-        msg._360 = 1;
-        player._523.Touch(c.__446(), c.__447(), msg, true);
+        msg.m_actionFrame = -2;
+        msg.m_state = 1;
+        player._523.Touch(c.GetX(), c.GetY(), msg, true);
     }
 
     /// <summary>
@@ -791,9 +791,9 @@ public class InputManager
         }
 
         Message msg = new Message();
-        msg._20 = 5;// HIT_OBJ_DETACH
-        msg._462 = player;
-        msg._523 = null;
+        msg.m_type = 5;// HIT_OBJ_DETACH
+        msg.m_player = player;
+        msg.m_sceneObj = null;
         msg.m_subObj = null;
         msg.m_objA = obj;
         msg.m_objB = null;
@@ -801,13 +801,13 @@ public class InputManager
         msg.m_twice = false;
 
         G.m_game.m_heldObj = null;
-        if (c._633 == 0 || G.m_game.IsSucceeded(c._633))
+        if (c.m_detachCondition == 0 || G.m_game.IsSucceeded(c.m_detachCondition))
         {
-            msg._47 = player._497.__372(c._634);
-            msg._463 = c._635;
+            msg.m_anim = player._497.__372(c.m_detachAnim);
+            msg.m_dir = c.m_detachDir;
         }
-        msg._464 = -2;
-        msg._360 = 1;
-        player._523.Touch(c.__446(), c.__447(), msg, true);
+        msg.m_actionFrame = -2;
+        msg.m_state = 1;
+        player._523.Touch(c.GetX(), c.GetY(), msg, true);
     }
 }

@@ -98,25 +98,25 @@ public class Instruction
     /// <summary>
     /// A missing third argument sets the door title index to 0.
     /// </summary>
-    public bool __567() { Scene scene = this.__249(0); if (scene == null) { return false; } SceneDoor sceneDoor = scene.GetDoor(this.__489(1)); if (sceneDoor == null) { return false; } sceneDoor._486.m_sub = ((this._720 >= 3) ? G.ToInt(this.__489(2)) : 0); return true; }
+    public bool __567() { Scene scene = this.__249(0); if (scene == null) { return false; } SceneDoor sceneDoor = scene.GetDoor(this.__489(1)); if (sceneDoor == null) { return false; } sceneDoor.m_title.m_sub = ((this._720 >= 3) ? G.ToInt(this.__489(2)) : 0); return true; }
 
-    public bool __568() { Scene scene = this.__249(0); if (scene == null) { return false; } for (int i = 1; i < this._720; i++) { SceneLabel sceneLabel = scene.GetLabel(this.__489(i)); if (sceneLabel != null) { sceneLabel._643 = true; } } return true; }
+    public bool __568() { Scene scene = this.__249(0); if (scene == null) { return false; } for (int i = 1; i < this._720; i++) { SceneLabel sceneLabel = scene.GetLabel(this.__489(i)); if (sceneLabel != null) { sceneLabel.m_visible = true; } } return true; }
 
-    public bool __569() { Scene scene = this.__249(0); if (scene == null) { return false; } for (int i = 1; i < this._720; i++) { SceneLabel sceneLabel = scene.GetLabel(this.__489(i)); if (sceneLabel != null) { sceneLabel._643 = false; } } return true; }
+    public bool __569() { Scene scene = this.__249(0); if (scene == null) { return false; } for (int i = 1; i < this._720; i++) { SceneLabel sceneLabel = scene.GetLabel(this.__489(i)); if (sceneLabel != null) { sceneLabel.m_visible = false; } } return true; }
 
     /// <summary>
     /// The title index is read from argument 2. A missing argument gives whatever __113 returns for
     /// "".
     /// </summary>
-    public bool __570() { Scene scene = this.__249(0); if (scene == null) { return false; } SceneLabel sceneLabel = scene.GetLabel(this.__489(1)); if (sceneLabel == null) { return false; } sceneLabel._486.m_sub = G.ToInt(this.__489(2)); return true; }
+    public bool __570() { Scene scene = this.__249(0); if (scene == null) { return false; } SceneLabel sceneLabel = scene.GetLabel(this.__489(1)); if (sceneLabel == null) { return false; } sceneLabel.m_title.m_sub = G.ToInt(this.__489(2)); return true; }
 
     /// <summary>
     /// __451 is called after changing the text index, and again in the next method after replacing
     /// the text, so the label reflects its new content.
     /// </summary>
-    public bool __571() { Scene scene = this.__249(0); if (scene == null) { return false; } SceneLabel sceneLabel = scene.GetLabel(this.__489(1)); if (sceneLabel == null) { return false; } sceneLabel._6.m_sub = G.ToInt(this.__489(2)); sceneLabel.__451(); return true; }
+    public bool __571() { Scene scene = this.__249(0); if (scene == null) { return false; } SceneLabel sceneLabel = scene.GetLabel(this.__489(1)); if (sceneLabel == null) { return false; } sceneLabel.m_term.m_sub = G.ToInt(this.__489(2)); sceneLabel.BreakText(); return true; }
 
-    public bool __572() { Scene scene = this.__249(0); if (scene == null) { return false; } SceneLabel sceneLabel = scene.GetLabel(this.__489(1)); if (sceneLabel == null) { return false; } sceneLabel._641 = this.__489(2); sceneLabel.__451(); return true; }
+    public bool __572() { Scene scene = this.__249(0); if (scene == null) { return false; } SceneLabel sceneLabel = scene.GetLabel(this.__489(1)); if (sceneLabel == null) { return false; } sceneLabel.m_text = this.__489(2); sceneLabel.BreakText(); return true; }
 
     /// <summary>
     /// All global objects have their title index reset first. Then, in the current scene only,
@@ -239,9 +239,9 @@ public class Instruction
     /// The dialog sub-choice number _445 is compared as text, so the arguments must match its
     /// ToString form exactly.
     /// </summary>
-    public bool __599() { string text = G.m_game.m_menuDialog._445.ToString(); for (int i = 0; i < this._720; i++) { if (this.__489(i) == text) { return true; } } return false; }
+    public bool __599() { string text = G.m_game.m_menuDialog.m_choiceDepth.ToString(); for (int i = 0; i < this._720; i++) { if (this.__489(i) == text) { return true; } } return false; }
 
-    public bool __600() => G.m_game.m_menuDialog.__34();
+    public bool __600() => G.m_game.m_menuDialog.IsActive();
 
     /// <summary>
     /// The new controlled object is always stored, but the scene link _523 is rebuilt only when
@@ -1003,15 +1003,15 @@ public class Instruction
         else
         {
             Message message = new Message();
-            message._20 = 2;
-            message._462 = player;
-            message._523 = sceneObj;
+            message.m_type = 2;
+            message.m_player = player;
+            message.m_sceneObj = sceneObj;
             message.m_subObj = subObj;
-            message._47 = player._497.__372(sceneCell._612);
-            message._463 = sceneCell._613;
-            message._464 = -2;
-            message._360 = 1;
-            player._523.Touch(sceneCell.__446(), sceneCell.__447(), message, false);
+            message.m_anim = player._497.__372(sceneCell.m_objAnim);
+            message.m_dir = sceneCell.m_objDir;
+            message.m_actionFrame = -2;
+            message.m_state = 1;
+            player._523.Touch(sceneCell.GetX(), sceneCell.GetY(), message, false);
         }
 
         return true;
@@ -1165,18 +1165,18 @@ public class Instruction
         }
 
         Message message = new Message();
-        message._20 = 8;
-        message._523 = sceneObj;
+        message.m_type = 8;
+        message.m_sceneObj = sceneObj;
         message.m_post = this.__489(1);
-        message._47 = anim;
-        message._463 = num;
-        message._464 = num2;
+        message.m_anim = anim;
+        message.m_dir = num;
+        message.m_actionFrame = num2;
         // With no target cell, the animation, direction and message apply immediately through
         // _690. When walking, a fallback animation is discarded so it cannot override the arrival
         // pose.
         if (sceneCell == null)
         {
-            message._360 = 2;
+            message.m_state = 2;
             if (flag2)
             {
                 sceneObj.UseAnim(anim);
@@ -1191,15 +1191,15 @@ public class Instruction
         }
         else
         {
-            message._360 = 1;
+            message.m_state = 1;
             if (!flag)
             {
-                message._47 = null;
-                message._463 = -1;
-                message._464 = -2;
+                message.m_anim = null;
+                message.m_dir = -1;
+                message.m_actionFrame = -2;
             }
 
-            sceneObj.Touch(sceneCell.__446(), sceneCell.__447(), message, false);
+            sceneObj.Touch(sceneCell.GetX(), sceneCell.GetY(), message, false);
         }
 
         return true;
@@ -1234,7 +1234,7 @@ public class Instruction
         Scene scene = G.m_game.GetScene();
         if (scene != null)
         {
-            SceneObj sceneObj = scene.HitTestSceneObj(G.m_game.m_inputManager._369, G.m_game.m_inputManager._370, true);
+            SceneObj sceneObj = scene.HitTestSceneObj(G.m_game.m_inputManager.m_x, G.m_game.m_inputManager.m_y, true);
             if (sceneObj != null)
             {
                 aRGVAL_SCNOBJ_HOVER = sceneObj.m_obj._0;
@@ -1320,25 +1320,25 @@ public class Instruction
         if ((goal != null && goal.m_selectedStateIndex != -1) || dialog != null || sceneObj2 != null || dlgSen != -1)
         {
             message = new Message();
-            message._20 = 9;
-            message._523 = sceneObj2;
-            message._463 = dlgSen;
+            message.m_type = 9;
+            message.m_sceneObj = sceneObj2;
+            message.m_dir = dlgSen;
             if (goal != null && goal.m_selectedStateIndex != -1)
             {
-                message._465 = goal;
-                message._466 = goal.m_selectedStateIndex;
+                message.m_goal = goal;
+                message.m_goalStateIndex = goal.m_selectedStateIndex;
             }
 
             if (dialog != null)
             {
-                message._34 = dialog.m_uid;
-                message._440 = G.ToInt(this.__489(5));
+                message.m_dialog = dialog.m_uid;
+                message.m_sentenceId = G.ToInt(this.__489(5));
             }
 
-            message._360 = 1;
+            message.m_state = 1;
         }
 
-        sceneObj.Touch(sceneCell.__446(), sceneCell.__447(), message, false);
+        sceneObj.Touch(sceneCell.GetX(), sceneCell.GetY(), message, false);
         return true;
     }
 
@@ -1414,10 +1414,10 @@ public class Instruction
 
         // Cell coordinates are stored with a factor of 1000, the same scale used by the pixel
         // command below.
-        sceneObj.m_posX = sceneCell.__446() * 1000;
-        sceneObj.m_posY = sceneCell.__447() * 1000;
+        sceneObj.m_posX = sceneCell.GetX() * 1000;
+        sceneObj.m_posY = sceneCell.GetY() * 1000;
         sceneObj.SceneObj_CheckFlagAndSpeed();
-        G.m_game.m_inputManager.__303();
+        G.m_game.m_inputManager.UpdatePointerPath();
         return true;
     }
 
@@ -1440,7 +1440,7 @@ public class Instruction
         sceneObj.m_posX = G.ToInt(this.__489(1)) * 16000 + 8000;
         sceneObj.m_posY = G.ToInt(this.__489(2)) * 16000 + 8000;
         sceneObj.SceneObj_CheckFlagAndSpeed();
-        G.m_game.m_inputManager.__303();
+        G.m_game.m_inputManager.UpdatePointerPath();
         return true;
     }
 
@@ -1461,7 +1461,7 @@ public class Instruction
         sceneObj.m_posX = G.ToInt(this.__489(1)) * 1000;
         sceneObj.m_posY = G.ToInt(this.__489(2)) * 1000;
         sceneObj.SceneObj_CheckFlagAndSpeed();
-        G.m_game.m_inputManager.__303();
+        G.m_game.m_inputManager.UpdatePointerPath();
         return true;
     }
 
@@ -1562,7 +1562,7 @@ public class Instruction
             SceneCell sceneCell = sceneObj.GetSceneCellByName(this.__489(i));
             // True when the object stands on any listed cell, comparing its cell column and row
             // with _601 and _74.
-            if (sceneCell != null && sceneObj.GetTileX() == sceneCell._601 && sceneObj.GetTileY() == sceneCell._74)
+            if (sceneCell != null && sceneObj.GetTileX() == sceneCell.m_col && sceneObj.GetTileY() == sceneCell.m_row)
             {
                 return true;
             }
@@ -1595,7 +1595,7 @@ public class Instruction
 
         for (int i = 1; i < this._720; i++)
         {
-            if (sceneCell._607 == this.__489(i))
+            if (sceneCell.m_flag == this.__489(i))
             {
                 return true;
             }
@@ -1942,8 +1942,8 @@ public class Instruction
         int num = (this._720 < 2) ? (-1) : G.ToInt(this.__489(1));
         SpotPath spotPath = sceneObj.m_spotPaths[sceneObj.m_pathIndex];
         spotPath.Start(num);
-        sceneObj.m_posX = spotPath._703[spotPath._5].column * 1000;
-        sceneObj.m_posY = spotPath._703[spotPath._5].row * 1000;
+        sceneObj.m_posX = spotPath.m_spots[spotPath.m_index].column * 1000;
+        sceneObj.m_posY = spotPath.m_spots[spotPath.m_index].row * 1000;
         sceneObj.m_pathStarted = true;
         return true;
     }
@@ -1965,8 +1965,8 @@ public class Instruction
         SpotPath spotPath = sceneObj.m_spotPaths[sceneObj.m_pathIndex];
         spotPath.Stop();
         // Stopping also snaps the object to the spot the path rests on.
-        sceneObj.m_posX = spotPath._703[spotPath._5].column * 1000;
-        sceneObj.m_posY = spotPath._703[spotPath._5].row * 1000;
+        sceneObj.m_posX = spotPath.m_spots[spotPath.m_index].column * 1000;
+        sceneObj.m_posY = spotPath.m_spots[spotPath.m_index].row * 1000;
         sceneObj.m_pathStarted = false;
         return true;
     }
@@ -2003,7 +2003,7 @@ public class Instruction
             return false;
         }
 
-        sceneObj.m_spotPaths[sceneObj.m_pathIndex].__485();
+        sceneObj.m_spotPaths[sceneObj.m_pathIndex].Resume();
         return true;
     }
 
@@ -2021,7 +2021,7 @@ public class Instruction
             return false;
         }
 
-        sceneObj.m_spotPaths[sceneObj.m_pathIndex].__486();
+        sceneObj.m_spotPaths[sceneObj.m_pathIndex].Continue();
         return true;
     }
 

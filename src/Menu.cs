@@ -1,7 +1,7 @@
 // The game menu: mode 2 the main menu, 3 the in-game menu (with Save), 10 the end of the game.
 public class Menu
 {
-	public bool _461;
+	public bool m_gameEnded;
 	public bool m_dialogPause;
 	string[] m_items;
 	bool[] m_on;
@@ -23,12 +23,12 @@ public class Menu
 		else if (mode == 3)
 		{
 			m_items = new string[] { "Continue", "Save", "Load", "Quit" };
-			m_on = new bool[] { !_461, !saveLocked, load, true };
+			m_on = new bool[] { !m_gameEnded, !saveLocked, load, true };
 		}
 		else
 		{
 			m_items = new string[] { "Continue", "Load", "Quit" };
-			m_on = new bool[] { !_461, load, true };
+			m_on = new bool[] { !m_gameEnded, load, true };
 		}
 		m_dialogPause = dialogPause;
 		m_anim = hideAnimation ? 1f : 0f;
@@ -39,15 +39,15 @@ public class Menu
 	public void Close()
 	{
 		m_open = false;
-		_461 = false;
+		m_gameEnded = false;
 	}
 
-	public bool __34()
+	public bool IsActive()
 	{
 		return m_open;
 	}
 
-	public void __359(int x, int y)
+	public void Click(int x, int y)
 	{
 		int i = m_anim < 1f ? -1 : MessageBox.HitRow(m_items.Length, false, x, y);
 		if (i < 0 || !m_on[i])

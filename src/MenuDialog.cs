@@ -4,12 +4,12 @@ using System.Collections.Generic;
 // shown at the bottom of the view for the player to pick.
 public class MenuDialog
 {
-	public SceneObj _43;
-	public bool _441;
-	public int _442 = -1;
-	public float _444;
-	public int _445;
-	public bool _310;
+	public SceneObj m_speaker;
+	public bool m_choicesShown;
+	public int m_hover = -1;
+	public float m_pageTime;
+	public int m_choiceDepth;
+	public bool m_locked;
 	Dialog m_dialog;
 	Sentence m_sentence;
 	public List<Sentence> m_choices = new List<Sentence>();
@@ -40,17 +40,17 @@ public class MenuDialog
 		if (dialog == null)
 			return;
 		m_dialog = null;
-		if (_43 != null)
-			_43.StopRotReduction();
-		_43 = null;
+		if (m_speaker != null)
+			m_speaker.StopRotReduction();
+		m_speaker = null;
 		m_choices.Clear();
-		_441 = false;
-		_442 = -1;
+		m_choicesShown = false;
+		m_hover = -1;
 		if (dialog.m_endScript != null)
 			dialog.m_endScript.__487();
 	}
 
-	public bool __34()
+	public bool IsActive()
 	{
 		return m_dialog != null;
 	}
@@ -62,7 +62,7 @@ public class MenuDialog
 		Dialog dialog = m_dialog;
 		m_sentence = sentence;
 		m_choices.Clear();
-		_441 = false;
+		m_choicesShown = false;
 		sentence.m_visited = true;
 		if (sentence.m_unlockIds != null)
 			for (int i = 0; i < sentence.m_unlockIds.Length; i++)
@@ -73,15 +73,15 @@ public class MenuDialog
 			return;
 		string[] text = sentence.m_term == null ? null : sentence.m_term.GetParagraphs();
 		bool silent = sentence.m_parent == null || (sentence.m_isChoice && sentence.m_doNotSay) || text == null || text.Length == 0;
-		_43 = silent ? null : sentence.GetSpeaker();
-		if (_43 == null)
+		m_speaker = silent ? null : sentence.GetSpeaker();
+		if (m_speaker == null)
 		{
 			Next(sentence);
 			return;
 		}
-		_43.StopRotReduction();
+		m_speaker.StopRotReduction();
 		m_paragraphs = text.Length;
-		m_paragraph = _43.StartRotReduction(sentence, 0) + 1;
+		m_paragraph = m_speaker.StartRotReduction(sentence, 0) + 1;
 		// A random paragraph is said alone; otherwise the paragraphs follow one another.
 		if (!sentence.m_isChoice && sentence.m_isRandom)
 			m_paragraph = m_paragraphs;
@@ -144,18 +144,18 @@ public class MenuDialog
 			Back(parent);
 			return;
 		}
-		_445 = 0;
+		m_choiceDepth = 0;
 		for (Sentence s = parent; s != null; s = s.m_parent)
 			if (s.m_isChoice)
-				_445++;
-		_441 = true;
-		_310 = !m_choices.Exists(c => c.m_isExit);
-		_442 = -1;
+				m_choiceDepth++;
+		m_choicesShown = true;
+		m_locked = !m_choices.Exists(c => c.m_isExit);
+		m_hover = -1;
 	}
 
-	public void __359(int x, int y)
+	public void Click(int x, int y)
 	{
-		if (_43 != null || m_choices.Count == 0)
+		if (m_speaker != null || m_choices.Count == 0)
 			return;
 		int i = MessageBox.HitRow(m_choices.Count, true, x, y);
 		if (i >= 0)
@@ -164,32 +164,32 @@ public class MenuDialog
 
 	public void Update()
 	{
-		if (m_dialog == null || (G.m_game.m_menu.__34() && G.m_game.m_menu.m_dialogPause))
+		if (m_dialog == null || (G.m_game.m_menu.IsActive() && G.m_game.m_menu.m_dialogPause))
 			return;
-		if (_43 == null)
+		if (m_speaker == null)
 		{
 			if (m_choices.Count > 0)
-				_442 = MessageBox.HitRow(m_choices.Count, true, G.m_game.m_pointerViewX, G.m_game.m_pointerViewY);
+				m_hover = MessageBox.HitRow(m_choices.Count, true, G.m_game.m_pointerViewX, G.m_game.m_pointerViewY);
 			return;
 		}
-		if (_43.SceneObj_IsReducingRot())
+		if (m_speaker.SceneObj_IsReducingRot())
 			return;
 		if (m_paragraph < m_paragraphs)
 		{
-			m_paragraph = _43.StartRotReduction(m_sentence, m_paragraph) + 1;
+			m_paragraph = m_speaker.StartRotReduction(m_sentence, m_paragraph) + 1;
 			return;
 		}
-		_43 = null;
+		m_speaker = null;
 		Next(m_sentence);
 	}
 
 	public void Draw()
 	{
-		if (m_dialog == null || _43 != null || m_choices.Count == 0)
+		if (m_dialog == null || m_speaker != null || m_choices.Count == 0)
 			return;
 		string[] rows = new string[m_choices.Count];
 		for (int i = 0; i < rows.Length; i++)
 			rows[i] = m_choices[i].m_term.GetFirstParagraph();
-		MessageBox.DrawRows(rows, null, _442, true, 0);
+		MessageBox.DrawRows(rows, null, m_hover, true, 0);
 	}
 }

@@ -6,7 +6,7 @@ using UnityEngine;
 // menus share.
 public class MessageBox
 {
-	public static MessageBox _467;
+	public static MessageBox Instance;
 
 	List<MessageBox> m_queue = new List<MessageBox>();
 	string m_title;
@@ -26,7 +26,7 @@ public class MessageBox
 		m_queue.Add(box);
 	}
 
-	public bool __34()
+	public bool IsActive()
 	{
 		return m_queue.Count > 0;
 	}
@@ -47,7 +47,7 @@ public class MessageBox
 		return -1;
 	}
 
-	public void __359(int x, int y)
+	public void Click(int x, int y)
 	{
 		MessageBox box = m_queue[0];
 		int i = Hit(box, x, y);

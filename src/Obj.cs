@@ -211,35 +211,35 @@ public class Obj {
         bool isRaised = false;
         // Every event matching type, param1 and param2 exactly fires, not only the first.
         for(int a=0; a<_494.Length; a++) {
-            if (_494[a]._20 == type && _494[a]._741 == param1 && _494[a]._742 == param2) {
+            if (_494[a].m_type == type && _494[a].m_param1 == param1 && _494[a].m_param2 == param2) {
                 isRaised = true;
-                _494[a]._53.__487();
+                _494[a].m_script.__487();
             }
         }
         // Type 6 with twice also fires events with the params swapped. If param1 equals param2,
         // the same events fire again.
         if (twice && type == 6) {
             for(int a=0; a<_494.Length; a++) {
-                if (_494[a]._20 == type && _494[a]._741 == param2 && _494[a]._742 == param1) {
+                if (_494[a].m_type == type && _494[a].m_param1 == param2 && _494[a].m_param2 == param1) {
                     isRaised = true;
-                    _494[a]._53.__487();
+                    _494[a].m_script.__487();
                 }
             }
         }
         // Wildcard fallbacks run only if nothing fired and alreadyFound is false.
         if (!isRaised && !alreadyFound) {
             for(int a=0; a<_494.Length; a++) {
-                if (_494[a]._20 == type && _494[a]._741 == param1 && _494[a]._742 == "*") {
+                if (_494[a].m_type == type && _494[a].m_param1 == param1 && _494[a].m_param2 == "*") {
                     isRaised = true;
-                    _494[a]._53.__487();
+                    _494[a].m_script.__487();
                 }
             }
             // The full wildcard runs only when no param1 wildcard fired.
             if (!isRaised) {
                 for(int a=0; a<_494.Length; a++) {
-                    if (_494[a]._20 == type && _494[a]._741 == "*" && _494[a]._742 == "*") {
+                    if (_494[a].m_type == type && _494[a].m_param1 == "*" && _494[a].m_param2 == "*") {
                         isRaised = true;
-                        _494[a]._53.__487();
+                        _494[a].m_script.__487();
                     }
                 }
             }

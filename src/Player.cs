@@ -424,9 +424,9 @@ public class Player
         // _494 must be set before this is called. A null array throws here.
         for (int i = 0; i < _494.Length; i++)
         {
-            if (_494[i]._20 == 24)
+            if (_494[i].m_type == 24)
             {
-                _494[i]._53.__487();
+                _494[i].m_script.__487();
                 result = true;
             }
         }
@@ -441,9 +441,9 @@ public class Player
         bool result = false;
         for (int i = 0; i < _494.Length; i++)
         {
-            if (_494[i]._20 == 25 && _494[i]._741 == name && _494[i]._742 == value)
+            if (_494[i].m_type == 25 && _494[i].m_param1 == name && _494[i].m_param2 == value)
             {
-                _494[i]._53.__487();
+                _494[i].m_script.__487();
                 result = true;
             }
         }
@@ -463,20 +463,20 @@ public class Player
         bool result = false;
         for (int i = 0; i < _494.Length; i++)
         {
-            if (_494[i]._20 == type && _494[i]._741 == param1 && _494[i]._742 == param2)
+            if (_494[i].m_type == type && _494[i].m_param1 == param1 && _494[i].m_param2 == param2)
             {
                 result = true;
-                _494[i]._53.__487();
+                _494[i].m_script.__487();
             }
         }
         if (twice && type == 6)
         {
             for (int i = 0; i < _494.Length; i++)
             {
-                if (_494[i]._20 == type && _494[i]._741 == param2 && _494[i]._742 == param1)
+                if (_494[i].m_type == type && _494[i].m_param1 == param2 && _494[i].m_param2 == param1)
                 {
                     result = true;
-                    _494[i]._53.__487();
+                    _494[i].m_script.__487();
                 }
             }
         }
@@ -484,20 +484,20 @@ public class Player
         {
             for (int i = 0; i < _494.Length; i++)
             {
-                if (_494[i]._20 == type && _494[i]._741 == param1 && _494[i]._742 == "*")
+                if (_494[i].m_type == type && _494[i].m_param1 == param1 && _494[i].m_param2 == "*")
                 {
                     result = true;
-                    _494[i]._53.__487();
+                    _494[i].m_script.__487();
                 }
             }
             if (!result)
             {
                 for (int i = 0; i < _494.Length; i++)
                 {
-                    if (_494[i]._20 == type && _494[i]._741 == "*" && _494[i]._742 == "*")
+                    if (_494[i].m_type == type && _494[i].m_param1 == "*" && _494[i].m_param2 == "*")
                     {
                         result = true;
-                        _494[i]._53.__487();
+                        _494[i].m_script.__487();
                     }
                 }
             }

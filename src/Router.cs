@@ -29,7 +29,7 @@ public class Router
 	{
 		m_cells = new HashSet<int>();
 		for (int i = 0; i < m_sheet.m_cells.Length; i++)
-			m_cells.Add(Key(m_sheet.m_cells[i]._601, m_sheet.m_cells[i]._74));
+			m_cells.Add(Key(m_sheet.m_cells[i].m_col, m_sheet.m_cells[i].m_row));
 	}
 
 	public void Deinit()

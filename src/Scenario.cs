@@ -421,7 +421,7 @@ public class Scenario
                 Config.m_game.m_inventoryOpen = false;
                 Config.m_game.ChangeScene("", true, false);
                 Config.m_game.m_gameFinished = true;
-                Config.m_game.m_menu._461 = true;
+                Config.m_game.m_menu.m_gameEnded = true;
                 Config.m_game.m_menu.Open(10, false, true, false);
             }
         }

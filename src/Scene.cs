@@ -11,7 +11,7 @@ public class Scene
 	public int m_width;
 	public int m_height;
 	// Cell columns per row (16 px cells): the key stride of Sheet.m_mapCellByIndex.
-	public int _563 { get { return (m_width + 15) / 16; } }
+	public int m_columns { get { return (m_width + 15) / 16; } }
 	public int m_index;
 	public int m_heroMegaLayer;
 	public Rectangle m_rcAll;
@@ -161,18 +161,18 @@ public class Scene
 		JsonArray jsonLabels = json.AddArray("labels");
 		for (int n = 0; n < m_labels.Length; n++) {
 			JsonObj jsonLabel = jsonLabels.AddObj();
-			jsonLabel.AddInt("id", m_labels[n]._37);
-			jsonLabel.AddInt("sub", m_labels[n]._486.m_sub);
-			jsonLabel.AddInt("sub2", m_labels[n]._6.m_sub);
-			jsonLabel.AddString("text", m_labels[n]._641);
-			jsonLabel.AddBool("hidden", !m_labels[n]._643);
+			jsonLabel.AddInt("id", m_labels[n].m_id);
+			jsonLabel.AddInt("sub", m_labels[n].m_title.m_sub);
+			jsonLabel.AddInt("sub2", m_labels[n].m_term.m_sub);
+			jsonLabel.AddString("text", m_labels[n].m_text);
+			jsonLabel.AddBool("hidden", !m_labels[n].m_visible);
 		}
 
 		JsonArray jsonDoors = json.AddArray("doors");
 		for (int n = 0; n < m_doors.Length; n++) {
 			JsonObj jsonDoor = jsonDoors.AddObj();
-			jsonDoor.AddInt("id", m_doors[n]._37);
-			jsonDoor.AddInt("sub", m_doors[n]._486.m_sub);
+			jsonDoor.AddInt("id", m_doors[n].m_id);
+			jsonDoor.AddInt("sub", m_doors[n].m_title.m_sub);
 		}
 
 		JsonArray jsonObjs = json.AddArray("objects");
@@ -214,10 +214,10 @@ public class Scene
 		}
 
 		for (int n = 0; n < m_labels.Length; n++)
-			m_labels[n]._486.m_sub = asset.ReadInt();
+			m_labels[n].m_title.m_sub = asset.ReadInt();
 
 		for (int n = 0; n < m_doors.Length; n++)
-			m_doors[n]._486.m_sub = asset.ReadInt();
+			m_doors[n].m_title.m_sub = asset.ReadInt();
 
 		for (int n = 0; n < m_objs.Length; n++)
 			m_objs[n].SerializeSave(asset);
@@ -273,10 +273,10 @@ public class Scene
 				SceneLabel sceneLabel = GetLabel(jsonLabel.GetInt("id"));
 				if (sceneLabel == null)
 					continue;
-				sceneLabel._486.m_sub = jsonLabel.GetInt("sub");
-				sceneLabel._6.m_sub = jsonLabel.GetInt("sub2");
-				sceneLabel._641 = jsonLabel.GetString("text");
-				sceneLabel._643 = !jsonLabel.GetBool("hidden");
+				sceneLabel.m_title.m_sub = jsonLabel.GetInt("sub");
+				sceneLabel.m_term.m_sub = jsonLabel.GetInt("sub2");
+				sceneLabel.m_text = jsonLabel.GetString("text");
+				sceneLabel.m_visible = !jsonLabel.GetBool("hidden");
 			}
 		}
 
@@ -289,7 +289,7 @@ public class Scene
 				SceneDoor sceneDoor = GetDoor(jsonDoor.GetInt("id"));
 				if (sceneDoor == null)
 					continue;
-				sceneDoor._486.m_sub = jsonDoor.GetInt("sub");
+				sceneDoor.m_title.m_sub = jsonDoor.GetInt("sub");
 			}
 		}
 
@@ -661,7 +661,7 @@ public class Scene
 		for (int n = 0; n < m_labels.Length; n++) {
 			// Labels that use the mouse description, or whose state text is empty, never take
 			// clicks.
-			if (m_labels[n]._640 == forward && m_labels[n]._21.Contains(xView, yView) && m_labels[n]._486.Get() != "" && !m_labels[n]._487) {
+			if (m_labels[n].m_forward == forward && m_labels[n].m_rc.Contains(xView, yView) && m_labels[n].m_title.Get() != "" && !m_labels[n].m_isDescription) {
 				return m_labels[n];
 			}
 		}
@@ -679,7 +679,7 @@ public class Scene
 		}
 
 		for (int n = 0; n < m_doors.Length; n++) {
-			if (m_doors[n]._21.Contains(xView, yView) && m_doors[n]._486.Get() != "") {
+			if (m_doors[n].m_rc.Contains(xView, yView) && m_doors[n].m_title.Get() != "") {
 				return m_doors[n];
 			}
 		}
@@ -897,8 +897,8 @@ public class Scene
 		bool found = false;
 
 		for (int n = 0; n < m_userEvents.Length; n++) {
-			if (m_userEvents[n]._20 == 24) {
-				m_userEvents[n]._53.__487();
+			if (m_userEvents[n].m_type == 24) {
+				m_userEvents[n].m_script.__487();
 				found = true;
 			}
 		}
@@ -913,16 +913,16 @@ public class Scene
 		bool result = true;
 
 		for (int n = 0; n < m_userEvents.Length; n++) {
-			if (m_userEvents[n]._20 == 19) {
-				if (G.Compare(m_userEvents[n]._741, m_uid) == 0) {
-					if (m_userEvents[n]._742 == "") {
-						result = m_userEvents[n]._53.__487() == 0;
+			if (m_userEvents[n].m_type == 19) {
+				if (G.Compare(m_userEvents[n].m_param1, m_uid) == 0) {
+					if (m_userEvents[n].m_param2 == "") {
+						result = m_userEvents[n].m_script.__487() == 0;
 					} else {
-						string[] areaAry = m_userEvents[n]._742.Split(new char[] { ',' });
+						string[] areaAry = m_userEvents[n].m_param2.Split(new char[] { ',' });
 						if (areaAry.Length == 4) {
 							if (xDoc >= G.ToInt(areaAry[0]) && xDoc < G.ToInt(areaAry[2]) &&
 								yDoc >= G.ToInt(areaAry[1]) && yDoc < G.ToInt(areaAry[3])) {
-								result = m_userEvents[n]._53.__487() == 0;
+								result = m_userEvents[n].m_script.__487() == 0;
 							}
 						}
 					}
@@ -935,12 +935,12 @@ public class Scene
 
 	public void CheckLabelClick(SceneLabel label)
 	{
-		CheckEvent(3, label._358, "", false, false, null);
+		CheckEvent(3, label.m_name, "", false, false, null);
 	}
 
 	public void CheckMagnifyClick(Obj obj, SceneLabel label)
 	{
-		if (!CheckEvent(7, obj._0, label._358, false, false, null)) {
+		if (!CheckEvent(7, obj._0, label.m_name, false, false, null)) {
 			// Secondary event
 			Player player = G.m_game.GetPlayer();
 			if (player != null)
@@ -950,12 +950,12 @@ public class Scene
 
 	public void CheckDoorOpen(SceneDoor door)
 	{
-		CheckEvent(4, door._358, "");
+		CheckEvent(4, door.m_name, "");
 	}
 
 	public void CheckDoorClose(SceneDoor door)
 	{
-		CheckEvent(5, door._358, "");
+		CheckEvent(5, door.m_name, "");
 	}
 
 	public void CheckMultiTouch(Obj obj, string name)
@@ -976,13 +976,13 @@ public class Scene
 
 		bool found = false;
 		for (int n = 0; n < m_userEvents.Length; n++) {
-			if (m_userEvents[n]._20 != type)
+			if (m_userEvents[n].m_type != type)
 				continue;
 
-			if ((G.Compare(m_userEvents[n]._741, param1) == 0) &&
-				(G.Compare(m_userEvents[n]._742, param2) == 0)) {
+			if ((G.Compare(m_userEvents[n].m_param1, param1) == 0) &&
+				(G.Compare(m_userEvents[n].m_param2, param2) == 0)) {
 				found = true;
-				int resultValue = m_userEvents[n]._53.__487();
+				int resultValue = m_userEvents[n].m_script.__487();
 				if (result != null) {
 					if (resultValue != 0)
 						result.m_value = resultValue.ToString();
@@ -993,13 +993,13 @@ public class Scene
 		// Also search with the parameters swapped
 		if (twice && type == 6) {
 			for (int n = 0; n < m_userEvents.Length; n++) {
-				if (m_userEvents[n]._20 != type)
+				if (m_userEvents[n].m_type != type)
 					continue;
 
-				if ((G.Compare(m_userEvents[n]._741, param2) == 0) &&
-					(G.Compare(m_userEvents[n]._742, param1) == 0)) {
+				if ((G.Compare(m_userEvents[n].m_param1, param2) == 0) &&
+					(G.Compare(m_userEvents[n].m_param2, param1) == 0)) {
 					found = true;
-					int resultValue = m_userEvents[n]._53.__487();
+					int resultValue = m_userEvents[n].m_script.__487();
 					if (result != null) {
 						if (resultValue != 0)
 							result.m_value = resultValue.ToString();
@@ -1012,13 +1012,13 @@ public class Scene
 		// Unless alreadyFound was TRUE, which means we have already skipped this
 		if (!found && !alreadyFound) {
 			for (int n = 0; n < m_userEvents.Length; n++) {
-				if (m_userEvents[n]._20 != type)
+				if (m_userEvents[n].m_type != type)
 					continue;
 
-				if ((G.Compare(m_userEvents[n]._741, param1) == 0) &&
-					(m_userEvents[n]._742 == "*")) {
+				if ((G.Compare(m_userEvents[n].m_param1, param1) == 0) &&
+					(m_userEvents[n].m_param2 == "*")) {
 					found = true;
-					int resultValue = m_userEvents[n]._53.__487();
+					int resultValue = m_userEvents[n].m_script.__487();
 					if (result != null) {
 						if (resultValue != 0)
 							result.m_value = resultValue.ToString();
@@ -1028,13 +1028,13 @@ public class Scene
 
 			if (!found) {
 				for (int n = 0; n < m_userEvents.Length; n++) {
-					if (m_userEvents[n]._20 != type)
+					if (m_userEvents[n].m_type != type)
 						continue;
 
-					if ((m_userEvents[n]._741 == "*") &&
-						(m_userEvents[n]._742 == "*")) {
+					if ((m_userEvents[n].m_param1 == "*") &&
+						(m_userEvents[n].m_param2 == "*")) {
 						found = true;
-						int resultValue = m_userEvents[n]._53.__487();
+						int resultValue = m_userEvents[n].m_script.__487();
 						if (result != null) {
 							if (resultValue != 0)
 								result.m_value = resultValue.ToString();
@@ -1476,8 +1476,8 @@ public class Scene
 
 		// Labels
 		for (int n = 0; n < m_labels.Length; n++) {
-			if (!m_labels[n]._637)
-				m_labels[n].__44();
+			if (!m_labels[n].m_fixed)
+				m_labels[n].Draw();
 		}
 
 		// Copies the rendered transfer texture into the zoom rectangle before the hero objects are
@@ -1496,8 +1496,8 @@ public class Scene
 
 		// Labels drawn on top
 		for (int n = 0; n < m_labels.Length; n++) {
-			if (m_labels[n]._637)
-				m_labels[n].__44();
+			if (m_labels[n].m_fixed)
+				m_labels[n].Draw();
 		}
 
 		// Black out areas that would otherwise not be black due to Zoom

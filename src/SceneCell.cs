@@ -4,95 +4,95 @@ using UnityEngine;
 
 public class SceneCell
 {
-	public SceneObj _523;
+	public SceneObj m_sceneObj;
 
-	public int _601;
+	public int m_col;
 
-	public int _74;
+	public int m_row;
 
-	public bool _602;
+	public bool m_snapToCenter;
 
-	public bool _603;
+	public bool m_isDestination;
 
 	public List<int> _604;
 
-	public string _605;
+	public string m_walkAnim;
 
-	public string _358;
+	public string m_name;
 
-	public string _607;
+	public string m_flag;
 
-	public float _608;
+	public float m_speedFactorX;
 
-	public float _609;
+	public float m_speedFactorY;
 
-	public string _610;
+	public string m_objUid;
 
-	public int _611;
+	public int m_objCondition;
 
-	public string _612;
+	public string m_objAnim;
 
-	public sbyte _613;
+	public sbyte m_objDir;
 
-	public string _614;
+	public string m_labelName;
 
-	public int _615;
+	public int m_labelCondition;
 
-	public string _616;
+	public string m_labelAnim;
 
-	public sbyte _617;
+	public sbyte m_labelDir;
 
-	public string _618;
+	public string m_doorName;
 
-	public int _619;
+	public int m_doorCondition;
 
-	public string _620;
+	public string m_doorAnim;
 
-	public sbyte _621;
+	public sbyte m_doorDir;
 
-	public string _622;
+	public string m_useObjCursorUid;
 
-	public string _623;
+	public string m_useObjTargetUid;
 
-	public int _624;
+	public int m_useObjCondition;
 
-	public string _625;
+	public string m_useObjAnim;
 
-	public sbyte _626;
+	public sbyte m_useObjDir;
 
-	public string _627;
+	public string m_useLabelCursorUid;
 
-	public string _628;
+	public string m_useLabelName;
 
-	public int _629;
+	public int m_useLabelCondition;
 
-	public string _630;
+	public string m_useLabelAnim;
 
-	public sbyte _631;
+	public sbyte m_useLabelDir;
 
-	public string _632;
+	public string m_detachUid;
 
-	public int _633;
+	public int m_detachCondition;
 
-	public string _634;
+	public string m_detachAnim;
 
-	public sbyte _635;
+	public sbyte m_detachDir;
 
-	public int __446()
+	public int GetX()
 	{
 		// Scales a cell index by 16 and adds half of it, e.g. index 3 gives 56.
-		return this._601 * 16 + 8;
+		return this.m_col * 16 + 8;
 	}
 
-	public int __447()
+	public int GetY()
 	{
-		return this._74 * 16 + 8;
+		return this.m_row * 16 + 8;
 	}
 
-	public bool __448()
+	public bool HasAction()
 	{
-		return this._610.Length > 0 || this._614.Length > 0 || this._618.Length > 0 || (this._622.Length > 0 && this._623.Length > 0) || (this._627.Length > 0 && this._628.Length > 0) || this._632.Length > 0;
+		return this.m_objUid.Length > 0 || this.m_labelName.Length > 0 || this.m_doorName.Length > 0 || (this.m_useObjCursorUid.Length > 0 && this.m_useObjTargetUid.Length > 0) || (this.m_useLabelCursorUid.Length > 0 && this.m_useLabelName.Length > 0) || this.m_detachUid.Length > 0;
 	}
 
-	public bool[] _606 = new bool[8];
+	public bool[] m_allowedDirs = new bool[8];
 }

@@ -3,35 +3,35 @@ using UnityEngine;
 
 public class SceneDoor
 {
-	public Scene _636;
+	public Scene m_scene;
 
-	public int _37;
+	public int m_id;
 
-	public string _358;
+	public string m_name;
 
-	public int _369;
+	public int m_x;
 
-	public int _370;
+	public int m_y;
 
-	public int _14;
+	public int m_width;
 
-	public int _15;
+	public int m_height;
 
-	public Term _486;
+	public Term m_title;
 
-	public Rectangle _21;
+	public Rectangle m_rc;
 
 	public void Reset()
 	{
-		this._486.m_sub = 0;
+		this.m_title.m_sub = 0;
 	}
 
 	public void Update()
 	{
-		this._21.x = this._369;
-		this._21.y = this._370;
-		this._21.width = this._14;
-		this._21.height = this._15;
-		this._636.NToO(ref this._21, true);
+		this.m_rc.x = this.m_x;
+		this.m_rc.y = this.m_y;
+		this.m_rc.width = this.m_width;
+		this.m_rc.height = this.m_height;
+		this.m_scene.NToO(ref this.m_rc, true);
 	}
 }

@@ -4,112 +4,112 @@ using UnityEngine;
 
 public class SceneLabel
 {
-	public string _641 = "";
+	public string m_text = "";
 
-	public float _642 = 1f;
+	public float m_scale = 1f;
 
-	public Scene _636;
+	public Scene m_scene;
 
-	public int _37;
+	public int m_id;
 
-	public string _358;
+	public string m_name;
 
-	public int _369;
+	public int m_x;
 
-	public int _370;
+	public int m_y;
 
-	public int _14;
+	public int m_width;
 
-	public int _15;
+	public int m_height;
 
-	public bool _637;
+	public bool m_fixed;
 
-	public int _515;
+	public int m_size;
 
-	public Color _638;
+	public Color m_color;
 
-	public int _639;
+	public int m_alignment;
 
-	public bool _640;
+	public bool m_forward;
 
-	public bool _487;
+	public bool m_isDescription;
 
-	public Term _486;
+	public Term m_title;
 
-	public Term _6;
+	public Term m_term;
 
-	public bool _643;
+	public bool m_visible;
 
-	public BreakTextInfo _644 = new BreakTextInfo();
+	public BreakTextInfo m_lines = new BreakTextInfo();
 
-	public Rectangle _21;
+	public Rectangle m_rc;
 
 	public void Reset()
 	{
-		this._486.m_sub = 0;
-		this._6.m_sub = 0;
-		this._641 = "";
-		this._643 = true;
+		this.m_title.m_sub = 0;
+		this.m_term.m_sub = 0;
+		this.m_text = "";
+		this.m_visible = true;
 	}
 
-	public int __449()
+	public int GetX()
 	{
-		return this._369 + this._14 / 2;
+		return this.m_x + this.m_width / 2;
 	}
 
-	public string __450()
+	public string GetText()
 	{
-		if (this._641.Length != 0)
+		if (this.m_text.Length != 0)
 		{
-			return this._641;
+			return this.m_text;
 		}
-		return this._6.Get();
+		return this.m_term.Get();
 	}
 
-	public void __451()
+	public void BreakText()
 	{
-		this._644.Clear();
+		this.m_lines.Clear();
 		// The override text wins over the term's text whenever it is non-empty.
-		string text = this.__450();
+		string text = this.GetText();
 		if (text.Length > 0)
 		{
 			// Turns the two-character sequence backslash-n into a real line break before wrapping.
 			text = text.Replace("\\n", "\n");
 			FontType t = G.m_game.GetFont();
-			this._642 = 1f;
-			if (this._515 > 0)
+			this.m_scale = 1f;
+			if (this.m_size > 0)
 			{
 				// Scale is the requested size over the font's _81, e.g. 24 over 16 gives 1.5. A
 				// size of 0 or less keeps 1.
-				this._642 = (float)this._515 / (float)t._81;
+				this.m_scale = (float)this.m_size / (float)t._81;
 			}
-			G.BreakText(this._644, text, t, this._21.width, this._642, true);
+			G.BreakText(this.m_lines, text, t, this.m_rc.width, this.m_scale, true);
 		}
 	}
 
-	public int __452()
+	public int GetLineCount()
 	{
-		return this._644.LineCount();
+		return this.m_lines.LineCount();
 	}
 
 	public void Update()
 	{
-		this._21.x = this._369;
-		this._21.y = this._370;
-		this._21.width = this._14;
-		this._21.height = this._15;
-		this._636.NToO(ref this._21, !this._637);
-		this.__451();
+		this.m_rc.x = this.m_x;
+		this.m_rc.y = this.m_y;
+		this.m_rc.width = this.m_width;
+		this.m_rc.height = this.m_height;
+		this.m_scene.NToO(ref this.m_rc, !this.m_fixed);
+		this.BreakText();
 	}
 
-	public void __44()
+	public void Draw()
 	{
-		if (!this._643)
+		if (!this.m_visible)
 		{
 			return;
 		}
 		FontType fontType = G.m_game.GetFont();
-		int num = this.__452();
+		int num = this.GetLineCount();
 		if (num == 0)
 		{
 			return;
@@ -120,32 +120,32 @@ public class SceneLabel
 			// Two neighbouring entries whose _147 y are both 0 advance by the scaled font height
 			// instead of the measured line height. This must match the advance in the drawing loop
 			// below.
-			if (i > 0 && this._644.LinePositions[i - 1].y == 0 && this._644.LinePositions[i].y == 0)
+			if (i > 0 && this.m_lines.LinePositions[i - 1].y == 0 && this.m_lines.LinePositions[i].y == 0)
 			{
-				num2 += (int)((float)fontType._81 * this._642);
+				num2 += (int)((float)fontType._81 * this.m_scale);
 			}
 			else
 			{
-				num2 += this._644.LineBounds[i].height;
+				num2 += this.m_lines.LineBounds[i].height;
 			}
 		}
-		int num3 = this._21.y;
-		if (G.HasFlag(this._639, 16))
+		int num3 = this.m_rc.y;
+		if (G.HasFlag(this.m_alignment, 16))
 		{
 			// Flag 16 centres the block, e.g. a 60-pixel block around centre y 100 starts at 70.
 			// Flag 32 aligns it to the bottom.
-			num3 = this._21.Center().y - num2 / 2;
+			num3 = this.m_rc.Center().y - num2 / 2;
 		}
-		else if (G.HasFlag(this._639, 32))
+		else if (G.HasFlag(this.m_alignment, 32))
 		{
-			num3 = this._21.Bottom() - num2;
+			num3 = this.m_rc.Bottom() - num2;
 		}
 		int num4 = -1;
-		if (G.HasFlag(this._639, 1))
+		if (G.HasFlag(this.m_alignment, 1))
 		{
 			num4 = 0;
 		}
-		else if (G.HasFlag(this._639, 2))
+		else if (G.HasFlag(this.m_alignment, 2))
 		{
 			num4 = 1;
 		}
@@ -153,28 +153,28 @@ public class SceneLabel
 		Point[] array2 = new Point[num];
 		for (int j = 0; j < num; j++)
 		{
-			int num5 = this._21.x + this._644.LineBounds[j].x;
+			int num5 = this.m_rc.x + this.m_lines.LineBounds[j].x;
 			// With neither flag 1 nor flag 2, every line starts at the left edge. Flag 1 adds each
 			// line's own x offset, and flag 2 aligns each line to the right edge.
 			if (num4 == -1)
 			{
-				num5 = this._21.x;
+				num5 = this.m_rc.x;
 			}
 			else if (num4 == 1)
 			{
-				num5 = this._21.Right() - this._644.LineBounds[j].width;
+				num5 = this.m_rc.Right() - this.m_lines.LineBounds[j].width;
 			}
-			array[j] = this._644.Lines[j];
+			array[j] = this.m_lines.Lines[j];
 			array2[j] = new Point(num5, num3);
-			if (j > 0 && this._644.LinePositions[j - 1].y == 0 && this._644.LinePositions[j].y == 0)
+			if (j > 0 && this.m_lines.LinePositions[j - 1].y == 0 && this.m_lines.LinePositions[j].y == 0)
 			{
-				num3 += (int)((float)fontType._81 * this._642);
+				num3 += (int)((float)fontType._81 * this.m_scale);
 			}
 			else
 			{
-				num3 += this._644.LineBounds[j].height;
+				num3 += this.m_lines.LineBounds[j].height;
 			}
 		}
-		fontType.__71(this._638, array, array2, false, this._642);
+		fontType.__71(this.m_color, array, array2, false, this.m_scale);
 	}
 }

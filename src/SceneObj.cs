@@ -260,19 +260,19 @@ public class SceneObj
       {
         if (m_spotPaths[i] != null)
         {
-          m_spotPaths[i]._5 = 0;
-          m_spotPaths[i]._705 = 0;
-          m_spotPaths[i]._706 = false;
-          m_spotPaths[i]._707 = -1;
-          m_spotPaths[i]._708 = 0;
+          m_spotPaths[i].m_index = 0;
+          m_spotPaths[i].m_waitTime = 0;
+          m_spotPaths[i].m_paused = false;
+          m_spotPaths[i].m_loop = -1;
+          m_spotPaths[i].m_loopCounter = 0;
         }
       }
 
       // An active route overrides any saved position with its first spot.
-      if (m_spotPaths[m_pathIndex] != null && m_spotPaths[m_pathIndex]._703.Length > 0)
+      if (m_spotPaths[m_pathIndex] != null && m_spotPaths[m_pathIndex].m_spots.Length > 0)
       {
-        m_posX = m_spotPaths[m_pathIndex]._703[0].column * 1000;
-        m_posY = m_spotPaths[m_pathIndex]._703[0].row * 1000;
+        m_posX = m_spotPaths[m_pathIndex].m_spots[0].column * 1000;
+        m_posY = m_spotPaths[m_pathIndex].m_spots[0].row * 1000;
 
         m_col = m_posX / 16000;
         m_row = m_posY / 16000;
@@ -420,7 +420,7 @@ public class SceneObj
     if (m_anim == null || sceneLabel == null)
       return;
 
-    SetDir(GetX() > sceneLabel.__449() ? 0 : 1);
+    SetDir(GetX() > sceneLabel.GetX() ? 0 : 1);
   }
 
   public bool IsSeeing(SceneObj sceneObj, int dir = -1)
@@ -475,7 +475,7 @@ public class SceneObj
     y /= 16;
 
     SceneCell cell;
-    if (m_sheets[m_sheetIndex].m_mapCellByIndex.TryGetValue(y * m_scene._563 + x, out cell))
+    if (m_sheets[m_sheetIndex].m_mapCellByIndex.TryGetValue(y * m_scene.m_columns + x, out cell))
       return cell;
     else
       return null;
@@ -487,7 +487,7 @@ public class SceneObj
       return null;
 
     SceneCell cell;
-    if (m_sheets[m_sheetIndex].m_mapCellByIndex.TryGetValue(row * m_scene._563 + col, out cell))
+    if (m_sheets[m_sheetIndex].m_mapCellByIndex.TryGetValue(row * m_scene.m_columns + col, out cell))
       return cell;
     else
       return null;
@@ -514,8 +514,8 @@ public class SceneObj
     y /= 16;
 
     for (int i = 0; i < m_sheets[m_sheetIndex].m_extraCells.Length; i++)
-      if (m_sheets[m_sheetIndex].m_extraCells[i]._601 == x && m_sheets[m_sheetIndex].m_extraCells[i]._74 == y)
-        return m_sheets[m_sheetIndex].m_extraCells[i]._358;
+      if (m_sheets[m_sheetIndex].m_extraCells[i].m_col == x && m_sheets[m_sheetIndex].m_extraCells[i].m_row == y)
+        return m_sheets[m_sheetIndex].m_extraCells[i].m_name;
 
     return "";
   }
@@ -531,9 +531,9 @@ public class SceneObj
     for (int i = 0; i < m_sheets[m_sheetIndex].m_cells.Length; i++)
     {
       cell = m_sheets[m_sheetIndex].m_cells[i];
-      if (!cell._603) continue;
+      if (!cell.m_isDestination) continue;
 
-      int cx = cell.__446(), cy = cell.__447();
+      int cx = cell.GetX(), cy = cell.GetY();
 
       d = G.Distance(x, y, cx, cy);
       if (d < minD)
@@ -552,7 +552,7 @@ public class SceneObj
       return null;
 
     for (int i = 0; i < m_sheets[m_sheetIndex].m_cells.Length; i++)
-      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i]._610, obj._0) == 0) return m_sheets[m_sheetIndex].m_cells[i];
+      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i].m_objUid, obj._0) == 0) return m_sheets[m_sheetIndex].m_cells[i];
 
     return null;
   }
@@ -562,7 +562,7 @@ public class SceneObj
       return null;
 
     for (int i = 0; i < m_sheets[m_sheetIndex].m_cells.Length; i++)
-      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i]._614, label._358) == 0) return m_sheets[m_sheetIndex].m_cells[i];
+      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i].m_labelName, label.m_name) == 0) return m_sheets[m_sheetIndex].m_cells[i];
 
     return null;
   }
@@ -572,7 +572,7 @@ public class SceneObj
       return null;
 
     for (int i = 0; i < m_sheets[m_sheetIndex].m_cells.Length; i++)
-      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i]._618, door._358) == 0) return m_sheets[m_sheetIndex].m_cells[i];
+      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i].m_doorName, door.m_name) == 0) return m_sheets[m_sheetIndex].m_cells[i];
 
     return null;
   }
@@ -582,7 +582,7 @@ public class SceneObj
       return null;
 
     for (int i = 0; i < m_sheets[m_sheetIndex].m_cells.Length; i++)
-      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i]._622, cursor._0) == 0 && G.Compare(m_sheets[m_sheetIndex].m_cells[i]._623, obj._0) == 0)
+      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i].m_useObjCursorUid, cursor._0) == 0 && G.Compare(m_sheets[m_sheetIndex].m_cells[i].m_useObjTargetUid, obj._0) == 0)
         return m_sheets[m_sheetIndex].m_cells[i];
 
     return null;
@@ -593,7 +593,7 @@ public class SceneObj
       return null;
 
     for (int i = 0; i < m_sheets[m_sheetIndex].m_cells.Length; i++)
-      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i]._627, cursor._0) == 0 && G.Compare(m_sheets[m_sheetIndex].m_cells[i]._628, label._358) == 0)
+      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i].m_useLabelCursorUid, cursor._0) == 0 && G.Compare(m_sheets[m_sheetIndex].m_cells[i].m_useLabelName, label.m_name) == 0)
         return m_sheets[m_sheetIndex].m_cells[i];
 
     return null;
@@ -605,7 +605,7 @@ public class SceneObj
       return null;
 
     for (int i = 0; i < m_sheets[m_sheetIndex].m_cells.Length; i++)
-      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i]._632, obj._0) == 0) return m_sheets[m_sheetIndex].m_cells[i];
+      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i].m_detachUid, obj._0) == 0) return m_sheets[m_sheetIndex].m_cells[i];
 
     return null;
   }
@@ -618,8 +618,8 @@ public class SceneObj
     SceneCell cell = GetSceneCell(GetX(), GetY());
     if (cell != null)
     {
-      speedX *= cell._608;
-      speedY *= cell._609;
+      speedX *= cell.m_speedFactorX;
+      speedY *= cell.m_speedFactorY;
     }
   }
 
@@ -679,9 +679,9 @@ public class SceneObj
     {
       SpotPath spotPath = m_spotPaths[m_pathIndex];
 
-      Spot spotCur = spotPath._703[spotPath._5];
-      Spot spotNext = (spotPath._5 + 1 < spotPath._703.Length)
-        ? spotPath._703[spotPath._5 + 1] : spotCur;
+      Spot spotCur = spotPath.m_spots[spotPath.m_index];
+      Spot spotNext = (spotPath.m_index + 1 < spotPath.m_spots.Length)
+        ? spotPath.m_spots[spotPath.m_index + 1] : spotCur;
 
       if (spotCur.valueB != 0.0f && spotNext.valueB != 0.0f)
       {
@@ -750,7 +750,7 @@ public class SceneObj
     if (cell == null) return;
 
     // Clicking its own tile counts as arrived at once, so Stop runs any queued action directly.
-    bool controlled = (GetTileX() == cell._601 && GetTileY() == cell._74);
+    bool controlled = (GetTileX() == cell.m_col && GetTileY() == cell.m_row);
     bool toStop = false;
 
     m_turnStep = -1;
@@ -759,7 +759,7 @@ public class SceneObj
     if (controlled)
       m_walking = 1;
     else
-      m_walking = sheet.m_router.FindPath(m_posX, m_posY, m_col, m_row, cell.__446(), cell.__447());
+      m_walking = sheet.m_router.FindPath(m_posX, m_posY, m_col, m_row, cell.GetX(), cell.GetY());
 
     if (m_walking == 1)
     {
@@ -864,172 +864,172 @@ public class SceneObj
 
     // Stage 1 of a message runs on arrival: without an anim the action fires now, otherwise stage
     // 2 waits in Update for the anim.
-    if (m_message != null && m_message._360 == 1)
+    if (m_message != null && m_message.m_state == 1)
     {
       Scene curScene = G.m_game.GetScene();
       if (curScene == null) { m_message = null; return; }
 
       Message msg = m_message;
-      switch (m_message._20)
+      switch (m_message.m_type)
       {
         case 1:
-          if (msg._47 == null)
+          if (msg.m_anim == null)
           {
             m_message = null;
-            if (msg._463 == -1) SetDir(msg._523);
-            else SetDir(msg._463);
-            G.m_game.LookAtObj(msg._523.m_obj, msg.m_subObj);
+            if (msg.m_dir == -1) SetDir(msg.m_sceneObj);
+            else SetDir(msg.m_dir);
+            G.m_game.LookAtObj(msg.m_sceneObj.m_obj, msg.m_subObj);
           }
           else
           {
-            msg._360++;
-            UseAnim(msg._47);
-            if (msg._463 == -1) SetDir(msg._523);
-            else SetDir(msg._463);
+            msg.m_state++;
+            UseAnim(msg.m_anim);
+            if (msg.m_dir == -1) SetDir(msg.m_sceneObj);
+            else SetDir(msg.m_dir);
           }
 
           break;
 
         case 2:
-          if (msg._47 == null)
+          if (msg.m_anim == null)
           {
             m_message = null;
-            if (msg._463 == -1) SetDir(msg._523);
-            else SetDir(msg._463);
-            G.m_game.SelectObj(msg._523.m_obj, msg.m_subObj);
+            if (msg.m_dir == -1) SetDir(msg.m_sceneObj);
+            else SetDir(msg.m_dir);
+            G.m_game.SelectObj(msg.m_sceneObj.m_obj, msg.m_subObj);
           }
           else
           {
-            msg._360++;
-            UseAnim(msg._47);
-            if (msg._463 == -1) SetDir(msg._523);
-            else SetDir(msg._463);
+            msg.m_state++;
+            UseAnim(msg.m_anim);
+            if (msg.m_dir == -1) SetDir(msg.m_sceneObj);
+            else SetDir(msg.m_dir);
           }
 
           break;
 
         case 3:
-          if (msg._47 == null)
+          if (msg.m_anim == null)
           {
             m_message = null;
-            if (msg._463 == -1) SetDir(msg._523);
-            else SetDir(msg._463);
+            if (msg.m_dir == -1) SetDir(msg.m_sceneObj);
+            else SetDir(msg.m_dir);
 
             G.m_game.GiveObj(msg.m_objA, msg.m_objB, msg.m_subObj, msg.m_twice);
           }
           else
           {
-            msg._360++;
-            UseAnim(msg._47);
-            if (msg._463 == -1) SetDir(msg._523);
-            else SetDir(msg._463);
+            msg.m_state++;
+            UseAnim(msg.m_anim);
+            if (msg.m_dir == -1) SetDir(msg.m_sceneObj);
+            else SetDir(msg.m_dir);
           }
 
           break;
 
         case 4:
-          if (msg._47 == null)
+          if (msg.m_anim == null)
           {
             m_message = null;
-            if (msg._463 == -1) SetDir(msg.m_label);
-            else SetDir(msg._463);
+            if (msg.m_dir == -1) SetDir(msg.m_label);
+            else SetDir(msg.m_dir);
             curScene.CheckMagnifyClick(msg.m_objA, msg.m_label);
           }
           else
           {
-            msg._360++;
-            UseAnim(msg._47);
-            if (msg._463 == -1) SetDir(msg.m_label);
-            else SetDir(msg._463);
+            msg.m_state++;
+            UseAnim(msg.m_anim);
+            if (msg.m_dir == -1) SetDir(msg.m_label);
+            else SetDir(msg.m_dir);
           }
 
           break;
 
         case 5:
-          if (msg._47 == null)
+          if (msg.m_anim == null)
           {
             m_message = null;
-            if (msg._463 != -1) SetDir(msg._463);
+            if (msg.m_dir != -1) SetDir(msg.m_dir);
             G.m_game.GiveMoney(msg.m_objA);
           }
           else
           {
-            msg._360++;
-            UseAnim(msg._47);
-            if (msg._463 != -1) SetDir(msg._463);
+            msg.m_state++;
+            UseAnim(msg.m_anim);
+            if (msg.m_dir != -1) SetDir(msg.m_dir);
           }
 
           break;
 
         case 6:
-          if (msg._47 == null)
+          if (msg.m_anim == null)
           {
             m_message = null;
-            if (msg._463 == -1) SetDir(msg.m_label);
-            else SetDir(msg._463);
+            if (msg.m_dir == -1) SetDir(msg.m_label);
+            else SetDir(msg.m_dir);
             curScene.CheckLabelClick(msg.m_label);
           }
           else
           {
-            msg._360++;
-            UseAnim(msg._47);
-            if (msg._463 == -1) SetDir(msg.m_label);
-            else SetDir(msg._463);
+            msg.m_state++;
+            UseAnim(msg.m_anim);
+            if (msg.m_dir == -1) SetDir(msg.m_label);
+            else SetDir(msg.m_dir);
           }
 
           break;
 
         case 7:
-          if (msg._47 == null)
+          if (msg.m_anim == null)
           {
             m_message = null;
-            if (msg._463 != -1) SetDir(msg._463);
+            if (msg.m_dir != -1) SetDir(msg.m_dir);
             curScene.CheckDoorOpen(msg.m_door);
           }
           else
           {
-            msg._360++;
-            UseAnim(msg._47);
-            if (msg._463 != -1) SetDir(msg._463);
+            msg.m_state++;
+            UseAnim(msg.m_anim);
+            if (msg.m_dir != -1) SetDir(msg.m_dir);
           }
 
           break;
 
         case 8:
-          if (msg._47 == null)
+          if (msg.m_anim == null)
           {
             m_message = null;
-            if (msg._463 != -1) SetDir(msg._463);
-            curScene.CheckMultiTouch(msg._523.m_obj, msg.m_post);
+            if (msg.m_dir != -1) SetDir(msg.m_dir);
+            curScene.CheckMultiTouch(msg.m_sceneObj.m_obj, msg.m_post);
           }
           else
           {
-            msg._360++;
-            UseAnim(msg._47);
-            if (msg._463 != -1) SetDir(msg._463);
+            msg.m_state++;
+            UseAnim(msg.m_anim);
+            if (msg.m_dir != -1) SetDir(msg.m_dir);
           }
 
           break;
 
         case 9:
-          if (msg._47 == null)
+          if (msg.m_anim == null)
           {
             m_message = null;
-            if (msg._463 != -1) SetDir(msg._463);
-            else if (msg._523 != null) SetDir(msg._523);
+            if (msg.m_dir != -1) SetDir(msg.m_dir);
+            else if (msg.m_sceneObj != null) SetDir(msg.m_sceneObj);
 
             // The goal runs only if still at the status it had when queued.
-            if (msg._465 != null && msg._465.m_selectedStateIndex == msg._466)
-              msg._465.NextState();
+            if (msg.m_goal != null && msg.m_goal.m_selectedStateIndex == msg.m_goalStateIndex)
+              msg.m_goal.NextState();
 
-            if (msg._34 != "") G.m_game.StartDialog(msg._34, msg._440);
+            if (msg.m_dialog != "") G.m_game.StartDialog(msg.m_dialog, msg.m_sentenceId);
           }
           else
           {
-            msg._360++;
-            UseAnim(msg._47);
-            if (msg._463 != -1) SetDir(msg._463);
-            else if (msg._523 != null) SetDir(msg._523);
+            msg.m_state++;
+            UseAnim(msg.m_anim);
+            if (msg.m_dir != -1) SetDir(msg.m_dir);
+            else if (msg.m_sceneObj != null) SetDir(msg.m_sceneObj);
           }
 
           break;
@@ -1163,7 +1163,7 @@ public class SceneObj
     if (m_textLine == -1)
       return;
 
-    G.m_game.m_menuDialog._444 = G.m_game.m_time;
+    G.m_game.m_menuDialog.m_pageTime = G.m_game.m_time;
 
     // Skips past the lines just shown; running past the end stops the speech.
     m_textLine += m_textLineCount;
@@ -1282,9 +1282,9 @@ public class SceneObj
         py = py * 16 + 8;
 
         Message msg = new Message();
-        msg._20 = 9;
-        msg._523 = m_chase;
-        msg._360 = 1;
+        msg.m_type = 9;
+        msg.m_sceneObj = m_chase;
+        msg.m_state = 1;
 
         Touch(px, py, msg, false);
       }
@@ -1404,23 +1404,23 @@ public class SceneObj
 
     // process messages
 
-    if (m_message != null && m_message._360 == 2 && G.m_game.GetScene() != null)
+    if (m_message != null && m_message.m_state == 2 && G.m_game.GetScene() != null)
     {
       bool execute = false;
 
       // _464 says when an arrival action fires: -2 once (at frame _498 if set), -1 at the anim's
       // end, otherwise at that frame number.
-      switch (m_message._464)
+      switch (m_message.m_actionFrame)
       {
         case -2: // repeat anim one time
-          if (m_message._47._498 == -1)
+          if (m_message.m_anim._498 == -1)
           {
             if (cachedFrame >= animDir.__379() && needReset)
               execute = true;
           }
           else
           {
-            if (cachedFrame >= m_message._47._498)
+            if (cachedFrame >= m_message.m_anim._498)
               execute = true;
           }
           break;
@@ -1431,7 +1431,7 @@ public class SceneObj
           break;
 
         default: // wait a number of frames
-          if (cachedFrame >= m_message._464)
+          if (cachedFrame >= m_message.m_actionFrame)
             execute = true;
           break;
       }
@@ -1443,8 +1443,8 @@ public class SceneObj
 
         Scene curScene = G.m_game.GetScene();
 
-        int code = m_message._20;
-        SceneObj sceneObj = m_message._523;
+        int code = m_message.m_type;
+        SceneObj sceneObj = m_message.m_sceneObj;
         SubObj subObj = m_message.m_subObj;
         Obj objA = m_message.m_objA;
         Obj objB = m_message.m_objB;
@@ -1452,10 +1452,10 @@ public class SceneObj
         SceneLabel label = m_message.m_label;
         SceneDoor door = m_message.m_door;
         string post = m_message.m_post;
-        string dialog = m_message._34;
-        int startIndex = m_message._440;
-        Goal goal = m_message._465;
-        int goalStatus = m_message._466;
+        string dialog = m_message.m_dialog;
+        int startIndex = m_message.m_sentenceId;
+        Goal goal = m_message.m_goal;
+        int goalStatus = m_message.m_goalStateIndex;
 
         // Cleared before dispatch because the handlers may set a new message on this object.
         m_message = null;
@@ -1577,7 +1577,7 @@ public class SceneObj
       if (cell != null)
       {
         // Arrival cells of these kinds snap the position through G.__123.
-        if (cell.__448() || cell._602)
+        if (cell.HasAction() || cell.m_snapToCenter)
         {
           m_posX = G.SnapToCellCenter(m_posX);
           m_posY = G.SnapToCellCenter(m_posY);
@@ -1591,9 +1591,9 @@ public class SceneObj
     {
       SceneCell cell = GetSceneCell(GetX(), GetY());
 
-      if (cell != null && cell._605 != "" && m_anim != null)
+      if (cell != null && cell.m_walkAnim != "" && m_anim != null)
       {
-        string data = cell._605;
+        string data = cell.m_walkAnim;
         // Cell anim names starting with '*' refer to this object's default anims; any other '*'
         // name just loses the star.
         if (data[0] == '*')
@@ -1621,7 +1621,7 @@ public class SceneObj
         if (dir != m_dir && m_anim != null && m_anim.__375(dir))
         {
           // A cell can forbid some facings; a cell-less position allows any.
-          if (cell == null || cell._606[dir])
+          if (cell == null || cell.m_allowedDirs[dir])
           {
             SetDir(dir);
           }
@@ -1654,21 +1654,21 @@ public class SceneObj
 
     SpotPath spotPath = m_spotPaths[m_pathIndex];
 
-    if (m_obj == null || spotPath._703.Length < 2 || spotPath._5 >= spotPath._703.Length ||
-      spotPath._706)
+    if (m_obj == null || spotPath.m_spots.Length < 2 || spotPath.m_index >= spotPath.m_spots.Length ||
+      spotPath.m_paused)
       return;
 
-    Spot spot = spotPath._703[spotPath._5];
+    Spot spot = spotPath.m_spots[spotPath.m_index];
     // _705 of -1 freezes the route; a positive value is a pause that counts up in _704.
-    if (spotPath._705 == -1.0f) return;
+    if (spotPath.m_waitTime == -1.0f) return;
 
-    if (spotPath._705 > 0.0f)
+    if (spotPath.m_waitTime > 0.0f)
     {
-      spotPath._704 += G.m_game.m_speed;
-      if (spotPath._704 < spotPath._705)
+      spotPath.m_waitCounter += G.m_game.m_speed;
+      if (spotPath.m_waitCounter < spotPath.m_waitTime)
         return;
 
-      spotPath._705 = 0.0f;
+      spotPath.m_waitTime = 0.0f;
     }
 
     // Distance to cover this frame in pixels; the loop consumes it across as many spots as it
@@ -1676,7 +1676,7 @@ public class SceneObj
     float loop = spot.index * G.m_game.m_speed;
     float x = m_posX / 1000.0f;
     float y = m_posY / 1000.0f;
-    int i = spotPath._5;
+    int i = spotPath.m_index;
 
     while (loop > 0.0f)
     {
@@ -1684,15 +1684,15 @@ public class SceneObj
 
       // Passing the last spot jumps back to the first and counts a lap; _707 of -1 means loop
       // forever, otherwise the route stops after _707 laps.
-      if (i >= spotPath._703.Length)
+      if (i >= spotPath.m_spots.Length)
       {
-        x = spotPath._703[0].column;
-        y = spotPath._703[0].row;
+        x = spotPath.m_spots[0].column;
+        y = spotPath.m_spots[0].row;
 
-        spotPath._5 = 0;
-        spotPath._708++;
+        spotPath.m_index = 0;
+        spotPath.m_loopCounter++;
 
-        if (spotPath._707 == -1 || spotPath._708 < spotPath._707)
+        if (spotPath.m_loop == -1 || spotPath.m_loopCounter < spotPath.m_loop)
           break;
 
         spotPath.Stop();
@@ -1700,7 +1700,7 @@ public class SceneObj
         break;
       }
 
-      Spot next = spotPath._703[i];
+      Spot next = spotPath.m_spots[i];
       float rot = G.GetRotation((int)x, (int)y, next.column, next.row);
       float dist = G.DistanceF((int)x, (int)y, next.column, next.row);
 
@@ -1718,16 +1718,16 @@ public class SceneObj
 
         loop -= dist;
 
-        spotPath._5++;
+        spotPath.m_index++;
 
         bool pause = false;
 
         // A spot wait time ends this frame's movement and starts a pause at that spot.
-        float wt = spotPath._703[spotPath._5].valueA;
+        float wt = spotPath.m_spots[spotPath.m_index].valueA;
         if (wt != 0.0f)
         {
-          spotPath._705 = wt;
-          spotPath._704 = 0.0f;
+          spotPath.m_waitTime = wt;
+          spotPath.m_waitCounter = 0.0f;
           pause = true;
         }
 
@@ -1736,7 +1736,7 @@ public class SceneObj
         if (next.spotName != "SPOT")
         {
           m_scene.CheckEvent(12, m_obj._0, next.spotName, false, false, null);
-          if (spotPath._706) break;
+          if (spotPath.m_paused) break;
         }
 
         if (pause)

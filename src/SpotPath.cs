@@ -1,56 +1,56 @@
 public class SpotPath
 {
-    public Spot[] _703;
+    public Spot[] m_spots;
 
-    public int _5;
+    public int m_index;
 
-    public float _704;
+    public float m_waitCounter;
 
-    public float _705;
+    public float m_waitTime;
 
-    public bool _706;
-    public int _707;
+    public bool m_paused;
+    public int m_loop;
 
-    public int _708;
+    public int m_loopCounter;
 
     /// <summary>
     /// Resets progress to the first spot and keeps the loop count; Stop uses -1 for it.
     /// </summary>
     public void Start(int loop)
     {
-        _5 = 0;
-        _705 = 0f;
-        _706 = false;
-        _707 = loop;
-        _708 = 0;
+        m_index = 0;
+        m_waitTime = 0f;
+        m_paused = false;
+        m_loop = loop;
+        m_loopCounter = 0;
     }
 
     public void Stop()
     {
-        _5 = 0;
-        _705 = 0f;
-        _706 = false;
-        _707 = -1;
-        _708 = 0;
+        m_index = 0;
+        m_waitTime = 0f;
+        m_paused = false;
+        m_loop = -1;
+        m_loopCounter = 0;
     }
     public void Pause()
     {
-        _706 = true;
+        m_paused = true;
     }
 
-    public void __485()
+    public void Resume()
     {
-        _706 = false;
+        m_paused = false;
     }
 
     /// <summary>
     /// Only a _705 of exactly -1 is reset to zero.
     /// </summary>
-    public void __486()
+    public void Continue()
     {
-        if (_705 == -1f)
+        if (m_waitTime == -1f)
         {
-            _705 = 0f;
+            m_waitTime = 0f;
         }
     }
 }

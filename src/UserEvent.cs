@@ -1,8 +1,8 @@
 // An event trigger: type _20 with parameters _741/_742 ("*" matches any) runs script _53.
 public class UserEvent
 {
-	public int _20;
-	public string _741 = "";
-	public string _742 = "";
-	public Script _53;
+	public int m_type;
+	public string m_param1 = "";
+	public string m_param2 = "";
+	public Script m_script;
 }

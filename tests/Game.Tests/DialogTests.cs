@@ -34,10 +34,10 @@ public class DialogTests
 	static List<string> Talk(Game g)
 	{
 		List<string> said = new List<string>();
-		for (int i = 0; i < 1000 && g.m_menuDialog._43 != null; i++)
+		for (int i = 0; i < 1000 && g.m_menuDialog.m_speaker != null; i++)
 		{
-			if (said.LastOrDefault() != g.m_menuDialog._43.m_textInfo.Lines[0])
-				said.Add(g.m_menuDialog._43.m_textInfo.Lines[0]);
+			if (said.LastOrDefault() != g.m_menuDialog.m_speaker.m_textInfo.Lines[0])
+				said.Add(g.m_menuDialog.m_speaker.m_textInfo.Lines[0]);
 			Frames(1);
 		}
 		return said;
@@ -61,7 +61,7 @@ public class DialogTests
 		Assert.Equal("2,9", Choices(g));
 		Pick(0, 2);
 		SceneObj friend = g.FindObj("", "friend");
-		Assert.Same(friend, g.m_menuDialog._43);
+		Assert.Same(friend, g.m_menuDialog.m_speaker);
 		Assert.Equal("I keep this shop.", friend.m_textInfo.Lines[0]);
 		Assert.True(friend.m_textPos.y < friend.m_rcView.y);
 		Assert.Equal("hello.wav", g.m_voice.m_name);
@@ -70,7 +70,7 @@ public class DialogTests
 		Assert.Equal(new[] { "I keep this shop.", "Since long." }, Talk(g));
 		Assert.Equal("4,9", Choices(g));
 		Pick(1, 2);
-		Assert.False(g.m_menuDialog.__34());
+		Assert.False(g.m_menuDialog.IsActive());
 		Assert.Equal("1", Var("ended"));
 	}
 
@@ -87,7 +87,7 @@ public class DialogTests
 		Assert.Equal("4,9", Choices(g));
 		Assert.Equal("1", Var("has"));
 		Pick(0, 2);
-		Assert.False(g.m_menuDialog.__34());
+		Assert.False(g.m_menuDialog.IsActive());
 		Assert.Equal(-1, g.FindObj("", "friend").m_textLine);
 		Assert.Equal("1", Var("ended"));
 	}
@@ -121,7 +121,7 @@ public class DialogTests
 		Pick(0, 3);
 		Assert.Equal("21,22", Choices(g));
 		Click(100, 100, 1);
-		Assert.True(g.m_menuDialog.__34());
+		Assert.True(g.m_menuDialog.IsActive());
 		Pick(0, 2);
 		Talk(g);
 		Assert.Equal("1", Var("sub"));
@@ -130,7 +130,7 @@ public class DialogTests
 		Talk(g);
 		Assert.Equal("4,9", Choices(g));
 		Click(100, 100, 1);
-		Assert.False(g.m_menuDialog.__34());
+		Assert.False(g.m_menuDialog.IsActive());
 	}
 
 	// A choice that never hides is offered again and says its line again.
@@ -144,7 +144,7 @@ public class DialogTests
 		for (int i = 0; i < 2; i++)
 		{
 			Pick(0, 2);
-			Assert.Equal("Rain.", g.m_menuDialog._43?.m_textInfo.Lines[0]);
+			Assert.Equal("Rain.", g.m_menuDialog.m_speaker?.m_textInfo.Lines[0]);
 			Talk(g);
 			Assert.Equal("2,9", Choices(g));
 		}

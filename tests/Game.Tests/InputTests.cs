@@ -70,9 +70,9 @@ public class InputTests
 		Input.SetKey("space", false);
 		Assert.Equal("1", Var("key"));
 
-		Assert.False(g.m_menu.__34());
+		Assert.False(g.m_menu.IsActive());
 		Touch((TouchPhase.Began, 10, 100), (TouchPhase.Began, 50, 100), (TouchPhase.Began, 90, 100), (TouchPhase.Began, 130, 100));
-		Assert.True(g.m_menu.__34());
+		Assert.True(g.m_menu.IsActive());
 	}
 
 	// The debug skip of a line (Z, or three fingers) works only in a game built for debugging.
@@ -89,12 +89,12 @@ public class InputTests
 		lines.Root.Children.Add(new SentenceDef { Id = 10, Speaker = "hero", Text = "A long line that lasts a while" });
 		d.Dialogs.Add(lines);
 		Game g = Start(d);
-		Assert.True(g.m_menuDialog.__34());
+		Assert.True(g.m_menuDialog.IsActive());
 		if (touch)
 			Touch((TouchPhase.Stationary, 10, 100), (TouchPhase.Stationary, 50, 100), (TouchPhase.Stationary, 90, 100));
 		else
 			Input.SetKey("z", true);
 		Frames(2);
-		Assert.Equal(!debug, g.m_menuDialog.__34());
+		Assert.Equal(!debug, g.m_menuDialog.IsActive());
 	}
 }

@@ -31,14 +31,14 @@ public class MenuTests
 	{
 		Game g = Harness.Start(Game(("lm", 150, "lockSaveMenu\nshowMenu"), ("um", 180, "unlockSaveMenu\nshowMenu")));
 		Click(150, 35);
-		Assert.True(g.m_menu.__34());
+		Assert.True(g.m_menu.IsActive());
 		Row(1, 4);
-		Assert.True(g.m_menu.__34());
+		Assert.True(g.m_menu.IsActive());
 		Row(0, 4);
-		Assert.False(g.m_menu.__34());
+		Assert.False(g.m_menu.IsActive());
 		Click(180, 35);
 		Row(1, 4);
-		Assert.False(g.m_menu.__34());
+		Assert.False(g.m_menu.IsActive());
 		Assert.True(File.Exists(Path.Combine(Saves, "save0.json")));
 	}
 
@@ -48,12 +48,12 @@ public class MenuTests
 	{
 		Game g = Harness.Start(Game(("pop", 150, "popup Sign Welcome \"\" question")));
 		Click(150, 35);
-		Assert.True(MessageBox._467.__34());
+		Assert.True(MessageBox.Instance.IsActive());
 		Click(100, 200);
 		Row(1, 3);
 		Assert.Equal(0, g.GetPlayerSceneObj().m_walking);
 		Row(2, 3, 1, 2);
-		Assert.False(MessageBox._467.__34());
+		Assert.False(MessageBox.Instance.IsActive());
 		Click(100, 200);
 		Assert.Equal(1, g.GetPlayerSceneObj().m_walking);
 	}
@@ -88,11 +88,11 @@ public class MenuTests
 		d.Boxes.Add(new BoxDef { Type = BoxDef.START, Id = 1, Children = new[] { 2 } });
 		d.Boxes.Add(new BoxDef { Type = BoxDef.END, Id = 2, Parents = new[] { 1 } });
 		Game g = Harness.Start(d);
-		Assert.True(g.m_menu.__34());
+		Assert.True(g.m_menu.IsActive());
 		Assert.Null(g.GetScene());
 		Row(0, 3);
 		Row(1, 3);
-		Assert.True(g.m_menu.__34());
+		Assert.True(g.m_menu.IsActive());
 		Assert.False(UnityEngine.Application.isQuitRequested);
 		Row(2, 3);
 		Assert.True(UnityEngine.Application.isQuitRequested);

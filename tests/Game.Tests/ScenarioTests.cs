@@ -45,7 +45,7 @@ public class ScenarioTests
 		Assert.Equal("S2RA3V46X7E", Var("log"));
 		Assert.False(Box(5).m_entered);
 		Assert.Empty(g.m_scenario.m_steps);
-		Assert.True(g.m_menu.__34());
+		Assert.True(g.m_menu.IsActive());
 		Assert.Null(g.GetScene());
 	}
 

@@ -61,14 +61,14 @@ public class SceneTests
 		Assert.Null(Var("opened"));
 		Run("a");
 		Assert.Equal((false, true, 0.4f, "gray"), (sc.m_layerBack.IsVisible(), sc.m_masks[1].IsVisible(), sc.m_gotoMaskOpacityToValues[0], g.GetCurrentShaders().Get(0).m_uid));
-		Assert.Equal((false, "Old sign", "Two"), (sign._643, sign._486.Get(), sign.__450()));
+		Assert.Equal((false, "Old sign", "Two"), (sign.m_visible, sign.m_title.Get(), sign.GetText()));
 		Click(300, 150);
 		Assert.Equal("1", Var("opened"));
 		Run("b", 15);
 		Assert.True(sc.m_masks[1].IsVisible());
 		Frames(30);
-		Assert.Equal((true, false, true, "bcs", "Paid!"), (sc.m_layerBack.IsVisible(), sc.m_masks[1].IsVisible(), sign._643, g.GetCurrentShaders().Get(0).m_uid, sign.__450()));
-		Assert.Equal("Paid!", sign._644.Lines[0]);
+		Assert.Equal((true, false, true, "bcs", "Paid!"), (sc.m_layerBack.IsVisible(), sc.m_masks[1].IsVisible(), sign.m_visible, g.GetCurrentShaders().Get(0).m_uid, sign.GetText()));
+		Assert.Equal("Paid!", sign.m_lines.Lines[0]);
 	}
 
 	// A scene wider than the view scrolls after the player, clicks land through the scroll, and

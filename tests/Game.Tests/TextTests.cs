@@ -12,7 +12,7 @@ public class TextTests
 		return d;
 	}
 
-	static string Lines(Game g) { return string.Join("/", g.GetScene().GetLabel("sign")._644.Lines); }
+	static string Lines(Game g) { return string.Join("/", g.GetScene().GetLabel("sign").m_lines.Lines); }
 
 	// The text language JA has the game's CJK font (LanguageTests): the label's text is measured,
 	// wrapped at its width and drawn with it at the label's place; the built-in font is at the game's scale.
