@@ -19,19 +19,19 @@ public class AnimDir {
 	public const int BL    =  6;
 	public const int BR    =  7;
 
-    public int _37;
-    public Frame[] _506;
+    public int m_id;
+    public Frame[] m_frames;
 
     // ---------------------------------------------------
     // Get
     // ---------------------------------------------------
-    public int __379() {
+    public int GetFrameCount() {
         // Zero frames makes Anim treat this direction as absent.
-        return _506.Length;
+        return m_frames.Length;
     }
 
-	public string __326() {
-        switch(_37) {
+	public string GetName() {
+        switch(m_id) {
         case LEFT:  return "LEFT";
         case RIGHT: return "RIGHT";
         case FRONT: return "FRONT";

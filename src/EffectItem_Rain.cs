@@ -31,7 +31,7 @@ public class EffectItem_Rain : EffectItem
 	{
 		_62.mainTexture	= (Texture)texture;
 		// The shared noise texture comes from G._126 and is not released by this item.
-		_62.SetTexture("_noiseTex", (Texture)G.m_noiseSprite._10);
+		_62.SetTexture("_noiseTex", (Texture)G.m_noiseSprite.m_texture);
 		_62.SetFloat("_fusion", m_fusion);
 		_62.SetInt("_count", _76);
 		_62.SetFloat("_distance", _77);

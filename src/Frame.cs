@@ -4,18 +4,18 @@ public class Frame {
     // =====================================================
     // FIELD
     // =====================================================
-    public int _5;
+    public int m_index;
     public int _507;
-    public Rectangle _508;
+    public Rectangle m_rcFrame;
     /// <summary>
     /// When set, Obj neither loads nor frees this frame's mask.
     /// </summary>
-    public bool _509;
-    public Mask _510;
+    public bool m_skipMask;
+    public Mask m_mask;
     public Sprite m_sprite = null;
     public Rectangle m_source;
     public int m_layer = -1;
-    public bool _511;
-    public bool _512;
-    public Rectangle[] _513;
+    public bool m_rotated;
+    public bool m_flipped;
+    public Rectangle[] m_rcSubObjs;
 }

@@ -94,7 +94,7 @@ public partial class Game
 		MessageBox.Instance = new MessageBox();
 		m_noMusic = new GameObject("Music").AddComponent<AudioSource>();
 		if (m_playerIndex == -1)
-			m_playerIndex = Array.FindIndex(m_players, p => p.__380());
+			m_playerIndex = Array.FindIndex(m_players, p => p.IsPlayerCharacter());
 		if (File.Exists(ValuesPath))
 		{
 			string text = File.ReadAllText(ValuesPath);
@@ -146,13 +146,13 @@ public partial class Game
 		}
 		m_sceneIndex = Array.IndexOf(m_scenes, next);
 		if (pl != null)
-			pl._523 = null;
+			pl.m_sceneObj = null;
 		if (next == null)
 			return;
 		next.Start(ignoreSceneSong);
 		if (pl == null)
 			return;
-		SceneObj so = pl._523 = next.GetSceneObj(pl._497);
+		SceneObj so = pl.m_sceneObj = next.GetSceneObj(pl.m_obj);
 		if (so != null && pl.m_lastScene == next && pl.m_lastX1K != -1)
 		{
 			so.m_posX = pl.m_lastX1K;
@@ -185,16 +185,16 @@ public partial class Game
 	//===============================================
 	// Objects, players and their actions
 
-	public Obj GetObj(string uid) { return Find(m_objs, o => o._0, uid); }
-	public Player FindPlayer(string id) { return Find(m_players, p => p._0, id); }
+	public Obj GetObj(string uid) { return Find(m_objs, o => o.m_uid, uid); }
+	public Player FindPlayer(string id) { return Find(m_players, p => p.m_uid, id); }
 	public Player GetPlayer() { return m_playerIndex == -1 ? null : m_players[m_playerIndex]; }
-	public SceneObj GetPlayerSceneObj() { return GetPlayer() == null ? null : GetPlayer()._523; }
-	public Router GetRouter() { return GetPlayer() == null ? null : GetPlayer().__252(); }
+	public SceneObj GetPlayerSceneObj() { return GetPlayer() == null ? null : GetPlayer().m_sceneObj; }
+	public Router GetRouter() { return GetPlayer() == null ? null : GetPlayer().GetRouter(); }
 
 	public Player GetDumpPlayer()
 	{
 		if (m_dump == null)
-			m_dump = Array.Find(m_players, p => p.m_dump) ?? new Player { m_dump = true, _494 = new UserEvent[0] };
+			m_dump = Array.Find(m_players, p => p.m_dump) ?? new Player { m_dump = true, m_userEvents = new UserEvent[0] };
 		return m_dump;
 	}
 
@@ -208,12 +208,12 @@ public partial class Game
 		if (p == null || p == cur)
 			return false;
 		Scene scene = GetScene();
-		if (cur != null && cur._523 != null)
+		if (cur != null && cur.m_sceneObj != null)
 		{
 			cur.m_lastScene = scene;
-			cur.m_lastX1K = cur._523.m_posX;
-			cur.m_lastY1K = cur._523.m_posY;
-			cur._523 = null;
+			cur.m_lastX1K = cur.m_sceneObj.m_posX;
+			cur.m_lastY1K = cur.m_sceneObj.m_posY;
+			cur.m_sceneObj = null;
 		}
 		m_playerIndex = Array.IndexOf(m_players, p);
 		m_heldObj = null;
@@ -221,7 +221,7 @@ public partial class Game
 		if (p.m_lastScene != null && p.m_lastScene != scene)
 			ChangeScene(p.m_lastScene.m_uid, false, false);
 		else if (scene != null)
-			p._523 = scene.GetSceneObj(p._497);
+			p.m_sceneObj = scene.GetSceneObj(p.m_obj);
 		return true;
 	}
 
@@ -259,13 +259,13 @@ public partial class Game
 			string q1 = k == 2 ? "*" : p1, q2 = k == 0 ? p2 : "*";
 			bool t = twice && k == 0, found = false;
 			if (a != null)
-				found |= a.__374(type, q1, q2, true, t);
+				found |= a.CheckEvent(type, q1, q2, true, t);
 			if (b != null && b != a)
-				found |= b.__374(type, q1, q2, true, t);
+				found |= b.CheckEvent(type, q1, q2, true, t);
 			if (scene != null)
 				found |= scene.CheckEvent(type, q1, q2, true, t);
 			if (pl != null)
-				found |= pl.__374(type, q1, q2, true, t);
+				found |= pl.CheckEvent(type, q1, q2, true, t);
 			if (found)
 				return true;
 		}
@@ -273,10 +273,10 @@ public partial class Game
 	}
 
 	// Look (event 1), use (2), an object used on another (6) and a held object detached (8).
-	public void LookAtObj(Obj obj, SubObj sub) { m_actionSubObj = sub; RaiseEvent(1, obj._0, sub == null ? "" : sub._358, false, obj); }
-	public void SelectObj(Obj obj, SubObj sub) { m_actionSubObj = sub; RaiseEvent(2, obj._0, sub == null ? "" : sub._358, false, obj); }
-	public void GiveObj(Obj cursor, Obj target, SubObj sub, bool twice) { m_actionSubObj = sub; RaiseEvent(6, cursor._0, target._0, twice, target, cursor); }
-	public void GiveMoney(Obj obj) { RaiseEvent(8, obj._0, "", false, obj); }
+	public void LookAtObj(Obj obj, SubObj sub) { m_actionSubObj = sub; RaiseEvent(1, obj.m_uid, sub == null ? "" : sub.m_name, false, obj); }
+	public void SelectObj(Obj obj, SubObj sub) { m_actionSubObj = sub; RaiseEvent(2, obj.m_uid, sub == null ? "" : sub.m_name, false, obj); }
+	public void GiveObj(Obj cursor, Obj target, SubObj sub, bool twice) { m_actionSubObj = sub; RaiseEvent(6, cursor.m_uid, target.m_uid, twice, target, cursor); }
+	public void GiveMoney(Obj obj) { RaiseEvent(8, obj.m_uid, "", false, obj); }
 
 	// The icon of an object just taken flies from the pointer to the inventory icon.
 	public void StartTakeEffect(Obj obj)
@@ -577,8 +577,8 @@ public partial class Game
 		JsonObj j = new JsonObj();
 		m_scenario.SaveJson(j.AddObj("scenario"));
 		Put(j, "dialogs", m_dialogs, (d, o) => d.Save(o));
-		Put(j, "objects", m_objs, (x, o) => x.__45(o));
-		Put(j, "players", m_players, (p, o) => p.__45(o));
+		Put(j, "objects", m_objs, (x, o) => x.SaveJson(o));
+		Put(j, "players", m_players, (p, o) => p.SaveJson(o));
 		Put(j, "scenes", m_scenes, (s, o) => s.SaveSettings(o));
 		JsonObj v = j.AddObj("variables");
 		foreach (Variable x in m_variables.Values)
@@ -636,8 +636,8 @@ public partial class Game
 
 		m_scenario.LoadJson(j.GetObj("scenario", true));
 		Each(j, "dialogs", o => GetDialog(o.GetString("uid"))?.LoadJson(o));
-		Each(j, "objects", o => GetObj(o.GetString("uid"))?.__47(o));
-		Each(j, "players", o => FindPlayer(o.GetString("uid"))?.__47(o));
+		Each(j, "objects", o => GetObj(o.GetString("uid"))?.LoadJson(o));
+		Each(j, "players", o => FindPlayer(o.GetString("uid"))?.LoadJson(o));
 		Each(j, "scenes", o => FindScene(o.GetString("uid"))?.LoadSettings(o));
 		JsonObj v = j.GetObj("variables", true);
 		for (int i = 0; i < v.Count(); i++)
@@ -742,8 +742,8 @@ public partial class Game
 
 	void DrawSlot(int i)
 	{
-		if (i >= 0 && i < m_slotSprites.Length && m_slotSprites[i] != null && m_slotSprites[i]._62 != null)
-			G.m_graphics.DrawMaterial(m_slotSprites[i]._62, m_rcSlots[i], 1f, BLEND.DEFAULT);
+		if (i >= 0 && i < m_slotSprites.Length && m_slotSprites[i] != null && m_slotSprites[i].m_material != null)
+			G.m_graphics.DrawMaterial(m_slotSprites[i].m_material, m_rcSlots[i], 1f, BLEND.DEFAULT);
 	}
 
 	// The icon taken, the held item or the cursor, then the fade's black.
@@ -751,15 +751,15 @@ public partial class Game
 	{
 		// The flight of an icon taken lasts half a second.
 		float t = (m_time - m_takeTime) / 0.5f;
-		Sprite s = m_takeObj == null || t >= 1f ? null : m_takeObj.__373();
-		if (s != null && s._62 != null)
+		Sprite s = m_takeObj == null || t >= 1f ? null : m_takeObj.GetIcon();
+		if (s != null && s.m_material != null)
 		{
 			Rectangle to = m_rcSlots[m_inventoryIconSlot];
 			Rectangle rc = new Rectangle(G.LerpInt(t, m_takeFrom.x, to.x), G.LerpInt(t, m_takeFrom.y, to.y), G.LerpInt(t, m_takeFrom.width, to.width), G.LerpInt(t, m_takeFrom.height, to.height));
-			G.m_graphics.DrawMaterial(s._62, rc, 1f - t * 0.5f, BLEND.DEFAULT);
+			G.m_graphics.DrawMaterial(s.m_material, rc, 1f - t * 0.5f, BLEND.DEFAULT);
 		}
-		if (m_heldObj != null && m_heldObj.__373() != null)
-			m_heldObj.__373().Draw();
+		if (m_heldObj != null && m_heldObj.GetIcon() != null)
+			m_heldObj.GetIcon().Draw();
 		else if (m_showCursor && !G.m_touchMode)
 			m_cursor.Draw();
 		if (m_fade != 0)

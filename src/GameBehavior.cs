@@ -66,7 +66,7 @@ public class GameBehavior : MonoBehaviour
 				so.PaintText();
 			scene.m_sceneObjDark.PaintText();
 			if (g.GetPlayer() != null)
-				g.GetPlayer().__44();
+				g.GetPlayer().Draw();
 			g.DrawSlots();
 			g.m_menuDialog.Draw();
 		}

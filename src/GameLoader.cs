@@ -78,17 +78,17 @@ public partial class Game
 		string[] lastScenes = new string[m_players.Length];
 		for (int i = 0; i < m_players.Length; i++)
 		{
-			Player p = m_players[i] = new Player { _0 = Str(), m_dump = Q(), _489 = Opt(), _519 = Q(), _520 = Col(), _517 = Q(), _518 = Q() };
+			Player p = m_players[i] = new Player { m_uid = Str(), m_dump = Q(), m_icon = Opt(), m_showRoute = Q(), m_routeColor = Col(), m_defaultScrolling = Q(), m_defaultSmoothScrolling = Q() };
 			// The state loaded is the new game's (Begin): scroll and smooth start as their defaults.
-			p._521 = p._517;
-			p._522 = p._518;
+			p.m_scrolling = p.m_defaultScrolling;
+			p.m_smoothScrolling = p.m_defaultSmoothScrolling;
 			int obj = S();
-			p._497 = obj < 0 ? null : m_objs[obj];
+			p.m_obj = obj < 0 ? null : m_objs[obj];
 			for (int n = B(); n > 0; n--)
-				p._59.Add(m_objs[S()]);
+				p.m_items.Add(m_objs[S()]);
 			lastScenes[i] = Str();
-			p._494 = Events();
-			p.__75();
+			p.m_userEvents = Events();
+			p.Init();
 		}
 		m_playerList = Arr(B(), () => { int i = S(); return i < 0 ? null : m_players[i]; });
 		m_playerIndex = S();
@@ -148,10 +148,10 @@ public partial class Game
 		}
 		List<Sprite> sprites = new List<Sprite>(m_slotSprites) { m_cursor, m_routeMarker, G.m_noiseSprite };
 		foreach (Player p in m_players)
-			sprites.Add(p._489);
+			sprites.Add(p.m_icon);
 		foreach (Sprite s in sprites)
 			if (s != null)
-				s.__75(gfx);
+				s.Init(gfx);
 		gfx.Close();
 		return true;
 	}
@@ -197,63 +197,63 @@ public partial class Game
 
 	Sprite Spr()
 	{
-		Sprite s = new Sprite { m_offset = I(), m_size = I(), _14 = S(), _15 = S(), _732 = (PACKGROUP)B(), _733 = Str(), m_divider = B() };
+		Sprite s = new Sprite { m_offset = I(), m_size = I(), m_width = S(), m_height = S(), m_packGroup = (PACKGROUP)B(), m_sceneUid = Str(), m_divider = B() };
 		int n = S();
 		if (n > 0)
-			s._525 = Arr(n, () => new ColorMesh { _737 = I(), _738 = Arr(I(), I), _638 = new Color32((byte)B(), (byte)B(), (byte)B(), (byte)B()) });
+			s.m_meshes = Arr(n, () => new ColorMesh { m_triangleCount = I(), m_vertexData = Arr(I(), I), m_color = new Color32((byte)B(), (byte)B(), (byte)B(), (byte)B()) });
 		return s;
 	}
 
 	LayerSprite Layer()
 	{
-		return new LayerSprite { m_width = S(), m_height = S(), _563 = B(), _564 = B(), _491 = Arr(S(), Spr), _647 = (BLEND)B(), m_scrollRatio = F(), m_minOpacity = F(), m_maxOpacity = F(), m_speedOpacity = F(), m_defaultVisible = Q(), m_isColorMeshSprite = Q() };
+		return new LayerSprite { m_width = S(), m_height = S(), m_columns = B(), m_rows = B(), m_sprites = Arr(S(), Spr), m_blend = (BLEND)B(), m_scrollRatio = F(), m_minOpacity = F(), m_maxOpacity = F(), m_speedOpacity = F(), m_defaultVisible = Q(), m_isColorMeshSprite = Q() };
 	}
 
 	// A parent (_469, an earlier object) owns the graphics: its sprites are the frames' too.
 	Obj ReadObj()
 	{
-		Obj o = new Obj { _0 = Str() };
+		Obj o = new Obj { m_uid = Str() };
 		int parent = S();
-		o._469 = parent < 0 ? null : m_objs[parent];
-		o._470 = Q(); o._471 = S(); o._472 = S();
-		o._477 = Q(); o._478 = F(); o._479 = B(); o._480 = Q(); o._481 = F();
-		o._483 = Q(); o._484 = Col(); o._485 = Q();
-		o._139 = Arr(B(), Col);
-		o._486 = T();
-		o._489 = B();
+		o.m_parent = parent < 0 ? null : m_objs[parent];
+		o.m_isColorMesh = Q(); o.m_hotspotX = S(); o.m_hotspotY = S();
+		o.m_hasTrail = Q(); o.m_trailInterval = F(); o.m_trailLength = B(); o.m_turnInSteps = Q(); o.m_turnStepTime = F();
+		o.m_hidden = Q(); o.m_textColor = Col(); o.m_isNarrator = Q();
+		o.m_colors = Arr(B(), Col);
+		o.m_title = T();
+		o.m_icon = B();
 		for (int i = 0; i < 4; i++)
-			o._490[i] = Opt();
-		o._491 = Arr(S(), Spr);
+			o.m_icons[i] = Opt();
+		o.m_sprites = Arr(S(), Spr);
 		o.m_editMegaSupported = Q();
 		o.m_ignoreTransparentPixels = Q();
-		Sprite[] sprites = (o._469 ?? o)._491;
-		o._492 = Arr(B(), () =>
+		Sprite[] sprites = (o.m_parent ?? o).m_sprites;
+		o.m_anims = Arr(B(), () =>
 		{
-			Anim a = new Anim { _358 = Str(), _17 = B(), _498 = S(), _499 = S(), _500 = S(), _501 = S(), _502 = S(), _503 = (movpkm.PROFILE)B() };
+			Anim a = new Anim { m_name = Str(), m_fps = B(), m_actionFrame = S(), m_loopCount = S(), m_partialLoopStart = S(), m_partialLoopEnd = S(), m_partialLoopCount = S(), m_profile = (movpkm.PROFILE)B() };
 			int def = B();
-			a._504 = new AnimDir[AnimDir.COUNT];
+			a.m_dirs = new AnimDir[AnimDir.COUNT];
 			for (int d = 0; d < AnimDir.COUNT; d++)
 			{
-				a._504[d] = new AnimDir { _37 = d, _506 = Arr(S(), () => ReadFrame(sprites)) };
-				a._18 = Math.Max(a._18, a._504[d]._506.Length);
+				a.m_dirs[d] = new AnimDir { m_id = d, m_frames = Arr(S(), () => ReadFrame(sprites)) };
+				a.m_frameCount = Math.Max(a.m_frameCount, a.m_dirs[d].m_frames.Length);
 			}
-			a._505 = a._504[def];
+			a.m_defaultDir = a.m_dirs[def];
 			int n = B();
-			a._491 = n == 0 ? null : new List<Sprite>(Arr(n, Spr));
+			a.m_sprites = n == 0 ? null : new List<Sprite>(Arr(n, Spr));
 			return a;
 		});
-		o._493 = Arr(B(), () => new SubObj { _497 = o, _358 = Str(), _486 = T() });
-		o._494 = Events();
+		o.m_subObjs = Arr(B(), () => new SubObj { m_obj = o, m_name = Str(), m_title = T() });
+		o.m_userEvents = Events();
 		return o;
 	}
 
 	Frame ReadFrame(Sprite[] sprites)
 	{
-		Frame f = new Frame { m_sprite = sprites[S()], _5 = S(), m_source = Rc(), _508 = Rc(), _511 = Q(), _512 = Q(), m_layer = S(), _509 = Q() };
+		Frame f = new Frame { m_sprite = sprites[S()], m_index = S(), m_source = Rc(), m_rcFrame = Rc(), m_rotated = Q(), m_flipped = Q(), m_layer = S(), m_skipMask = Q() };
 		int offset = I(), size = I();
 		if (size > 0)
-			f._510 = new Mask { _514 = offset, _515 = size };
-		f._513 = Arr(B(), Rc);
+			f.m_mask = new Mask { m_offset = offset, m_size = size };
+		f.m_rcSubObjs = Arr(B(), Rc);
 		return f;
 	}
 
@@ -297,7 +297,7 @@ public partial class Game
 			s.m_idxToObjs[so.m_id] = so;
 			if (so.m_obj != null)
 			{
-				s.m_uidToObjs[so.m_obj._0] = so;
+				s.m_uidToObjs[so.m_obj.m_uid] = so;
 				s.m_objToObjs[so.m_obj] = so;
 			}
 		}

@@ -405,13 +405,13 @@ public class GraphicsDevice
 		//color-mesh texture
 		if (sprite.m_isColorMeshSprite)
 		{
-			if (sprite._11 != null)
+			if (sprite.m_mesh != null)
 			{
 				if (effect == null)
 				{
 					SetViewRect(rc);
 					G.ClearDepth();
-					DrawMesh(sprite._11, m_3dMaterial, opacity, sprite._647);
+					DrawMesh(sprite.m_mesh, m_3dMaterial, opacity, sprite.m_blend);
 				}
 				else
 				{
@@ -420,10 +420,10 @@ public class GraphicsDevice
 					RenderTexture oldRenderTarget = G.SetRenderTarget(dest);
 					SetViewRect(rc);
 					G.ClearTransparent();
-					DrawMesh(sprite._11, m_3dMaterial, 1.0f);
+					DrawMesh(sprite.m_mesh, m_3dMaterial, 1.0f);
 					G.SetRenderTarget(oldRenderTarget);
 
-					effect.__71(dest, opacity, sprite._647);
+					effect.__71(dest, opacity, sprite.m_blend);
 
 					G.ReleaseTransfer(dest);
 				}
@@ -432,16 +432,16 @@ public class GraphicsDevice
 			return;
 		}
 
-		if (sprite._564 == 0)
+		if (sprite.m_rows == 0)
 		{
 			if (effect == null)
 			{
-				DrawMaterial(sprite._491[0]._62, rc, opacity, sprite._647);
+				DrawMaterial(sprite.m_sprites[0].m_material, rc, opacity, sprite.m_blend);
 			}
 			else
 			{
 				SetViewRect(rc);
-				effect.__71(sprite._491[0]._10, opacity, sprite._647);
+				effect.__71(sprite.m_sprites[0].m_texture, opacity, sprite.m_blend);
 			}
 		}
 		else
@@ -452,13 +452,13 @@ public class GraphicsDevice
 			layout_x /= sprite.m_width;
 			layout_y /= sprite.m_height;
 
-			for (int j = 0; j < sprite._564; j++)
+			for (int j = 0; j < sprite.m_rows; j++)
 			{
-				for (int i = 0; i < sprite._563; i++)
+				for (int i = 0; i < sprite.m_columns; i++)
 				{
 					// k walks the cells row by row to pick each split sprite's material or
 					// texture.
-					int k = j * sprite._563 + i;
+					int k = j * sprite.m_columns + i;
 
 					Rectangle layout_rect = new Rectangle(
 						rc.x + i * layout_x,
@@ -469,11 +469,11 @@ public class GraphicsDevice
 
 					if (effect == null)
 					{
-						Draw(sprite._491[k]._62, opacity, sprite._647);
+						Draw(sprite.m_sprites[k].m_material, opacity, sprite.m_blend);
 					}
 					else
 					{
-						effect.__71(sprite._491[k]._10, opacity, sprite._647);
+						effect.__71(sprite.m_sprites[k].m_texture, opacity, sprite.m_blend);
 					}
 				}
 			}
@@ -484,8 +484,8 @@ public class GraphicsDevice
 	public void DrawFrame(Frame frame, Rectangle rc, float opacity = 1.0f, BLEND blend = BLEND.DEFAULT)
 	{
 		SetLayoutRect(rc);
-		SetUV(frame.m_source, frame.m_sprite._14, frame.m_sprite._15, frame._511, frame._512);
-		Draw(frame.m_sprite._62, opacity, blend);
+		SetUV(frame.m_source, frame.m_sprite.m_width, frame.m_sprite.m_height, frame.m_rotated, frame.m_flipped);
+		Draw(frame.m_sprite.m_material, opacity, blend);
 		ResetUV();
 	}
 
@@ -493,39 +493,39 @@ public class GraphicsDevice
 	public void DrawFrameColors(Color[] colors, Frame frame, Rectangle rc, float opacity = 1.0f, BLEND blend = BLEND.DEFAULT)
 	{
 		SetLayoutRect(rc);
-		SetUV(frame.m_source, frame.m_sprite._14, frame.m_sprite._15, frame._511, frame._512);
+		SetUV(frame.m_source, frame.m_sprite.m_width, frame.m_sprite.m_height, frame.m_rotated, frame.m_flipped);
 		
-		frame.m_sprite._62.SetColorArray("_colors", colors);
+		frame.m_sprite.m_material.SetColorArray("_colors", colors);
 		// m_layer / 4 selects a colour group. Within the group, layer % 4 picks a 2-bit slot, so
 		// _layer1 and _layer2 are 4^(slot+1) and 4^slot. For slot 2 these are 64 and 16.
-		frame.m_sprite._62.SetFloat("_layer", (float)(frame.m_layer / 4));
+		frame.m_sprite.m_material.SetFloat("_layer", (float)(frame.m_layer / 4));
 
 		int layer_1 = frame.m_layer % 4;
-		frame.m_sprite._62.SetFloat("_layer1", (float)(Mathf.Pow(2, (layer_1 + 1) * 2)));
-		frame.m_sprite._62.SetFloat("_layer2", (float)(Mathf.Pow(2, layer_1 * 2)));
+		frame.m_sprite.m_material.SetFloat("_layer1", (float)(Mathf.Pow(2, (layer_1 + 1) * 2)));
+		frame.m_sprite.m_material.SetFloat("_layer2", (float)(Mathf.Pow(2, layer_1 * 2)));
 
-		Draw( frame.m_sprite._62, opacity, blend );
+		Draw( frame.m_sprite.m_material, opacity, blend );
 		ResetUV();
 	}
 
 	// カラーメッシュのフレームを描画する
 	public void DrawColorMeshFrame(Frame frame, Rectangle rc, float opacity = 1.0f, BLEND blend = BLEND.DEFAULT)
 	{
-		if (frame.m_sprite._525 == null)
+		if (frame.m_sprite.m_meshes == null)
 		{
 			return;
 		}
 
 		// When flipped, x is mirrored as (width - 1 - x). Otherwise x is shifted left by the
 		// frame's source x.
-		int size1 = (frame._512) ? frame.m_sprite._14 : 0;
-		int size2 = (frame._512) ? +1 : -1;
-		int size3 = (frame._512) ? +1 : 0;
-		int sizes = (size1 * size2) - size3 - (frame._508.x);
+		int size1 = (frame.m_flipped) ? frame.m_sprite.m_width : 0;
+		int size2 = (frame.m_flipped) ? +1 : -1;
+		int size3 = (frame.m_flipped) ? +1 : 0;
+		int sizes = (size1 * size2) - size3 - (frame.m_rcFrame.x);
 
 		// 描画スケールの設定
-		float scaleX = (float)(rc.width) / (float)(frame._508.width);
-		float scaleY = (float)(rc.height) / (float)(frame._508.height);
+		float scaleX = (float)(rc.width) / (float)(frame.m_rcFrame.width);
+		float scaleY = (float)(rc.height) / (float)(frame.m_rcFrame.height);
 
 		int div = frame.m_sprite.m_divider;
 
@@ -565,9 +565,9 @@ public class GraphicsDevice
 
 		int vi = 0;
 
-		for (int i = 0; i < frame.m_sprite._525.Length; i++)
+		for (int i = 0; i < frame.m_sprite.m_meshes.Length; i++)
 		{
-			ColorMesh mesh = frame.m_sprite._525[i];
+			ColorMesh mesh = frame.m_sprite.m_meshes[i];
 
 			if (div == 0)
 			{
@@ -575,42 +575,42 @@ public class GraphicsDevice
 				int k = 0;
 				int toggle = 0;
 
-				while (j < mesh._737)
+				while (j < mesh.m_triangleCount)
 				{
 					// When div is 0, the coordinates are packed in pairs. Nine values per triangle
 					// leave an odd one out, which is carried in uv and reused as the next
 					// triangle's first value.
 					if (toggle == 0)
 					{
-						G.Byte2(mesh._738, ref k, out xa, out ua);
-						G.Byte2(mesh._738, ref k, out va, out xb);
-						G.Byte2(mesh._738, ref k, out ub, out vb);
-						G.Byte2(mesh._738, ref k, out xc, out uc);
-						G.Byte2(mesh._738, ref k, out vc, out uv);
+						G.Byte2(mesh.m_vertexData, ref k, out xa, out ua);
+						G.Byte2(mesh.m_vertexData, ref k, out va, out xb);
+						G.Byte2(mesh.m_vertexData, ref k, out ub, out vb);
+						G.Byte2(mesh.m_vertexData, ref k, out xc, out uc);
+						G.Byte2(mesh.m_vertexData, ref k, out vc, out uv);
 						toggle = 1;
 					}
 					else
 					{
 						xa = uv;
 
-						G.Byte2(mesh._738, ref k, out ua, out va);
-						G.Byte2(mesh._738, ref k, out xb, out ub);
-						G.Byte2(mesh._738, ref k, out vb, out xc);
-						G.Byte2(mesh._738, ref k, out uc, out vc);
+						G.Byte2(mesh.m_vertexData, ref k, out ua, out va);
+						G.Byte2(mesh.m_vertexData, ref k, out xb, out ub);
+						G.Byte2(mesh.m_vertexData, ref k, out vb, out xc);
+						G.Byte2(mesh.m_vertexData, ref k, out uc, out vc);
 
 						toggle = 0;
 					}
 
 					#region vertices
-					vertices[vi] = new Vector3((float)(sizes - (size2 * xa)), (ua - frame._508.y), va);
-					vertices[vi + 1] = new Vector3((float)(sizes - (size2 * xb)), (ub - frame._508.y), vb);
-					vertices[vi + 2] = new Vector3((float)(sizes - (size2 * xc)), (uc - frame._508.y), vc);
+					vertices[vi] = new Vector3((float)(sizes - (size2 * xa)), (ua - frame.m_rcFrame.y), va);
+					vertices[vi + 1] = new Vector3((float)(sizes - (size2 * xb)), (ub - frame.m_rcFrame.y), vb);
+					vertices[vi + 2] = new Vector3((float)(sizes - (size2 * xc)), (uc - frame.m_rcFrame.y), vc);
 					#endregion vertices
-					colors[vi] = colors[vi + 1] = colors[vi + 2] = mesh._638;
+					colors[vi] = colors[vi + 1] = colors[vi + 2] = mesh.m_color;
 					triangles[vi] = vi;
 					// Mirroring x reverses the winding order, so two indices are swapped to keep
 					// the triangles facing the same way.
-					if (frame._512)
+					if (frame.m_flipped)
 					{
 						triangles[vi + 1] = vi + 2;
 						triangles[vi + 2] = vi + 1;
@@ -631,22 +631,22 @@ public class GraphicsDevice
 				int th = 0;
 				// Here each triangle takes nine consecutive values. x and y are multiplied by div,
 				// and z is used as-is.
-				while (count < mesh._737)
+				while (count < mesh.m_triangleCount)
 				{
-					vertices[vi] = new Vector3((float)(sizes - size2 * mesh._738[th] * div), (float)(mesh._738[th + 1] * div - frame._508.y),
-						(float)(mesh._738[th + 2]));
-					vertices[vi + 1] = new Vector3((float)(sizes - size2 * mesh._738[th + 3] * div), 
-						(float)(mesh._738[th + 4] * div - frame._508.y),
-						(float)(mesh._738[th + 5]));
-					vertices[vi + 2] = new Vector3((float)(sizes - size2 * mesh._738[th + 6] * div), 
-						(float)(mesh._738[th + 7] * div - frame._508.y),
-						(float)(mesh._738[th + 8]));
+					vertices[vi] = new Vector3((float)(sizes - size2 * mesh.m_vertexData[th] * div), (float)(mesh.m_vertexData[th + 1] * div - frame.m_rcFrame.y),
+						(float)(mesh.m_vertexData[th + 2]));
+					vertices[vi + 1] = new Vector3((float)(sizes - size2 * mesh.m_vertexData[th + 3] * div), 
+						(float)(mesh.m_vertexData[th + 4] * div - frame.m_rcFrame.y),
+						(float)(mesh.m_vertexData[th + 5]));
+					vertices[vi + 2] = new Vector3((float)(sizes - size2 * mesh.m_vertexData[th + 6] * div), 
+						(float)(mesh.m_vertexData[th + 7] * div - frame.m_rcFrame.y),
+						(float)(mesh.m_vertexData[th + 8]));
 
-					colors[vi] = colors[vi + 1] = colors[vi + 2] = mesh._638;
+					colors[vi] = colors[vi + 1] = colors[vi + 2] = mesh.m_color;
 
 					triangles[vi] = vi;
 
-					if (frame._512)
+					if (frame.m_flipped)
 					{
 						triangles[vi + 1] = vi + 2;
 						triangles[vi + 2] = vi + 1;

@@ -234,9 +234,9 @@ public class InputManager
         {
             for(int i=0; i<4; i++)
             {
-                if (G.m_game.m_heldObj._490[i] != null)
+                if (G.m_game.m_heldObj.m_icons[i] != null)
                 {
-                    G.m_game.m_heldObj._490[i].Set(m_viewX - G.m_game.m_iconWidth / 2, m_viewY - G.m_game.m_iconHeight / 2, G.m_game.m_iconWidth, G.m_game.m_iconHeight);
+                    G.m_game.m_heldObj.m_icons[i].Set(m_viewX - G.m_game.m_iconWidth / 2, m_viewY - G.m_game.m_iconHeight / 2, G.m_game.m_iconWidth, G.m_game.m_iconHeight);
                 }
             }
         }
@@ -265,7 +265,7 @@ public class InputManager
         if (router != null)
         {
             Player pl = G.m_game.GetPlayer();
-            if (pl != null && pl._519 && pl._523 != null)
+            if (pl != null && pl.m_showRoute && pl.m_sceneObj != null)
             {
                 bool inView = G.m_rcView.Contains(m_viewX, m_viewY);
                 if (inView)
@@ -283,7 +283,7 @@ public class InputManager
                         UpdatePointerPath();
                         return;
                     }
-                    else if (pl._523.m_walking == (byte)1 && !pl._523.SceneObj_IsReducingRot() && pl._523.m_turnStep == -1)
+                    else if (pl.m_sceneObj.m_walking == (byte)1 && !pl.m_sceneObj.SceneObj_IsReducingRot() && pl.m_sceneObj.m_turnStep == -1)
                     {
                         UpdatePointerPath();
                         return;
@@ -309,16 +309,16 @@ public class InputManager
         Router router = G.m_game.GetRouter();
         if (router == null) return;
         Player pl = G.m_game.GetPlayer();
-        if (pl == null || !pl._519 || pl._523 == null) return;
+        if (pl == null || !pl.m_showRoute || pl.m_sceneObj == null) return;
         bool inView = G.m_rcView.Contains(m_viewX, m_viewY);
         if (!inView) return;
 
         Point pt = new Point(m_x, m_y);
         // Converts the pointer position in place through _636 before the cell lookup.
-        pl._523.m_scene.OToN(ref pt);
-        SceneCell c = pl._523.GetSceneCellAt(pt.x, pt.y);
+        pl.m_sceneObj.m_scene.OToN(ref pt);
+        SceneCell c = pl.m_sceneObj.GetSceneCellAt(pt.x, pt.y);
         if (c == null) return;
-        router.FindPath(pl._523.m_posX, pl._523.m_posY, pl._523.m_col, pl._523.m_row, c.GetX(), c.GetY());
+        router.FindPath(pl.m_sceneObj.m_posX, pl.m_sceneObj.m_posY, pl.m_sceneObj.m_col, pl.m_sceneObj.m_row, c.GetX(), c.GetY());
     }
 
     /// <summary>
@@ -368,12 +368,12 @@ public class InputManager
         }
         Player pl = G.m_game.GetPlayer();     if (pl == null) return;
         if (!isMouseChecked) {
-            pl.__388();
+            pl.CheckGravity();
             scene = G.m_game.GetScene();     pl = G.m_game.GetPlayer();
             if (scene == null || pl == null) return;
         }
-        if (pl._523 == null) return;
-        SceneObj sceneObj = pl._523;
+        if (pl.m_sceneObj == null) return;
+        SceneObj sceneObj = pl.m_sceneObj;
 
         // Check scene animation.
         if (!G.m_game.CanAct()) return;
@@ -408,15 +408,15 @@ public class InputManager
                 {
                     if (G.m_game.m_rcSlots[G.m_game.m_upSlot].Contains(m_viewX, m_viewY))
                     {
-                        pl._443--;
-                        pl.__385();
+                        pl.m_inventoryScroll--;
+                        pl.ClampInventoryScroll();
                         m_inventoryScrollTime = G.m_game.m_time;
                         return;
                     }
                     else if (G.m_game.m_rcSlots[G.m_game.m_downSlot].Contains(m_viewX, m_viewY))
                     {
-                        pl._443++;
-                        pl.__385();
+                        pl.m_inventoryScroll++;
+                        pl.ClampInventoryScroll();
                         m_inventoryScrollTime = G.m_game.m_time;
                         return;
                     }
@@ -429,7 +429,7 @@ public class InputManager
 
         if(G.m_game.IsInventoryActive() && m_viewY > G.m_rcViewUI.Bottom() - G.m_game.m_iconHeight)
         {
-            Obj objTap = pl.__386(m_viewX, m_viewY);
+            Obj objTap = pl.HitTestItem(m_viewX, m_viewY);
             // Inventory
             if (objTap != null)
             {
@@ -440,9 +440,9 @@ public class InputManager
                     G.m_game.m_heldObj = objTap;
                     for(int i=0; i<4; i++)
                     {
-                        if (objTap._490[i] != null)
+                        if (objTap.m_icons[i] != null)
                         {
-                            objTap._490[i].Set(0, 0, 0, 0);
+                            objTap.m_icons[i].Set(0, 0, 0, 0);
                         }
                     }
                 }
@@ -471,13 +471,13 @@ public class InputManager
                     {
                         if (G.m_game.m_heldObj == null)
                         {
-                            G.m_game.SwitchPlayer(proPlayer._0);
+                            G.m_game.SwitchPlayer(proPlayer.m_uid);
                         }
                         else
                         {
-                            if (proPlayer._497 != null)
+                            if (proPlayer.m_obj != null)
                             {
-                                CallUseEvent(pl, G.m_game.m_heldObj, proPlayer._497, null, null, false, null);
+                                CallUseEvent(pl, G.m_game.m_heldObj, proPlayer.m_obj, null, null, false, null);
                             }
                         }
                     }
@@ -491,15 +491,15 @@ public class InputManager
                     else if (G.m_game.m_upSlot != -1 && G.m_game.m_rcSlots[G.m_game.m_upSlot].Contains(m_viewX, m_viewY))
                     {
                         if (G.m_touchMode) G.m_game.m_heldObj = null;
-                        pl._443--;
-                        pl.__385();
+                        pl.m_inventoryScroll--;
+                        pl.ClampInventoryScroll();
                     }
                     // Down
                     else if (G.m_game.m_downSlot != -1 && G.m_game.m_rcSlots[G.m_game.m_downSlot].Contains(m_viewX, m_viewY))
                     {
                         if (G.m_touchMode) G.m_game.m_heldObj = null;
-                        pl._443++;
-                        pl.__385();
+                        pl.m_inventoryScroll++;
+                        pl.ClampInventoryScroll();
                     }
                     else
                     {
@@ -569,7 +569,7 @@ public class InputManager
                         // walk-with-text fields to the message.
                         if (c2.m_objCondition == 0 || G.m_game.IsSucceeded(c2.m_objCondition))
                         {
-                            msg.m_anim = pl._497.__372(c2.m_objAnim);
+                            msg.m_anim = pl.m_obj.FindAnim(c2.m_objAnim);
                             msg.m_dir = c2.m_objDir;
                         }
                         msg.m_actionFrame = -2;
@@ -610,7 +610,7 @@ public class InputManager
                 msg.m_label = lb;
                     if (c.m_labelCondition == 0 || G.m_game.IsSucceeded(c.m_labelCondition))
                 {
-                    msg.m_anim = pl._497.__372(c.m_labelAnim);
+                    msg.m_anim = pl.m_obj.FindAnim(c.m_labelAnim);
                     msg.m_dir = c.m_labelDir;
                 }
                 msg.m_actionFrame = -2;
@@ -635,15 +635,15 @@ public class InputManager
         // Door.
         if (doorTap != null)
         {
-            SceneCell c = pl._523.GetSceneCellFromDoor(doorTap);
+            SceneCell c = pl.m_sceneObj.GetSceneCellFromDoor(doorTap);
             if (c == null)
             {
-                pl._523.ResetWalking(false);
+                pl.m_sceneObj.ResetWalking(false);
                 scene.CheckDoorOpen(doorTap);
                 return;
             }
 
-            Message m = pl._523.m_message;
+            Message m = pl.m_sceneObj.m_message;
             // A second tap on the door already targeted by the pending walk message runs the door
             // at once.
             if (m != null && m.m_type == 7 && m.m_door == doorTap)
@@ -658,12 +658,12 @@ public class InputManager
             msg.m_door = doorTap;
             if (c.m_doorCondition == 0 || G.m_game.IsSucceeded(c.m_doorCondition))
             {
-                msg.m_anim = pl._497.__372(c.m_doorAnim);
+                msg.m_anim = pl.m_obj.FindAnim(c.m_doorAnim);
                 msg.m_dir = c.m_doorDir;
             }
             msg.m_actionFrame = -2;
             msg.m_state = 1;
-            pl._523.Touch(c.GetX(), c.GetY(), msg, true);
+            pl.m_sceneObj.Touch(c.GetX(), c.GetY(), msg, true);
         }
         // Background.
         else
@@ -677,7 +677,7 @@ public class InputManager
                 return;
             }
             Player pActive = G.m_game.GetPlayer();
-            if (pActive == pl && pActive._523 == sceneObj)
+            if (pActive == pl && pActive.m_sceneObj == sceneObj)
             {
                 sceneObj.Touch(p.x, p.y, null, true);
             }
@@ -701,7 +701,7 @@ public class InputManager
         }
 
         if (G.m_game.GetScene() == null) return;
-        Player pl = G.m_game.GetPlayer();     if (pl == null || pl._523 == null) return;
+        Player pl = G.m_game.GetPlayer();     if (pl == null || pl.m_sceneObj == null) return;
 
         // Check scene animation.
         if (!G.m_game.CanAct()) return;
@@ -719,16 +719,16 @@ public class InputManager
         SceneCell c = null;
         if (objTrg != null)
         {
-            c = player._523.GetSceneCellFromObjCursor(objTrg, objCursor);
+            c = player.m_sceneObj.GetSceneCellFromObjCursor(objTrg, objCursor);
         }
         else
         {
-            c = player._523.GetSceneCellFromLabelCursor(labelTrg, objCursor);
+            c = player.m_sceneObj.GetSceneCellFromLabelCursor(labelTrg, objCursor);
         }
 
         if (c == null)
         {
-            player._523.ResetWalking(false);
+            player.m_sceneObj.ResetWalking(false);
             G.m_game.m_heldObj = null;
 
             if (objTrg != null)
@@ -761,18 +761,18 @@ public class InputManager
         {
             if (c.m_useLabelCondition == 0 || G.m_game.IsSucceeded(c.m_useLabelCondition))
             {
-                msg.m_anim = player._497.__372(c.m_useLabelAnim);
+                msg.m_anim = player.m_obj.FindAnim(c.m_useLabelAnim);
                 msg.m_dir = c.m_useLabelDir;
             }
         }
         else if (c.m_useObjCondition == 0 || G.m_game.IsSucceeded(c.m_useObjCondition))
         {
-            msg.m_anim = player._497.__372(c.m_useObjAnim);
+            msg.m_anim = player.m_obj.FindAnim(c.m_useObjAnim);
             msg.m_dir = c.m_useObjDir;
         }
         msg.m_actionFrame = -2;
         msg.m_state = 1;
-        player._523.Touch(c.GetX(), c.GetY(), msg, true);
+        player.m_sceneObj.Touch(c.GetX(), c.GetY(), msg, true);
     }
 
     /// <summary>
@@ -781,10 +781,10 @@ public class InputManager
     /// </summary>
     private void CallDetachEvent(Player player, Obj obj)
     {
-        SceneCell c = player._523.GetSceneCellFromCursor(obj);
+        SceneCell c = player.m_sceneObj.GetSceneCellFromCursor(obj);
         if (c == null)
         {
-            player._523.ResetWalking(false);
+            player.m_sceneObj.ResetWalking(false);
             G.m_game.m_heldObj = null;
             G.m_game.GiveMoney(obj);
             return;
@@ -803,11 +803,11 @@ public class InputManager
         G.m_game.m_heldObj = null;
         if (c.m_detachCondition == 0 || G.m_game.IsSucceeded(c.m_detachCondition))
         {
-            msg.m_anim = player._497.__372(c.m_detachAnim);
+            msg.m_anim = player.m_obj.FindAnim(c.m_detachAnim);
             msg.m_dir = c.m_detachDir;
         }
         msg.m_actionFrame = -2;
         msg.m_state = 1;
-        player._523.Touch(c.GetX(), c.GetY(), msg, true);
+        player.m_sceneObj.Touch(c.GetX(), c.GetY(), msg, true);
     }
 }

@@ -123,42 +123,42 @@ public class Instruction
     /// every scene object gets back its flag, sheet and path values, default STOP/TALK/WALK
     /// animations, direction 1 and a stopped state, and is made visible.
     /// </summary>
-    public bool __573() { for (int i = 0; i < G.m_game.m_objs.Length; i++) { G.m_game.m_objs[i]._486.m_sub = 0; } Scene scene = G.m_game.GetScene(); if (scene != null) { for (int j = 0; j < scene.m_objs.Length; j++) { SceneObj sceneObj = scene.m_objs[j]; sceneObj.m_flag = ""; sceneObj.m_sheetIndex = 0; sceneObj.m_pathIndex = 0; sceneObj.m_pathStarted = false; sceneObj.m_animStop = "STOP"; sceneObj.m_animTalk = "TALK"; sceneObj.m_animWalk = "WALK"; sceneObj.SetDir(1); sceneObj.ResetWalking(keepCurAnim: false); G.m_game.SetObjVisible(scene.m_uid, sceneObj.m_obj._0, visible: true); } } return true; }
+    public bool __573() { for (int i = 0; i < G.m_game.m_objs.Length; i++) { G.m_game.m_objs[i].m_title.m_sub = 0; } Scene scene = G.m_game.GetScene(); if (scene != null) { for (int j = 0; j < scene.m_objs.Length; j++) { SceneObj sceneObj = scene.m_objs[j]; sceneObj.m_flag = ""; sceneObj.m_sheetIndex = 0; sceneObj.m_pathIndex = 0; sceneObj.m_pathStarted = false; sceneObj.m_animStop = "STOP"; sceneObj.m_animTalk = "TALK"; sceneObj.m_animWalk = "WALK"; sceneObj.SetDir(1); sceneObj.ResetWalking(keepCurAnim: false); G.m_game.SetObjVisible(scene.m_uid, sceneObj.m_obj.m_uid, visible: true); } } return true; }
 
     /// <summary>
     /// Revival only clears _496. The next method does the same but also reloads the object's data
     /// from the asset, through __75.
     /// </summary>
-    public bool __574() { for (int i = 0; i < this._720; i++) { string text = this.__489(i); Obj obj = G.m_game.GetObj(text); if (obj != null && obj._496) { obj._496 = false; } } return true; }
+    public bool __574() { for (int i = 0; i < this._720; i++) { string text = this.__489(i); Obj obj = G.m_game.GetObj(text); if (obj != null && obj.m_killed) { obj.m_killed = false; } } return true; }
 
     /// <summary>
     /// The asset is opened once for the whole list and closed after the loop. If it cannot be
     /// opened, no object is touched and the result is false.
     /// </summary>
-    public bool __575() { Asset asset = G.GetAsset(G.m_graphicsFile, write: false); if (asset == null) { return false; } for (int i = 0; i < this._720; i++) { string text = this.__489(i); Obj obj = G.m_game.GetObj(text); if (obj != null && obj._496) { obj._496 = false; obj.__75(asset, G.m_game.GetScene()); } } asset.Close(); return true; }
+    public bool __575() { Asset asset = G.GetAsset(G.m_graphicsFile, write: false); if (asset == null) { return false; } for (int i = 0; i < this._720; i++) { string text = this.__489(i); Obj obj = G.m_game.GetObj(text); if (obj != null && obj.m_killed) { obj.m_killed = false; obj.Init(asset, G.m_game.GetScene()); } } asset.Close(); return true; }
 
-    public bool __576() { for (int i = 0; i < this._720; i++) { string text = this.__489(i); Obj obj = G.m_game.GetObj(text); if (obj != null && !obj._496) { obj._496 = true; } } return true; }
+    public bool __576() { for (int i = 0; i < this._720; i++) { string text = this.__489(i); Obj obj = G.m_game.GetObj(text); if (obj != null && !obj.m_killed) { obj.m_killed = true; } } return true; }
 
     /// <summary>
     /// The object is hidden everywhere, through an empty scene name, before it is marked dead. __76
     /// then runs only when the object was alive.
     /// </summary>
-    public bool __577() { for (int i = 0; i < this._720; i++) { string text = this.__489(i); G.m_game.SetObjVisible("", text, visible: false); Obj obj = G.m_game.GetObj(text); if (obj != null && !obj._496) { obj._496 = true; obj.__76(null, null); } } return true; }
+    public bool __577() { for (int i = 0; i < this._720; i++) { string text = this.__489(i); G.m_game.SetObjVisible("", text, visible: false); Obj obj = G.m_game.GetObj(text); if (obj != null && !obj.m_killed) { obj.m_killed = true; obj.Deinit(null, null); } } return true; }
 
     /// <summary>
     /// Components missing from the color argument fall back to the current color _209, scaled from
     /// 0..1 to 0..255. The color text is upper-cased before parsing.
     /// </summary>
-    public bool __578() { Obj obj = G.m_game.GetObj(this.__489(0)); if (obj == null) { return false; } UnityEngine.Color curColor = G.m_game.m_textColor; obj._484 = G.ToColorWithDefaults(this.__489(1).ToUpper(), (int)(curColor.r * 255f), (int)(curColor.g * 255f), (int)(curColor.b * 255f)); return true; }
+    public bool __578() { Obj obj = G.m_game.GetObj(this.__489(0)); if (obj == null) { return false; } UnityEngine.Color curColor = G.m_game.m_textColor; obj.m_textColor = G.ToColorWithDefaults(this.__489(1).ToUpper(), (int)(curColor.r * 255f), (int)(curColor.g * 255f), (int)(curColor.b * 255f)); return true; }
 
-    public bool __579() { Obj obj = G.m_game.GetObj(this.__489(0)); if (obj == null) { return false; } obj._486.m_sub = G.ToInt(this.__489(1)); return true; }
+    public bool __579() { Obj obj = G.m_game.GetObj(this.__489(0)); if (obj == null) { return false; } obj.m_title.m_sub = G.ToInt(this.__489(1)); return true; }
 
     /// <summary>
     /// The icon index is clamped to 0..3. Requesting the current index returns false and reloads
     /// nothing. Otherwise the old icon's __76 runs before _489 changes, and the new icon, where the
     /// slot has one, is loaded from the asset.
     /// </summary>
-    public bool __580() { Obj obj = G.m_game.GetObj(this.__489(0)); if (obj == null) { return false; } int b = G.Clamp(G.ToInt(this.__489(1)), 0, 3); if (b == obj._489) { return false; } if (obj.__373() != null) { obj.__373().__76(); } obj._489 = b; Asset asset = G.GetAsset(G.m_graphicsFile, write: false); if (asset != null) { if (obj.__373() != null) { obj.__373().__75(asset); } asset.Close(); } return true; }
+    public bool __580() { Obj obj = G.m_game.GetObj(this.__489(0)); if (obj == null) { return false; } int b = G.Clamp(G.ToInt(this.__489(1)), 0, 3); if (b == obj.m_icon) { return false; } if (obj.GetIcon() != null) { obj.GetIcon().Deinit(); } obj.m_icon = b; Asset asset = G.GetAsset(G.m_graphicsFile, write: false); if (asset != null) { if (obj.GetIcon() != null) { obj.GetIcon().Init(asset); } asset.Close(); } return true; }
 
     /// <summary>
     /// Each argument may carry a scene and object pair split by __106. The two strings are reused
@@ -179,16 +179,16 @@ public class Instruction
     /// switched to the new default at once. This way an idle or walking character does not keep
     /// playing a stale animation.
     /// </summary>
-    public bool __584() { string str = this.__489(1); string str2 = this.__489(2); string str3 = this.__489(3); string text = (str.Length == 0) ? "STOP" : str; string text2 = (str2.Length == 0) ? "TALK" : str2; string text3 = (str3.Length == 0) ? "WALK" : str3; Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } string text4 = sceneObj.m_animStop; string text5 = sceneObj.m_animTalk; string text6 = sceneObj.m_animWalk; sceneObj.m_animStop = text; sceneObj.m_animTalk = text2; sceneObj.m_animWalk = text3; if (sceneObj.m_message == null && sceneObj.m_anim != null) { if (sceneObj.m_anim._358 == text4 && sceneObj.m_animStop != text4) { sceneObj.UseAnim(sceneObj.m_animStop); } if (sceneObj.m_anim._358 == text5 && sceneObj.m_animTalk != text5) { sceneObj.UseAnim(sceneObj.m_animTalk); } if (sceneObj.m_anim._358 == text6 && sceneObj.m_animWalk != text6) { sceneObj.UseAnim(sceneObj.m_animWalk); } } return true; }
+    public bool __584() { string str = this.__489(1); string str2 = this.__489(2); string str3 = this.__489(3); string text = (str.Length == 0) ? "STOP" : str; string text2 = (str2.Length == 0) ? "TALK" : str2; string text3 = (str3.Length == 0) ? "WALK" : str3; Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } string text4 = sceneObj.m_animStop; string text5 = sceneObj.m_animTalk; string text6 = sceneObj.m_animWalk; sceneObj.m_animStop = text; sceneObj.m_animTalk = text2; sceneObj.m_animWalk = text3; if (sceneObj.m_message == null && sceneObj.m_anim != null) { if (sceneObj.m_anim.m_name == text4 && sceneObj.m_animStop != text4) { sceneObj.UseAnim(sceneObj.m_animStop); } if (sceneObj.m_anim.m_name == text5 && sceneObj.m_animTalk != text5) { sceneObj.UseAnim(sceneObj.m_animTalk); } if (sceneObj.m_anim.m_name == text6 && sceneObj.m_animWalk != text6) { sceneObj.UseAnim(sceneObj.m_animWalk); } } return true; }
 
     /// <summary>
     /// Same rule as the method above, limited to the stop animation.
     /// </summary>
-    public bool __585() { string text = this.__489(1); string text2 = (text.Length == 0) ? "STOP" : text; Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } string text3 = sceneObj.m_animStop; sceneObj.m_animStop = text2; if (sceneObj.m_message == null && sceneObj.m_anim != null && sceneObj.m_anim._358 == text3 && sceneObj.m_animStop != text3) { sceneObj.UseAnim(sceneObj.m_animStop); } return true; }
+    public bool __585() { string text = this.__489(1); string text2 = (text.Length == 0) ? "STOP" : text; Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } string text3 = sceneObj.m_animStop; sceneObj.m_animStop = text2; if (sceneObj.m_message == null && sceneObj.m_anim != null && sceneObj.m_anim.m_name == text3 && sceneObj.m_animStop != text3) { sceneObj.UseAnim(sceneObj.m_animStop); } return true; }
 
-    public bool __586() { string text = this.__489(1); string text2 = (text.Length == 0) ? "WALK" : text; Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } string text3 = sceneObj.m_animWalk; sceneObj.m_animWalk = text2; if (sceneObj.m_message == null && sceneObj.m_anim != null && sceneObj.m_anim._358 == text3 && sceneObj.m_animWalk != text3) { sceneObj.UseAnim(sceneObj.m_animWalk); } return true; }
+    public bool __586() { string text = this.__489(1); string text2 = (text.Length == 0) ? "WALK" : text; Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } string text3 = sceneObj.m_animWalk; sceneObj.m_animWalk = text2; if (sceneObj.m_message == null && sceneObj.m_anim != null && sceneObj.m_anim.m_name == text3 && sceneObj.m_animWalk != text3) { sceneObj.UseAnim(sceneObj.m_animWalk); } return true; }
 
-    public bool __587() { string text = this.__489(1); string text2 = (text.Length == 0) ? "TALK" : text; Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } string text3 = sceneObj.m_animTalk; sceneObj.m_animTalk = text2; if (sceneObj.m_message == null && sceneObj.m_anim != null && sceneObj.m_anim._358 == text3 && sceneObj.m_animTalk != text3) { sceneObj.UseAnim(sceneObj.m_animTalk); } return true; }
+    public bool __587() { string text = this.__489(1); string text2 = (text.Length == 0) ? "TALK" : text; Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } string text3 = sceneObj.m_animTalk; sceneObj.m_animTalk = text2; if (sceneObj.m_message == null && sceneObj.m_anim != null && sceneObj.m_anim.m_name == text3 && sceneObj.m_animTalk != text3) { sceneObj.UseAnim(sceneObj.m_animTalk); } return true; }
 
     public bool __588() { Scene scene = null; SceneObj sceneObj = null; if (!this.__491(this.__489(0), ref scene, ref sceneObj)) { return false; } sceneObj.m_flag = this.__489(1); return true; }
 
@@ -248,13 +248,13 @@ public class Instruction
     /// this player is the active one (__250) and the scene is loaded. __427 then runs again for
     /// that scene.
     /// </summary>
-    public bool __601() { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } player._497 = G.m_game.GetObj(this.__489(1)); player._523 = null; Scene scene = G.m_game.GetScene(); if (scene != null && player == G.m_game.GetPlayer() && player._497 != null) { player._523 = scene.GetSceneObj(player._497); scene.UpdateGotoPlayer(); } return true; }
+    public bool __601() { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } player.m_obj = G.m_game.GetObj(this.__489(1)); player.m_sceneObj = null; Scene scene = G.m_game.GetScene(); if (scene != null && player == G.m_game.GetPlayer() && player.m_obj != null) { player.m_sceneObj = scene.GetSceneObj(player.m_obj); scene.UpdateGotoPlayer(); } return true; }
 
     public bool __602() => G.m_game.SwitchPlayer(this.__489(0));
 
     public bool __603() { if (this._720 == 0) { G.m_game.SetPlayerList(new string[0]); } else { string[] array = new string[this._720]; for (int i = 0; i < this._720; i++) { array[i] = this.__489(i); } G.m_game.SetPlayerList(array); } return true; }
 
-    public bool __604() { if (G.m_game.m_playerIndex == -1) { return false; } for (int i = 0; i < this._720; i++) { if (G.Compare(this.__489(i), G.m_game.m_players[G.m_game.m_playerIndex]._0) == 0) { return true; } } return false; }
+    public bool __604() { if (G.m_game.m_playerIndex == -1) { return false; } for (int i = 0; i < this._720; i++) { if (G.Compare(this.__489(i), G.m_game.m_players[G.m_game.m_playerIndex].m_uid) == 0) { return true; } } return false; }
 
     /// <summary>
     /// The position is reset to -1/-1, which is left for the scene entry code to interpret.
@@ -265,14 +265,14 @@ public class Instruction
     /// Each item held is moved in turn, so a player named twice keeps its items. Items are appended
     /// to the target with index -1.
     /// </summary>
-    public bool __606() { Player player = G.m_game.FindPlayer(this.__489(0)); Player player2 = G.m_game.FindPlayer(this.__489(1)); if (player != null && player2 != null) { foreach (Obj obj in player._59.ToArray()) { player.__382(obj); player2.__381(obj, -1); } return true; } return false; }
+    public bool __606() { Player player = G.m_game.FindPlayer(this.__489(0)); Player player2 = G.m_game.FindPlayer(this.__489(1)); if (player != null && player2 != null) { foreach (Obj obj in player.m_items.ToArray()) { player.RemoveItem(obj); player2.AddItem(obj, -1); } return true; } return false; }
 
     /// <summary>
     /// Effects are only allowed when __488 holds. Each item is hidden in every scene named by its
     /// argument, removed from its current owner, and appended to the player. The effect __263 needs
     /// the object to have an icon (__373).
     /// </summary>
-    public bool __607(bool withFx) { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } if (!this._53.__488()) { withFx = false; } string str = ""; string str2 = ""; for (int i = 1; i < this._720; i++) { G.SplitSceneAndObj(this.__489(i), ref str, ref str2); G.m_game.SetObjVisible(str, str2, visible: false); Obj obj = G.m_game.GetObj(str2); if (obj == null) { continue; } Player player2 = obj.__250(); if (player2 != null) { player2.__382(obj); } player.__381(obj, -1); if (withFx && obj.__373() != null) { G.m_game.StartTakeEffect(obj); } } return true; }
+    public bool __607(bool withFx) { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } if (!this._53.__488()) { withFx = false; } string str = ""; string str2 = ""; for (int i = 1; i < this._720; i++) { G.SplitSceneAndObj(this.__489(i), ref str, ref str2); G.m_game.SetObjVisible(str, str2, visible: false); Obj obj = G.m_game.GetObj(str2); if (obj == null) { continue; } Player player2 = obj.GetPlayer(); if (player2 != null) { player2.RemoveItem(obj); } player.AddItem(obj, -1); if (withFx && obj.GetIcon() != null) { G.m_game.StartTakeEffect(obj); } } return true; }
 
     /// <summary>
     /// The replaced item (argument 1) must belong to this player and the new item (argument 2) must
@@ -281,21 +281,21 @@ public class Instruction
     /// index. The old item goes to the player from __248, and the new item is placed into that
     /// slot.
     /// </summary>
-    public bool __608(bool withFx) { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } if (!this._53.__488()) { withFx = false; } string[] array = new string[2]; string[] array2 = new string[2]; Obj[] array3 = new Obj[2]; Player[] array4 = new Player[2]; for (int i = 0; i < 2; i++) { array[i] = ""; array2[i] = ""; G.SplitSceneAndObj(this.__489(i + 1), ref array[i], ref array2[i]); G.m_game.SetObjVisible(array[i], array2[i], visible: false); array3[i] = G.m_game.GetObj(array2[i]); array4[i] = (array3[i] != null) ? array3[i].__250() : null; } if (array4[0] == null || player != array4[0] || array3[1] == null) { return false; } if (player.__384(array3[0]) == -1) { return false; } if (array4[1] != null) { array4[1].__382(array3[1]); } int num = player.__384(array3[0]); if (num == -1) { return false; } array4[0].__382(array3[0]); G.m_game.GetDumpPlayer().__381(array3[0], -1); player.__381(array3[1], num); if (withFx && array3[1].__373() != null) { G.m_game.StartTakeEffect(array3[1]); } return true; }
+    public bool __608(bool withFx) { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } if (!this._53.__488()) { withFx = false; } string[] array = new string[2]; string[] array2 = new string[2]; Obj[] array3 = new Obj[2]; Player[] array4 = new Player[2]; for (int i = 0; i < 2; i++) { array[i] = ""; array2[i] = ""; G.SplitSceneAndObj(this.__489(i + 1), ref array[i], ref array2[i]); G.m_game.SetObjVisible(array[i], array2[i], visible: false); array3[i] = G.m_game.GetObj(array2[i]); array4[i] = (array3[i] != null) ? array3[i].GetPlayer() : null; } if (array4[0] == null || player != array4[0] || array3[1] == null) { return false; } if (player.GetItemIndex(array3[0]) == -1) { return false; } if (array4[1] != null) { array4[1].RemoveItem(array3[1]); } int num = player.GetItemIndex(array3[0]); if (num == -1) { return false; } array4[0].RemoveItem(array3[0]); G.m_game.GetDumpPlayer().AddItem(array3[0], -1); player.AddItem(array3[1], num); if (withFx && array3[1].GetIcon() != null) { G.m_game.StartTakeEffect(array3[1]); } return true; }
 
     /// <summary>
     /// The items go to the player returned by __248 after leaving their current owner.
     /// </summary>
-    public bool __609() { string item = ""; string item2 = ""; for (int i = 0; i < this._720; i++) { G.SplitSceneAndObj(this.__489(i), ref item, ref item2); G.m_game.SetObjVisible(item, item2, visible: false); Obj obj = G.m_game.GetObj(item2); if (obj == null) { continue; } Player player = obj.__250(); if (player != null) { player.__382(obj); } G.m_game.GetDumpPlayer().__381(obj, -1); } return true; }
+    public bool __609() { string item = ""; string item2 = ""; for (int i = 0; i < this._720; i++) { G.SplitSceneAndObj(this.__489(i), ref item, ref item2); G.m_game.SetObjVisible(item, item2, visible: false); Obj obj = G.m_game.GetObj(item2); if (obj == null) { continue; } Player player = obj.GetPlayer(); if (player != null) { player.RemoveItem(obj); } G.m_game.GetDumpPlayer().AddItem(obj, -1); } return true; }
 
-    public bool __610() { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } for (int i = 1; i < this._720; i++) { if (player.__383(G.m_game.GetObj(this.__489(i)))) { return true; } } return false; }
+    public bool __610() { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } for (int i = 1; i < this._720; i++) { if (player.HasItem(G.m_game.GetObj(this.__489(i)))) { return true; } } return false; }
 
     /// <summary>
     /// After enabling scrolling, __427 is re-run on the current scene so the change takes effect.
     /// </summary>
-    public bool __611() { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } player._521 = true; Scene scene = G.m_game.GetScene(); if (scene != null) { scene.UpdateGotoPlayer(); } return true; }
+    public bool __611() { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } player.m_scrolling = true; Scene scene = G.m_game.GetScene(); if (scene != null) { scene.UpdateGotoPlayer(); } return true; }
 
-    public bool __612() { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } player._521 = false; return true; }
+    public bool __612() { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } player.m_scrolling = false; return true; }
 
     /// <summary>
     /// Sound commands do nothing and fail when __488 is false. The volume is a percentage, 1 when
@@ -985,19 +985,19 @@ public class Instruction
 
         SceneObj sceneObj = scene.GetSceneObj(this.__489(1));
         // Fails when the target is the player's own scene object.
-        if (sceneObj == null || sceneObj == player._523)
+        if (sceneObj == null || sceneObj == player.m_sceneObj)
         {
             return false;
         }
 
-        SubObj subObj = sceneObj.m_obj.__371(this.__489(2));
+        SubObj subObj = sceneObj.m_obj.FindSubObj(this.__489(2));
         // If __469 finds no cell to approach, the player stops and the selection happens
         // immediately. Otherwise the player walks to that cell carrying a type 2 message, which
         // applies the selection on arrival.
-        SceneCell sceneCell = player._523.GetSceneCellFromObj(sceneObj.m_obj);
+        SceneCell sceneCell = player.m_sceneObj.GetSceneCellFromObj(sceneObj.m_obj);
         if (sceneCell == null)
         {
-            player._523.Stop();
+            player.m_sceneObj.Stop();
             G.m_game.SelectObj(sceneObj.m_obj, subObj);
         }
         else
@@ -1007,11 +1007,11 @@ public class Instruction
             message.m_player = player;
             message.m_sceneObj = sceneObj;
             message.m_subObj = subObj;
-            message.m_anim = player._497.__372(sceneCell.m_objAnim);
+            message.m_anim = player.m_obj.FindAnim(sceneCell.m_objAnim);
             message.m_dir = sceneCell.m_objDir;
             message.m_actionFrame = -2;
             message.m_state = 1;
-            player._523.Touch(sceneCell.GetX(), sceneCell.GetY(), message, false);
+            player.m_sceneObj.Touch(sceneCell.GetX(), sceneCell.GetY(), message, false);
         }
 
         return true;
@@ -1027,7 +1027,7 @@ public class Instruction
 
         string method = this.__489(0);
         string param = this.__489(1);
-        player.__389(method, param);
+        player.CheckTask(method, param);
         return true;
     }
 
@@ -1129,7 +1129,7 @@ public class Instruction
         Anim anim = null;
         if (this._720 >= 4)
         {
-            anim = sceneObj.m_obj.__372(this.__489(3));
+            anim = sceneObj.m_obj.FindAnim(this.__489(3));
             if (anim != null)
             {
                 flag = true;
@@ -1153,9 +1153,9 @@ public class Instruction
             num2 = G.ToInt(cFrame);
             // A frame below 0 or above anim._18 is clamped to _18. When no frame is given, the
             // value stays -2.
-            if (num2 < 0 || num2 > anim._18)
+            if (num2 < 0 || num2 > anim.m_frameCount)
             {
-                num2 = anim._18;
+                num2 = anim.m_frameCount;
             }
         }
 
@@ -1214,7 +1214,7 @@ public class Instruction
 
         for (int i = 0; i < this._720; i++)
         {
-            if (G.Compare(this.__489(i), G.m_game.m_actionSubObj._358) == 0)
+            if (G.Compare(this.__489(i), G.m_game.m_actionSubObj.m_name) == 0)
             {
                 return true;
             }
@@ -1237,7 +1237,7 @@ public class Instruction
             SceneObj sceneObj = scene.HitTestSceneObj(G.m_game.m_inputManager.m_x, G.m_game.m_inputManager.m_y, true);
             if (sceneObj != null)
             {
-                aRGVAL_SCNOBJ_HOVER = sceneObj.m_obj._0;
+                aRGVAL_SCNOBJ_HOVER = sceneObj.m_obj.m_uid;
             }
         }
 
@@ -1655,7 +1655,7 @@ public class Instruction
             return false;
         }
 
-        Anim anim = sceneObj.m_obj.__372(this.__489(1));
+        Anim anim = sceneObj.m_obj.FindAnim(this.__489(1));
         if (anim != null)
         {
             sceneObj.UseAnim(anim);
@@ -1718,7 +1718,7 @@ public class Instruction
 
         for (int i = 1; i < this._720; i++)
         {
-            if (G.Compare(anim._358, this.__489(i)) == 0)
+            if (G.Compare(anim.m_name, this.__489(i)) == 0)
             {
                 return true;
             }
@@ -1749,7 +1749,7 @@ public class Instruction
 
         for (int i = 1; i < this._720; i++)
         {
-            if (frame._5 == G.ToInt(this.__489(i)))
+            if (frame.m_index == G.ToInt(this.__489(i)))
             {
                 return true;
             }
@@ -1911,7 +1911,7 @@ public class Instruction
             return false;
         }
 
-        string text = animDir.__326();
+        string text = animDir.GetName();
         for (int i = 1; i < this._720; i++)
         {
             if (G.Compare(text, this.__489(i)) == 0)

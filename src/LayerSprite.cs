@@ -5,19 +5,19 @@ using UnityEngine;
 // sprite), or one colour-mesh sprite drawn as the mesh _11.
 public class LayerSprite
 {
-	public Sprite[] _491;
-	public int _563;
-	public int _564;
+	public Sprite[] m_sprites;
+	public int m_columns;
+	public int m_rows;
 	public int m_width;
 	public int m_height;
-	public BLEND _647;
+	public BLEND m_blend;
 	public float m_scrollRatio;
 	public float m_minOpacity = 1f;
 	public float m_maxOpacity = 1f;
 	public float m_speedOpacity;
 	public bool m_defaultVisible = true;
 	public bool m_isColorMeshSprite;
-	public Mesh _11;
+	public Mesh m_mesh;
 	bool m_visible = true;
 
 	public void Show(bool value)
@@ -32,19 +32,19 @@ public class LayerSprite
 
 	public void Start(Asset asset)
 	{
-		for (int i = 0; i < _491.Length; i++)
-			_491[i].__75(asset);
-		if (!m_isColorMeshSprite || _11 != null)
+		for (int i = 0; i < m_sprites.Length; i++)
+			m_sprites[i].Init(asset);
+		if (!m_isColorMeshSprite || m_mesh != null)
 			return;
 		// The mesh is built in the unit quad SetViewRect places: x 0..1, y 0..-1.
-		Sprite sprite = _491[0];
+		Sprite sprite = m_sprites[0];
 		List<Vector3> vertices = new List<Vector3>();
 		List<Color32> colors = new List<Color32>();
-		for (int i = 0; i < sprite._525.Length; i++)
+		for (int i = 0; i < sprite.m_meshes.Length; i++)
 		{
-			sprite._525[i].Decode(sprite.m_divider, vertices);
+			sprite.m_meshes[i].Decode(sprite.m_divider, vertices);
 			while (colors.Count < vertices.Count)
-				colors.Add(sprite._525[i]._638);
+				colors.Add(sprite.m_meshes[i].m_color);
 		}
 		int[] triangles = new int[vertices.Count];
 		for (int i = 0; i < vertices.Count; i++)
@@ -52,17 +52,17 @@ public class LayerSprite
 			triangles[i] = i;
 			vertices[i] = new Vector3(vertices[i].x / m_width, -vertices[i].y / m_height, vertices[i].z);
 		}
-		_11 = new Mesh();
-		_11.vertices = vertices.ToArray();
-		_11.colors32 = colors.ToArray();
-		_11.triangles = triangles;
+		m_mesh = new Mesh();
+		m_mesh.vertices = vertices.ToArray();
+		m_mesh.colors32 = colors.ToArray();
+		m_mesh.triangles = triangles;
 	}
 
 	public void End()
 	{
-		for (int i = 0; i < _491.Length; i++)
-			_491[i].__76();
-		G.Destroy(_11);
-		_11 = null;
+		for (int i = 0; i < m_sprites.Length; i++)
+			m_sprites[i].Deinit();
+		G.Destroy(m_mesh);
+		m_mesh = null;
 	}
 }

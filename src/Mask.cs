@@ -3,23 +3,23 @@ public class Mask {
     // =====================================================
     // FIELD
     // =====================================================
-    public int _514;
-    public int _515;
-    public byte[] _516;
+    public int m_offset;
+    public int m_size;
+    public byte[] m_bits;
 
-    public void __75(Asset asset) {
+    public void Init(Asset asset) {
         // Cleared first so a zero _514 leaves no stale bytes.
-        _516 = null;
+        m_bits = null;
 
-        if (_514 == 0) {
+        if (m_offset == 0) {
             return;
         }
 
-        asset.Seek(_514);
-        _516 = asset.ReadBytes(_515);
+        asset.Seek(m_offset);
+        m_bits = asset.ReadBytes(m_size);
     }
 
-    public void __76() {
-        _516 = null;
+    public void Deinit() {
+        m_bits = null;
     }
 }

@@ -7,39 +7,39 @@ public class Obj {
     // =====================================================
     // FIELD
     // =====================================================
-    public string _0;
+    public string m_uid;
     public string _468;
-    public Obj _469;
-    public bool _470;
+    public Obj m_parent;
+    public bool m_isColorMesh;
 
-    public int _471;
-    public int _472;
+    public int m_hotspotX;
+    public int m_hotspotY;
     public int _473;
     public int _474;
     public int _475;
     public int _476;
 
-    public bool _477;
-    public float _478 = 0.02f;
-    public int _479 = 8;
-    public bool _480;
-    public float _481 = 0.1f;
+    public bool m_hasTrail;
+    public float m_trailInterval = 0.02f;
+    public int m_trailLength = 8;
+    public bool m_turnInSteps;
+    public float m_turnStepTime = 0.1f;
     public bool _482;
-    public Color[] _139;
-    public bool _483;
-    public Color _484;
-    public bool _485;
-    public Term _486;
-    public bool _487;
+    public Color[] m_colors;
+    public bool m_hidden;
+    public Color m_textColor;
+    public bool m_isNarrator;
+    public Term m_title;
+    public bool m_isDescription;
     public bool _488;
-    public int _489;
-    public Sprite[] _490 = new Sprite[4];
-    public Sprite[] _491;
-    public Anim[] _492;
-    public SubObj[] _493;
-    public UserEvent[] _494;
-    public bool _495;
-    public bool _496;
+    public int m_icon;
+    public Sprite[] m_icons = new Sprite[4];
+    public Sprite[] m_sprites;
+    public Anim[] m_anims;
+    public SubObj[] m_subObjs;
+    public UserEvent[] m_userEvents;
+    public bool m_loaded;
+    public bool m_killed;
     // Scene.HitTestSceneObj: only sub-object regions take clicks / the bounding rectangle takes
     // clicks without the frame's mask or mesh test.
     public bool m_editMegaSupported;
@@ -50,45 +50,45 @@ public class Obj {
     // ---------------------------------------------------
     public void Reset() {
         // Null scenes skip the early branch of __76, so every sprite and mask is freed.
-        __76(null, null);
-        _489 = 0;
-        _486.m_sub = 0;
-        _496 = false;
+        Deinit(null, null);
+        m_icon = 0;
+        m_title.m_sub = 0;
+        m_killed = false;
     }
     
-    public void __45(JsonObj json) {
+    public void SaveJson(JsonObj json) {
         // uid is written but __47 does not read it back.
-        json.AddString("uid", _0);
-        json.AddInt("icon", _489);
-        json.AddInt("sub", _486.m_sub);
-        json.AddBool("killed", _496);
+        json.AddString("uid", m_uid);
+        json.AddInt("icon", m_icon);
+        json.AddInt("sub", m_title.m_sub);
+        json.AddBool("killed", m_killed);
     }
     
-    public void __46(Asset asset) {
+    public void LoadState(Asset asset) {
         // Reads sub and then killed, in the order the stream holds them.
-        _486.m_sub = asset.ReadByte();
-        _496 = asset.ReadBool();
+        m_title.m_sub = asset.ReadByte();
+        m_killed = asset.ReadBool();
     }
     
-    public void __47(JsonObj json) {
-        _489 = json.GetInt("icon");
-        _486.m_sub = json.GetInt("sub");
-        _496 = json.GetBool("killed");
+    public void LoadJson(JsonObj json) {
+        m_icon = json.GetInt("icon");
+        m_title.m_sub = json.GetInt("sub");
+        m_killed = json.GetBool("killed");
     }
 
-    public void __75(Asset asset, Scene scene) {
+    public void Init(Asset asset, Scene scene) {
         // Killed objects load nothing.
-        if (_496) {
+        if (m_killed) {
             return;
         }
 
         // Once loaded, only sprites bound to the current scene are reloaded.
-        if (_495) {
-            if (_469 == null) {
-                for(int a=0; a<_491.Length; a++) {
-                    if (_491[a] != null) {
-                        if (_491[a]._732 == PACKGROUP.SCN && _491[a]._733 == scene.m_uid) {
-                            _491[a].__75(asset);
+        if (m_loaded) {
+            if (m_parent == null) {
+                for(int a=0; a<m_sprites.Length; a++) {
+                    if (m_sprites[a] != null) {
+                        if (m_sprites[a].m_packGroup == PACKGROUP.SCN && m_sprites[a].m_sceneUid == scene.m_uid) {
+                            m_sprites[a].Init(asset);
                         }
                     }
                 }
@@ -96,42 +96,42 @@ public class Obj {
             }
         } else {
             // Only objects whose _469 is null load their own sprites and masks.
-            if (_469 == null) {
-                for(int a=0; a<_491.Length; a++) {
-                    if (_491[a] != null) {
-                        if (_491[a]._732 == PACKGROUP.NONE || (_491[a]._732 == PACKGROUP.SCN && _491[a]._733 == scene.m_uid)) {
-                            _491[a].__75(asset);
+            if (m_parent == null) {
+                for(int a=0; a<m_sprites.Length; a++) {
+                    if (m_sprites[a] != null) {
+                        if (m_sprites[a].m_packGroup == PACKGROUP.NONE || (m_sprites[a].m_packGroup == PACKGROUP.SCN && m_sprites[a].m_sceneUid == scene.m_uid)) {
+                            m_sprites[a].Init(asset);
                         }
                     }
                 }
             }
-            if (_469 == null) {
-                for(int a=0; a<_492.Length; a++) {
-                    for(int b=0; b<_492[a]._504.Length; b++) {
-                        for(int c=0; c<_492[a]._504[b].__379(); c++) {
+            if (m_parent == null) {
+                for(int a=0; a<m_anims.Length; a++) {
+                    for(int b=0; b<m_anims[a].m_dirs.Length; b++) {
+                        for(int c=0; c<m_anims[a].m_dirs[b].GetFrameCount(); c++) {
                             // Masks flagged _509 are skipped here and when freeing.
-                            if (_492[a]._504[b]._506[c]._510 != null && !_492[a]._504[b]._506[c]._509) {
-                                _492[a]._504[b]._506[c]._510.__75(asset);
+                            if (m_anims[a].m_dirs[b].m_frames[c].m_mask != null && !m_anims[a].m_dirs[b].m_frames[c].m_skipMask) {
+                                m_anims[a].m_dirs[b].m_frames[c].m_mask.Init(asset);
                             }
                         }
                     }
                 }
             }
             // Set even when _469 is non-null and nothing was loaded.
-            _495 = true;
+            m_loaded = true;
         }
     }
 
-	public void __76(Scene scene, Scene nextScene) {
+	public void Deinit(Scene scene, Scene nextScene) {
         // If nextScene.__237 returns non-null for a live object, only the sprites bound to the
         // leaving scene are freed. _495 stays set, so the next __75 reloads only scene-bound
         // sprites.
-        if (!_496 && nextScene != null && nextScene.GetSceneObj(this) != null) {
-            if (_469 == null) {
-                for(int a=0; a<_491.Length; a++) {
-                    if (_491[a] != null) {
-                        if (_491[a]._732 == PACKGROUP.SCN && _491[a]._733 == scene.m_uid) {
-                            _491[a].__76();
+        if (!m_killed && nextScene != null && nextScene.GetSceneObj(this) != null) {
+            if (m_parent == null) {
+                for(int a=0; a<m_sprites.Length; a++) {
+                    if (m_sprites[a] != null) {
+                        if (m_sprites[a].m_packGroup == PACKGROUP.SCN && m_sprites[a].m_sceneUid == scene.m_uid) {
+                            m_sprites[a].Deinit();
                         }
                     }
                 }
@@ -139,19 +139,19 @@ public class Obj {
             return;
         }
 
-        if (_469 == null) {
-            for(int a=0; a<_491.Length; a++) {
-                if (_491[a] != null) {
-                    _491[a].__76();
+        if (m_parent == null) {
+            for(int a=0; a<m_sprites.Length; a++) {
+                if (m_sprites[a] != null) {
+                    m_sprites[a].Deinit();
                 }
             }
         }
-        if (_469 == null) {
-            for(int a=0; a<_492.Length; a++) {
-                for(int b=0; b<_492[a]._504.Length; b++) {
-                    for(int c=0; c<_492[a]._504[b].__379(); c++) {
-                        if (_492[a]._504[b]._506[c]._510 != null && !_492[a]._504[b]._506[c]._509) {
-                            _492[a]._504[b]._506[c]._510.__76();
+        if (m_parent == null) {
+            for(int a=0; a<m_anims.Length; a++) {
+                for(int b=0; b<m_anims[a].m_dirs.Length; b++) {
+                    for(int c=0; c<m_anims[a].m_dirs[b].GetFrameCount(); c++) {
+                        if (m_anims[a].m_dirs[b].m_frames[c].m_mask != null && !m_anims[a].m_dirs[b].m_frames[c].m_skipMask) {
+                            m_anims[a].m_dirs[b].m_frames[c].m_mask.Deinit();
                         }
                     }
                 }
@@ -159,42 +159,42 @@ public class Obj {
         }
 
         // Cleared so the next __75 does a full load.
-        _495 = false;
+        m_loaded = false;
     }
 
     // ---------------------------------------------------
     // Get
     // ---------------------------------------------------
-    public SubObj __371(string name) {
+    public SubObj FindSubObj(string name) {
         // An empty name returns null without scanning. Otherwise the first match wins.
         if (name == "") {
             return null;
         }
-        for(int a=0; a<_493.Length; a++) {
-            if (G.Compare(_493[a]._358, name) == 0) {
-                return _493[a];
+        for(int a=0; a<m_subObjs.Length; a++) {
+            if (G.Compare(m_subObjs[a].m_name, name) == 0) {
+                return m_subObjs[a];
             }
         }
         return null;
     }
 
-	public Anim __372(string name) {
+	public Anim FindAnim(string name) {
         if (name == "") {
             return null;
         }
-        for(int a=0; a<_492.Length; a++) {
-            if (G.Compare(_492[a]._358, name) == 0) {
-                return _492[a];
+        for(int a=0; a<m_anims.Length; a++) {
+            if (G.Compare(m_anims[a].m_name, name) == 0) {
+                return m_anims[a];
             }
         }
         return null;
     }
 
-	public Player __250() {
+	public Player GetPlayer() {
         for(int a=0; a<G.m_game.m_players.Length; a++) {
-            for(int b=0; b<G.m_game.m_players[a]._59.Count; b++) {
+            for(int b=0; b<G.m_game.m_players[a].m_items.Count; b++) {
                 // The object casts force a reference comparison, bypassing any overloaded ==.
-                if ((object)G.m_game.m_players[a]._59[b] == (object)this) {
+                if ((object)G.m_game.m_players[a].m_items[b] == (object)this) {
                     return G.m_game.m_players[a];
                 }
             }
@@ -202,44 +202,44 @@ public class Obj {
         return null;
     }
 
-    public Sprite __373() {
+    public Sprite GetIcon() {
         // _489 must stay within _490's bounds, four slots by default, and __47 sets it unchecked.
-        return _490[_489];
+        return m_icons[m_icon];
     }
 
-	public bool __374(int type, string param1, string param2, bool alreadyFound = false, bool twice = false) {
+	public bool CheckEvent(int type, string param1, string param2, bool alreadyFound = false, bool twice = false) {
         bool isRaised = false;
         // Every event matching type, param1 and param2 exactly fires, not only the first.
-        for(int a=0; a<_494.Length; a++) {
-            if (_494[a].m_type == type && _494[a].m_param1 == param1 && _494[a].m_param2 == param2) {
+        for(int a=0; a<m_userEvents.Length; a++) {
+            if (m_userEvents[a].m_type == type && m_userEvents[a].m_param1 == param1 && m_userEvents[a].m_param2 == param2) {
                 isRaised = true;
-                _494[a].m_script.__487();
+                m_userEvents[a].m_script.__487();
             }
         }
         // Type 6 with twice also fires events with the params swapped. If param1 equals param2,
         // the same events fire again.
         if (twice && type == 6) {
-            for(int a=0; a<_494.Length; a++) {
-                if (_494[a].m_type == type && _494[a].m_param1 == param2 && _494[a].m_param2 == param1) {
+            for(int a=0; a<m_userEvents.Length; a++) {
+                if (m_userEvents[a].m_type == type && m_userEvents[a].m_param1 == param2 && m_userEvents[a].m_param2 == param1) {
                     isRaised = true;
-                    _494[a].m_script.__487();
+                    m_userEvents[a].m_script.__487();
                 }
             }
         }
         // Wildcard fallbacks run only if nothing fired and alreadyFound is false.
         if (!isRaised && !alreadyFound) {
-            for(int a=0; a<_494.Length; a++) {
-                if (_494[a].m_type == type && _494[a].m_param1 == param1 && _494[a].m_param2 == "*") {
+            for(int a=0; a<m_userEvents.Length; a++) {
+                if (m_userEvents[a].m_type == type && m_userEvents[a].m_param1 == param1 && m_userEvents[a].m_param2 == "*") {
                     isRaised = true;
-                    _494[a].m_script.__487();
+                    m_userEvents[a].m_script.__487();
                 }
             }
             // The full wildcard runs only when no param1 wildcard fired.
             if (!isRaised) {
-                for(int a=0; a<_494.Length; a++) {
-                    if (_494[a].m_type == type && _494[a].m_param1 == "*" && _494[a].m_param2 == "*") {
+                for(int a=0; a<m_userEvents.Length; a++) {
+                    if (m_userEvents[a].m_type == type && m_userEvents[a].m_param1 == "*" && m_userEvents[a].m_param2 == "*") {
                         isRaised = true;
-                        _494[a].m_script.__487();
+                        m_userEvents[a].m_script.__487();
                     }
                 }
             }

@@ -16,77 +16,77 @@ public class Player
     /**
      * Id of the player, if this is for player, this is set to "", otherwise it is set to NPC's id
      */
-    public string _0 = "";
+    public string m_uid = "";
 
     /**
      * Points to an array of user events
      */
     [NonSerialized]
-    public UserEvent[] _494 = null;
+    public UserEvent[] m_userEvents = null;
 
     /**
      * Avatar image
      */
     [NonSerialized]
-    public Sprite _489 = null;
+    public Sprite m_icon = null;
 
     /**
      * The object equiped, the player will take the shape of this object
      */
     [NonSerialized]
-    public Obj _497 = null;
+    public Obj m_obj = null;
 
     /**
      * Items under the player
      */
     [NonSerialized]
-    public List<Obj> _59 = new List<Obj>();
+    public List<Obj> m_items = new List<Obj>();
 
     /**
      * If the player is NPC and contains a animation, then the player will use its regions
      */
     [NonSerialized]
-    public SceneObj _523;
+    public SceneObj m_sceneObj;
 
     /**
      * View scrolling offset, scoped by first item index in requirement
      */
     [NonSerialized]
-    public int _443 = 0;
+    public int m_inventoryScroll = 0;
 
     /**
      * Enables the NPC's router
      */
     [NonSerialized]
-    public bool _519;
+    public bool m_showRoute;
 
     /**
      * The color of router line
      */
     [NonSerialized]
-    public Color _520;
+    public Color m_routeColor;
 
     /**
      * The map's scroll state to follow
      */
     [NonSerialized]
-    public bool _521;
+    public bool m_scrolling;
 
     /**
      * Smooth scrolling state
      */
     [NonSerialized]
-    public bool _522;
+    public bool m_smoothScrolling;
 
     /**
      * Scroll state restored on reset
      */
-    public bool _517 = true;
+    public bool m_defaultScrolling = true;
 
     /**
      * Smooth scrolling state restored on reset
      */
-    public bool _518 = true;
+    public bool m_defaultSmoothScrolling = true;
 
     /**
      * Last scene of the player
@@ -106,26 +106,26 @@ public class Player
     public int m_lastY1K = -1;
 
     [NonSerialized]
-    public int _524 = 0;
+    public int m_meshIndex = 0;
 
     [NonSerialized]
-    public Mesh[] _525 = new Mesh[2];
+    public Mesh[] m_meshes = new Mesh[2];
 
     /**
      * Router's vertice array
      */
     [NonSerialized]
-    public Vector3[] _362;
+    public Vector3[] m_vertices;
     /**
      * Router's uv's array
      */
     [NonSerialized]
-    public Vector2[] _363;
+    public Vector2[] m_uvs;
     /**
      * Router's triangle array
      */
     [NonSerialized]
-    public int[] _365;
+    public int[] m_triangles;
 
     /**
      * Reset a NPC
@@ -134,22 +134,22 @@ public class Player
     {
         // Clears the view scrolling offset, so the first carried item is shown in the first slot
         // again.
-        __76();
-        _523 = null;
-        for (int i = 0; i < _59.Count; i++)
+        Deinit();
+        m_sceneObj = null;
+        for (int i = 0; i < m_items.Count; i++)
         {
             // Each carried item's sprite is released before the list is emptied, unless dumped.
-            Sprite sprite = _59[i].__373();
+            Sprite sprite = m_items[i].GetIcon();
             if (sprite != null && !m_dump)
             {
-                sprite.__76();
+                sprite.Deinit();
             }
         }
-        _59.Clear();
-        _497 = null;
+        m_items.Clear();
+        m_obj = null;
         // Scroll and smooth flags go back to their reset values in _517 and _518, not to false.
-        _521 = _517;
-        _522 = _518;
+        m_scrolling = m_defaultScrolling;
+        m_smoothScrolling = m_defaultSmoothScrolling;
         m_lastScene = null;
         // -1 means no last tile position is known.
         m_lastX1K = -1;
@@ -159,20 +159,20 @@ public class Player
     /**
      * Save player info to json
      */
-    public void __45(JsonObj json)
+    public void SaveJson(JsonObj json)
     {
-        json.AddString("uid", _0);
-        json.AddBool("scroll", _521);
-        json.AddBool("smooth", _522);
+        json.AddString("uid", m_uid);
+        json.AddBool("scroll", m_scrolling);
+        json.AddBool("smooth", m_smoothScrolling);
         // An empty string is written when nothing is equipped or no last scene is set.
-        json.AddString("obj", _497 == null ? "" : _497._0);
+        json.AddString("obj", m_obj == null ? "" : m_obj.m_uid);
         json.AddString("lastScene", m_lastScene == null ? "" : m_lastScene.m_uid);
         json.AddInt("lastX1K", m_lastX1K);
         json.AddInt("lastY1K", m_lastY1K);
         JsonArray array = json.AddArray("items");
-        for (int i = 0; i < _59.Count; i++)
+        for (int i = 0; i < m_items.Count; i++)
         {
-            array.AddString(_59[i]._0);
+            array.AddString(m_items[i].m_uid);
         }
     }
 
@@ -181,16 +181,16 @@ public class Player
     /// y. The writer must use the same order. Items are appended to the current list, not replacing
     /// it.
     /// </summary>
-    public void __46(Asset asset)
+    public void LoadState(Asset asset)
     {
-        _521 = asset.ReadBool();
-        _522 = asset.ReadBool();
-        _497 = G.m_game.GetObj(asset.ReadString());
+        m_scrolling = asset.ReadBool();
+        m_smoothScrolling = asset.ReadBool();
+        m_obj = G.m_game.GetObj(asset.ReadString());
         int objInHandCount = asset.ReadInt();
         for (int i = 0; i < objInHandCount; i++)
         {
             // Ids that resolve to null, and items already held, are dropped by __381.
-            __381(G.m_game.GetObj(asset.ReadString()), -1);
+            AddItem(G.m_game.GetObj(asset.ReadString()), -1);
         }
 
         m_lastScene = G.m_game.FindScene(asset.ReadString());
@@ -201,11 +201,11 @@ public class Player
     /**
      * Load player info from json
      */
-    public void __47(JsonObj json)
+    public void LoadJson(JsonObj json)
     {
-        _521 = json.GetBool("scroll");
-        _522 = json.GetBool("smooth");
-        _497 = G.m_game.GetObj(json.GetString("obj"));
+        m_scrolling = json.GetBool("scroll");
+        m_smoothScrolling = json.GetBool("smooth");
+        m_obj = G.m_game.GetObj(json.GetString("obj"));
         m_lastScene = G.m_game.FindScene(json.GetString("lastScene"));
         m_lastX1K = json.GetInt("lastX1K");
         m_lastY1K = json.GetInt("lastY1K");
@@ -215,50 +215,50 @@ public class Player
         {
             for (int i = 0; i < itemsNode.Count(); i++)
             {
-                __381(G.m_game.GetObj(itemsNode.GetString(i)), -1);
+                AddItem(G.m_game.GetObj(itemsNode.GetString(i)), -1);
             }
         }
     }
 
-    public void __75()
+    public void Init()
     {
-        _525[0] = new Mesh();
-        _525[1] = new Mesh();
+        m_meshes[0] = new Mesh();
+        m_meshes[1] = new Mesh();
     }
 
     /**
      * Reset the view scrolling offset
      */
-    public void __76()
+    public void Deinit()
     {
-        _443 = 0;
+        m_inventoryScroll = 0;
     }
 
     /**
      * Return true if the player is the PC
      */
-    public bool __380()
+    public bool IsPlayerCharacter()
     {
         // The player character is told apart from non-player characters only by an empty id.
-        return _0 == "";
+        return m_uid == "";
     }
 
     /**
      * Add item under the player
      */
-    public void __381(Obj obj, int index = -1)
+    public void AddItem(Obj obj, int index = -1)
     {
         // Null and already-held objects are ignored, so the list never holds duplicates. An index
         // of -1 appends. Any other index goes to List.Insert, which throws outside 0..Count.
-        if (obj != null && _59.IndexOf(obj) == -1)
+        if (obj != null && m_items.IndexOf(obj) == -1)
         {
             if (index == -1)
             {
-                _59.Add(obj);
+                m_items.Add(obj);
             }
             else
             {
-                _59.Insert(index, obj);
+                m_items.Insert(index, obj);
             }
 
             if (!m_dump)
@@ -268,10 +268,10 @@ public class Player
                 Asset asset = G.GetAsset(G.m_graphicsFile, false);
                 if (asset != null)
                 {
-                    Sprite sprite = obj.__373();
+                    Sprite sprite = obj.GetIcon();
                     if (sprite != null)
                     {
-                        sprite.__75(asset);
+                        sprite.Init(asset);
                     }
                     asset.Close();
                 }
@@ -282,20 +282,20 @@ public class Player
     /**
      * Remove item from player's under-hand requirements
      */
-    public void __382(Obj obj)
+    public void RemoveItem(Obj obj)
     {
-        int index = _59.IndexOf(obj);
+        int index = m_items.IndexOf(obj);
         if (index != -1)
         {
-            _59.RemoveAt(index);
+            m_items.RemoveAt(index);
             // Removing an item can leave the offset past the end, so it is clamped again.
-            __385();
+            ClampInventoryScroll();
             if (!m_dump)
             {
-                Sprite sprite = obj.__373();
+                Sprite sprite = obj.GetIcon();
                 if (sprite != null)
                 {
-                    sprite.__76();
+                    sprite.Deinit();
                 }
             }
         }
@@ -304,19 +304,19 @@ public class Player
     /**
      * Return true if the obj is in player's hand
      */
-    public bool __383(Obj obj)
+    public bool HasItem(Obj obj)
     {
-        return obj != null && _59.IndexOf(obj) != -1;
+        return obj != null && m_items.IndexOf(obj) != -1;
     }
 
     /**
      * Get the index of the obj in player's hand
      */
-    public int __384(Obj obj)
+    public int GetItemIndex(Obj obj)
     {
         if (obj != null)
         {
-            return _59.IndexOf(obj);
+            return m_items.IndexOf(obj);
         }
         return -1;
     }
@@ -324,24 +324,24 @@ public class Player
     /**
      * Reset requirements' scroll
      */
-    public void __385()
+    public void ClampInventoryScroll()
     {
-        if (_443 < 0)
+        if (m_inventoryScroll < 0)
         {
-            _443 = 0;
+            m_inventoryScroll = 0;
             return;
         }
         // Example: with 5 slots and 8 items, n is -3, so an offset above 3 becomes 3. With 5 slots
         // and 3 items, n is 2 and the offset becomes 0.
-        int n = G.m_game.m_inventorySlotCount - _59.Count;
+        int n = G.m_game.m_inventorySlotCount - m_items.Count;
         if (n >= 0)
         {
-            _443 = 0;
+            m_inventoryScroll = 0;
             return;
         }
-        if (_443 > -n)
+        if (m_inventoryScroll > -n)
         {
-            _443 = _59.Count - G.m_game.m_inventorySlotCount;
+            m_inventoryScroll = m_items.Count - G.m_game.m_inventorySlotCount;
             return;
         }
     }
@@ -349,7 +349,7 @@ public class Player
     /**
      * Return the object at the position in requirement
      */
-    public Obj __386(int xView, int yView)
+    public Obj HitTestItem(int xView, int yView)
     {
         if (!G.m_game.m_inventoryOpen && !G.m_game.m_showInventory)
         {
@@ -361,13 +361,13 @@ public class Player
         }
         // Slot i shows item _443 + i. Its screen rectangle is _199[_204 + i], matching the drawing
         // in __44.
-        int m = _443;
-        for (int i = 0; i < G.m_game.m_inventorySlotCount && m < _59.Count; i++, m++)
+        int m = m_inventoryScroll;
+        for (int i = 0; i < G.m_game.m_inventorySlotCount && m < m_items.Count; i++, m++)
         {
             Rectangle rectangle = G.m_game.m_rcSlots[G.m_game.m_firstItemSlot + i];
             if (rectangle.Contains(xView, yView))
             {
-                return _59[m];
+                return m_items[m];
             }
         }
         return null;
@@ -376,26 +376,26 @@ public class Player
     /**
      * Returns the NPC's router, if it exists
      */
-    public Router __252()
+    public Router GetRouter()
     {
-        if (!_519)
+        if (!m_showRoute)
         {
             return null;
         }
-        if (_523 == null)
+        if (m_sceneObj == null)
         {
             return null;
         }
-        if (_523.m_sheets == null)
+        if (m_sceneObj.m_sheets == null)
         {
             return null;
         }
         // _663 selects the current sheet, so it must index within _649.
-        if (_523.m_sheets.Length == 0 || _523.m_sheetIndex >= _523.m_sheets.Length)
+        if (m_sceneObj.m_sheets.Length == 0 || m_sceneObj.m_sheetIndex >= m_sceneObj.m_sheets.Length)
         {
             return null;
         }
-        Sheet sheet = _523.m_sheets[_523.m_sheetIndex];
+        Sheet sheet = m_sceneObj.m_sheets[m_sceneObj.m_sheetIndex];
         if (sheet == null)
         {
             return null;
@@ -406,9 +406,9 @@ public class Player
     /**
      * Find NPC's router and stop it
      */
-    public void __387()
+    public void ClearRoute()
     {
-        Router router = __252();
+        Router router = GetRouter();
         if (router != null)
         {
             router.ClearPath();
@@ -418,15 +418,15 @@ public class Player
     /**
      * Mark timer event finished
      */
-    public bool __388()
+    public bool CheckGravity()
     {
         bool result = false;
         // _494 must be set before this is called. A null array throws here.
-        for (int i = 0; i < _494.Length; i++)
+        for (int i = 0; i < m_userEvents.Length; i++)
         {
-            if (_494[i].m_type == 24)
+            if (m_userEvents[i].m_type == 24)
             {
-                _494[i].m_script.__487();
+                m_userEvents[i].m_script.__487();
                 result = true;
             }
         }
@@ -436,14 +436,14 @@ public class Player
     /**
      * Mark "being x at scene y" is fulfilled
      */
-    public bool __389(string name, string value)
+    public bool CheckTask(string name, string value)
     {
         bool result = false;
-        for (int i = 0; i < _494.Length; i++)
+        for (int i = 0; i < m_userEvents.Length; i++)
         {
-            if (_494[i].m_type == 25 && _494[i].m_param1 == name && _494[i].m_param2 == value)
+            if (m_userEvents[i].m_type == 25 && m_userEvents[i].m_param1 == name && m_userEvents[i].m_param2 == value)
             {
-                _494[i].m_script.__487();
+                m_userEvents[i].m_script.__487();
                 result = true;
             }
         }
@@ -453,7 +453,7 @@ public class Player
     /**
      * Mark the user events matching the type and params, falling back to "*" wildcards
      */
-    public bool __374(int type, string param1, string param2, bool alreadyFound = false,
+    public bool CheckEvent(int type, string param1, string param2, bool alreadyFound = false,
         bool twice = false)
     {
         // Matching goes by tiers. Exact params come first. For type 6 with twice, params are also
@@ -461,43 +461,43 @@ public class Player
         // second tried. After that, "*" for both. Each later tier runs only when the earlier ones
         // matched nothing.
         bool result = false;
-        for (int i = 0; i < _494.Length; i++)
+        for (int i = 0; i < m_userEvents.Length; i++)
         {
-            if (_494[i].m_type == type && _494[i].m_param1 == param1 && _494[i].m_param2 == param2)
+            if (m_userEvents[i].m_type == type && m_userEvents[i].m_param1 == param1 && m_userEvents[i].m_param2 == param2)
             {
                 result = true;
-                _494[i].m_script.__487();
+                m_userEvents[i].m_script.__487();
             }
         }
         if (twice && type == 6)
         {
-            for (int i = 0; i < _494.Length; i++)
+            for (int i = 0; i < m_userEvents.Length; i++)
             {
-                if (_494[i].m_type == type && _494[i].m_param1 == param2 && _494[i].m_param2 == param1)
+                if (m_userEvents[i].m_type == type && m_userEvents[i].m_param1 == param2 && m_userEvents[i].m_param2 == param1)
                 {
                     result = true;
-                    _494[i].m_script.__487();
+                    m_userEvents[i].m_script.__487();
                 }
             }
         }
         if (!result && !alreadyFound)
         {
-            for (int i = 0; i < _494.Length; i++)
+            for (int i = 0; i < m_userEvents.Length; i++)
             {
-                if (_494[i].m_type == type && _494[i].m_param1 == param1 && _494[i].m_param2 == "*")
+                if (m_userEvents[i].m_type == type && m_userEvents[i].m_param1 == param1 && m_userEvents[i].m_param2 == "*")
                 {
                     result = true;
-                    _494[i].m_script.__487();
+                    m_userEvents[i].m_script.__487();
                 }
             }
             if (!result)
             {
-                for (int i = 0; i < _494.Length; i++)
+                for (int i = 0; i < m_userEvents.Length; i++)
                 {
-                    if (_494[i].m_type == type && _494[i].m_param1 == "*" && _494[i].m_param2 == "*")
+                    if (m_userEvents[i].m_type == type && m_userEvents[i].m_param1 == "*" && m_userEvents[i].m_param2 == "*")
                     {
                         result = true;
-                        _494[i].m_script.__487();
+                        m_userEvents[i].m_script.__487();
                     }
                 }
             }
@@ -505,12 +505,12 @@ public class Player
         return result;
     }
 
-    public void __44()
+    public void Draw()
     {
         int index;
         if (G.m_game.CanShowRoute())
         {
-            Router router = __252();
+            Router router = GetRouter();
             if (router != null && router.m_path.Count > 0)
             {
                 // _530 is a flat list of tile x,y pairs. When _538 is set, the first two points (4
@@ -535,7 +535,7 @@ public class Player
                     int NY = y2 * 16;
                     if ((x1 != 0 || y1 != 0) && (x2 != 0 || y2 != 0) && (Mathf.Abs(x1 - x2) > 1 || Mathf.Abs(y1 - y2) > 1))
                     {
-                        G.m_graphics.DrawLine(MX + 7, MY + 7, NX + 7, NY + 7, _520, 3);
+                        G.m_graphics.DrawLine(MX + 7, MY + 7, NX + 7, NY + 7, m_routeColor, 3);
                     }
                 }
 
@@ -562,10 +562,10 @@ public class Player
 
                 // The two meshes are used in turn. _524 flips after every draw, so the next call
                 // rebuilds the other mesh.
-                _525[_524].Clear(false);
-                _362 = new Vector3[MAX_STEP_COUNT * 4];
-                _363 = new Vector2[MAX_STEP_COUNT * 4];
-                _365 = new int[MAX_STEP_COUNT * 6];
+                m_meshes[m_meshIndex].Clear(false);
+                m_vertices = new Vector3[MAX_STEP_COUNT * 4];
+                m_uvs = new Vector2[MAX_STEP_COUNT * 4];
+                m_triangles = new int[MAX_STEP_COUNT * 6];
 
                 int STEP = pre_step;
                 int STEP_COUNT = 0;
@@ -587,36 +587,36 @@ public class Player
                         float vx = ((float)SX / w * 2 - 1) * ratio;
                         float vy = (float)SY / h * 2 - 1;
 
-                        _362[v].x = vx;
-                        _362[v].y = -vy;
+                        m_vertices[v].x = vx;
+                        m_vertices[v].y = -vy;
 
-                        _362[v + 1].x = vx + size2;
-                        _362[v + 1].y = -vy;
+                        m_vertices[v + 1].x = vx + size2;
+                        m_vertices[v + 1].y = -vy;
 
-                        _362[v + 2].x = vx + size2;
-                        _362[v + 2].y = -(vy + size1);
+                        m_vertices[v + 2].x = vx + size2;
+                        m_vertices[v + 2].y = -(vy + size1);
 
-                        _362[v + 3].x = vx;
-                        _362[v + 3].y = -(vy + size1);
+                        m_vertices[v + 3].x = vx;
+                        m_vertices[v + 3].y = -(vy + size1);
 
-                        _362[v + 0].z = 0;
-                        _362[v + 1].z = 0;
-                        _362[v + 2].z = 0;
-                        _362[v + 3].z = 0;
+                        m_vertices[v + 0].z = 0;
+                        m_vertices[v + 1].z = 0;
+                        m_vertices[v + 2].z = 0;
+                        m_vertices[v + 3].z = 0;
 
                         // Each quad covers the whole texture. v = 1 is on the top edge.
-                        _363[v + 0].x = 0; _363[v + 0].y = 1;
-                        _363[v + 1].x = 1; _363[v + 1].y = 1;
-                        _363[v + 2].x = 1; _363[v + 2].y = 0;
-                        _363[v + 3].x = 0; _363[v + 3].y = 0;
+                        m_uvs[v + 0].x = 0; m_uvs[v + 0].y = 1;
+                        m_uvs[v + 1].x = 1; m_uvs[v + 1].y = 1;
+                        m_uvs[v + 2].x = 1; m_uvs[v + 2].y = 0;
+                        m_uvs[v + 3].x = 0; m_uvs[v + 3].y = 0;
 
                         // The quad is split into triangles (0,1,2) and (2,3,0).
-                        _365[t + 0] = v + 0;
-                        _365[t + 1] = v + 1;
-                        _365[t + 2] = v + 2;
-                        _365[t + 3] = v + 2;
-                        _365[t + 4] = v + 3;
-                        _365[t + 5] = v + 0;
+                        m_triangles[t + 0] = v + 0;
+                        m_triangles[t + 1] = v + 1;
+                        m_triangles[t + 2] = v + 2;
+                        m_triangles[t + 3] = v + 2;
+                        m_triangles[t + 4] = v + 3;
+                        m_triangles[t + 5] = v + 0;
 
                         STEP_COUNT++;
                     }
@@ -624,18 +624,18 @@ public class Player
                     STEP = STEP + 2;
                 }
 
-                Material material = G.m_game.m_routeMarker == null ? G.m_colorMaterial : G.m_game.m_routeMarker._62;
-                _525[_524].vertices = _362;
-                _525[_524].uv = _363;
-                _525[_524].triangles = _365;
+                Material material = G.m_game.m_routeMarker == null ? G.m_colorMaterial : G.m_game.m_routeMarker.m_material;
+                m_meshes[m_meshIndex].vertices = m_vertices;
+                m_meshes[m_meshIndex].uv = m_uvs;
+                m_meshes[m_meshIndex].triangles = m_triangles;
 
-                if (_525[_524] != null)
+                if (m_meshes[m_meshIndex] != null)
                 {
                     G.m_graphics.ResetMatrix();
-                    G.m_graphics.DrawMesh(_525[_524], material, 1, BLEND.DEFAULT);
+                    G.m_graphics.DrawMesh(m_meshes[m_meshIndex], material, 1, BLEND.DEFAULT);
                 }
 
-                _524 = 1 - _524;
+                m_meshIndex = 1 - m_meshIndex;
                 // Restores the colour set to white above.
                 G.m_colorMaterial.color = new Color(0, 0, 0);
             }
@@ -647,18 +647,18 @@ public class Player
         }
         {
             // Uses the same window of items and slots as the hit test in __386.
-            int m = _443;
-            for (int i = 0; i < G.m_game.m_inventorySlotCount && m < _59.Count; i++, m++)
+            int m = m_inventoryScroll;
+            for (int i = 0; i < G.m_game.m_inventorySlotCount && m < m_items.Count; i++, m++)
             {
-                Obj obj = _59[m];
+                Obj obj = m_items[m];
                 if (obj == null)
                 {
                     continue;
                 }
-                Sprite sprite = obj.__373();
-                if (sprite != null && sprite._62 != null)
+                Sprite sprite = obj.GetIcon();
+                if (sprite != null && sprite.m_material != null)
                 {
-                    G.m_graphics.DrawMaterial(sprite._62, G.m_game.m_rcSlots[G.m_game.m_firstItemSlot + i], 1, BLEND.DEFAULT);
+                    G.m_graphics.DrawMaterial(sprite.m_material, G.m_game.m_rcSlots[G.m_game.m_firstItemSlot + i], 1, BLEND.DEFAULT);
                 }
             }
         }
@@ -672,9 +672,9 @@ public class Player
             {
                 continue;
             }
-            if (t != null && t._489 != null && t._489._62 != null)
+            if (t != null && t.m_icon != null && t.m_icon.m_material != null)
             {
-                G.m_graphics.DrawMaterial(t._489._62, G.m_game.m_rcSlots[index], 1, BLEND.DEFAULT);
+                G.m_graphics.DrawMaterial(t.m_icon.m_material, G.m_game.m_rcSlots[index], 1, BLEND.DEFAULT);
             }
             index++;
         }

@@ -333,7 +333,7 @@ public class Scene
 		m_sceneObjDark.Init(asset);
 		for (int n = 0; n < m_objs.Length; n++) {
 			if (m_objs[n].m_visible == -1)
-				G.m_game.SetObjVisible(m_uid, m_objs[n].m_obj._0, true);
+				G.m_game.SetObjVisible(m_uid, m_objs[n].m_obj.m_uid, true);
 		}
 
 		for (int n = 0; n < m_goals.Length; n++)
@@ -501,13 +501,13 @@ public class Scene
 				if (sceneObj.m_visible != 1)
 					continue;
 				if (excludePlayer && player != null) {
-					if (sceneObj == player._523)
+					if (sceneObj == player.m_sceneObj)
 						continue;
 				}
 
 				bool legacyHitTest = sceneObj.m_obj.m_editMegaSupported;
-				bool megaSceneObj = sceneObj.m_obj._486.Get().Length != 0;
-				bool useMergedMask = sceneObj.m_obj._493.Length != 0;
+				bool megaSceneObj = sceneObj.m_obj.m_title.Get().Length != 0;
+				bool useMergedMask = sceneObj.m_obj.m_subObjs.Length != 0;
 				// For legacy or non-mesh objects only the merged mask regions count, so a click
 				// outside every region misses even when it is inside m_rcAll.
 				if (legacyHitTest || !megaSceneObj) {
@@ -522,7 +522,7 @@ public class Scene
 							Frame frame = sceneObj.GetFrame();
 							if (frame == null)
 								continue;
-							if (frame._510 != null) {
+							if (frame.m_mask != null) {
 								int x0 = xView - sceneObj.m_rcView.x;
 								int y0 = yView - sceneObj.m_rcView.y;
 								x0 = (int) (x0 / sceneObj.m_scale);
@@ -530,32 +530,32 @@ public class Scene
 								// Offsets are in unscaled frame pixels, so the view distance is
 								// divided by the display scale first; at scale 2, a click 40 px
 								// right of the object's left edge reads frame column 20.
-								int xyOffset = y0 * frame._508.width + x0;
+								int xyOffset = y0 * frame.m_rcFrame.width + x0;
 								// Mask bits are packed eight pixels per byte, most significant bit
 								// first; pixel 10 is byte 1, bit mask 1 << 5. An offset past the
 								// mask array is treated as a hit rather than a miss.
-								if (xyOffset >= 0 && (xyOffset / 8) < frame._510._516.Length) {
-									if ((frame._510._516[xyOffset / 8] & ((1 << (7 - (xyOffset % 8))))) == 0)
+								if (xyOffset >= 0 && (xyOffset / 8) < frame.m_mask.m_bits.Length) {
+									if ((frame.m_mask.m_bits[xyOffset / 8] & ((1 << (7 - (xyOffset % 8))))) == 0)
 										continue;
 								}
 							} else if (frame.m_sprite.m_hasMesh) {
 								int meshDivider = frame.m_sprite.m_divider;
-								int meshWidth = frame._512 ? frame.m_sprite._14 : 0;
-								int xSign = frame._512 ? 1 : -1;
-								int xAdjust = frame._512 ? 1 : 0;
+								int meshWidth = frame.m_flipped ? frame.m_sprite.m_width : 0;
+								int xSign = frame.m_flipped ? 1 : -1;
+								int xAdjust = frame.m_flipped ? 1 : 0;
 								int[] points = new int[3 * 2];
 								int spriteScaledHeight = 0;
-								for (int i0 = 0; i0 < frame.m_sprite._525.Length; i0++) {
-									ColorMesh colorMesh = frame.m_sprite._525[i0];
+								for (int i0 = 0; i0 < frame.m_sprite.m_meshes.Length; i0++) {
+									ColorMesh colorMesh = frame.m_sprite.m_meshes[i0];
 									// A divider of zero means vertices are packed in pairs through
 									// G.Byte2, and consecutive triangles share a carried value in
 									// spriteScaledHeight; the local flag alternates between the
 									// two packing layouts, so the iteration order must not change.
 									if (meshDivider == 0) {
-										int[] meshByteAry = colorMesh._738;
+										int[] meshByteAry = colorMesh.m_vertexData;
 										int idx0 = 0;
 										int local = 0;
-										for (int n0 = 0; n0 < colorMesh._737; n0++) {
+										for (int n0 = 0; n0 < colorMesh.m_triangleCount; n0++) {
 											if (local == 0) {
 												G.Byte2(meshByteAry, ref idx0, out points[0], out points[1]);
 												G.Byte2(meshByteAry, ref idx0, out spriteScaledHeight, out points[2]);
@@ -577,8 +577,8 @@ public class Scene
 												// (sign -1, width 0), then maps it from the frame's
 												// source rectangle into the object's on-screen
 												// rectangle.
-												points[n1] = sceneObj.m_rcView.x + ((((meshWidth - points[n1]) * xSign) - xAdjust - frame._508.x) * sceneObj.m_rcView.width / frame._508.width);
-												points[n1 + 1] = sceneObj.m_rcView.y + (((points[n1 + 1] - frame._508.y) * sceneObj.m_rcView.height) / frame._508.height);
+												points[n1] = sceneObj.m_rcView.x + ((((meshWidth - points[n1]) * xSign) - xAdjust - frame.m_rcFrame.x) * sceneObj.m_rcView.width / frame.m_rcFrame.width);
+												points[n1 + 1] = sceneObj.m_rcView.y + (((points[n1 + 1] - frame.m_rcFrame.y) * sceneObj.m_rcView.height) / frame.m_rcFrame.height);
 											}
 
 											if (G.PointInTriangle(xView, yView, points)) {
@@ -590,10 +590,10 @@ public class Scene
 										// (three vertices of three values), and x and y are
 										// multiplied by the divider before mapping.
 										int meshArray = 0;
-										for (int n1 = 0; n1 < colorMesh._737; n1++) {
+										for (int n1 = 0; n1 < colorMesh.m_triangleCount; n1++) {
 											for (int n2 = 0; n2 < (3); n2++) {
-												points[(n2 * 2)] = sceneObj.m_rcView.x + ((((meshWidth - (colorMesh._738[meshArray + (n2 * 3) + 0]) * meshDivider) * xSign) - xAdjust - frame._508.x) * sceneObj.m_rcView.width / frame._508.width);
-												points[(n2 * 2) + 1] = sceneObj.m_rcView.y + (((colorMesh._738[meshArray + (n2 * 3) + 1]) * meshDivider - frame._508.y) * sceneObj.m_rcView.height / frame._508.height);
+												points[(n2 * 2)] = sceneObj.m_rcView.x + ((((meshWidth - (colorMesh.m_vertexData[meshArray + (n2 * 3) + 0]) * meshDivider) * xSign) - xAdjust - frame.m_rcFrame.x) * sceneObj.m_rcView.width / frame.m_rcFrame.width);
+												points[(n2 * 2) + 1] = sceneObj.m_rcView.y + (((colorMesh.m_vertexData[meshArray + (n2 * 3) + 1]) * meshDivider - frame.m_rcFrame.y) * sceneObj.m_rcView.height / frame.m_rcFrame.height);
 											}
 
 											if (G.PointInTriangle(xView, yView, points)) {
@@ -627,7 +627,7 @@ public class Scene
 	{
 		if (sceneObj == null)
 			return null;
-		if (sceneObj.m_obj._493.Length == 0)
+		if (sceneObj.m_obj.m_subObjs.Length == 0)
 			return null;
 
 		Frame frame = sceneObj.GetFrame();
@@ -639,10 +639,10 @@ public class Scene
 		x0 = (int) (x0 / sceneObj.m_scale);
 		y0 = (int) (y0 / sceneObj.m_scale);
 
-		for (int n = 0; n < sceneObj.m_obj._493.Length; n++) {
-			if ((x0 >= frame._513[n].x && y0 >= frame._513[n].y) &&
-				(x0 < frame._513[n].Right() && y0 < frame._513[n].Bottom())) {
-				return sceneObj.m_obj._493[n];
+		for (int n = 0; n < sceneObj.m_obj.m_subObjs.Length; n++) {
+			if ((x0 >= frame.m_rcSubObjs[n].x && y0 >= frame.m_rcSubObjs[n].y) &&
+				(x0 < frame.m_rcSubObjs[n].Right() && y0 < frame.m_rcSubObjs[n].Bottom())) {
+				return sceneObj.m_obj.m_subObjs[n];
 			}
 		}
 
@@ -805,8 +805,8 @@ public class Scene
 	public void UpdateGotoPlayer()
 	{
 		Player player = G.m_game.GetPlayer();
-		if (player != null && player._523 != null && player._521) {
-			int scrollTo = XtoScrollX(player._523.GetX(), true);
+		if (player != null && player.m_sceneObj != null && player.m_scrolling) {
+			int scrollTo = XtoScrollX(player.m_sceneObj.GetX(), true);
 
 			if (scrollTo == NScrollXToScrollX()) {
 				m_gotoState = 0; // Disable goto
@@ -940,11 +940,11 @@ public class Scene
 
 	public void CheckMagnifyClick(Obj obj, SceneLabel label)
 	{
-		if (!CheckEvent(7, obj._0, label.m_name, false, false, null)) {
+		if (!CheckEvent(7, obj.m_uid, label.m_name, false, false, null)) {
 			// Secondary event
 			Player player = G.m_game.GetPlayer();
 			if (player != null)
-				player.__374(7, obj._0, "*", false, false);
+				player.CheckEvent(7, obj.m_uid, "*", false, false);
 		}
 	}
 
@@ -960,7 +960,7 @@ public class Scene
 
 	public void CheckMultiTouch(Obj obj, string name)
 	{
-		CheckEvent(13, obj._0, name);
+		CheckEvent(13, obj.m_uid, name);
 	}
 
 	/// <summary>
@@ -1132,12 +1132,12 @@ public class Scene
 	public void HandleMazeScroll()
 	{
 		Player player = G.m_game.GetPlayer();
-		if (player == null || player._523 == null)
+		if (player == null || player.m_sceneObj == null)
 			return;
 
-		float zoom = player._523.GetScaleZ(player._523.GetY());
+		float zoom = player.m_sceneObj.GetScaleZ(player.m_sceneObj.GetY());
 
-		if (m_gotoZoom != 0.0f && player._522) {
+		if (m_gotoZoom != 0.0f && player.m_smoothScrolling) {
 			float speed = (0.05f * G.m_game.m_speed);
 			m_gotoZoom = zoom;
 			// The target is snapped to when the gap is under 0.0001, so floating-point drift
@@ -1184,11 +1184,11 @@ public class Scene
 
 		// Update zoom X and Y to offset camera on player.
 		Player player = G.m_game.GetPlayer();
-		if (player != null && player._521 && player._523 != null && player._523.m_placing) {
+		if (player != null && player.m_scrolling && player.m_sceneObj != null && player.m_sceneObj.m_placing) {
 			m_zoomX = 0;
 			m_zoomY = 0;
-			int mx = OXtoVX(player._523.GetX());
-			int my = OYtoVY(player._523.GetY());
+			int mx = OXtoVX(player.m_sceneObj.GetX());
+			int my = OYtoVY(player.m_sceneObj.GetY());
 			Point viewCenter = rcView.Center();
 			m_zoomX = mx - viewCenter.x;
 			m_zoomY = my - viewCenter.y;
@@ -1220,7 +1220,7 @@ public class Scene
 			return;
 
 		Player player = G.m_game.GetPlayer();
-		if (player == null || player._523 == null || !player._521)
+		if (player == null || player.m_sceneObj == null || !player.m_scrolling)
 			return;
 
 		switch (m_gotoState) {
@@ -1229,22 +1229,22 @@ public class Scene
 		case -1:
 			m_gotoState = 0; // Disable second portion of goto.
 			m_scroll = XtoScrollX(
-				player._523.GetX(),
+				player.m_sceneObj.GetX(),
 				true);
 			break;
 		case 0: // Scroll in Maze by Player position
-			if (player._522) {
+			if (player.m_smoothScrolling) {
 				// Blends x and y speed by the rotation angle: at theta 0 all weight goes to y
 				// speed, and at 90 degrees all weight goes to x speed. The 0.7 factor keeps the
 				// camera slower than the player.
-				float s = Mathf.Abs(Mathf.Sin(player._523.m_rotation));
-				float c = Mathf.Abs(Mathf.Cos(player._523.m_rotation));
+				float s = Mathf.Abs(Mathf.Sin(player.m_sceneObj.m_rotation));
+				float c = Mathf.Abs(Mathf.Cos(player.m_sceneObj.m_rotation));
 				float w = s + c;
 				float sw = s / w;
 				float cw = c / w;
-				float perSecondSpeed = ((player._523.m_speedX * sw) +
-										(player._523.m_speedY * cw)) * player._523.m_scale * 0.7f;
-				float scrollTo = XtoScrollX(player._523.GetX(), true);
+				float perSecondSpeed = ((player.m_sceneObj.m_speedX * sw) +
+										(player.m_sceneObj.m_speedY * cw)) * player.m_sceneObj.m_scale * 0.7f;
+				float scrollTo = XtoScrollX(player.m_sceneObj.GetX(), true);
 				if (m_scroll < scrollTo) {
 					m_scroll += (perSecondSpeed * G.m_game.m_speed);
 					if (m_scroll > scrollTo) {
@@ -1258,7 +1258,7 @@ public class Scene
 				}
 			} else {
 				m_scroll = XtoScrollX(
-					player._523.GetX(),
+					player.m_sceneObj.GetX(),
 					true);
 			}
 			break;

@@ -133,15 +133,15 @@ public class SceneObj
     json.SetInt("sheet", m_sheetIndex);
     if (m_anim == null)
       json.SetString("anim", m_animStop);
-    else if (m_anim._358 == m_animWalk || m_anim._358 == m_animTalk)
+    else if (m_anim.m_name == m_animWalk || m_anim.m_name == m_animTalk)
       json.SetString("anim", m_animStop);
     else
-      json.SetString("anim", m_anim._358);
+      json.SetString("anim", m_anim.m_name);
     json.SetString("animGoal", m_animGoal == null ? "" : m_animGoal.m_name);
     json.SetString("animDialog", m_animDialog);
     json.SetInt("animSentence", m_animSentence);
     json.SetInt("dir", m_dir);
-    json.SetString("chase", m_chase != null ? m_chase.m_obj._0 : "");
+    json.SetString("chase", m_chase != null ? m_chase.m_obj.m_uid : "");
     json.SetInt("chaseCol", m_chaseCol);
     json.SetInt("chaseRow", m_chaseRow);
 
@@ -226,10 +226,10 @@ public class SceneObj
     m_trailRects.Clear();
 
     // Objects with _496 always start hidden.
-    if (m_obj._496 && m_visible != 0)
+    if (m_obj.m_killed && m_visible != 0)
       m_visible = 0;
 
-    m_obj.__75(asset, m_scene);
+    m_obj.Init(asset, m_scene);
 
     // parse position
     if (m_dataLoaded)
@@ -313,7 +313,7 @@ public class SceneObj
     }
 
     m_walking = 0;
-    m_obj.__76(m_scene, nextScene);
+    m_obj.Deinit(m_scene, nextScene);
 
     m_message = null;
     m_chaseLastCol = -1;
@@ -326,7 +326,7 @@ public class SceneObj
   public int GetY() { return m_posY / 1000; }
   public int GetZ() { return m_z + m_zOffset; }
 
-  public void UseAnim(string name) { UseAnim(m_obj.__372(name)); }
+  public void UseAnim(string name) { UseAnim(m_obj.FindAnim(name)); }
   public void UseAnim(Anim anim)
   {
     ClearAnimRenderer();
@@ -335,9 +335,9 @@ public class SceneObj
     bool same = (object)m_anim == (object)anim;
 
     // Overlays of the old anim are unloaded only when switching to another anim.
-    if (m_anim != null && (object)m_anim._491 != null && !same)
-      for (int i = 0; i < m_anim._491.Count; i++)
-        m_anim._491[i].__76();
+    if (m_anim != null && (object)m_anim.m_sprites != null && !same)
+      for (int i = 0; i < m_anim.m_sprites.Count; i++)
+        m_anim.m_sprites[i].Deinit();
 
     G.m_game.m_animLock = false;
     m_animGoal = null;
@@ -362,13 +362,13 @@ public class SceneObj
     }
 
     // update overlays
-    bool needsInit = m_anim._491 != null && m_anim._491.Count > 0 && m_anim._491[0]._62 == null;
-    if (m_anim._491 != null && (!same || needsInit))
+    bool needsInit = m_anim.m_sprites != null && m_anim.m_sprites.Count > 0 && m_anim.m_sprites[0].m_material == null;
+    if (m_anim.m_sprites != null && (!same || needsInit))
     {
       Asset asset = G.GetAsset(G.m_graphicsFile, false);
       if (asset != null)
-        for (int i = 0; i < m_anim._491.Count; i++)
-          m_anim._491[i].__75(asset);
+        for (int i = 0; i < m_anim.m_sprites.Count; i++)
+          m_anim.m_sprites[i].Init(asset);
     }
 
     SetDir(m_dir);
@@ -382,8 +382,8 @@ public class SceneObj
     ClearAnimRenderer();
 
     // Keeps the facing if the anim lacks it, else uses the anim's first direction.
-    if (m_anim.__375(dir)) m_dir = dir;
-    else if (!m_anim.__375(m_dir)) m_dir = m_anim._505._37;
+    if (m_anim.HasDir(dir)) m_dir = dir;
+    else if (!m_anim.HasDir(m_dir)) m_dir = m_anim.m_defaultDir.m_id;
 
     m_frame = 0;
     m_frameTime = 0;
@@ -403,7 +403,7 @@ public class SceneObj
     if (m_dir == -1)
       return null;
 
-    return m_anim._504[m_dir];
+    return m_anim.m_dirs[m_dir];
   }
 
   public void SetDir(SceneObj sceneObj)
@@ -450,13 +450,13 @@ public class SceneObj
     if (m_anim == null)
       return null;
 
-    if (m_dir == -1 || m_dir >= m_anim._504.Length)
+    if (m_dir == -1 || m_dir >= m_anim.m_dirs.Length)
       return null;
 
-    if (m_frame >= m_anim._504[m_dir].__379())
+    if (m_frame >= m_anim.m_dirs[m_dir].GetFrameCount())
       return null;
 
-    return m_anim._504[m_dir]._506[m_frame];
+    return m_anim.m_dirs[m_dir].m_frames[m_frame];
   }
 
   public void ClearAnimRenderer()
@@ -552,7 +552,7 @@ public class SceneObj
       return null;
 
     for (int i = 0; i < m_sheets[m_sheetIndex].m_cells.Length; i++)
-      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i].m_objUid, obj._0) == 0) return m_sheets[m_sheetIndex].m_cells[i];
+      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i].m_objUid, obj.m_uid) == 0) return m_sheets[m_sheetIndex].m_cells[i];
 
     return null;
   }
@@ -582,7 +582,7 @@ public class SceneObj
       return null;
 
     for (int i = 0; i < m_sheets[m_sheetIndex].m_cells.Length; i++)
-      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i].m_useObjCursorUid, cursor._0) == 0 && G.Compare(m_sheets[m_sheetIndex].m_cells[i].m_useObjTargetUid, obj._0) == 0)
+      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i].m_useObjCursorUid, cursor.m_uid) == 0 && G.Compare(m_sheets[m_sheetIndex].m_cells[i].m_useObjTargetUid, obj.m_uid) == 0)
         return m_sheets[m_sheetIndex].m_cells[i];
 
     return null;
@@ -593,7 +593,7 @@ public class SceneObj
       return null;
 
     for (int i = 0; i < m_sheets[m_sheetIndex].m_cells.Length; i++)
-      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i].m_useLabelCursorUid, cursor._0) == 0 && G.Compare(m_sheets[m_sheetIndex].m_cells[i].m_useLabelName, label.m_name) == 0)
+      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i].m_useLabelCursorUid, cursor.m_uid) == 0 && G.Compare(m_sheets[m_sheetIndex].m_cells[i].m_useLabelName, label.m_name) == 0)
         return m_sheets[m_sheetIndex].m_cells[i];
 
     return null;
@@ -605,7 +605,7 @@ public class SceneObj
       return null;
 
     for (int i = 0; i < m_sheets[m_sheetIndex].m_cells.Length; i++)
-      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i].m_detachUid, obj._0) == 0) return m_sheets[m_sheetIndex].m_cells[i];
+      if (G.Compare(m_sheets[m_sheetIndex].m_cells[i].m_detachUid, obj.m_uid) == 0) return m_sheets[m_sheetIndex].m_cells[i];
 
     return null;
   }
@@ -738,7 +738,7 @@ public class SceneObj
   public void Touch(int x, int y, Message msg = null, bool byUser = true)
   {
     // Already walking keeps the WALK anim and its frame instead of restarting it.
-    bool same = (m_anim != null && m_anim._358 == m_animWalk);
+    bool same = (m_anim != null && m_anim.m_name == m_animWalk);
     ResetWalking(same);
 
     if (m_sheets == null || m_sheets[m_sheetIndex] == null || m_sheets[m_sheetIndex].m_router == null)
@@ -768,9 +768,9 @@ public class SceneObj
       if (!same)
       {
         toStop = true;
-        Anim walkAnim = m_obj.__372(m_animWalk);
+        Anim walkAnim = m_obj.FindAnim(m_animWalk);
 
-        if (walkAnim == null || walkAnim._18 == 0)
+        if (walkAnim == null || walkAnim.m_frameCount == 0)
         {
           m_walkAfterTurn = false;
           UseAnim(m_animStop);
@@ -797,24 +797,24 @@ public class SceneObj
         Stop();
       }
 
-      if (toStop && m_obj._480)
+      if (toStop && m_obj.m_turnInSteps)
       {
         // turn step by step towards the walking direction
         AnimDir curAnimDir = GetAnimDir();
-        Anim stopAnim = m_obj.__372(m_animStop);
+        Anim stopAnim = m_obj.FindAnim(m_animStop);
 
-        if (curAnimDir != null && stopAnim != null && stopAnim._18 > 0)
+        if (curAnimDir != null && stopAnim != null && stopAnim.m_frameCount > 0)
         {
-          int dirStart = curAnimDir._37;
+          int dirStart = curAnimDir.m_id;
 
           int rotDir = G.GetDirFromRotation14(m_rotation);
-          if (rotDir == -1 || !stopAnim.__375(rotDir))
+          if (rotDir == -1 || !stopAnim.HasDir(rotDir))
             rotDir = G.GetDirFromRotation6(m_rotation, dirStart);
 
           // Both turning ways are computed and the shorter taken; on a tie, turning from 1 to 0
           // takes the forward path.
-          List<AnimDir> dirMin = stopAnim.__377(dirStart, rotDir);
-          List<AnimDir> dirMax = stopAnim.__378(dirStart, rotDir);
+          List<AnimDir> dirMin = stopAnim.GetTurnDirsClockwise(dirStart, rotDir);
+          List<AnimDir> dirMax = stopAnim.GetTurnDirsCounterclockwise(dirStart, rotDir);
 
           if (dirMin.Count != 0 && dirMax.Count != 0)
           {
@@ -830,7 +830,7 @@ public class SceneObj
             {
               m_turnDirs = new int[pathLength];
               for (int i = 0; i < pathLength; i++)
-                m_turnDirs[i] = dirTmp[i + 1]._37;
+                m_turnDirs[i] = dirTmp[i + 1].m_id;
               m_turnStep = 0;
               m_turnTime = 0.0f;
 
@@ -846,7 +846,7 @@ public class SceneObj
 
       if (!controlled)
       {
-        G.m_game.GetScene().CheckEvent(9, m_obj._0, "ENTER", false, false, null);
+        G.m_game.GetScene().CheckEvent(9, m_obj.m_uid, "ENTER", false, false, null);
         SceneObj_UpdatePath();
       }
     }
@@ -1068,7 +1068,7 @@ public class SceneObj
         bool stayAsStop = false;
         if (m_walking == 1) // currently walking
           UseAnim(m_animWalk);
-        else if (this.GetAnim() == null || this.GetAnim()._358 != m_animStop)
+        else if (this.GetAnim() == null || this.GetAnim().m_name != m_animStop)
           UseAnim(m_animStop);
         else
           stayAsStop = true;
@@ -1088,14 +1088,14 @@ public class SceneObj
       return 0;
 
     int maxTextWidth = 0;
-    if (m_obj == null || m_obj._485) maxTextWidth = G.m_rcViewUI.width * 2 / 3;
+    if (m_obj == null || m_obj.m_isNarrator) maxTextWidth = G.m_rcViewUI.width * 2 / 3;
     else maxTextWidth = G.m_rcViewUI.width / 2;
 
     // select anim
     if (m_obj != null)
     {
       AnimDir dirAnim = GetAnimDir();
-      m_textPrevDir = (dirAnim == null) ? -1 : dirAnim._37;
+      m_textPrevDir = (dirAnim == null) ? -1 : dirAnim.m_id;
       m_textWaitAnim = false;
       m_textKeepAnim = false;
 
@@ -1103,25 +1103,25 @@ public class SceneObj
 
       if (sentence.m_anim != "")
       {
-        textAnim = m_obj.__372(sentence.m_anim);
-        if (textAnim != null && textAnim._18 > 0)
-          if (textAnim._499 != -1 && textAnim._502 != -1) m_textWaitAnim = true;
+        textAnim = m_obj.FindAnim(sentence.m_anim);
+        if (textAnim != null && textAnim.m_frameCount > 0)
+          if (textAnim.m_loopCount != -1 && textAnim.m_partialLoopCount != -1) m_textWaitAnim = true;
       }
 
       // A custom sentence anim missing or frameless falls back to TALK, and only a usable custom
       // anim may keep its pose.
-      if (textAnim == null || textAnim._18 == 0)
-        textAnim = m_obj.__372(m_animTalk);
+      if (textAnim == null || textAnim.m_frameCount == 0)
+        textAnim = m_obj.FindAnim(m_animTalk);
       else
         m_textKeepAnim = sentence._48;
 
-      if (textAnim == null || textAnim._18 == 0)
+      if (textAnim == null || textAnim.m_frameCount == 0)
       {
-        if (this.GetAnim() == null || this.GetAnim()._358 != m_animStop)
+        if (this.GetAnim() == null || this.GetAnim().m_name != m_animStop)
           UseAnim(m_animStop);
       }
       else
-        UseAnim(textAnim._358);
+        UseAnim(textAnim.m_name);
 
       SceneObj target = m_scene.GetSceneObj(sentence._45);
       if (target != null)
@@ -1240,7 +1240,7 @@ public class SceneObj
       if (m_turnStep != -1)
       {
         m_turnTime += G.m_game.m_speed;
-        if (m_turnTime >= m_obj._481)
+        if (m_turnTime >= m_obj.m_turnStepTime)
         {
           m_turnTime = 0.0f;
 
@@ -1300,7 +1300,7 @@ public class SceneObj
     m_frameTime += G.m_game.m_speed;
 
     // Frames advance at _17 per second; the leftover time is dropped, not carried.
-    if (m_frameTime >= 1.0f / anim._17)
+    if (m_frameTime >= 1.0f / anim.m_fps)
     {
       m_frameTime = 0.0f;
       needAdvance = true;
@@ -1313,7 +1313,7 @@ public class SceneObj
 
     if (needAdvance)
     {
-      if (anim._503 != PROFILE.NONE)
+      if (anim.m_profile != PROFILE.NONE)
       {
         SelectRandomFrame();
       }
@@ -1329,18 +1329,18 @@ public class SceneObj
 
         // _501 of -1 means the partial loop runs to the last frame; _502 sets how often frames
         // _500..loopCount repeat (-1 forever, 0 once); m_partialLoops of -1 marks that phase done.
-        int loopCount = (anim._501 == -1) ? animDir.__379() - 1 : anim._501;
+        int loopCount = (anim.m_partialLoopEnd == -1) ? animDir.GetFrameCount() - 1 : anim.m_partialLoopEnd;
 
         if (m_frame > loopCount && m_partialLoops != -1)
         {
-          if (anim._502 == -1)
+          if (anim.m_partialLoopCount == -1)
           {
-            m_frame = anim._500;
+            m_frame = anim.m_partialLoopStart;
           }
-          else if (anim._502 > 0)
+          else if (anim.m_partialLoopCount > 0)
           {
             m_partialLoops++;
-            if (m_partialLoops <= anim._502) m_frame = anim._500;
+            if (m_partialLoops <= anim.m_partialLoopCount) m_frame = anim.m_partialLoopStart;
             else m_partialLoops = -1;
           }
           else
@@ -1349,19 +1349,19 @@ public class SceneObj
           }
         }
 
-        if (m_frame >= animDir.__379())
+        if (m_frame >= animDir.GetFrameCount())
         {
           // _499 counts whole-anim repeats the same way (-1 forever); when used up, the anim ends
           // and falls back to STOP.
-          if (anim._499 == -1)
+          if (anim.m_loopCount == -1)
           {
             m_frame = 0;
             m_partialLoops = 0;
           }
-          else if (anim._499 > 0)
+          else if (anim.m_loopCount > 0)
           {
             m_loops++;
-            if (m_loops <= anim._499) { m_frame = 0; m_partialLoops = 0; }
+            if (m_loops <= anim.m_loopCount) { m_frame = 0; m_partialLoops = 0; }
             else needReset = true;
           }
           else
@@ -1413,20 +1413,20 @@ public class SceneObj
       switch (m_message.m_actionFrame)
       {
         case -2: // repeat anim one time
-          if (m_message.m_anim._498 == -1)
+          if (m_message.m_anim.m_actionFrame == -1)
           {
-            if (cachedFrame >= animDir.__379() && needReset)
+            if (cachedFrame >= animDir.GetFrameCount() && needReset)
               execute = true;
           }
           else
           {
-            if (cachedFrame >= m_message.m_anim._498)
+            if (cachedFrame >= m_message.m_anim.m_actionFrame)
               execute = true;
           }
           break;
 
         case -1: // repeat anim to finish
-          if (cachedFrame >= animDir.__379() && needReset)
+          if (cachedFrame >= animDir.GetFrameCount() && needReset)
             execute = true;
           break;
 
@@ -1483,7 +1483,7 @@ public class SceneObj
 
     // motion trail
 
-    if (m_obj._477 && (G.m_game.m_time - m_trailTime) > m_obj._478)
+    if (m_obj.m_hasTrail && (G.m_game.m_time - m_trailTime) > m_obj.m_trailInterval)
     {
       Frame frame = GetFrame();
 
@@ -1497,10 +1497,10 @@ public class SceneObj
         rectTmp.x += m_scene.NScrollXToScrollX() * 10;
         m_trailRects.Insert(0, rectTmp);
 
-        if (m_trailFrames.Count > m_obj._479)
+        if (m_trailFrames.Count > m_obj.m_trailLength)
         {
-          m_trailFrames.RemoveRange(m_obj._479, m_trailFrames.Count - m_obj._479);
-          m_trailRects.RemoveRange(m_obj._479, m_trailRects.Count - m_obj._479);
+          m_trailFrames.RemoveRange(m_obj.m_trailLength, m_trailFrames.Count - m_obj.m_trailLength);
+          m_trailRects.RemoveRange(m_obj.m_trailLength, m_trailRects.Count - m_obj.m_trailLength);
         }
 
         m_trailTime = G.m_game.m_time;
@@ -1585,7 +1585,7 @@ public class SceneObj
       }
 
       Stop();
-      G.m_game.GetScene().CheckEvent(9, m_obj._0, "EXIT", false, false, null);
+      G.m_game.GetScene().CheckEvent(9, m_obj.m_uid, "EXIT", false, false, null);
     }
     else
     {
@@ -1604,7 +1604,7 @@ public class SceneObj
           else data = data.Substring(1);
         }
 
-        if (data != m_anim._358)
+        if (data != m_anim.m_name)
           UseAnim(data);
       }
 
@@ -1616,9 +1616,9 @@ public class SceneObj
         int dir = G.GetDirFromRotation14(rot);
 
         // if dir is not present on current animation, using 6 dir instead of 14
-        if (dir != m_dir && m_anim != null && !m_anim.__375(dir)) dir = G.GetDirFromRotation6(rot, m_dir);
+        if (dir != m_dir && m_anim != null && !m_anim.HasDir(dir)) dir = G.GetDirFromRotation6(rot, m_dir);
 
-        if (dir != m_dir && m_anim != null && m_anim.__375(dir))
+        if (dir != m_dir && m_anim != null && m_anim.HasDir(dir))
         {
           // A cell can forbid some facings; a cell-less position allows any.
           if (cell == null || cell.m_allowedDirs[dir])
@@ -1735,7 +1735,7 @@ public class SceneObj
         // via _706.
         if (next.spotName != "SPOT")
         {
-          m_scene.CheckEvent(12, m_obj._0, next.spotName, false, false, null);
+          m_scene.CheckEvent(12, m_obj.m_uid, next.spotName, false, false, null);
           if (spotPath.m_paused) break;
         }
 
@@ -1770,7 +1770,7 @@ public class SceneObj
     if (cache != "")
     {
       // exit flag
-      curScene.CheckEvent(11, m_obj._0, cache, false, false, null);
+      curScene.CheckEvent(11, m_obj.m_uid, cache, false, false, null);
     }
 
     bool prevent = false;
@@ -1779,7 +1779,7 @@ public class SceneObj
     {
       // enter flag
       Variable returnValue = new Variable();
-      curScene.CheckEvent(10, m_obj._0, m_flagTrigger, false, false, returnValue);
+      curScene.CheckEvent(10, m_obj.m_uid, m_flagTrigger, false, false, returnValue);
 
       // Any enter-trigger return other than "0" blocks the move.
       if (returnValue.m_value != "0")
@@ -1806,7 +1806,7 @@ public class SceneObj
     }
     else
     {
-      anim = frame._508;
+      anim = frame.m_rcFrame;
       flag = anim;
     }
 
@@ -1820,15 +1820,15 @@ public class SceneObj
 
     m_scale = GetScale(m_z);
 
-    m_rcView.x = x + (int)UnityEngine.Mathf.Round((anim.x - m_obj._471) * m_scale);
-    m_rcView.y = z + (int)UnityEngine.Mathf.Round((anim.y - m_obj._472) * m_scale);
+    m_rcView.x = x + (int)UnityEngine.Mathf.Round((anim.x - m_obj.m_hotspotX) * m_scale);
+    m_rcView.y = z + (int)UnityEngine.Mathf.Round((anim.y - m_obj.m_hotspotY) * m_scale);
     m_rcView.width = (int)UnityEngine.Mathf.Round(anim.width * m_scale);
     m_rcView.height = (int)UnityEngine.Mathf.Round(anim.height * m_scale);
 
     // The paint rectangle is kept in tenths of a pixel to keep sub-pixel scaling; Paint divides by
     // 10 for clipping.
-    m_rcPaint.x = (int) ( x * 10 + (flag.x - m_obj._471) * m_scale * 10 );
-    m_rcPaint.y = (int) ( z * 10 + (flag.y - m_obj._472) * m_scale * 10 );
+    m_rcPaint.x = (int) ( x * 10 + (flag.x - m_obj.m_hotspotX) * m_scale * 10 );
+    m_rcPaint.y = (int) ( z * 10 + (flag.y - m_obj.m_hotspotY) * m_scale * 10 );
 
     m_rcPaint.width = (int)(flag.width * m_scale * 10);
     m_rcPaint.height = (int)(flag.height * m_scale * 10);
@@ -1837,7 +1837,7 @@ public class SceneObj
   public void SelectRandomFrame()
   {
     AnimDir dir = GetAnimDir();
-    if (dir == null || dir.__379() == 0)
+    if (dir == null || dir.GetFrameCount() == 0)
       return;
 
     // Moves to the next precomputed pick; a -1 there means the sequence ran out and a new one is
@@ -1847,12 +1847,12 @@ public class SceneObj
 
     if (selFrame != -1)
     {
-      m_frame = (selFrame < dir.__379()) ? selFrame : 0;
+      m_frame = (selFrame < dir.GetFrameCount()) ? selFrame : 0;
       return;
     }
 
     int count = 0;
-    switch (m_anim._503)
+    switch (m_anim.m_profile)
     {
       case PROFILE.ARROGANT: case PROFILE.CALM: case PROFILE.MODEST:
         count = G.Random(4, 6);
@@ -1868,7 +1868,7 @@ public class SceneObj
     // Frames split into three equal bands of max frames each; e.g. 10 frames gives max 3, bands
     // 0-2, 3-5, 6-8, and frame 9 is never picked. Under 3 frames max is 0, no frame is chosen and
     // the next call starts an empty sequence again.
-    int max = dir.__379() / 3;
+    int max = dir.GetFrameCount() / 3;
     if (max == 0)
     {
       m_randomFrames[0] = -1;
@@ -1883,7 +1883,7 @@ public class SceneObj
 
     if (mode == 0)
     {
-      switch (m_anim._503)
+      switch (m_anim.m_profile)
       {
         case PROFILE.MODEST: case PROFILE.NERVOUS: case PROFILE.SHY:
           modeNext = G.Random(6) == 0 ? 2 : 1;
@@ -1909,7 +1909,7 @@ public class SceneObj
       do
       {
         select = modeNext * max + G.Random(max);
-      } while (max > 1 && (i > 0 && select == m_randomFrames[i - 1] || (m_anim._503 == PROFILE.NEUTRAL && i > 0 && m_randomFrames[i - 1] % max == select % max)));
+      } while (max > 1 && (i > 0 && select == m_randomFrames[i - 1] || (m_anim.m_profile == PROFILE.NEUTRAL && i > 0 && m_randomFrames[i - 1] % max == select % max)));
 
       m_randomFrames[i] = select;
     }
@@ -1919,16 +1919,16 @@ public class SceneObj
 
   public void Paint()
   {
-    if (m_visible != 1 || m_obj._483)
+    if (m_visible != 1 || m_obj.m_hidden)
       return;
 
     Frame frame = GetFrame();
 
-    if (m_obj._477)
+    if (m_obj.m_hasTrail)
     {
       for (int i = 0; i < m_trailFrames.Count; i++)
       {
-        float percent = 1.0f - (float)(i + 1) / (float)m_obj._479;
+        float percent = 1.0f - (float)(i + 1) / (float)m_obj.m_trailLength;
 
         Frame f = m_trailFrames[i];
         Rectangle flag = m_trailRects[i];
@@ -1938,18 +1938,18 @@ public class SceneObj
         {
           f.m_sprite.UpdateSpriteRenderer();
 
-          if (m_obj._470) G.m_graphics.DrawColorMeshFrame(f, flag, percent, m_blend);
+          if (m_obj.m_isColorMesh) G.m_graphics.DrawColorMeshFrame(f, flag, percent, m_blend);
           else if (m_blend == BLEND.SOFTLIGHT)
           {
-            G.m_softLightMaterial.mainTexture = (Texture) f.m_sprite._10;
+            G.m_softLightMaterial.mainTexture = (Texture) f.m_sprite.m_texture;
             G.m_graphics.SetLayoutRect(flag);
-            G.m_graphics.SetUV(f.m_source, f.m_sprite._14, f.m_sprite._15, f._511, f._512);
+            G.m_graphics.SetUV(f.m_source, f.m_sprite.m_width, f.m_sprite.m_height, f.m_rotated, f.m_flipped);
             G.m_graphics.Draw(G.m_softLightMaterial, percent, BLEND.DEFAULT);
             G.m_graphics.ResetUV();
             G.m_softLightMaterial.mainTexture = null;
           }
           else if (f.m_layer == -1) G.m_graphics.DrawFrame(f, flag, percent, m_blend);
-          else G.m_graphics.DrawFrameColors(m_obj._139, f, flag, percent, m_blend);
+          else G.m_graphics.DrawFrameColors(m_obj.m_colors, f, flag, percent, m_blend);
 
           // Only trail frames are cleared here; the current frame's renderer is kept for the draw
           // below.
@@ -1963,18 +1963,18 @@ public class SceneObj
     {
       frame.m_sprite.UpdateSpriteRenderer();
 
-      if (m_obj._470) G.m_graphics.DrawColorMeshFrame(frame, m_rcPaint, 1.0f, m_blend);
+      if (m_obj.m_isColorMesh) G.m_graphics.DrawColorMeshFrame(frame, m_rcPaint, 1.0f, m_blend);
       else if (m_blend == BLEND.SOFTLIGHT)
       {
-        G.m_softLightMaterial.mainTexture = (Texture) frame.m_sprite._10;
+        G.m_softLightMaterial.mainTexture = (Texture) frame.m_sprite.m_texture;
         G.m_graphics.SetLayoutRect(m_rcPaint);
-        G.m_graphics.SetUV(frame.m_source, frame.m_sprite._14, frame.m_sprite._15, frame._511, frame._512);
+        G.m_graphics.SetUV(frame.m_source, frame.m_sprite.m_width, frame.m_sprite.m_height, frame.m_rotated, frame.m_flipped);
         G.m_graphics.Draw(G.m_softLightMaterial, 1.0f, BLEND.DEFAULT);
         G.m_graphics.ResetUV();
         G.m_softLightMaterial.mainTexture = null;
       }
       else if (frame.m_layer == -1) G.m_graphics.DrawFrame(frame, m_rcPaint, 1.0f, m_blend);
-      else G.m_graphics.DrawFrameColors(m_obj._139, frame, m_rcPaint, 1.0f, m_blend);
+      else G.m_graphics.DrawFrameColors(m_obj.m_colors, frame, m_rcPaint, 1.0f, m_blend);
     }
   }
 
@@ -2004,7 +2004,7 @@ public class SceneObj
 
     int cx = 0, cy = 0;
 
-    if (m_obj == null || m_obj._485)
+    if (m_obj == null || m_obj.m_isNarrator)
     {
       cx = G.m_rcViewUI.x + G.m_rcViewUI.width / 2;
       cy = G.m_rcViewUI.Bottom();
@@ -2097,7 +2097,7 @@ public class SceneObj
     if (m_obj == null)
       G.m_game.GetFont().__71(G.m_game.m_textColor, lines, origins, G.m_game.m_drawTextBack, -1.0f);
     else
-      G.m_game.GetFont().__71(m_obj._484, lines, origins, G.m_game.m_drawTextBack, -1.0f);
+      G.m_game.GetFont().__71(m_obj.m_textColor, lines, origins, G.m_game.m_drawTextBack, -1.0f);
   }
 
   // Run by Scene after every object's Update: rebuilds depth and rectangles from the final position.

@@ -5,63 +5,63 @@ public class Sprite
 {
 	public int m_offset;
 	public int m_size;
-	public PACKGROUP _732;
-	public string _733 = "";
-	public Texture2D _10;
-	public Material _62;
-	public int _14;
-	public int _15;
-	public ColorMesh[] _525;
+	public PACKGROUP m_packGroup;
+	public string m_sceneUid = "";
+	public Texture2D m_texture;
+	public Material m_material;
+	public int m_width;
+	public int m_height;
+	public ColorMesh[] m_meshes;
 	public int m_divider;
 	Rectangle m_rect;
 
-	public bool m_hasMesh => _525 != null;
+	public bool m_hasMesh => m_meshes != null;
 
 	public int m_vertexCount
 	{
 		get
 		{
 			int count = 0;
-			for (int i = 0; i < _525.Length; i++)
-				count += _525[i]._737 * 3;
+			for (int i = 0; i < m_meshes.Length; i++)
+				count += m_meshes[i].m_triangleCount * 3;
 			return count;
 		}
 	}
 
-	public void __75(Asset asset)
+	public void Init(Asset asset)
 	{
-		if (_62 != null)
+		if (m_material != null)
 			return;
 		if (m_size != 0)
 		{
 			asset.Seek(m_offset);
-			_10 = new Texture2D(4, 4, TextureFormat.RGB24, false);
-			ImageConversion.LoadImage(_10, asset.ReadBytes(m_size));
-			_10.filterMode = FilterMode.Bilinear;
-			_10.wrapMode = TextureWrapMode.Clamp;
+			m_texture = new Texture2D(4, 4, TextureFormat.RGB24, false);
+			ImageConversion.LoadImage(m_texture, asset.ReadBytes(m_size));
+			m_texture.filterMode = FilterMode.Bilinear;
+			m_texture.wrapMode = TextureWrapMode.Clamp;
 		}
-		_62 = G.CreateMaterial(SHADER.TEXTURE, _10);
+		m_material = G.CreateMaterial(SHADER.TEXTURE, m_texture);
 	}
 
-	public void __76()
+	public void Deinit()
 	{
-		G.Destroy(_62);
-		G.Destroy(_10);
-		_62 = null;
-		_10 = null;
+		G.Destroy(m_material);
+		G.Destroy(m_texture);
+		m_material = null;
+		m_texture = null;
 	}
 
 	// The texture is bound to the material only while one of its frames is drawn.
 	public void UpdateSpriteRenderer()
 	{
-		if (_62 != null)
-			_62.mainTexture = _10;
+		if (m_material != null)
+			m_material.mainTexture = m_texture;
 	}
 
 	public void ClearRenderer()
 	{
-		if (_62 != null)
-			_62.mainTexture = null;
+		if (m_material != null)
+			m_material.mainTexture = null;
 	}
 
 	// The view rectangle where Draw shows it (the cursor, a held item's icon).
@@ -72,7 +72,7 @@ public class Sprite
 
 	public void Draw()
 	{
-		if (_62 != null && m_rect.width > 0)
-			G.m_graphics.DrawMaterial(_62, m_rect, 1f, BLEND.DEFAULT);
+		if (m_material != null && m_rect.width > 0)
+			G.m_graphics.DrawMaterial(m_material, m_rect, 1f, BLEND.DEFAULT);
 	}
 }

@@ -4,10 +4,10 @@ public class SubObj {
     // =====================================================
     // FIELD
     // =====================================================
-    public Obj _497;
+    public Obj m_obj;
     /// <summary>
     /// Looked up by this name in Obj.__371, where an empty name never matches.
     /// </summary>
-    public string _358;
-    public Term _486;
+    public string m_name;
+    public Term m_title;
 }

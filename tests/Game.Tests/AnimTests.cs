@@ -31,22 +31,22 @@ public class AnimTests
 		SceneObj me = g.GetPlayerSceneObj(), friend = sc.GetSceneObj("friend");
 
 		Run("wave", 15);
-		Assert.Equal(("1", "1", "WAVE", RIGHT, true), (Var("a"), Var("f"), me.m_anim._358, me.m_dir, g.m_animLock));
+		Assert.Equal(("1", "1", "WAVE", RIGHT, true), (Var("a"), Var("f"), me.m_anim.m_name, me.m_dir, g.m_animLock));
 		Click(200, 150);
 		Assert.Equal(0, me.m_walking);
 		Frames(20);
-		Assert.Equal(("STOP", false, "back"), (me.m_anim._358, g.m_animLock, sc.GetGoal("trip").GetStateName()));
+		Assert.Equal(("STOP", false, "back"), (me.m_anim.m_name, g.m_animLock, sc.GetGoal("trip").GetStateName()));
 
 		Run("turn");
 		Assert.Equal(("1", "1", null, BACK, RIGHT), (Var("l"), Var("fr"), Var("l2"), me.m_dir, friend.m_dir));
 
 		// The defaults replace the anim playing in their role, and walks and stops use them.
 		Run("defaults");
-		Assert.Equal(("IDLE", "STOP", "WAVE"), (me.m_anim._358, friend.m_anim._358, me.m_animTalk));
+		Assert.Equal(("IDLE", "STOP", "WAVE"), (me.m_anim.m_name, friend.m_anim.m_name, me.m_animTalk));
 		Click(100, 200);
-		Assert.Equal("RUN", me.m_anim._358);
+		Assert.Equal("RUN", me.m_anim.m_name);
 		WalkOut(me);
-		Assert.Equal("IDLE", me.m_anim._358);
+		Assert.Equal("IDLE", me.m_anim.m_name);
 
 		// Height puts the hero after the friend in drawing order; sheet 1 is a single row of cells.
 		List<SceneObj> order = sc.m_placements[(int)me.m_placement];
@@ -76,8 +76,8 @@ public class AnimTests
 		List<string> seen = new List<string>();
 		Run("play", 0);
 		for (int i = 0; i < 60; i++, Frames(1))
-			if (seen.Count == 0 || seen[seen.Count - 1] != me.m_anim._358 + me.m_frame)
-				seen.Add(me.m_anim._358 + me.m_frame);
+			if (seen.Count == 0 || seen[seen.Count - 1] != me.m_anim.m_name + me.m_frame)
+				seen.Add(me.m_anim.m_name + me.m_frame);
 		Assert.Equal(new[] { "SWING0", "SWING1", "SWING2", "SWING1", "SWING2", "SWING3", "STOP0" }, seen);
 	}
 
@@ -102,7 +102,7 @@ public class AnimTests
 			if (dirs.Count == 0 || dirs[dirs.Count - 1] != me.m_dir)
 				dirs.Add(me.m_dir);
 		Assert.Equal(new[] { FR, FRONT, FL, LEFT }, dirs);
-		Assert.Equal("WALK", me.m_anim._358);
+		Assert.Equal("WALK", me.m_anim.m_name);
 	}
 
 	// A profile picks frames at random in three bands: with one frame a band the picks repeat, with
@@ -119,7 +119,7 @@ public class AnimTests
 		Game g = Start(d);
 		SceneObj me = g.GetPlayerSceneObj();
 		await Task.Run(() => Run("play", 120)).WaitAsync(System.TimeSpan.FromSeconds(20));
-		Assert.Equal("MUMBLE", me.m_anim._358);
+		Assert.Equal("MUMBLE", me.m_anim.m_name);
 		Assert.InRange(me.m_frame, 0, frames == 3 ? 2 : 0);
 	}
 }

@@ -55,7 +55,7 @@ public class InputTests
 		Tap(16, 12);
 		Assert.True(g.m_inventoryOpen);
 		Touch((TouchPhase.Began, 48, 226));
-		Assert.Equal("coin", g.m_heldObj._0);
+		Assert.Equal("coin", g.m_heldObj.m_uid);
 		Touch((TouchPhase.Stationary, 48, 226), (TouchPhase.Began, 100, 100));
 		Assert.False(g.m_inventoryOpen);
 		Touch((TouchPhase.Moved, 150, 150));

@@ -83,7 +83,7 @@ public class InteractionTests
 			if (!g.m_inventoryOpen)
 				Click(100, 100, 1);
 			Click(40, 225);
-			Assert.Equal("coin", g.m_heldObj?._0);
+			Assert.Equal("coin", g.m_heldObj?.m_uid);
 			Click(u.x, u.y);
 			Frames(300);
 			Assert.Equal(u.used, Var("used"));

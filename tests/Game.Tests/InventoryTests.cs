@@ -5,7 +5,7 @@ using static Harness;
 // Job 10: inventory commands, the inventory bar, players and portraits.
 public class InventoryTests
 {
-	static string Items(Player p) { return string.Join(",", p._59.ConvertAll(o => o._0)); }
+	static string Items(Player p) { return string.Join(",", p.m_items.ConvertAll(o => o.m_uid)); }
 
 	// The room with items, a dump player and the friend (a player standing in the room; also in the
 	// yard), buttons (Harness.Button). Slots: 0 the inventory icon (top left); on the bottom bar
@@ -55,15 +55,15 @@ public class InventoryTests
 		Game g = Harness.Start(d);
 		for (int i = 0; i < 3; i++)
 			Click(300, 225);
-		Assert.Equal(2, g.GetPlayer()._443);
+		Assert.Equal(2, g.GetPlayer().m_inventoryScroll);
 		Click(10, 225);
 		Click(40, 225);
-		Assert.Equal("gem", g.m_heldObj?._0);
+		Assert.Equal("gem", g.m_heldObj?.m_uid);
 		Click(270, 225);
 		Assert.Equal("gem", Var("detached"));
 		Assert.Null(g.m_heldObj);
 		Click(125, 225);
-		Assert.Equal("friend", g.GetPlayer()._0);
+		Assert.Equal("friend", g.GetPlayer().m_uid);
 		Click(100, 180);
 		Frames(300);
 		Assert.Equal((6, 11), (g.GetPlayerSceneObj().m_col, g.GetPlayerSceneObj().m_row));
@@ -86,11 +86,11 @@ public class InventoryTests
 		Assert.Equal("room", g.GetScene().m_uid);
 		Assert.Equal((6, 11), (g.GetPlayerSceneObj().m_col, g.GetPlayerSceneObj().m_row));
 		Click(240, 35);
-		Assert.Equal("friend", g.GetPlayerSceneObj().m_obj._0);
+		Assert.Equal("friend", g.GetPlayerSceneObj().m_obj.m_uid);
 		Click(100, 200);
 		Frames(300);
 		Assert.Equal((6, 12), (g.GetPlayerSceneObj().m_col, g.GetPlayerSceneObj().m_row));
-		Assert.Equal("", g.GetPlayer()._0);
+		Assert.Equal("", g.GetPlayer().m_uid);
 	}
 
 	// Locked, neither the icon nor the right button opens the bar; showInventory keeps it open.
@@ -102,7 +102,7 @@ public class InventoryTests
 		Game g = Harness.Start(d);
 		Click(10, 10);
 		Click(40, 225);
-		Assert.Equal("coin", g.m_heldObj?._0);
+		Assert.Equal("coin", g.m_heldObj?.m_uid);
 		Click(100, 150);
 		Assert.Null(g.m_heldObj);
 		Click(150, 35);
@@ -112,7 +112,7 @@ public class InventoryTests
 		Assert.False(g.m_inventoryOpen);
 		Click(180, 35);
 		Click(40, 225);
-		Assert.Equal("coin", g.m_heldObj?._0);
+		Assert.Equal("coin", g.m_heldObj?.m_uid);
 		Click(100, 150);
 		Click(210, 35);
 		Click(40, 225);

@@ -32,19 +32,19 @@ public class ObjectTests
 		Obj key = g.GetObj("key");
 		SceneObj so = g.GetScene().GetSceneObj("key");
 		Sprite frame = so.GetFrame().m_sprite;
-		Assert.Equal((1, "Key"), (so.m_visible, key._486.Get()));
+		Assert.Equal((1, "Key"), (so.m_visible, key.m_title.Get()));
 		Run("a");
-		Assert.Equal((null, "1", 1, "Old key", new Color(1f, 0f, 0f)), (Var("v"), Var("v2"), so.m_visible, key._486.Get(), key._484));
-		Assert.Equal((1, true), (key._489, key._490[1]._62 != null));
+		Assert.Equal((null, "1", 1, "Old key", new Color(1f, 0f, 0f)), (Var("v"), Var("v2"), so.m_visible, key.m_title.Get(), key.m_textColor));
+		Assert.Equal((1, true), (key.m_icon, key.m_icons[1].m_material != null));
 		Run("kill");
-		Assert.Equal((0, true, false), (so.m_visible, key._496, frame._62 != null));
+		Assert.Equal((0, true, false), (so.m_visible, key.m_killed, frame.m_material != null));
 		Run("revive");
-		Assert.Equal((1, false, true), (so.m_visible, key._496, frame._62 != null));
+		Assert.Equal((1, false, true), (so.m_visible, key.m_killed, frame.m_material != null));
 		Run("reset");
-		Assert.Equal(("Key", "", 1), (key._486.Get(), so.m_flag, so.m_visible));
+		Assert.Equal(("Key", "", 1), (key.m_title.Get(), so.m_flag, so.m_visible));
 		// An icon slot with no icon can be chosen.
 		Run("blank");
-		Assert.Equal(2, key._489);
+		Assert.Equal(2, key.m_icon);
 
 		// A click on a part of the box tells which sub-object the look event is for.
 		Click(160, 184);
@@ -63,7 +63,7 @@ public class ObjectTests
 		Run("kill", 3);
 		Assert.Equal(("hall", 1), (g.GetScene().m_uid, so.m_visible));
 		Run("back", 3);
-		Assert.Equal(("room", true, 0), (g.GetScene().m_uid, g.GetObj("key")._496, so.m_visible));
+		Assert.Equal(("room", true, 0), (g.GetScene().m_uid, g.GetObj("key").m_killed, so.m_visible));
 	}
 
 	// A motion trail keeps the frames and places of its length, however long the object stays.

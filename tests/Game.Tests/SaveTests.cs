@@ -34,14 +34,14 @@ public class SaveTests
 		Frames(20);
 		Assert.Equal("hall", g.GetScene().m_uid);
 		Assert.Equal("9", Var("score"));
-		Assert.Empty(g.GetPlayer()._59);
+		Assert.Empty(g.GetPlayer().m_items);
 
 		Click(200, 112);
 		Assert.Equal("room", g.GetScene().m_uid);
 		Assert.Equal("5", Var("score"));
 		Assert.Equal("Zoë\"日本\\", Var("name"));
 		Assert.Null(Var("extra"));
-		Assert.Equal("key", Assert.Single(g.GetPlayer()._59)._0);
+		Assert.Equal("key", Assert.Single(g.GetPlayer().m_items).m_uid);
 		Assert.Equal(0, g.FindObj("", "key").m_visible);
 		Assert.Equal(10, g.GetPlayerSceneObj().GetTileX());
 		Assert.Equal(12, g.GetPlayerSceneObj().GetTileY());

@@ -54,7 +54,7 @@ public class SceneTests
 		Game g = Start(d);
 		Scene sc = g.GetScene();
 		SceneLabel sign = sc.GetLabel("sign");
-		Assert.NotNull(sc.m_farbacks[0]._491[0]._62);
+		Assert.NotNull(sc.m_farbacks[0].m_sprites[0].m_material);
 		Assert.Equal((true, false, "bcs"), (sc.m_masks[0].IsVisible(), sc.m_masks[1].IsVisible(), g.GetCurrentShaders().Get(0).m_uid));
 		// A door without a title takes no clicks.
 		Click(300, 150);

@@ -30,11 +30,11 @@ public class WalkTests
 		SceneObj hero = g.GetPlayerSceneObj();
 		Click(200, 200);
 		Assert.Equal(1, hero.m_walking);
-		Assert.Equal("WALK", hero.m_anim._358);
+		Assert.Equal("WALK", hero.m_anim.m_name);
 		List<int> route = g.GetRouter().m_path;
 		Assert.Equal((12, 12), (route[^2], route[^1]));
 		WalkOut(hero);
-		Assert.Equal((12, 12, "STOP", 1), (hero.GetTileX(), hero.GetTileY(), hero.m_anim._358, hero.m_dir));
+		Assert.Equal((12, 12, "STOP", 1), (hero.GetTileX(), hero.GetTileY(), hero.m_anim.m_name, hero.m_dir));
 		// The route to the pointer follows it and goes when it leaves the view.
 		Pointer(104, 216);
 		Assert.Equal((12, 12, 6, 13), (route[0], route[1], route[^2], route[^1]));
