@@ -54,7 +54,7 @@ public class Asset
 	public Script ReadScript()
 	{
 		Script script = new Script();
-		script.__67(this);
+		script.Load(this);
 		return script;
 	}
 

@@ -344,7 +344,7 @@ public class CinematicPlayer
 					// m_index must equal the subtitle's position in its list, so the next scan
 					// resumes from it.
 					m_subtitle = cinematicText.m_index;
-					G.m_game.GetFont().__80(cinematicText.m_term.Get(), Color.white, G.m_rcViewUI.width * 2 / 3, 24, isBottom: true);
+					G.m_game.GetFont().DrawCentered(cinematicText.m_term.Get(), Color.white, G.m_rcViewUI.width * 2 / 3, 24, isBottom: true);
 				}
 			}
 			G.m_graphics.DrawEffect(FXO.CINEMATIC_TEXT);

@@ -44,7 +44,7 @@ public class Effect
 
 	// Every item but the last draws into a fresh view-sized target that the next one reads; the
 	// last draws where the caller placed the texture.
-	public void __71(Texture texture, float opacity, BLEND blend = BLEND.DEFAULT)
+	public void Draw(Texture texture, float opacity, BLEND blend = BLEND.DEFAULT)
 	{
 		Matrix4x4 matrix = G.m_graphics.m_matrix;
 		RenderTexture previous = null;

@@ -2,41 +2,41 @@ using UnityEngine;
 
 public class EffectItem_Rain : EffectItem
 {
-	public Material		_62;
-	public int			_76;
-	public float		_77;
-	public Color		_78;
+	public Material		m_material;
+	public int			m_count;
+	public float		m_distance;
+	public Color		m_color;
 
 	public			EffectItem_Rain(Effect parent) { m_parent = parent; }
 	public override void Load(Asset asset)
 	{
 		base.Load(asset);
 
-		_62		= G.CreateMaterial(SHADER.RAIN);
+		m_material		= G.CreateMaterial(SHADER.RAIN);
 
 		// Count is clamped to 0..100 and distance to 1..1000. The distance floor of 1 keeps it
 		// from ever being zero in the shader.
-		_76		= G.Clamp(G.ToInt(m_params["count"]), 0, 100);
-		_77		= G.Clamp(G.ToInt(m_params["distance"]), 1, 1000);
-		_78		= G.ToColor(m_params["color"]);
+		m_count		= G.Clamp(G.ToInt(m_params["count"]), 0, 100);
+		m_distance		= G.Clamp(G.ToInt(m_params["distance"]), 1, 1000);
+		m_color		= G.ToColor(m_params["color"]);
 	}
 	public override void Unload()
 	{
-		G.Destroy(_62);
-		_62		= null;
+		G.Destroy(m_material);
+		m_material		= null;
 
 		base.Unload();
 	}
 	public override void Draw(Texture texture, float opacity, BLEND blend)
 	{
-		_62.mainTexture	= (Texture)texture;
+		m_material.mainTexture	= (Texture)texture;
 		// The shared noise texture comes from G._126 and is not released by this item.
-		_62.SetTexture("_noiseTex", (Texture)G.m_noiseSprite.m_texture);
-		_62.SetFloat("_fusion", m_fusion);
-		_62.SetInt("_count", _76);
-		_62.SetFloat("_distance", _77);
-		_62.SetColor("_lightColor", _78);
-		G.m_graphics.Draw(_62, opacity, blend);
-		_62.mainTexture	= null;
+		m_material.SetTexture("_noiseTex", (Texture)G.m_noiseSprite.m_texture);
+		m_material.SetFloat("_fusion", m_fusion);
+		m_material.SetInt("_count", m_count);
+		m_material.SetFloat("_distance", m_distance);
+		m_material.SetColor("_lightColor", m_color);
+		G.m_graphics.Draw(m_material, opacity, blend);
+		m_material.mainTexture	= null;
 	}
 }

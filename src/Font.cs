@@ -7,8 +7,8 @@ using UnityEngine;
 /// </summary>
 public class FontType
 {
-	public bool						_79;
-	public Localization.ALPHABET	_80;
+	public bool						m_isBuiltIn;
+	public Localization.ALPHABET	m_alphabet;
 	public int						m_textureOffset;
 	public int						m_textureSize;
 
@@ -16,83 +16,83 @@ public class FontType
 	public int						m_textureCount;
 
 	// info for building text
-	public int						_81;			// max height
-	public int						_82;			// space size needed for ' ' character
-	public int						_83;			// kerning offset
-	public Dictionary<char, int>	_86	= new Dictionary<char, int>();
+	public int						m_maxHeight;			// max height
+	public int						m_spaceWidth;			// space size needed for ' ' character
+	public int						m_kerning;			// kerning offset
+	public Dictionary<char, int>	m_charIndices	= new Dictionary<char, int>();
 
 	// array holding character index based on char value
-	public int						_76;	// char count
-	public string					_84;	// char array
+	public int						m_count;	// char count
+	public string					m_chars;	// char array
 
-	public FontRectangle[]			_85;	// info for each char
+	public FontRectangle[]			m_rcChars;	// info for each char
 
 	// a font could need multiple texture and mesh (in case we need to draw more than 65k chars)
-	public FontTexture[]			_87;
+	public FontTexture[]			m_textures;
 
 	/// <summary>
 	/// Loads the built-in font from Resources with a single atlas. _79 marks the texture as a
 	/// Resources asset, which __68 and __76 must not release.
 	/// </summary>
-	public void		__74(float scale)
+	public void		LoadBuiltIn(float scale)
 	{
-		_79			= true;
+		m_isBuiltIn			= true;
 
 		int			iIndex	= 0;
 		TextAsset	cAsset	= (TextAsset)Resources.Load("Texts/font", typeof(TextAsset));
 
 		m_textureDim	= G.ReadSmallInt(cAsset.bytes, ref iIndex);
 		m_textureCount	= G.ReadByte(cAsset.bytes, ref iIndex);
-		_81				= G.ReadByte(cAsset.bytes, ref iIndex);	// max height
+		m_maxHeight				= G.ReadByte(cAsset.bytes, ref iIndex);	// max height
 		// The kerning value is stored with a +128 bias. For example, a stored 126 gives a kerning
 		// of -2.
-		_83				= G.ReadByte(cAsset.bytes, ref iIndex) - 128;	// kerning offset
-		_82				= G.ReadByte(cAsset.bytes, ref iIndex);	// space size needed for ' ' character
-		_76				= G.ReadSmallInt(cAsset.bytes, ref iIndex);	// char count
-		_84				= G.ReadString(cAsset.bytes, ref iIndex);	// char array
+		m_kerning				= G.ReadByte(cAsset.bytes, ref iIndex) - 128;	// kerning offset
+		m_spaceWidth				= G.ReadByte(cAsset.bytes, ref iIndex);	// space size needed for ' ' character
+		m_count				= G.ReadSmallInt(cAsset.bytes, ref iIndex);	// char count
+		m_chars				= G.ReadString(cAsset.bytes, ref iIndex);	// char array
 		// Skips the two-byte terminator that follows the char array.
 		iIndex			+= 2;	// EOF
 
-		for (int ii = 0; ii < _84.Length; ii++) // Optimized performance of Dictionary by character lookup :: char A = 65
-			_86.Add(_84[ii], ii);
+		for (int ii = 0; ii < m_chars.Length; ii++) // Optimized performance of Dictionary by character lookup :: char A = 65
+			m_charIndices.Add(m_chars[ii], ii);
 
-		_85				= new FontRectangle[_76];
-		for (int ii = 0; ii < _76; ii++)
+		m_rcChars				= new FontRectangle[m_count];
+		for (int ii = 0; ii < m_count; ii++)
 		{
-			_85[ii]		= new FontRectangle();
-			_85[ii].i	= G.ReadByte(cAsset.bytes, ref iIndex);
-			_85[ii].x	= G.ReadSmallInt(cAsset.bytes, ref iIndex);
-			_85[ii].y	= G.ReadSmallInt(cAsset.bytes, ref iIndex);
-			_85[ii].w	= G.ReadSmallInt(cAsset.bytes, ref iIndex);
-			_85[ii].h	= G.ReadSmallInt(cAsset.bytes, ref iIndex);
+			m_rcChars[ii]		= new FontRectangle();
+			m_rcChars[ii].i	= G.ReadByte(cAsset.bytes, ref iIndex);
+			m_rcChars[ii].x	= G.ReadSmallInt(cAsset.bytes, ref iIndex);
+			m_rcChars[ii].y	= G.ReadSmallInt(cAsset.bytes, ref iIndex);
+			m_rcChars[ii].w	= G.ReadSmallInt(cAsset.bytes, ref iIndex);
+			m_rcChars[ii].h	= G.ReadSmallInt(cAsset.bytes, ref iIndex);
 		}
 
-		_87				= new FontTexture[1];
-		_87[0]			= new FontTexture();
-		_87[0].size		= 0;
-		_87[0].texture	= (Texture2D)Resources.Load("Textures/font", typeof(Texture2D));
-		_87[0].material	= G.CreateMaterial(SHADER.TEXT);
-		_87[0].material.mainTexture	= _87[0].texture;
-		_87[0].iMesh	= 0;
-		_87[0].meshes	= new Mesh[2];
+		m_textures				= new FontTexture[1];
+		m_textures[0]			= new FontTexture();
+		m_textures[0].size		= 0;
+		m_textures[0].texture	= (Texture2D)Resources.Load("Textures/font", typeof(Texture2D));
+		m_textures[0].material	= G.CreateMaterial(SHADER.TEXT);
+		m_textures[0].material.mainTexture	= m_textures[0].texture;
+		m_textures[0].iMesh	= 0;
+		m_textures[0].meshes	= new Mesh[2];
 		for (int ii = 0; ii < 2; ii++)
 		{
-			_87[0].meshes[ii]		= new Mesh();
-			_87[0].meshes[ii].MarkDynamic();
+			m_textures[0].meshes[ii]		= new Mesh();
+			m_textures[0].meshes[ii].MarkDynamic();
 		}
-		_87[0].vertices	= null;
-		_87[0].uvs		= null;
-		_87[0].triangles	= null;
+		m_textures[0].vertices	= null;
+		m_textures[0].uvs		= null;
+		m_textures[0].triangles	= null;
 
-		_88				= scale;
+		m_scale				= scale;
 	}
 	/// <summary>
 	/// Read order must match the asset layout exactly. Atlas textures are only sized here and
 	/// loaded later by __75.
 	/// </summary>
-	public void		__67(Asset asset, float scale, Localization.ALPHABET alphabet)
+	public void		Load(Asset asset, float scale, Localization.ALPHABET alphabet)
 	{
-		_80				= alphabet;
+		m_alphabet				= alphabet;
 		m_textureOffset	= asset.ReadInt();	// Asset.cs
 		// This field is read and discarded only to advance the cursor.
 		asset.ReadSmallInt();					// get_size
@@ -101,82 +101,82 @@ public class FontType
 		m_textureDim	= asset.ReadSmallInt();	// get_textureDim
 
 		m_textureCount	= asset.ReadByte();	// get_textureCount
-		_81				= asset.ReadByte();
-		_83				= asset.ReadByte() - 128;
-		_82				= asset.ReadByte();
-		_76				= asset.ReadSmallInt();
+		m_maxHeight				= asset.ReadByte();
+		m_kerning				= asset.ReadByte() - 128;
+		m_spaceWidth				= asset.ReadByte();
+		m_count				= asset.ReadSmallInt();
 
-		_84				= asset.ReadString();
+		m_chars				= asset.ReadString();
 		// A duplicate character makes Dictionary.Add throw, so the char arrays must be unique.
-		for (int ii = 0; ii < _84.Length; ii++)// Optimized performance of Dictionary by character lookup :: char A = 65
-			_86.Add(_84[ii], ii);
+		for (int ii = 0; ii < m_chars.Length; ii++)// Optimized performance of Dictionary by character lookup :: char A = 65
+			m_charIndices.Add(m_chars[ii], ii);
 		int extraCount = asset.ReadSmallInt();
 		for (int ii = 0; ii < extraCount; ii++)
-			_86.Add((char)asset.ReadSmallInt(), _84.Length + ii);
+			m_charIndices.Add((char)asset.ReadSmallInt(), m_chars.Length + ii);
 
-		_85				= new FontRectangle[_76];
-		for (int ii = 0; ii < _76; ii++)
+		m_rcChars				= new FontRectangle[m_count];
+		for (int ii = 0; ii < m_count; ii++)
 		{
-			_85[ii]		= new FontRectangle();
-			_85[ii].i	= asset.ReadByte();
-			_85[ii].x	= asset.ReadSmallInt();
-			_85[ii].y	= asset.ReadSmallInt();
-			_85[ii].w	= asset.ReadSmallInt();
-			_85[ii].h	= asset.ReadSmallInt();
+			m_rcChars[ii]		= new FontRectangle();
+			m_rcChars[ii].i	= asset.ReadByte();
+			m_rcChars[ii].x	= asset.ReadSmallInt();
+			m_rcChars[ii].y	= asset.ReadSmallInt();
+			m_rcChars[ii].w	= asset.ReadSmallInt();
+			m_rcChars[ii].h	= asset.ReadSmallInt();
 		}
 
-		_87				= new FontTexture[m_textureCount];
+		m_textures				= new FontTexture[m_textureCount];
 		for (int ii = 0; ii < m_textureCount; ii++)
 		{
-			_87[ii]			= new FontTexture();	// data will be loaded after graphic files are loaded
-			_87[ii].size	= asset.ReadInt();
-			_87[ii].texture	= null;
-			_87[ii].material	= G.CreateMaterial(SHADER.TEXT);
-			_87[ii].iMesh	= 0;
-			_87[ii].meshes	= new Mesh[2];
+			m_textures[ii]			= new FontTexture();	// data will be loaded after graphic files are loaded
+			m_textures[ii].size	= asset.ReadInt();
+			m_textures[ii].texture	= null;
+			m_textures[ii].material	= G.CreateMaterial(SHADER.TEXT);
+			m_textures[ii].iMesh	= 0;
+			m_textures[ii].meshes	= new Mesh[2];
 			for (int jj = 0; jj < 2; jj++)
 			{
-				_87[ii].meshes[jj]		= new Mesh();
-				_87[ii].meshes[jj].MarkDynamic();
+				m_textures[ii].meshes[jj]		= new Mesh();
+				m_textures[ii].meshes[jj].MarkDynamic();
 			}
-			_87[ii].vertices	= null;
-			_87[ii].uvs		= null;
-			_87[ii].triangles	= null;
+			m_textures[ii].vertices	= null;
+			m_textures[ii].uvs		= null;
+			m_textures[ii].triangles	= null;
 		}
 
-		_88				= scale;
+		m_scale				= scale;
 	}
-	public void		__68()
+	public void		Unload()
 	{
-		for (int ii = 0; ii < _87.Length; ii++)
+		for (int ii = 0; ii < m_textures.Length; ii++)
 		{
 			for (int jj = 0; jj < 2; jj++)
 			{
-				G.Destroy(_87[ii].meshes[jj]);
-				_87[ii].meshes[jj]		= null;
+				G.Destroy(m_textures[ii].meshes[jj]);
+				m_textures[ii].meshes[jj]		= null;
 			}
 
-			_87[ii].vertices	= null;
-			_87[ii].uvs		= null;
-			_87[ii].triangles	= null;
+			m_textures[ii].vertices	= null;
+			m_textures[ii].uvs		= null;
+			m_textures[ii].triangles	= null;
 
-			G.Destroy(_87[ii].material);
-			_87[ii].material	= null;
-			if (_79 == false)
+			G.Destroy(m_textures[ii].material);
+			m_textures[ii].material	= null;
+			if (m_isBuiltIn == false)
 			{
-				G.Destroy(_87[ii].texture);
+				G.Destroy(m_textures[ii].texture);
 			}
-			_87[ii].texture	= null;
+			m_textures[ii].texture	= null;
 		}
 
-		_85				= null;
-		_84				= "";
-		_86.Clear();
-		_76				= 0;
+		m_rcChars				= null;
+		m_chars				= "";
+		m_charIndices.Clear();
+		m_count				= 0;
 
-		_82				= 0;
-		_83				= 0;
-		_81				= 0;
+		m_spaceWidth				= 0;
+		m_kerning				= 0;
+		m_maxHeight				= 0;
 
 		m_textureDim		= 0;
 		m_textureCount	= 0;
@@ -187,40 +187,40 @@ public class FontType
 	/// <summary>
 	/// Seeks to the offset saved in __67 and reads each atlas in order using its stored byte size.
 	/// </summary>
-	public void		__75(Asset assetGraphics)	// GameItems.cs
+	public void		Init(Asset assetGraphics)	// GameItems.cs
 	{
 		assetGraphics.Seek(m_textureOffset);
 		for (int ii = 0; ii < m_textureCount; ii++)
 		{
-			byte[] imageBytes	= assetGraphics.ReadBytes(_87[ii].size);
+			byte[] imageBytes	= assetGraphics.ReadBytes(m_textures[ii].size);
 			// The 4x4 size is a placeholder; LoadImage resizes the texture to the decoded image.
-			_87[ii].texture	= new Texture2D(4, 4, TextureFormat.RGB24, false);
-			ImageConversion.LoadImage(_87[ii].texture, imageBytes);
+			m_textures[ii].texture	= new Texture2D(4, 4, TextureFormat.RGB24, false);
+			ImageConversion.LoadImage(m_textures[ii].texture, imageBytes);
 
-			_87[ii].texture.filterMode	= FilterMode.Bilinear;
-			_87[ii].texture.wrapMode	= TextureWrapMode.Clamp;
-			_87[ii].material.mainTexture	= _87[ii].texture;
+			m_textures[ii].texture.filterMode	= FilterMode.Bilinear;
+			m_textures[ii].texture.wrapMode	= TextureWrapMode.Clamp;
+			m_textures[ii].material.mainTexture	= m_textures[ii].texture;
 		}
 	}
-	public void		__76()
+	public void		Deinit()
 	{
 		for (int ii = 0; ii < m_textureCount; ii++)
 		{
-			if (_87[ii].texture != null)
+			if (m_textures[ii].texture != null)
 			{
-				_87[ii].material.mainTexture	= null;
-				if (_79 == false)
+				m_textures[ii].material.mainTexture	= null;
+				if (m_isBuiltIn == false)
 				{
-					G.Destroy(_87[ii].texture);
+					G.Destroy(m_textures[ii].texture);
 				}
-				_87[ii].texture	= null;
+				m_textures[ii].texture	= null;
 			}
 		}
 	}
-	public float	__77()	{ return _88; }	// scale
-	public int		__78()	{ return (int)(_81 * __77()); }	// getMaxHeight
+	public float	GetScale()	{ return m_scale; }	// scale
+	public int		GetMaxHeight()	{ return (int)(m_maxHeight * GetScale()); }	// getMaxHeight
 
-	public Point	__79(string text, float scale = -1)
+	public Point	MeasureText(string text, float scale = -1)
 	{
 		if (text.Length == 0)
 		{
@@ -229,7 +229,7 @@ public class FontType
 
 		// A scale of -1 means use the font's own scale.
 		if (scale == -1)
-			scale				= __77();
+			scale				= GetScale();
 
 		// get length and max height
 		int			iLength		= 0;
@@ -238,52 +238,52 @@ public class FontType
 		{
 			if (text[ii] == ' ' || text[ii] == '\u0001')
 			{
-				iLength			+= _82;
+				iLength			+= m_spaceWidth;
 				continue;
 			}
 
 			char			cChar	= text[ii];
 			int				iChar	= -1;
-			if (_86.TryGetValue(cChar, out iChar) == false)
+			if (m_charIndices.TryGetValue(cChar, out iChar) == false)
 				iChar			= 12;
-			iLength				+= _85[iChar].w;
-			iLength				+= _83;
+			iLength				+= m_rcChars[iChar].w;
+			iLength				+= m_kerning;
 
-			if (_85[iChar].h > iMaxHeight)
+			if (m_rcChars[iChar].h > iMaxHeight)
 			{
-				iMaxHeight		= _85[iChar].h;
+				iMaxHeight		= m_rcChars[iChar].h;
 			}
 		}
 
 		return new Point((int)((float)(iLength) * scale), (int)((float)(iMaxHeight) * scale));
 	}
-	public void		__71(string text, int x, int y, Color color, bool drawBack = false, float scale = -1)
+	public void		Draw(string text, int x, int y, Color color, bool drawBack = false, float scale = -1)
 	{
 		string[]	lines		= new string[]{ text };
 		Point[]		positions	= new Point[]{ new Point(x, y) };
 
-		__71(color, lines, positions, drawBack, scale);
+		Draw(color, lines, positions, drawBack, scale);
 	}
 
-	public void		__71(Color color, string[] lines, Point[] positions, bool drawBack = false, float scale = -1)
+	public void		Draw(Color color, string[] lines, Point[] positions, bool drawBack = false, float scale = -1)
 	{
 		if (scale == -1)
-			scale				= __77();
+			scale				= GetScale();
 
 		float		ratio	= G.m_windowRatio;
 		float		iWidth	= (float)G.m_rcView.width;
 		float		iHeight	= (float)G.m_rcView.height;
 		// Converts pixels to clip space (-1..1): the pixel value is divided by the view size and
 		// multiplied by 2. Horizontal values are also multiplied by the window ratio.
-		float		verticalScale	= (float)(_81) * scale / iHeight * 2.0f;
-		float		spaceScaleX		= (float)_82 * scale / iWidth * 2.0f * ratio;
-		float		kerningScale	= (float)_83 * scale / iWidth * 2.0f * ratio;
+		float		verticalScale	= (float)(m_maxHeight) * scale / iHeight * 2.0f;
+		float		spaceScaleX		= (float)m_spaceWidth * scale / iWidth * 2.0f * ratio;
+		float		kerningScale	= (float)m_kerning * scale / iWidth * 2.0f * ratio;
 
-		float		spaceScalePixel		= (float)_82 * scale;
-		float		kerningScalePixel	= (float)_83 * scale;
+		float		spaceScalePixel		= (float)m_spaceWidth * scale;
+		float		kerningScalePixel	= (float)m_kerning * scale;
 
 		// reset mesh
-		foreach (FontTexture meshInfo in _87)
+		foreach (FontTexture meshInfo in m_textures)
 		{
 			meshInfo.charCount		= 0;
 			meshInfo.index			= 0;
@@ -298,16 +298,16 @@ public class FontType
 				if (		lines[ii][jj] != ' ' && lines[ii][jj] != '\u0001')
 				{
 					// With one atlas, every glyph counts toward atlas 0 without a lookup.
-					if (_87.Length > 1)
+					if (m_textures.Length > 1)
 					{
 						int			iChar;
-						if (_86.TryGetValue(lines[ii][jj], out iChar) == false)
+						if (m_charIndices.TryGetValue(lines[ii][jj], out iChar) == false)
 							iChar	= 12;
 
-						_87[_85[iChar].i].charCount++;
+						m_textures[m_rcChars[iChar].i].charCount++;
 					}
 					else
-						_87[0].charCount++;
+						m_textures[0].charCount++;
 					charTotal++;
 				}
 			}
@@ -317,7 +317,7 @@ public class FontType
 			return;
 
 		// allocate vertices/characters needed
-		foreach (FontTexture meshInfo in _87)
+		foreach (FontTexture meshInfo in m_textures)
 		{
 			// Only the mesh for this frame is cleared. The other buffer still holds last frame's
 			// data.
@@ -362,13 +362,13 @@ public class FontType
 
 				char		cChar	= lines[ii][jj];
 				int			iChar;
-				if (_86.TryGetValue(cChar, out iChar) == false)
+				if (m_charIndices.TryGetValue(cChar, out iChar) == false)
 					iChar	= 12;
 
-				FontRectangle		rect	= _85[iChar];
+				FontRectangle		rect	= m_rcChars[iChar];
 				float				charEnd	= (float)rect.w * scale / iWidth * 2.0f;
 				charEnd	*= ratio;
-				FontTexture			fontInfo	= _87[rect.i];
+				FontTexture			fontInfo	= m_textures[rect.i];
 				int					xIndex		= fontInfo.index * 4;
 				int					iTriangle	= fontInfo.index * 6;
 
@@ -392,12 +392,12 @@ public class FontType
 				// V is flipped because the atlas rows are counted from the top while UV space
 				// starts at the bottom.
 				fontInfo.uvs[xIndex + 0].y			= 1.0f - (float)rect.y / (float)m_textureDim;
-				fontInfo.uvs[xIndex + 1].x			= (float)rect.__81() / (float)m_textureDim;
+				fontInfo.uvs[xIndex + 1].x			= (float)rect.Right() / (float)m_textureDim;
 				fontInfo.uvs[xIndex + 1].y			= 1.0f - (float)rect.y / (float)m_textureDim;
-				fontInfo.uvs[xIndex + 2].x			= (float)rect.__81() / (float)m_textureDim;
-				fontInfo.uvs[xIndex + 2].y			= 1.0f - (float)rect.__82() / (float)m_textureDim;
+				fontInfo.uvs[xIndex + 2].x			= (float)rect.Right() / (float)m_textureDim;
+				fontInfo.uvs[xIndex + 2].y			= 1.0f - (float)rect.Bottom() / (float)m_textureDim;
 				fontInfo.uvs[xIndex + 3].x			= (float)rect.x / (float)m_textureDim;
-				fontInfo.uvs[xIndex + 3].y			= 1.0f - (float)rect.__82() / (float)m_textureDim;
+				fontInfo.uvs[xIndex + 3].y			= 1.0f - (float)rect.Bottom() / (float)m_textureDim;
 
 				// build triangle
 				fontInfo.triangles[iTriangle + 0]	= xIndex;
@@ -420,9 +420,9 @@ public class FontType
 				maxPositionX		= xPixel;
 		}
 
-		for (int ii = 0; ii < _87.Length; ii++)
+		for (int ii = 0; ii < m_textures.Length; ii++)
 		{
-			FontTexture					fontInfo	= _87[ii];
+			FontTexture					fontInfo	= m_textures[ii];
 			if (fontInfo.charCount > 0)
 			{
 				fontInfo.meshes[fontInfo.iMesh].vertices	= fontInfo.vertices;
@@ -437,7 +437,7 @@ public class FontType
 			// must be ordered by y. It is padded by one space width on each side.
 			int				sx	= (int)(minPositionX - spaceScalePixel);
 			int				sy	= positions[0].y;
-			int				ex	= positions[positions.Length - 1].y + (int)(_81 * scale);
+			int				ex	= positions[positions.Length - 1].y + (int)(m_maxHeight * scale);
 			Rectangle		rc	= new Rectangle(sx, sy, (int)(maxPositionX - sx + spaceScalePixel), ex - sy);
 
 			// The backing box is drawn before the text so the glyphs appear on top of it.
@@ -445,9 +445,9 @@ public class FontType
 			G.m_graphics.DrawMaterial(G.m_textBackMaterial, rc, 1.0f, BLEND.DEFAULT);
 		}
 
-		for (int ii = 0; ii < _87.Length; ii++)
+		for (int ii = 0; ii < m_textures.Length; ii++)
 		{
-			FontTexture					fontInfo	= _87[ii];
+			FontTexture					fontInfo	= m_textures[ii];
 			if (fontInfo.charCount > 0)
 			{
 				fontInfo.material.color	= new Color(color.r, color.g, color.b, 1.0f);
@@ -459,10 +459,10 @@ public class FontType
 			}
 		}
 
-		for (int ii = 0; ii < _87.Length; ii++)
+		for (int ii = 0; ii < m_textures.Length; ii++)
 		{
 			// Flips to the other mesh buffer for the next call.
-			_87[ii].iMesh			= (1 - _87[ii].iMesh);
+			m_textures[ii].iMesh			= (1 - m_textures[ii].iMesh);
 		}
 	}
 
@@ -471,7 +471,7 @@ public class FontType
 	/// set, the block sits vertMargin above the bottom edge of the UI view; otherwise it sits
 	/// vertMargin below the top edge.
 	/// </summary>
-	public void		__80(string text, Color color, int maxRowWidth, int vertMargin, bool isBottom = true)
+	public void		DrawCentered(string text, Color color, int maxRowWidth, int vertMargin, bool isBottom = true)
 	{
 		// break text and get the widths/ and heights per output line
 		BreakTextInfo	info	= new BreakTextInfo();
@@ -486,7 +486,7 @@ public class FontType
 			for (int jj = 0; jj < info.LineCount(); jj++)
 			{
 				int		xLoc	= G.m_rcViewUI.x + G.m_rcViewUI.width / 2 - info.LineBounds[jj].width / 2;
-				__71(info.Lines[jj], xLoc, yLoc, color, G.m_game.m_drawTextBack);
+				Draw(info.Lines[jj], xLoc, yLoc, color, G.m_game.m_drawTextBack);
 				yLoc			+= info.LineBounds[jj].height;
 			}
 		}
@@ -496,13 +496,13 @@ public class FontType
 			for (int jj = 0; jj < info.LineCount(); jj++)
 			{
 				int		xLoc	= G.m_rcViewUI.x + G.m_rcViewUI.width / 2 - info.LineBounds[jj].width / 2;
-				__71(info.Lines[jj], xLoc, yLoc, color, G.m_game.m_drawTextBack);
+				Draw(info.Lines[jj], xLoc, yLoc, color, G.m_game.m_drawTextBack);
 				yLoc			+= info.LineBounds[jj].height;
 			}
 		}
 	}
 
-	public float		_88		= 1.0f;
+	public float		m_scale		= 1.0f;
 }
 public class FontRectangle
 {
@@ -515,11 +515,11 @@ public class FontRectangle
 	/// <summary>
 	/// Right edge, in atlas pixels.
 	/// </summary>
-	public int			__81()	{ return x + w; }
+	public int			Right()	{ return x + w; }
 	/// <summary>
 	/// Bottom edge, in atlas pixels.
 	/// </summary>
-	public int			__82()	{ return y + h; }
+	public int			Bottom()	{ return y + h; }
 }
 public class FontTexture
 {

@@ -218,8 +218,8 @@ public static class G
 	{
 		info.Clear();
 		if (scale == -1)
-			scale = font.__77();
-		int height = (int)(font._81 * scale);
+			scale = font.GetScale();
+		int height = (int)(font.m_maxHeight * scale);
 		string[] paragraphs = text.Split('\n');
 		for (int p = 0; p < paragraphs.Length; p++)
 		{
@@ -238,15 +238,15 @@ public static class G
 			foreach (string word in paragraphs[p].Split(' '))
 			{
 				string s = (line.Length == 0) ? word : line + " " + word;
-				if (line.Length != 0 && font.__79(s, scale).x > maxWidth)
+				if (line.Length != 0 && font.MeasureText(s, scale).x > maxWidth)
 				{
 					lines.Add(line);
 					s = word;
 				}
-				while (s.Length > 1 && font.__79(s, scale).x > maxWidth)
+				while (s.Length > 1 && font.MeasureText(s, scale).x > maxWidth)
 				{
 					int k = s.Length - 1;
-					while (k > 1 && font.__79(s.Substring(0, k), scale).x > maxWidth)
+					while (k > 1 && font.MeasureText(s.Substring(0, k), scale).x > maxWidth)
 						k--;
 					lines.Add(s.Substring(0, k));
 					s = s.Substring(k);
@@ -257,7 +257,7 @@ public static class G
 
 			for (int i = 0; i < lines.Count; i++)
 			{
-				int width = font.__79(lines[i], scale).x;
+				int width = font.MeasureText(lines[i], scale).x;
 				info.Lines.Add(lines[i]);
 				info.LineValues.Add(width);
 				info.LineBounds.Add(new Rectangle(center ? (maxWidth - width) / 2 : 0, i * height, width, height));

@@ -361,7 +361,7 @@ public partial class Game
 	// Fonts and languages
 
 	public FontType GetFont() { return m_textLanguageIndex < m_fonts.Length && m_fonts[m_textLanguageIndex] != null ? m_fonts[m_textLanguageIndex] : m_defaultFont; }
-	public Localization.ALPHABET GetAlphabetType() { return GetFont()._80; }
+	public Localization.ALPHABET GetAlphabetType() { return GetFont().m_alphabet; }
 	public string GetTextLanguage() { return m_textLanguages[m_textLanguageIndex]; }
 	public string GetAudioLanguage() { return m_audioLanguages[m_audioLanguageIndex]; }
 

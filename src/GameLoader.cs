@@ -50,13 +50,13 @@ public partial class Game
 
 		// Fonts: the built-in one, then per text language the game's own or none
 		m_defaultFont = new FontType();
-		m_defaultFont.__74(F());
+		m_defaultFont.LoadBuiltIn(F());
 		m_fonts = Arr(m_textLanguages.Length, () =>
 		{
 			if (!Q())
 				return null;
 			FontType font = new FontType();
-			font.__67(m_data, F(), (Localization.ALPHABET)B());
+			font.Load(m_data, F(), (Localization.ALPHABET)B());
 			return font;
 		});
 
@@ -139,7 +139,7 @@ public partial class Game
 			return false;
 		foreach (FontType font in m_fonts)
 			if (font != null)
-				font.__75(gfx);
+				font.Init(gfx);
 		if (lutSize > 0)
 		{
 			gfx.Seek(lutOffset);
@@ -274,9 +274,9 @@ public partial class Game
 		s.m_goals = Arr(B(), () =>
 		{
 			Goal g = new Goal { m_name = Str(), m_selectedStateIndex = -1 };
-			g.m_states = Arr(B(), () => new GoalState { _358 = Str(), _361 = Sc(), _42 = Sc() });
+			g.m_states = Arr(B(), () => new GoalState { m_name = Str(), m_onEnter = Sc(), m_onExit = Sc() });
 			foreach (GoalState st in g.m_states)
-				st._361._465 = st._42._465 = g;
+				st.m_onEnter.m_goal = st.m_onExit.m_goal = g;
 			return g;
 		});
 
@@ -382,7 +382,7 @@ public partial class Game
 	Sentence ReadSentence(Dialog d, Sentence parent)
 	{
 		Sentence s = new Sentence { m_dialog = d, m_parent = parent, m_ageIndex = B(), m_id = I(), m_isChoice = Q(), m_visibleAtStart = Q(), m_neverHide = Q(), m_isExit = Q(), m_isRandom = Q(), m_doNotSay = Q(),
-			m_unlockIds = Arr(B(), I), m_onShow = I(), m_onSuccess = I(), m_speaker = Str(), m_animIndex = S(), m_anim = Str(), _45 = Str(), _46 = Q(), _48 = Q(), m_voice = new SentenceVoice() };
+			m_unlockIds = Arr(B(), I), m_onShow = I(), m_onSuccess = I(), m_speaker = Str(), m_animIndex = S(), m_anim = Str(), m_lookAt = Str(), m_keepDir = Q(), m_keepAnim = Q(), m_voice = new SentenceVoice() };
 		foreach (List<string> files in s.m_voice.m_files)
 			files.AddRange(Strs());
 		s.m_term = T();

@@ -53,7 +53,7 @@ public class Goal
         {
             return("");
         }
-        return(m_states[m_selectedStateIndex]._358);
+        return(m_states[m_selectedStateIndex].m_name);
     }
 
     // 指定された名前のステートが何番目にあるか返す（見つからなければ -1）
@@ -61,7 +61,7 @@ public class Goal
     {
         for(int i=0; i<m_states.Length; i++)
         {
-            if(G.Compare(m_states[i]._358, name) == 0)
+            if(G.Compare(m_states[i].m_name, name) == 0)
             {
                 return(i);
             }
@@ -95,7 +95,7 @@ public class Goal
         m_selectedStateIndex = index;
 
         // 新しいステートでのタイマーをスタートする
-        m_states[m_selectedStateIndex]._361.__487();
+        m_states[m_selectedStateIndex].m_onEnter.Run();
     }
     
     // 終了状態にする
@@ -130,7 +130,7 @@ public class Goal
         // m_own is held only while the outgoing state's timer is reset. Any Initial, End or
         // ChangeState reached from that reset returns early instead of re-entering.
         m_own = true;
-        m_states[m_selectedStateIndex]._42.__487();
+        m_states[m_selectedStateIndex].m_onExit.Run();
         m_own = false;
 
         m_selectedStateIndex = index;
@@ -138,7 +138,7 @@ public class Goal
         // An index of -1 ends the goal, and there is no state whose timer could restart.
         if(m_selectedStateIndex != -1)
         {
-            m_states[m_selectedStateIndex]._361.__487();
+            m_states[m_selectedStateIndex].m_onEnter.Run();
         }
     }
 

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class GoalState
 {
-    public string _358;
-    public Script _361;
-    public Script _42;
+    public string m_name;
+    public Script m_onEnter;
+    public Script m_onExit;
 }

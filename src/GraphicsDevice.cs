@@ -388,7 +388,7 @@ public class GraphicsDevice
 		}
 		else
 		{
-			effect.__71(texture, 1.0f);
+			effect.Draw(texture, 1.0f);
 		}
 	}
 
@@ -423,7 +423,7 @@ public class GraphicsDevice
 					DrawMesh(sprite.m_mesh, m_3dMaterial, 1.0f);
 					G.SetRenderTarget(oldRenderTarget);
 
-					effect.__71(dest, opacity, sprite.m_blend);
+					effect.Draw(dest, opacity, sprite.m_blend);
 
 					G.ReleaseTransfer(dest);
 				}
@@ -441,7 +441,7 @@ public class GraphicsDevice
 			else
 			{
 				SetViewRect(rc);
-				effect.__71(sprite.m_sprites[0].m_texture, opacity, sprite.m_blend);
+				effect.Draw(sprite.m_sprites[0].m_texture, opacity, sprite.m_blend);
 			}
 		}
 		else
@@ -473,7 +473,7 @@ public class GraphicsDevice
 					}
 					else
 					{
-						effect.__71(sprite.m_sprites[k].m_texture, opacity, sprite.m_blend);
+						effect.Draw(sprite.m_sprites[k].m_texture, opacity, sprite.m_blend);
 					}
 				}
 			}

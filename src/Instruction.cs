@@ -18,20 +18,20 @@ public class Instruction
     /// rejected. A nonzero second argument is a delay in milliseconds: 1500 becomes a 1.5 s Delay
     /// that targets the last index, __51() - 1, instead of changing state now.
     /// </summary>
-    public bool __553() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.GetGoal(this.__489(0)); if (goal == null) { goal = this._53._465; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this._720 >= 2) ? G.ToInt(this.__489(1)) : 0; if (num == 0) { goal.ChangeState(goal.GetStateCount() - 1); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = goal.GetStateCount() - 1 }; scene.m_gotoGoals.Add(item); } return true; }
+    public bool __553() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.GetGoal(this.__489(0)); if (goal == null) { goal = this._53.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this._720 >= 2) ? G.ToInt(this.__489(1)) : 0; if (num == 0) { goal.ChangeState(goal.GetStateCount() - 1); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = goal.GetStateCount() - 1 }; scene.m_gotoGoals.Add(item); } return true; }
 
     /// <summary>
     /// Same goal lookup as the method above. When delayed, the target is the index after the
     /// current one, or -1 once _360 + 1 reaches __51(). With 4 states and _360 = 3 the queued
     /// target is -1, while the immediate path calls __280.
     /// </summary>
-    public bool __554() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.GetGoal(this.__489(0)); if (goal == null) { goal = this._53._465; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this._720 >= 2) ? G.ToInt(this.__489(1)) : 0; if (num == 0) { goal.NextState(); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex + 1 < goal.GetStateCount()) ? (goal.m_selectedStateIndex + 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
+    public bool __554() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.GetGoal(this.__489(0)); if (goal == null) { goal = this._53.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this._720 >= 2) ? G.ToInt(this.__489(1)) : 0; if (num == 0) { goal.NextState(); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex + 1 < goal.GetStateCount()) ? (goal.m_selectedStateIndex + 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
 
     /// <summary>
     /// Mirror of the method above. The delayed target is _360 - 1, or -1 when the current index is
     /// 0, so a queued step never goes below the first state.
     /// </summary>
-    public bool __555() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.GetGoal(this.__489(0)); if (goal == null) { goal = this._53._465; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this._720 >= 2) ? G.ToInt(this.__489(1)) : 0; if (num == 0) { goal.PrevState(); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex - 1 >= 0) ? (goal.m_selectedStateIndex - 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
+    public bool __555() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this._720 == 0) ? null : scene.GetGoal(this.__489(0)); if (goal == null) { goal = this._53.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this._720 >= 2) ? G.ToInt(this.__489(1)) : 0; if (num == 0) { goal.PrevState(); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex - 1 >= 0) ? (goal.m_selectedStateIndex - 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
 
     /// <summary>
     /// An empty first argument skips the scene lookup and falls back to the script's own goal.
@@ -39,7 +39,7 @@ public class Instruction
     /// __276, to the goal's current index. With one argument there is nothing to match, so the
     /// result is false.
     /// </summary>
-    public bool __556() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } string text = this.__489(0); Goal goal = (text.Length == 0) ? null : scene.GetGoal(text); if (goal == null) { goal = this._53._465; } if (goal == null) { return false; } for (int i = 1; i < this._720; i++) { int num = goal.GetStateIndex(this.__489(i)); if (goal.m_selectedStateIndex == num) { return true; } } return false; }
+    public bool __556() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } string text = this.__489(0); Goal goal = (text.Length == 0) ? null : scene.GetGoal(text); if (goal == null) { goal = this._53.m_goal; } if (goal == null) { return false; } for (int i = 1; i < this._720; i++) { int num = goal.GetStateIndex(this.__489(i)); if (goal.m_selectedStateIndex == num) { return true; } } return false; }
 
     /// <summary>
     /// _303 is an index into _269, with -1 meaning unset, which always yields false. The test is
@@ -57,13 +57,13 @@ public class Instruction
     /// __254 happens at once. Otherwise a two-phase fade is armed, with each half taking half the
     /// total. Example: an argument of 800 ms gives _317 = 0.8 and _319 = 0.4.
     /// </summary>
-    public bool __559() { string text = this.__489(0); if (G.m_game.FindScene(text) == null) { return false; } if (!this._53.__488()) { G.m_game.ChangeScene(text, false, false); } else { G.m_game.m_fadeSwitchScene = true; G.m_game.m_fadeOut = true; G.m_game.m_fadeBlack = false; G.m_game.m_fadeIn = false; G.m_game.m_fadeScene = text; G.m_game.m_fadeDuration = (float)G.ToInt(this.__489(1)) / 1000f; G.m_game.m_fadeBlackDuration = 0f; G.m_game.m_fadeHalfDuration = G.m_game.m_fadeDuration / 2f; G.m_game.m_fadeTime = 0f; G.m_game.m_fade = 1; } return true; }
+    public bool __559() { string text = this.__489(0); if (G.m_game.FindScene(text) == null) { return false; } if (!this._53.CanPlayEffects()) { G.m_game.ChangeScene(text, false, false); } else { G.m_game.m_fadeSwitchScene = true; G.m_game.m_fadeOut = true; G.m_game.m_fadeBlack = false; G.m_game.m_fadeIn = false; G.m_game.m_fadeScene = text; G.m_game.m_fadeDuration = (float)G.ToInt(this.__489(1)) / 1000f; G.m_game.m_fadeBlackDuration = 0f; G.m_game.m_fadeHalfDuration = G.m_game.m_fadeDuration / 2f; G.m_game.m_fadeTime = 0f; G.m_game.m_fade = 1; } return true; }
 
     /// <summary>
     /// Jumps to the scene stored at index _304 of _269 and fails while that index is -1. The fade
     /// duration comes from the first argument here, because there is no scene-name argument.
     /// </summary>
-    public bool __560() { if (G.m_game.m_oldSceneIndex == -1) { return false; } string text = G.m_game.m_scenes[G.m_game.m_oldSceneIndex].m_uid; if (!this._53.__488()) { G.m_game.ChangeScene(text, false, false); } else { G.m_game.m_fadeSwitchScene = true; G.m_game.m_fadeOut = true; G.m_game.m_fadeBlack = false; G.m_game.m_fadeIn = false; G.m_game.m_fadeScene = text; G.m_game.m_fadeDuration = (float)G.ToInt(this.__489(0)) / 1000f; G.m_game.m_fadeBlackDuration = 0f; G.m_game.m_fadeHalfDuration = G.m_game.m_fadeDuration / 2f; G.m_game.m_fadeTime = 0f; G.m_game.m_fade = 1; } return true; }
+    public bool __560() { if (G.m_game.m_oldSceneIndex == -1) { return false; } string text = G.m_game.m_scenes[G.m_game.m_oldSceneIndex].m_uid; if (!this._53.CanPlayEffects()) { G.m_game.ChangeScene(text, false, false); } else { G.m_game.m_fadeSwitchScene = true; G.m_game.m_fadeOut = true; G.m_game.m_fadeBlack = false; G.m_game.m_fadeIn = false; G.m_game.m_fadeScene = text; G.m_game.m_fadeDuration = (float)G.ToInt(this.__489(0)) / 1000f; G.m_game.m_fadeBlackDuration = 0f; G.m_game.m_fadeHalfDuration = G.m_game.m_fadeDuration / 2f; G.m_game.m_fadeTime = 0f; G.m_game.m_fade = 1; } return true; }
 
     public bool __561() { Scene scene = this.__249(0); if (scene == null) { return false; } scene.m_layerBack.Show(value: true); return true; }
 
@@ -272,7 +272,7 @@ public class Instruction
     /// argument, removed from its current owner, and appended to the player. The effect __263 needs
     /// the object to have an icon (__373).
     /// </summary>
-    public bool __607(bool withFx) { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } if (!this._53.__488()) { withFx = false; } string str = ""; string str2 = ""; for (int i = 1; i < this._720; i++) { G.SplitSceneAndObj(this.__489(i), ref str, ref str2); G.m_game.SetObjVisible(str, str2, visible: false); Obj obj = G.m_game.GetObj(str2); if (obj == null) { continue; } Player player2 = obj.GetPlayer(); if (player2 != null) { player2.RemoveItem(obj); } player.AddItem(obj, -1); if (withFx && obj.GetIcon() != null) { G.m_game.StartTakeEffect(obj); } } return true; }
+    public bool __607(bool withFx) { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } if (!this._53.CanPlayEffects()) { withFx = false; } string str = ""; string str2 = ""; for (int i = 1; i < this._720; i++) { G.SplitSceneAndObj(this.__489(i), ref str, ref str2); G.m_game.SetObjVisible(str, str2, visible: false); Obj obj = G.m_game.GetObj(str2); if (obj == null) { continue; } Player player2 = obj.GetPlayer(); if (player2 != null) { player2.RemoveItem(obj); } player.AddItem(obj, -1); if (withFx && obj.GetIcon() != null) { G.m_game.StartTakeEffect(obj); } } return true; }
 
     /// <summary>
     /// The replaced item (argument 1) must belong to this player and the new item (argument 2) must
@@ -281,7 +281,7 @@ public class Instruction
     /// index. The old item goes to the player from __248, and the new item is placed into that
     /// slot.
     /// </summary>
-    public bool __608(bool withFx) { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } if (!this._53.__488()) { withFx = false; } string[] array = new string[2]; string[] array2 = new string[2]; Obj[] array3 = new Obj[2]; Player[] array4 = new Player[2]; for (int i = 0; i < 2; i++) { array[i] = ""; array2[i] = ""; G.SplitSceneAndObj(this.__489(i + 1), ref array[i], ref array2[i]); G.m_game.SetObjVisible(array[i], array2[i], visible: false); array3[i] = G.m_game.GetObj(array2[i]); array4[i] = (array3[i] != null) ? array3[i].GetPlayer() : null; } if (array4[0] == null || player != array4[0] || array3[1] == null) { return false; } if (player.GetItemIndex(array3[0]) == -1) { return false; } if (array4[1] != null) { array4[1].RemoveItem(array3[1]); } int num = player.GetItemIndex(array3[0]); if (num == -1) { return false; } array4[0].RemoveItem(array3[0]); G.m_game.GetDumpPlayer().AddItem(array3[0], -1); player.AddItem(array3[1], num); if (withFx && array3[1].GetIcon() != null) { G.m_game.StartTakeEffect(array3[1]); } return true; }
+    public bool __608(bool withFx) { Player player = G.m_game.FindPlayer(this.__489(0)); if (player == null) { return false; } if (!this._53.CanPlayEffects()) { withFx = false; } string[] array = new string[2]; string[] array2 = new string[2]; Obj[] array3 = new Obj[2]; Player[] array4 = new Player[2]; for (int i = 0; i < 2; i++) { array[i] = ""; array2[i] = ""; G.SplitSceneAndObj(this.__489(i + 1), ref array[i], ref array2[i]); G.m_game.SetObjVisible(array[i], array2[i], visible: false); array3[i] = G.m_game.GetObj(array2[i]); array4[i] = (array3[i] != null) ? array3[i].GetPlayer() : null; } if (array4[0] == null || player != array4[0] || array3[1] == null) { return false; } if (player.GetItemIndex(array3[0]) == -1) { return false; } if (array4[1] != null) { array4[1].RemoveItem(array3[1]); } int num = player.GetItemIndex(array3[0]); if (num == -1) { return false; } array4[0].RemoveItem(array3[0]); G.m_game.GetDumpPlayer().AddItem(array3[0], -1); player.AddItem(array3[1], num); if (withFx && array3[1].GetIcon() != null) { G.m_game.StartTakeEffect(array3[1]); } return true; }
 
     /// <summary>
     /// The items go to the player returned by __248 after leaving their current owner.
@@ -301,15 +301,15 @@ public class Instruction
     /// Sound commands do nothing and fail when __488 is false. The volume is a percentage, 1 when
     /// omitted. A nonzero third argument makes the sound loop.
     /// </summary>
-    public bool __613() { if (!this._53.__488()) { return false; } string text = this.__489(1); float volume = (text == "") ? 1f : G.Clamp((float)G.ToInt(text) / 100f); bool infinite = G.ToInt(this.__489(2)) != 0; Sound sound = G.m_game.GetSound(this.__489(0)); if (sound != null) { sound.m_loop = infinite; sound.Play(volume); } return true; }
+    public bool __613() { if (!this._53.CanPlayEffects()) { return false; } string text = this.__489(1); float volume = (text == "") ? 1f : G.Clamp((float)G.ToInt(text) / 100f); bool infinite = G.ToInt(this.__489(2)) != 0; Sound sound = G.m_game.GetSound(this.__489(0)); if (sound != null) { sound.m_loop = infinite; sound.Play(volume); } return true; }
 
     /// <summary>
     /// An empty argument stops every sound through __229 and ends the loop. Named sounds listed
     /// after it are not processed.
     /// </summary>
-    public bool __614() { if (!this._53.__488()) { return false; } for (int i = 0; i < this._720; i++) { if (this.__489(i) == "") { G.m_game.StopAllSounds(); break; } Sound sound = G.m_game.GetSound(this.__489(i)); if (sound != null) { sound.Stop(); } } return true; }
+    public bool __614() { if (!this._53.CanPlayEffects()) { return false; } for (int i = 0; i < this._720; i++) { if (this.__489(i) == "") { G.m_game.StopAllSounds(); break; } Sound sound = G.m_game.GetSound(this.__489(i)); if (sound != null) { sound.Stop(); } } return true; }
 
-    public bool __615() { if (!this._53.__488()) { return false; } for (int i = 0; i < this._720; i++) { Sound sound = G.m_game.GetSound(this.__489(i)); if (sound != null && sound.IsPlaying()) { return true; } } return false; }
+    public bool __615() { if (!this._53.CanPlayEffects()) { return false; } for (int i = 0; i < this._720; i++) { Sound sound = G.m_game.GetSound(this.__489(i)); if (sound != null && sound.IsPlaying()) { return true; } } return false; }
 
     /// <summary>
     /// The volume defaults to 1 and is otherwise a clamped percentage.
@@ -2092,7 +2092,7 @@ public class Instruction
         Goal goal = (this._720 == 0) ? null : scene.GetGoal(this.__489(0));
         if (goal == null)
         {
-            goal = this._53._465;
+            goal = this._53.m_goal;
         }
 
         if (goal == null || goal.m_selectedStateIndex == -1)
@@ -2104,7 +2104,7 @@ public class Instruction
         // An empty state name means the goal's first state.
         if (text == "" && goal.m_states.Length != 0)
         {
-            text = goal.m_states[0]._358;
+            text = goal.m_states[0].m_name;
         }
 
         int num = goal.GetStateIndex(text);
@@ -2142,7 +2142,7 @@ public class Instruction
         Goal goal = (this._720 == 0) ? null : scene.GetGoal(this.__489(0));
         if (goal == null)
         {
-            goal = this._53._465;
+            goal = this._53.m_goal;
         }
 
         if (goal == null || goal.m_selectedStateIndex == -1)

@@ -24,7 +24,7 @@ public class MenuDialog
 			return;
 		m_dialog = dialog;
 		if (dialog.m_startScript != null)
-			dialog.m_startScript.__487();
+			dialog.m_startScript.Run();
 		if (m_dialog != dialog)
 			return;
 		Sentence sentence = dialog.FindSentence(id);
@@ -47,7 +47,7 @@ public class MenuDialog
 		m_choicesShown = false;
 		m_hover = -1;
 		if (dialog.m_endScript != null)
-			dialog.m_endScript.__487();
+			dialog.m_endScript.Run();
 	}
 
 	public bool IsActive()
@@ -68,7 +68,7 @@ public class MenuDialog
 			for (int i = 0; i < sentence.m_unlockIds.Length; i++)
 				sentence.m_dialog.ShowSentence(sentence.m_unlockIds[i]);
 		if (sentence.m_script != null)
-			sentence.m_script.__487();
+			sentence.m_script.Run();
 		if (m_dialog != dialog || m_sentence != sentence)
 			return;
 		string[] text = sentence.m_term == null ? null : sentence.m_term.GetParagraphs();

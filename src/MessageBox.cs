@@ -81,7 +81,7 @@ public class MessageBox
 	public static Rectangle Row(int i, int n, bool bottom)
 	{
 		Rectangle ui = G.m_rcViewUI;
-		int h = G.m_game.GetFont().__78() + 8, w = ui.width * 3 / 4;
+		int h = G.m_game.GetFont().GetMaxHeight() + 8, w = ui.width * 3 / 4;
 		int y = bottom ? ui.Bottom() - 8 - n * h : ui.y + (ui.height - n * h) / 2;
 		return new Rectangle(ui.x + (ui.width - w) / 2, y + i * h, w, h);
 	}
@@ -104,7 +104,7 @@ public class MessageBox
 	public static void DrawText(string text, Rectangle rc, Color color)
 	{
 		FontType font = G.m_game.GetFont();
-		font.__71(text, rc.x + (rc.width - font.__79(text).x) / 2, rc.y + (rc.height - font.__78()) / 2, color);
+		font.Draw(text, rc.x + (rc.width - font.MeasureText(text).x) / 2, rc.y + (rc.height - font.GetMaxHeight()) / 2, color);
 	}
 
 	// Rows of a list; the hovered one highlighted, the ones switched off greyed; dy shifts them.

@@ -213,7 +213,7 @@ public class Obj {
         for(int a=0; a<m_userEvents.Length; a++) {
             if (m_userEvents[a].m_type == type && m_userEvents[a].m_param1 == param1 && m_userEvents[a].m_param2 == param2) {
                 isRaised = true;
-                m_userEvents[a].m_script.__487();
+                m_userEvents[a].m_script.Run();
             }
         }
         // Type 6 with twice also fires events with the params swapped. If param1 equals param2,
@@ -222,7 +222,7 @@ public class Obj {
             for(int a=0; a<m_userEvents.Length; a++) {
                 if (m_userEvents[a].m_type == type && m_userEvents[a].m_param1 == param2 && m_userEvents[a].m_param2 == param1) {
                     isRaised = true;
-                    m_userEvents[a].m_script.__487();
+                    m_userEvents[a].m_script.Run();
                 }
             }
         }
@@ -231,7 +231,7 @@ public class Obj {
             for(int a=0; a<m_userEvents.Length; a++) {
                 if (m_userEvents[a].m_type == type && m_userEvents[a].m_param1 == param1 && m_userEvents[a].m_param2 == "*") {
                     isRaised = true;
-                    m_userEvents[a].m_script.__487();
+                    m_userEvents[a].m_script.Run();
                 }
             }
             // The full wildcard runs only when no param1 wildcard fired.
@@ -239,7 +239,7 @@ public class Obj {
                 for(int a=0; a<m_userEvents.Length; a++) {
                     if (m_userEvents[a].m_type == type && m_userEvents[a].m_param1 == "*" && m_userEvents[a].m_param2 == "*") {
                         isRaised = true;
-                        m_userEvents[a].m_script.__487();
+                        m_userEvents[a].m_script.Run();
                     }
                 }
             }

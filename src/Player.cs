@@ -426,7 +426,7 @@ public class Player
         {
             if (m_userEvents[i].m_type == 24)
             {
-                m_userEvents[i].m_script.__487();
+                m_userEvents[i].m_script.Run();
                 result = true;
             }
         }
@@ -443,7 +443,7 @@ public class Player
         {
             if (m_userEvents[i].m_type == 25 && m_userEvents[i].m_param1 == name && m_userEvents[i].m_param2 == value)
             {
-                m_userEvents[i].m_script.__487();
+                m_userEvents[i].m_script.Run();
                 result = true;
             }
         }
@@ -466,7 +466,7 @@ public class Player
             if (m_userEvents[i].m_type == type && m_userEvents[i].m_param1 == param1 && m_userEvents[i].m_param2 == param2)
             {
                 result = true;
-                m_userEvents[i].m_script.__487();
+                m_userEvents[i].m_script.Run();
             }
         }
         if (twice && type == 6)
@@ -476,7 +476,7 @@ public class Player
                 if (m_userEvents[i].m_type == type && m_userEvents[i].m_param1 == param2 && m_userEvents[i].m_param2 == param1)
                 {
                     result = true;
-                    m_userEvents[i].m_script.__487();
+                    m_userEvents[i].m_script.Run();
                 }
             }
         }
@@ -487,7 +487,7 @@ public class Player
                 if (m_userEvents[i].m_type == type && m_userEvents[i].m_param1 == param1 && m_userEvents[i].m_param2 == "*")
                 {
                     result = true;
-                    m_userEvents[i].m_script.__487();
+                    m_userEvents[i].m_script.Run();
                 }
             }
             if (!result)
@@ -497,7 +497,7 @@ public class Player
                     if (m_userEvents[i].m_type == type && m_userEvents[i].m_param1 == "*" && m_userEvents[i].m_param2 == "*")
                     {
                         result = true;
-                        m_userEvents[i].m_script.__487();
+                        m_userEvents[i].m_script.Run();
                     }
                 }
             }

@@ -37,10 +37,10 @@ public class Scenario
 
             m_boxes[i].m_onEnter = asset.ReadScript();
             // Each script keeps a back-reference to the box that owns it.
-            m_boxes[i].m_onEnter._9 = m_boxes[i];
+            m_boxes[i].m_onEnter.m_box = m_boxes[i];
 
             m_boxes[i].m_onExit = asset.ReadScript();
-            m_boxes[i].m_onExit._9 = m_boxes[i];
+            m_boxes[i].m_onExit.m_box = m_boxes[i];
 
             m_boxes[i].m_path = asset.ReadString();
 
@@ -318,7 +318,7 @@ public class Scenario
                 return;
             }
 
-            box.m_onEnter.__487();
+            box.m_onEnter.Run();
             box.m_entered = true;
 
             switch (box.m_type)
@@ -346,7 +346,7 @@ public class Scenario
             // not run a second time here.
             if (!box.m_scripted)
             {
-                box.m_onExit.__487();
+                box.m_onExit.Run();
             }
             box.m_exited = true;
 
@@ -487,7 +487,7 @@ public class Scenario
         }
 
         box.m_scripted = true;
-        box.m_onExit.__487();
+        box.m_onExit.Run();
         return true;
     }
 

@@ -898,7 +898,7 @@ public class Scene
 
 		for (int n = 0; n < m_userEvents.Length; n++) {
 			if (m_userEvents[n].m_type == 24) {
-				m_userEvents[n].m_script.__487();
+				m_userEvents[n].m_script.Run();
 				found = true;
 			}
 		}
@@ -916,13 +916,13 @@ public class Scene
 			if (m_userEvents[n].m_type == 19) {
 				if (G.Compare(m_userEvents[n].m_param1, m_uid) == 0) {
 					if (m_userEvents[n].m_param2 == "") {
-						result = m_userEvents[n].m_script.__487() == 0;
+						result = m_userEvents[n].m_script.Run() == 0;
 					} else {
 						string[] areaAry = m_userEvents[n].m_param2.Split(new char[] { ',' });
 						if (areaAry.Length == 4) {
 							if (xDoc >= G.ToInt(areaAry[0]) && xDoc < G.ToInt(areaAry[2]) &&
 								yDoc >= G.ToInt(areaAry[1]) && yDoc < G.ToInt(areaAry[3])) {
-								result = m_userEvents[n].m_script.__487() == 0;
+								result = m_userEvents[n].m_script.Run() == 0;
 							}
 						}
 					}
@@ -982,7 +982,7 @@ public class Scene
 			if ((G.Compare(m_userEvents[n].m_param1, param1) == 0) &&
 				(G.Compare(m_userEvents[n].m_param2, param2) == 0)) {
 				found = true;
-				int resultValue = m_userEvents[n].m_script.__487();
+				int resultValue = m_userEvents[n].m_script.Run();
 				if (result != null) {
 					if (resultValue != 0)
 						result.m_value = resultValue.ToString();
@@ -999,7 +999,7 @@ public class Scene
 				if ((G.Compare(m_userEvents[n].m_param1, param2) == 0) &&
 					(G.Compare(m_userEvents[n].m_param2, param1) == 0)) {
 					found = true;
-					int resultValue = m_userEvents[n].m_script.__487();
+					int resultValue = m_userEvents[n].m_script.Run();
 					if (result != null) {
 						if (resultValue != 0)
 							result.m_value = resultValue.ToString();
@@ -1018,7 +1018,7 @@ public class Scene
 				if ((G.Compare(m_userEvents[n].m_param1, param1) == 0) &&
 					(m_userEvents[n].m_param2 == "*")) {
 					found = true;
-					int resultValue = m_userEvents[n].m_script.__487();
+					int resultValue = m_userEvents[n].m_script.Run();
 					if (result != null) {
 						if (resultValue != 0)
 							result.m_value = resultValue.ToString();
@@ -1034,7 +1034,7 @@ public class Scene
 					if ((m_userEvents[n].m_param1 == "*") &&
 						(m_userEvents[n].m_param2 == "*")) {
 						found = true;
-						int resultValue = m_userEvents[n].m_script.__487();
+						int resultValue = m_userEvents[n].m_script.Run();
 						if (result != null) {
 							if (resultValue != 0)
 								result.m_value = resultValue.ToString();

@@ -1113,7 +1113,7 @@ public class SceneObj
       if (textAnim == null || textAnim.m_frameCount == 0)
         textAnim = m_obj.FindAnim(m_animTalk);
       else
-        m_textKeepAnim = sentence._48;
+        m_textKeepAnim = sentence.m_keepAnim;
 
       if (textAnim == null || textAnim.m_frameCount == 0)
       {
@@ -1123,14 +1123,14 @@ public class SceneObj
       else
         UseAnim(textAnim.m_name);
 
-      SceneObj target = m_scene.GetSceneObj(sentence._45);
+      SceneObj target = m_scene.GetSceneObj(sentence.m_lookAt);
       if (target != null)
         SetDir(target);
       else if (sentence.m_animIndex != -1)
         SetDir(sentence.m_animIndex);
 
       // With _46 the facing picked for the speech stays after it ends.
-      if (sentence._46 && m_dir != -1)
+      if (sentence.m_keepDir && m_dir != -1)
         m_textPrevDir = m_dir;
 
       SceneObj_ViewRectangles();
@@ -1999,8 +1999,8 @@ public class SceneObj
     string[] lines = new string[linesCount];
     Point[] origins = new Point[linesCount];
 
-    int borderX = G.m_game.GetFont()._82;
-    int borderY = G.m_game.GetFont()._81 / 2;
+    int borderX = G.m_game.GetFont().m_spaceWidth;
+    int borderY = G.m_game.GetFont().m_maxHeight / 2;
 
     int cx = 0, cy = 0;
 
@@ -2095,9 +2095,9 @@ public class SceneObj
     }
 
     if (m_obj == null)
-      G.m_game.GetFont().__71(G.m_game.m_textColor, lines, origins, G.m_game.m_drawTextBack, -1.0f);
+      G.m_game.GetFont().Draw(G.m_game.m_textColor, lines, origins, G.m_game.m_drawTextBack, -1.0f);
     else
-      G.m_game.GetFont().__71(m_obj.m_textColor, lines, origins, G.m_game.m_drawTextBack, -1.0f);
+      G.m_game.GetFont().Draw(m_obj.m_textColor, lines, origins, G.m_game.m_drawTextBack, -1.0f);
   }
 
   // Run by Scene after every object's Update: rebuilds depth and rectangles from the final position.

@@ -1,45 +1,45 @@
 public class Script
 {
-    public Box _9;
+    public Box m_box;
 
-    public Goal _465;
+    public Goal m_goal;
 
-    public Instruction[] _714;
+    public Instruction[] m_instructions;
 
-    public void __67(Asset asset)
+    public void Load(Asset asset)
     {
         int num = 0;
         int num2 = asset.ReadSmallInt();
-        _714 = new Instruction[num2];
+        m_instructions = new Instruction[num2];
         for (int i = 0; i < num2; i++)
         {
-            _714[i] = new Instruction();
-            _714[i]._53 = this;
-            _714[i]._715 = asset.ReadSmallInt();
-            _714[i]._716 = asset.ReadSmallInt();
-            _714[i]._717 = (Instruction.COMMAND)asset.ReadByte();
-            _714[i]._718 = asset.ReadString();
-            _714[i]._719 = asset.ReadString();
+            m_instructions[i] = new Instruction();
+            m_instructions[i]._53 = this;
+            m_instructions[i]._715 = asset.ReadSmallInt();
+            m_instructions[i]._716 = asset.ReadSmallInt();
+            m_instructions[i]._717 = (Instruction.COMMAND)asset.ReadByte();
+            m_instructions[i]._718 = asset.ReadString();
+            m_instructions[i]._719 = asset.ReadString();
             // _720 stores the argument count read here, and exactly that many strings follow in
             // the asset.
-            num = (_714[i]._720 = asset.ReadByte());
-            _714[i]._60 = new string[num];
+            num = (m_instructions[i]._720 = asset.ReadByte());
+            m_instructions[i]._60 = new string[num];
             for (int j = 0; j < num; j++)
             {
-                _714[i]._60[j] = asset.ReadString();
+                m_instructions[i]._60[j] = asset.ReadString();
             }
         }
     }
-    public int __487()
+    public int Run()
     {
         int num = 0;
         int num2 = 0;
         // The step cap of one million bounds execution, so a script whose jumps form a cycle stops
         // and returns 0 instead of hanging the frame.
-        while (num2 < _714.Length && num < 1000000)
+        while (num2 < m_instructions.Length && num < 1000000)
         {
             num++;
-            Instruction instruction = _714[num2];
+            Instruction instruction = m_instructions[num2];
             switch (instruction._717)
             {
                 // Conditional commands branch on the instruction's own result: true jumps to _715,
@@ -97,17 +97,17 @@ public class Script
     /// <summary>
     /// Returns false only when _9 exists, m_initialSuccess is set and HasInitialSuccessChild succeeds.
     /// </summary>
-    public bool __488()
+    public bool CanPlayEffects()
     {
-        if (_9 == null)
+        if (m_box == null)
         {
             return true;
         }
-        if (!_9.m_initialSuccess)
+        if (!m_box.m_initialSuccess)
         {
             return true;
         }
-        if (!_9.HasInitialSuccessChild())
+        if (!m_box.HasInitialSuccessChild())
         {
             return true;
         }

@@ -49,11 +49,11 @@ public class Sentence
 	public string m_soundFile = "";
 
 	// Speech (SceneObj.StartRotReduction): object to face, keep that facing, keep the anim after.
-	public string _45 = "";
+	public string m_lookAt = "";
 
-	public bool _46;
+	public bool m_keepDir;
 
-	public bool _48;
+	public bool m_keepAnim;
 
 	public SentenceVoice m_voice;
 

@@ -6,7 +6,7 @@ using Xunit;
 public class EffectTests
 {
 	static Effect Fx(string uid) { return G.m_game.GetShader(uid); }
-	static int Count(string rain) { return ((EffectItem_Rain)Fx(rain).m_items[0])._62.GetInt("_count"); }
+	static int Count(string rain) { return ((EffectItem_Rain)Fx(rain).m_items[0]).m_material.GetInt("_count"); }
 
 	// Globally rainA on the back layer (rain, then grayscale over it), bcs on mask A (drawn at half
 	// opacity), sepia on mask B (none).
@@ -36,11 +36,11 @@ public class EffectTests
 		Assert.Equal((1.5f, 0.5f, 2f), (bcs.m_brightness, bcs.m_contrast, bcs.m_saturation));
 		Assert.Equal((0.2f, 1f, 1f, 2f), (sepia.m_smooth, sepia.m_grainGain, sepia.m_grainSpeed, sepia.m_fusion));
 		Assert.Equal(new Color(1f, 220 / 255f, 160 / 255f), sepia.m_highlightColor);
-		Assert.Equal(2.5f, ((EffectItem_Fire)Fx("fire").m_items[0])._75);
+		Assert.Equal(2.5f, ((EffectItem_Fire)Fx("fire").m_items[0]).m_speed);
 		Assert.Equal(1f, Fx("gray").m_items[0].m_fusion);
-		Assert.Equal(3, ((EffectItem_LUT)Fx("gray").m_items[1])._5);
+		Assert.Equal(3, ((EffectItem_LUT)Fx("gray").m_items[1]).m_index);
 		EffectItem_Rain rain = (EffectItem_Rain)Fx("rainA").m_items[0];
-		Assert.Equal((100, 1f), (rain._76, rain._77));
+		Assert.Equal((100, 1f), (rain.m_count, rain.m_distance));
 
 		// Drawn: rainA with the back layer, bcs with mask A; not sepia, as there is no mask B.
 		Assert.Equal(100, Count("rainA"));

@@ -26,15 +26,15 @@ public class TextTests
 		d.FontScale = 2f;
 		Game g = Harness.Start(d);
 		FontType f = g.GetFont();
-		Assert.Equal(60, f.__79("古い通り").x);
+		Assert.Equal(60, f.MeasureText("古い通り").x);
 		Assert.Equal("古い通り/の店です", Lines(g));
-		Assert.All(f._87, t => Assert.NotNull(t.texture));
-		FontTexture a = f._87.Single(t => t.charCount > 0);
+		Assert.All(f.m_textures, t => Assert.NotNull(t.texture));
+		FontTexture a = f.m_textures.Single(t => t.charCount > 0);
 		Assert.Equal(8, a.charCount);
 		UnityEngine.Vector3 v = a.meshes[1 - a.iMesh].vertices[0];
 		Assert.Equal((20.0 / 320 * 2 - 1) * G.m_windowRatio, v.x, 3);
 		Assert.Equal(1 - 40.0 / 240 * 2, v.y, 3);
-		Assert.Equal(2 * 37, g.m_defaultFont.__79("Hello").x);
+		Assert.Equal(2 * 37, g.m_defaultFont.MeasureText("Hello").x);
 	}
 
 	// A character the font lacks is drawn as glyph 12, on that glyph's atlas of the several.
@@ -44,8 +44,8 @@ public class TextTests
 		GameDef d = Game("Old", 60);
 		d.Fonts = new[] { new FontDef(0, 1f, 16, 32) };
 		FontType f = Harness.Start(d).GetFont();
-		f.__71("A\u2603", 10, 10, UnityEngine.Color.white);
-		Assert.Equal(1, f._87[f._85[12].i].charCount);
+		f.Draw("A\u2603", 10, 10, UnityEngine.Color.white);
+		Assert.Equal(1, f.m_textures[f.m_rcChars[12].i].charCount);
 	}
 
 	// Built-in font: glyphs 8 px, "il.,:;'!|`" 4, "mwMW@" 12, 1 px kerning, 5 px space. Words go
@@ -77,7 +77,7 @@ public class TextTests
 		Harness.Click(200, 130);
 		SceneObj friend = g.FindObj("", "friend");
 		Assert.True(friend.SceneObj_IsReducingRot());
-		FontTexture a = g.m_defaultFont._87[0];
+		FontTexture a = g.m_defaultFont.m_textures[0];
 		Assert.Equal(subtitles == 0 ? 0 : 11, a.charCount);
 		if (subtitles == 0)
 			return;
