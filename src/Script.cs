@@ -14,19 +14,19 @@ public class Script
         for (int i = 0; i < num2; i++)
         {
             m_instructions[i] = new Instruction();
-            m_instructions[i]._53 = this;
-            m_instructions[i]._715 = asset.ReadSmallInt();
-            m_instructions[i]._716 = asset.ReadSmallInt();
-            m_instructions[i]._717 = (Instruction.COMMAND)asset.ReadByte();
-            m_instructions[i]._718 = asset.ReadString();
-            m_instructions[i]._719 = asset.ReadString();
+            m_instructions[i].m_script = this;
+            m_instructions[i].m_jumpIfTrue = asset.ReadSmallInt();
+            m_instructions[i].m_jumpIfFalse = asset.ReadSmallInt();
+            m_instructions[i].m_keyword = (Instruction.COMMAND)asset.ReadByte();
+            m_instructions[i].m_returnValue = asset.ReadString();
+            m_instructions[i].m_commandName = asset.ReadString();
             // _720 stores the argument count read here, and exactly that many strings follow in
             // the asset.
-            num = (m_instructions[i]._720 = asset.ReadByte());
-            m_instructions[i]._60 = new string[num];
+            num = (m_instructions[i].m_paramCount = asset.ReadByte());
+            m_instructions[i].m_params = new string[num];
             for (int j = 0; j < num; j++)
             {
-                m_instructions[i]._60[j] = asset.ReadString();
+                m_instructions[i].m_params[j] = asset.ReadString();
             }
         }
     }
@@ -40,54 +40,54 @@ public class Script
         {
             num++;
             Instruction instruction = m_instructions[num2];
-            switch (instruction._717)
+            switch (instruction.m_keyword)
             {
                 // Conditional commands branch on the instruction's own result: true jumps to _715,
                 // false to _716; the NOT variants swap the two targets.
                 case Instruction.COMMAND.ELSEIF:
                 case Instruction.COMMAND.IF:
                 case Instruction.COMMAND.WHILE:
-                    if (instruction.__487())
+                    if (instruction.Run())
                     {
-                        num2 = instruction._715;
+                        num2 = instruction.m_jumpIfTrue;
                     }
                     else
                     {
-                        num2 = instruction._716;
+                        num2 = instruction.m_jumpIfFalse;
                     }
                     break;
                 case Instruction.COMMAND.ELSEIFNOT:
                 case Instruction.COMMAND.IFNOT:
                 case Instruction.COMMAND.WHILENOT:
-                    if (instruction.__487())
+                    if (instruction.Run())
                     {
-                        num2 = instruction._716;
+                        num2 = instruction.m_jumpIfFalse;
                     }
                     else
                     {
-                        num2 = instruction._715;
+                        num2 = instruction.m_jumpIfTrue;
                     }
                     break;
                 // ELSE and END never evaluate anything and always jump to _716, which must hold a
                 // valid index or the loop ends.
                 case Instruction.COMMAND.ELSE:
                 case Instruction.COMMAND.END:
-                    num2 = instruction._716;
+                    num2 = instruction.m_jumpIfFalse;
                     break;
                 // An empty _718 returns 0 without calling G.__113.
                 case Instruction.COMMAND.RETURN:
-                    if (instruction._718 == "")
+                    if (instruction.m_returnValue == "")
                     {
                         return 0;
                     }
-                    return G.ToInt(instruction._718);
+                    return G.ToInt(instruction.m_returnValue);
                 case Instruction.COMMAND.GOTO:
-                    num2 = instruction._715;
+                    num2 = instruction.m_jumpIfTrue;
                     break;
                 // Any other command runs for its side effects and falls through to the next
                 // instruction.
                 default:
-                    instruction.__487();
+                    instruction.Run();
                     num2++;
                     break;
             }
