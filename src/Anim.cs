@@ -23,7 +23,7 @@ public class Anim {
     // Get
     // ---------------------------------------------------
     public bool HasDir(int index) {
-        // -1 means no direction and is rejected before it can index _504.
+        // -1 means no direction and is rejected before it can index m_dirs.
         if (index == -1) { return false; }
         // A direction counts as present only if it has at least one frame.
         return m_dirs[index].GetFrameCount() > 0;
@@ -62,7 +62,7 @@ public class Anim {
 	}
 
 	/// <summary>
-	/// Mirror of __377, walking upward and wrapping from 7 to 0. Source 5, target 2 visits
+	/// Mirror of GetTurnDirsClockwise, walking upward and wrapping from 7 to 0. Source 5, target 2 visits
 	/// 5,6,7,0,1,2. Equal ids give one entry at most.
 	/// </summary>
 	public List<AnimDir> GetTurnDirsCounterclockwise(int idSrc, int idTrg) {

@@ -8,7 +8,7 @@ public class AnimDir {
 	public const int COUNT =  8;
 
 	/// <summary>
-	/// Ids 0 to 7 are the values _37 takes; COUNT is eight, one per id.
+	/// Ids 0 to 7 are the values m_id takes; COUNT is eight, one per id.
 	/// </summary>
 	public const int LEFT  =  0;
 	public const int RIGHT =  1;
@@ -41,7 +41,7 @@ public class AnimDir {
         case BL:    return "BL";
         case BR:    return "BR";
         }
-        // Any _37 outside 0 to 7 yields an empty name.
+        // Any m_id outside 0 to 7 yields an empty name.
         return "";
     }
 }

@@ -2,9 +2,9 @@ using System.IO;
 using System.Text;
 
 /// <summary>
-/// Reads the game's binary files. Little-endian: __18 unsigned byte, __19 signed 16 bits, __21
-/// signed 32 bits, __16 a byte bool (0/1), __22 a 16-bit byte length then that many UTF-8 bytes,
-/// __27 a Script.
+/// Reads the game's binary files. Little-endian: ReadByte unsigned byte, ReadSmallInt signed 16 bits, ReadInt
+/// signed 32 bits, ReadBool a byte bool (0/1), ReadString a 16-bit byte length then that many UTF-8 bytes,
+/// ReadScript a Script.
 /// </summary>
 public class Asset
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Holds the per-language file names and subtitle lists of one cutscene, each array indexed by a
-/// setting slot of G._140.
+/// setting slot of G.m_game.
 /// </summary>
 public class Cinematic
 {

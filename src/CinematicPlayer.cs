@@ -274,7 +274,7 @@ public class CinematicPlayer
 			return;
 		}
 		// The clock follows the sound's playback position when available, so frames stay synced to
-		// audio. Otherwise it adds G._140.m_speed each update.
+		// audio. Otherwise it adds G.m_game.m_speed each update.
 		if (m_sound.m_source != null && m_sound.IsPlaying())
 		{
 			m_time = m_sound.m_source.time;

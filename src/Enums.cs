@@ -4,7 +4,7 @@ public enum BLEND { DEFAULT, ADD, SOFTLIGHT }
 // Effect targets: the two farbacks and the four masks are consecutive (Scene.Draw adds their index).
 public enum FXO { BACK, SCENE_FARBACK, SCENE_FARBACK2, SCENE_MASK0, SCENE_MASK1, SCENE_MASK2, SCENE_MASK3, SCENE_BACK, SCENE_OBJECT, SCENE_MASK, CINEMATIC_IMAGE, CINEMATIC_TEXT }
 
-// Shaders of G.__136: the effects', the text's, and those of G's own materials.
+// Shaders of G.CreateMaterial: the effects', the text's, and those of G's own materials.
 public enum SHADER { BCS, COLORIZATION, FIRE, GRAYSCALE, LUT, RAIN, TEXT, COLOR, TEXTURE, SOFTLIGHT, MESH }
 
 // Index of Scene.m_placements: front layers first (hit tests walk upward), drawn from FAR_BACK2 to MA.

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Glyph metrics and atlas meshes for one bitmap font. A glyph's index in _84 selects its
-/// FontRectangle in _85.
+/// Glyph metrics and atlas meshes for one bitmap font. A glyph's index in m_chars selects its
+/// FontRectangle in m_rcChars.
 /// </summary>
 public class FontType
 {
@@ -31,8 +31,8 @@ public class FontType
 	public FontTexture[]			m_textures;
 
 	/// <summary>
-	/// Loads the built-in font from Resources with a single atlas. _79 marks the texture as a
-	/// Resources asset, which __68 and __76 must not release.
+	/// Loads the built-in font from Resources with a single atlas. m_isBuiltIn marks the texture as a
+	/// Resources asset, which Unload and Deinit must not release.
 	/// </summary>
 	public void		LoadBuiltIn(float scale)
 	{
@@ -88,7 +88,7 @@ public class FontType
 	}
 	/// <summary>
 	/// Read order must match the asset layout exactly. Atlas textures are only sized here and
-	/// loaded later by __75.
+	/// loaded later by Init.
 	/// </summary>
 	public void		Load(Asset asset, float scale, Localization.ALPHABET alphabet)
 	{
@@ -185,7 +185,7 @@ public class FontType
 		m_textureSize	= 0;
 	}
 	/// <summary>
-	/// Seeks to the offset saved in __67 and reads each atlas in order using its stored byte size.
+	/// Seeks to the offset saved in Load and reads each atlas in order using its stored byte size.
 	/// </summary>
 	public void		Init(Asset assetGraphics)	// GameItems.cs
 	{

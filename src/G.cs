@@ -6,7 +6,7 @@ using System.Text;
 using UnityEngine;
 
 /// <summary>
-/// Global state and helpers: the game (_140), the window layout, the graphics device, materials
+/// Global state and helpers: the game (m_game), the window layout, the graphics device, materials
 /// and render targets, parsing, maths, byte readers, text wrapping, paths and platform services.
 /// </summary>
 public static class G
@@ -19,7 +19,7 @@ public static class G
 	public static float m_windowRatio;
 	public static bool m_screenLessGame;
 
-	// Input mode: while _91 equals _92 (nothing sets either) touch mode _93 follows the device used.
+	// Input mode: while m_inputMode equals m_autoInputMode (nothing sets either) touch mode m_touchMode follows the device used.
 	public static int m_inputMode, m_autoInputMode;
 	public static bool m_touchMode;
 
@@ -27,8 +27,8 @@ public static class G
 	public static string m_graphicsFile;	// graphics file
 	public static Sprite m_noiseSprite;	// rain noise, set by the loader
 
-	// _128: the window (null is the screen target). _132, _137 solid colour (_132 black at rest),
-	// _133, _134 textured, _138 soft light.
+	// m_screenTarget: the window (null is the screen target). m_colorMaterial, m_textBackMaterial solid colour (m_colorMaterial black at rest),
+	// m_frameMaterial, m_textureMaterial textured, m_softLightMaterial soft light.
 	public static RenderTexture m_screenTarget;
 	public static Material m_colorMaterial, m_frameMaterial, m_textureMaterial, m_textBackMaterial, m_softLightMaterial;
 
@@ -129,13 +129,13 @@ public static class G
 		return rt;
 	}
 
-	// Gives a target of __137 back.
+	// Gives a target of GetTransfer back.
 	public static void ReleaseTransfer(RenderTexture rt)
 	{
 		m_transfers.Add(rt);
 	}
 
-	// Clears the current target: __141 to transparent, __143 to black, __142 its depth only.
+	// Clears the current target: ClearTransparent to transparent, ClearBlack to black, ClearDepth its depth only.
 	public static void ClearTransparent() { GL.Clear(true, true, new Color(0, 0, 0, 0)); }
 	public static void ClearDepth() { GL.Clear(true, false, new Color(0, 0, 0, 0)); }
 	public static void ClearBlack() { GL.Clear(true, true, new Color(0, 0, 0, 1)); }

@@ -4,7 +4,7 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// The game state G._140: the data LoadData fills (GameLoader.cs), the lookups, the player's
+/// The game state G.m_game: the data LoadData fills (GameLoader.cs), the lookups, the player's
 /// actions, scenes, dialogs, sound and music, languages and saves. GameBehavior drives its frames.
 /// </summary>
 public partial class Game
@@ -14,7 +14,7 @@ public partial class Game
 	public Scene[] m_scenes = new Scene[0];
 	public Obj[] m_objs = new Obj[0];
 	public Player[] m_players = new Player[0];
-	public Player[] m_playerList = new Player[0];	// portraits, from slot _206
+	public Player[] m_playerList = new Player[0];	// portraits, from slot m_firstPortraitSlot
 	public Dialog[] m_dialogs = new Dialog[0];
 	public List<Sentence> m_allSentences = new List<Sentence>();
 	public Cinematic[] m_cinematics = new Cinematic[0];
@@ -30,7 +30,7 @@ public partial class Game
 	public string[] m_allowedDomains = new string[0], m_symbols = new string[0];
 	public Dictionary<string, Variable> m_variables = new Dictionary<string, Variable>();
 	public Sprite m_cursor = new Sprite(), m_routeMarker;	// cursor, route marker
-	public Sprite[] m_slotSprites = new Sprite[0];	// icons of the UI slots _199 (null: none)
+	public Sprite[] m_slotSprites = new Sprite[0];	// icons of the UI slots m_rcSlots (null: none)
 
 	// Settings
 	public RATIOLESS m_ratioLess;
@@ -66,10 +66,10 @@ public partial class Game
 	Sound m_oldSong;
 	float m_songFrom, m_songTo = 1f, m_songTime, m_songDuration, m_oldVolume, m_oldTime, m_oldDuration;
 	Dictionary<string, string> m_values = new Dictionary<string, string>();
-	public JsonObj m_loadDoc;	// set by __210, loaded by GameBehavior
+	public JsonObj m_loadDoc;	// set by RequestLoad, loaded by GameBehavior
 	Player m_dump;
 	Obj m_takeObj;
-	float m_takeTime;	// _26 when taken
+	float m_takeTime;	// m_time when taken
 	Rectangle m_takeFrom;
 
 	public void Begin()
@@ -105,7 +105,7 @@ public partial class Game
 		if (!m_analyticsEnabled)
 			AnalyticsBehavior.Instance.Disable();
 		// The new game is the state as loaded, the scenes put in their starting state: taken as a
-		// save document and loaded, it enters m_firstScene through __254.
+		// save document and loaded, it enters m_firstScene through ChangeScene.
 		foreach (Scene s in m_scenes)
 			s.Reset();
 		Load(SaveDoc());
@@ -230,7 +230,7 @@ public partial class Game
 		m_playerList = Array.ConvertAll(ids, FindPlayer);
 	}
 
-	// The portrait under the point: slots from _206, the current player's portrait left out.
+	// The portrait under the point: slots from m_firstPortraitSlot, the current player's portrait left out.
 	public Player HitTestPortrait(int x, int y)
 	{
 		int index = m_firstPortraitSlot;
@@ -691,8 +691,8 @@ public partial class Game
 	// The frame (GameBehavior calls these in its order)
 
 	/// <summary>
-	/// The fade: out over _319 (the scene switched at black when _322), black for _318, then in
-	/// over _319. _323, _324, _325 mark the three phases; input waits (_301) while it runs.
+	/// The fade: out over m_fadeHalfDuration (the scene switched at black when m_fadeSwitchScene), black for m_fadeBlackDuration, then in
+	/// over m_fadeHalfDuration. m_fadeOut, m_fadeBlack, m_fadeIn mark the three phases; input waits (IsFading) while it runs.
 	/// A cinematic box parked during the fade plays at its end.
 	/// </summary>
 	public void UpdateFade()
@@ -772,8 +772,8 @@ public partial class Game
 	}
 
 	/// <summary>
-	/// The shake's offset in window pixels: m_shake view pixels scaled by _328 (per mille), fading
-	/// by _329 (per mille of it at the end), along x, y or ("" or other) both as _326 says.
+	/// The shake's offset in window pixels: m_shake view pixels scaled by m_shakeScale (per mille), fading
+	/// by m_shakeDamping (per mille of it at the end), along x, y or ("" or other) both as m_shakeAxis says.
 	/// </summary>
 	public Point ShakeOffset()
 	{

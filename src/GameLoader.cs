@@ -209,7 +209,7 @@ public partial class Game
 		return new LayerSprite { m_width = S(), m_height = S(), m_columns = B(), m_rows = B(), m_sprites = Arr(S(), Spr), m_blend = (BLEND)B(), m_scrollRatio = F(), m_minOpacity = F(), m_maxOpacity = F(), m_speedOpacity = F(), m_defaultVisible = Q(), m_isColorMeshSprite = Q() };
 	}
 
-	// A parent (_469, an earlier object) owns the graphics: its sprites are the frames' too.
+	// A parent (m_parent, an earlier object) owns the graphics: its sprites are the frames' too.
 	Obj ReadObj()
 	{
 		Obj o = new Obj { m_uid = Str() };

@@ -244,7 +244,7 @@ public class GraphicsDevice
 
 		G.ReleaseTransfer(oldRenderTarget);
 
-		// When the client area is smaller than the window, the spare space is filled with G._132
+		// When the client area is smaller than the window, the spare space is filled with G.m_colorMaterial
 		// bars. The choice of axis depends on m_screenLessGame, and an odd pixel of difference is
 		// dropped in the split cases.
 		if (G.m_screenLessGame)
@@ -361,7 +361,7 @@ public class GraphicsDevice
 
 			// An effect with a single FXO renders into a fresh target, which is made current and
 			// cleared, then that target is released afterwards. Otherwise the effect draws onto
-			// G.__146() directly.
+			// G.GetRenderTarget() directly.
 			if (e.GetFxoCount() == 1)
 			{
 				var dest = G.SetRenderTarget(G.GetTransfer(false)); 
@@ -714,7 +714,7 @@ public class GraphicsDevice
 			// 透過値を設定する
 			if (opacity != 1.0f)
 			{
-				// When the G._140._226 flag is set, only alpha carries the opacity. Otherwise all
+				// When the G.m_game.m_alphaOnlyOpacity flag is set, only alpha carries the opacity. Otherwise all
 				// channels are scaled, which suits premultiplied alpha.
 				if (G.m_game.m_alphaOnlyOpacity)
 				{

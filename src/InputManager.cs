@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Turns Unity mouse and touch input into game actions once per frame and keeps the pointer in
-/// three coordinate spaces: window pixels, view pixels (_371/_372) and scene coordinates
-/// (_369/_370).
+/// three coordinate spaces: window pixels, view pixels (m_viewX/m_viewY) and scene coordinates
+/// (m_x/m_y).
 /// </summary>
 public class InputManager
 {
@@ -46,8 +46,8 @@ public class InputManager
         if (!G.m_touchMode)
         {
             bool b = Input.GetMouseButton(0);
-            // A press is latched in _373 and only released once the button is up and more than 0.1
-            // of G._140._26 has passed since the press, so a quick release is not read as a second
+            // A press is latched in m_isDown and only released once the button is up and more than 0.1
+            // of G.m_game.m_time has passed since the press, so a quick release is not read as a second
             // click.
             if (m_isDown)
             {
@@ -75,7 +75,7 @@ public class InputManager
         }
         else
         {
-            // A touch with four or more fingers calls G._140.__217(false) and skips all other
+            // A touch with four or more fingers calls G.m_game.ShowMenu(false) and skips all other
             // handling for this frame.
             if (Input.touchCount >= 4)
             {
@@ -271,7 +271,7 @@ public class InputManager
                 if (inView)
                 {
                     // The pointer is sent for network play only on input or movement, when
-                    // scene._573 is set, or in the state checked below, which limits traffic when
+                    // scene.m_gotoStart is set, or in the state checked below, which limits traffic when
                     // the pointer is idle.
                     if (isDownMouse || isUpMouse || isMoved || isTouchDown || isTouchMove)
                     {
@@ -291,7 +291,7 @@ public class InputManager
                 }
                 else
                 {
-                    // When the pointer leaves the view, the router is sent the __395 update
+                    // When the pointer leaves the view, the router is sent the ClearPath update
                     // instead of a position.
                     router.ClearPath();
                 }
@@ -301,7 +301,7 @@ public class InputManager
 
     /// <summary>
     /// Sends the pointer position to the router in the local scene object's cell coordinates, with
-    /// the object's _697 to _700 values. It exits without sending if any prerequisite is missing or
+    /// the object's m_posX to m_row values. It exits without sending if any prerequisite is missing or
     /// the pointer is outside the view.
     /// </summary>
     public void UpdatePointerPath()
@@ -314,7 +314,7 @@ public class InputManager
         if (!inView) return;
 
         Point pt = new Point(m_x, m_y);
-        // Converts the pointer position in place through _636 before the cell lookup.
+        // Converts the pointer position in place through m_scene before the cell lookup.
         pl.m_sceneObj.m_scene.OToN(ref pt);
         SceneCell c = pl.m_sceneObj.GetSceneCellAt(pt.x, pt.y);
         if (c == null) return;
@@ -324,7 +324,7 @@ public class InputManager
     /// <summary>
     /// Handles a click or tap. b is true for touch-start, touch-move or second-finger events, which
     /// only move highlights, while b false is a release or click that commits an action. Open UI
-    /// layers are checked first, from the top down: message box, then _287, _285, _286.
+    /// layers are checked first, from the top down: message box, then m_cinematicPlayer, m_menu, m_menuDialog.
     /// </summary>
     private void OnAction(bool isTouchDown, bool isTouchMove, bool isTouchSecond)
     {
@@ -360,7 +360,7 @@ public class InputManager
         if (scene == null) return;
 
         bool isMouseChecked = true;
-        // The hover checks __388 may switch the scene or player, so both are fetched again
+        // The hover checks CheckGravity may switch the scene or player, so both are fetched again
         // afterwards and the method exits if either is gone.
         if (!b) {
             isMouseChecked = scene.CheckGravity();
@@ -378,7 +378,7 @@ public class InputManager
         // Check scene animation.
         if (!G.m_game.CanAct()) return;
 
-        // A second finger only toggles _349, and only while an item is held.
+        // A second finger only toggles m_inventoryOpen, and only while an item is held.
         if (isTouchSecond)
         {
             if (G.m_game.m_heldObj != null) G.m_game.m_inventoryOpen = !G.m_game.m_inventoryOpen;
@@ -399,7 +399,7 @@ public class InputManager
             return;
         }
         // In touch mode, dragging over the up or down inventory buttons scrolls at most once every
-        // 0.5 of G._140._26 (timed by _375), so a held drag does not scroll on every frame.
+        // 0.5 of G.m_game.m_time (timed by m_inventoryScrollTime), so a held drag does not scroll on every frame.
         if (G.m_touchMode && G.m_game.m_upSlot != -1)
         {
             if (isTouchMove && G.m_game.m_heldObj != null && G.m_game.IsInventoryActive())
@@ -565,7 +565,7 @@ public class InputManager
                         msg.m_player = pl;
                         msg.m_sceneObj = spec;
                         msg.m_subObj = subObjSpec;
-                        // A cell condition of 0, or one that __262 accepts, adds the
+                        // A cell condition of 0, or one that IsSucceeded accepts, adds the
                         // walk-with-text fields to the message.
                         if (c2.m_objCondition == 0 || G.m_game.IsSucceeded(c2.m_objCondition))
                         {
@@ -670,7 +670,7 @@ public class InputManager
         {
             Point p = new Point(m_x, m_y);
             scene.OToN(ref p);
-            // Walking happens only when the background point passes __431. Otherwise the tap is
+            // Walking happens only when the background point passes CheckBlocked. Otherwise the tap is
             // ignored.
             if (!scene.CheckBlocked(p.x, p.y))
             {
@@ -685,8 +685,8 @@ public class InputManager
     }
 
     /// <summary>
-    /// Handles the secondary button. It quits _286 when _441 is set and _310 is not. Otherwise it
-    /// toggles _349 unless _312 is set.
+    /// Handles the secondary button. It quits m_menuDialog when m_choicesShown is set and m_locked is not. Otherwise it
+    /// toggles m_inventoryOpen unless m_inventoryLocked is set.
     /// </summary>
     private void OnAltAction()
     {
@@ -711,7 +711,7 @@ public class InputManager
 
     /// <summary>
     /// Uses objCursor on a target item (message type 3) or, when objTrg is null, on labelTrg (type
-    /// 4). Without a walk cell it runs the action at once. Either way the held item _306 is
+    /// 4). Without a walk cell it runs the action at once. Either way the held item m_heldObj is
     /// cleared.
     /// </summary>
     private void CallUseEvent(Player player, Obj objCursor, Obj objTrg, SceneObj sceneObjTrg, SubObj subObjTrg, bool twice, SceneLabel labelTrg)

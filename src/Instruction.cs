@@ -14,21 +14,21 @@ public class Instruction
 
     /// <summary>
     /// When the first argument is absent or names no goal, the goal bound to the running script
-    /// (_53._465) is used instead. A goal whose _360 is -1 is treated as not started and is
+    /// (m_script.m_goal) is used instead. A goal whose m_selectedStateIndex is -1 is treated as not started and is
     /// rejected. A nonzero second argument is a delay in milliseconds: 1500 becomes a 1.5 s Delay
-    /// that targets the last index, __51() - 1, instead of changing state now.
+    /// that targets the last index, GetStateCount() - 1, instead of changing state now.
     /// </summary>
     public bool CmdLastState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (num == 0) { goal.ChangeState(goal.GetStateCount() - 1); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = goal.GetStateCount() - 1 }; scene.m_gotoGoals.Add(item); } return true; }
 
     /// <summary>
     /// Same goal lookup as the method above. When delayed, the target is the index after the
-    /// current one, or -1 once _360 + 1 reaches __51(). With 4 states and _360 = 3 the queued
-    /// target is -1, while the immediate path calls __280.
+    /// current one, or -1 once m_selectedStateIndex + 1 reaches GetStateCount(). With 4 states and m_selectedStateIndex = 3 the queued
+    /// target is -1, while the immediate path calls NextState.
     /// </summary>
     public bool CmdNextState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (num == 0) { goal.NextState(); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex + 1 < goal.GetStateCount()) ? (goal.m_selectedStateIndex + 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
 
     /// <summary>
-    /// Mirror of the method above. The delayed target is _360 - 1, or -1 when the current index is
+    /// Mirror of the method above. The delayed target is m_selectedStateIndex - 1, or -1 when the current index is
     /// 0, so a queued step never goes below the first state.
     /// </summary>
     public bool CmdPrevState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (num == 0) { goal.PrevState(); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex - 1 >= 0) ? (goal.m_selectedStateIndex - 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
@@ -36,31 +36,31 @@ public class Instruction
     /// <summary>
     /// An empty first argument skips the scene lookup and falls back to the script's own goal.
     /// Every later argument is a state name: the result is true if any name resolves, through
-    /// __276, to the goal's current index. With one argument there is nothing to match, so the
+    /// GetStateIndex, to the goal's current index. With one argument there is nothing to match, so the
     /// result is false.
     /// </summary>
     public bool CmdIsState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } string text = this.GetParam(0); Goal goal = (text.Length == 0) ? null : scene.GetGoal(text); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null) { return false; } for (int i = 1; i < this.m_paramCount; i++) { int num = goal.GetStateIndex(this.GetParam(i)); if (goal.m_selectedStateIndex == num) { return true; } } return false; }
 
     /// <summary>
-    /// _303 is an index into _269, with -1 meaning unset, which always yields false. The test is
+    /// m_sceneIndex is an index into m_scenes, with -1 meaning unset, which always yields false. The test is
     /// true if any argument equals that entry's name under G.Compare.
     /// </summary>
     public bool CmdIsScene() { if (this.m_paramCount == 0 || G.m_game.m_sceneIndex == -1) { return false; } for (int i = 0; i < this.m_paramCount; i++) { if (G.Compare(this.GetParam(i), G.m_game.m_scenes[G.m_game.m_sceneIndex].m_uid) == 0) { return true; } } return false; }
 
     /// <summary>
-    /// Same test as the method above, but against the _304 index instead of _303.
+    /// Same test as the method above, but against the m_oldSceneIndex index instead of m_sceneIndex.
     /// </summary>
     public bool CmdIsOldScene() { if (this.m_paramCount == 0 || G.m_game.m_oldSceneIndex == -1) { return false; } for (int i = 0; i < this.m_paramCount; i++) { if (G.Compare(this.GetParam(i), G.m_game.m_scenes[G.m_game.m_oldSceneIndex].m_uid) == 0) { return true; } } return false; }
 
     /// <summary>
-    /// The jump fails when __235 finds no scene by that name. If __488 is false, the switch through
-    /// __254 happens at once. Otherwise a two-phase fade is armed, with each half taking half the
-    /// total. Example: an argument of 800 ms gives _317 = 0.8 and _319 = 0.4.
+    /// The jump fails when FindScene finds no scene by that name. If CanPlayEffects is false, the switch through
+    /// ChangeScene happens at once. Otherwise a two-phase fade is armed, with each half taking half the
+    /// total. Example: an argument of 800 ms gives m_fadeDuration = 0.8 and m_fadeHalfDuration = 0.4.
     /// </summary>
     public bool CmdJump() { string text = this.GetParam(0); if (G.m_game.FindScene(text) == null) { return false; } if (!this.m_script.CanPlayEffects()) { G.m_game.ChangeScene(text, false, false); } else { G.m_game.m_fadeSwitchScene = true; G.m_game.m_fadeOut = true; G.m_game.m_fadeBlack = false; G.m_game.m_fadeIn = false; G.m_game.m_fadeScene = text; G.m_game.m_fadeDuration = (float)G.ToInt(this.GetParam(1)) / 1000f; G.m_game.m_fadeBlackDuration = 0f; G.m_game.m_fadeHalfDuration = G.m_game.m_fadeDuration / 2f; G.m_game.m_fadeTime = 0f; G.m_game.m_fade = 1; } return true; }
 
     /// <summary>
-    /// Jumps to the scene stored at index _304 of _269 and fails while that index is -1. The fade
+    /// Jumps to the scene stored at index m_oldSceneIndex of m_scenes and fails while that index is -1. The fade
     /// duration comes from the first argument here, because there is no scene-name argument.
     /// </summary>
     public bool CmdJumpBack() { if (G.m_game.m_oldSceneIndex == -1) { return false; } string text = G.m_game.m_scenes[G.m_game.m_oldSceneIndex].m_uid; if (!this.m_script.CanPlayEffects()) { G.m_game.ChangeScene(text, false, false); } else { G.m_game.m_fadeSwitchScene = true; G.m_game.m_fadeOut = true; G.m_game.m_fadeBlack = false; G.m_game.m_fadeIn = false; G.m_game.m_fadeScene = text; G.m_game.m_fadeDuration = (float)G.ToInt(this.GetParam(0)) / 1000f; G.m_game.m_fadeBlackDuration = 0f; G.m_game.m_fadeHalfDuration = G.m_game.m_fadeDuration / 2f; G.m_game.m_fadeTime = 0f; G.m_game.m_fade = 1; } return true; }
@@ -72,13 +72,13 @@ public class Instruction
     /// <summary>
     /// Mask letters "A" to "D" map to slots 0 to 3, and any other text fails the command. The fade
     /// only runs when a nonzero duration is given and the scene is the current one. Otherwise the
-    /// mask appears at once and _587 is cleared. _587 = 1 marks a fade in progress, _588 is the
-    /// elapsed time and _589 is the total in seconds.
+    /// mask appears at once and m_gotoMaskOpacityCounters is cleared. m_gotoMaskOpacityCounters = 1 marks a fade in progress, m_gotoMaskOpacityCounterSpeeds is the
+    /// elapsed time and m_gotoMaskOpacityAdditions is the total in seconds.
     /// </summary>
     public bool CmdShowSceneMask() { Scene scene = this.GetScene(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.GetParam(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float num = (this.m_paramCount >= 3) ? ((float)G.ToInt(this.GetParam(2)) / 1000f) : 0f; if (num == 0f || scene != G.m_game.GetScene()) { scene.m_masks[sceneMask].Show(value: true); scene.m_gotoMaskOpacityCounters[sceneMask] = 0f; } else { scene.m_masks[sceneMask].Show(value: true); scene.m_gotoMaskOpacityCounters[sceneMask] = 1f; scene.m_gotoMaskOpacityCounterSpeeds[sceneMask] = 0f; scene.m_gotoMaskOpacityAdditions[sceneMask] = num; } return true; }
 
     /// <summary>
-    /// Hiding with a fade leaves the mask enabled and sets _587 to -1, so the disabling happens
+    /// Hiding with a fade leaves the mask enabled and sets m_gotoMaskOpacityCounters to -1, so the disabling happens
     /// through that fade state. Only the instant path calls Show(false) directly.
     /// </summary>
     public bool CmdHideSceneMask() { Scene scene = this.GetScene(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.GetParam(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float num = (this.m_paramCount >= 3) ? ((float)G.ToInt(this.GetParam(2)) / 1000f) : 0f; if (num == 0f || scene != G.m_game.GetScene()) { scene.m_masks[sceneMask].Show(value: false); scene.m_gotoMaskOpacityCounters[sceneMask] = 0f; } else { scene.m_gotoMaskOpacityCounters[sceneMask] = -1f; scene.m_gotoMaskOpacityCounterSpeeds[sceneMask] = 0f; scene.m_gotoMaskOpacityAdditions[sceneMask] = num; } return true; }
@@ -91,7 +91,7 @@ public class Instruction
 
     /// <summary>
     /// Argument 0 selects the scene, so shader names start at index 1. If nothing ends up in the
-    /// list, it is refilled from the scene's _220, so the list is never left empty.
+    /// list, it is refilled from the scene's m_scriptShaders, so the list is never left empty.
     /// </summary>
     public bool CmdSetSceneShaders() { Scene scene = this.GetScene(0); if (scene == null) { return false; } scene.m_shaders.Clear(); for (int i = 1; i < this.m_paramCount; i++) { scene.m_shaders.Add(G.m_game.GetShader(this.GetParam(i))); } if (scene.m_shaders.Count() == 0) { scene.m_shaders.Copy(scene.m_scriptShaders); } return true; }
 
@@ -105,13 +105,13 @@ public class Instruction
     public bool CmdHideLabel() { Scene scene = this.GetScene(0); if (scene == null) { return false; } for (int i = 1; i < this.m_paramCount; i++) { SceneLabel sceneLabel = scene.GetLabel(this.GetParam(i)); if (sceneLabel != null) { sceneLabel.m_visible = false; } } return true; }
 
     /// <summary>
-    /// The title index is read from argument 2. A missing argument gives whatever __113 returns for
+    /// The title index is read from argument 2. A missing argument gives whatever ToInt returns for
     /// "".
     /// </summary>
     public bool CmdSetLabelTitle() { Scene scene = this.GetScene(0); if (scene == null) { return false; } SceneLabel sceneLabel = scene.GetLabel(this.GetParam(1)); if (sceneLabel == null) { return false; } sceneLabel.m_title.m_sub = G.ToInt(this.GetParam(2)); return true; }
 
     /// <summary>
-    /// __451 is called after changing the text index, and again in the next method after replacing
+    /// BreakText is called after changing the text index, and again in the next method after replacing
     /// the text, so the label reflects its new content.
     /// </summary>
     public bool CmdSetLabelText() { Scene scene = this.GetScene(0); if (scene == null) { return false; } SceneLabel sceneLabel = scene.GetLabel(this.GetParam(1)); if (sceneLabel == null) { return false; } sceneLabel.m_term.m_sub = G.ToInt(this.GetParam(2)); sceneLabel.BreakText(); return true; }
@@ -126,8 +126,8 @@ public class Instruction
     public bool CmdResetObjects() { for (int i = 0; i < G.m_game.m_objs.Length; i++) { G.m_game.m_objs[i].m_title.m_sub = 0; } Scene scene = G.m_game.GetScene(); if (scene != null) { for (int j = 0; j < scene.m_objs.Length; j++) { SceneObj sceneObj = scene.m_objs[j]; sceneObj.m_flag = ""; sceneObj.m_sheetIndex = 0; sceneObj.m_pathIndex = 0; sceneObj.m_pathStarted = false; sceneObj.m_animStop = "STOP"; sceneObj.m_animTalk = "TALK"; sceneObj.m_animWalk = "WALK"; sceneObj.SetDir(1); sceneObj.ResetWalking(keepCurAnim: false); G.m_game.SetObjVisible(scene.m_uid, sceneObj.m_obj.m_uid, visible: true); } } return true; }
 
     /// <summary>
-    /// Revival only clears _496. The next method does the same but also reloads the object's data
-    /// from the asset, through __75.
+    /// Revival only clears m_killed. The next method does the same but also reloads the object's data
+    /// from the asset, through Init.
     /// </summary>
     public bool CmdRevive() { for (int i = 0; i < this.m_paramCount; i++) { string text = this.GetParam(i); Obj obj = G.m_game.GetObj(text); if (obj != null && obj.m_killed) { obj.m_killed = false; } } return true; }
 
@@ -140,13 +140,13 @@ public class Instruction
     public bool CmdKill() { for (int i = 0; i < this.m_paramCount; i++) { string text = this.GetParam(i); Obj obj = G.m_game.GetObj(text); if (obj != null && !obj.m_killed) { obj.m_killed = true; } } return true; }
 
     /// <summary>
-    /// The object is hidden everywhere, through an empty scene name, before it is marked dead. __76
+    /// The object is hidden everywhere, through an empty scene name, before it is marked dead. Deinit
     /// then runs only when the object was alive.
     /// </summary>
     public bool CmdKillNow() { for (int i = 0; i < this.m_paramCount; i++) { string text = this.GetParam(i); G.m_game.SetObjVisible("", text, visible: false); Obj obj = G.m_game.GetObj(text); if (obj != null && !obj.m_killed) { obj.m_killed = true; obj.Deinit(null, null); } } return true; }
 
     /// <summary>
-    /// Components missing from the color argument fall back to the current color _209, scaled from
+    /// Components missing from the color argument fall back to the current color m_textColor, scaled from
     /// 0..1 to 0..255. The color text is upper-cased before parsing.
     /// </summary>
     public bool CmdSetColor() { Obj obj = G.m_game.GetObj(this.GetParam(0)); if (obj == null) { return false; } UnityEngine.Color curColor = G.m_game.m_textColor; obj.m_textColor = G.ToColorWithDefaults(this.GetParam(1).ToUpper(), (int)(curColor.r * 255f), (int)(curColor.g * 255f), (int)(curColor.b * 255f)); return true; }
@@ -155,13 +155,13 @@ public class Instruction
 
     /// <summary>
     /// The icon index is clamped to 0..3. Requesting the current index returns false and reloads
-    /// nothing. Otherwise the old icon's __76 runs before _489 changes, and the new icon, where the
+    /// nothing. Otherwise the old icon's Deinit runs before m_icon changes, and the new icon, where the
     /// slot has one, is loaded from the asset.
     /// </summary>
     public bool CmdSetIcon() { Obj obj = G.m_game.GetObj(this.GetParam(0)); if (obj == null) { return false; } int b = G.Clamp(G.ToInt(this.GetParam(1)), 0, 3); if (b == obj.m_icon) { return false; } if (obj.GetIcon() != null) { obj.GetIcon().Deinit(); } obj.m_icon = b; Asset asset = G.GetAsset(G.m_graphicsFile, write: false); if (asset != null) { if (obj.GetIcon() != null) { obj.GetIcon().Init(asset); } asset.Close(); } return true; }
 
     /// <summary>
-    /// Each argument may carry a scene and object pair split by __106. The two strings are reused
+    /// Each argument may carry a scene and object pair split by SplitSceneAndObj. The two strings are reused
     /// across iterations and receive new values on each pass.
     /// </summary>
     public bool CmdShow() { string text = ""; string text2 = ""; for (int i = 0; i < this.m_paramCount; i++) { G.SplitSceneAndObj(this.GetParam(i), ref text, ref text2); G.m_game.SetObjVisible(text, text2, visible: true); } return true; }
@@ -169,13 +169,13 @@ public class Instruction
     public bool CmdHide() { string text = ""; string text2 = ""; for (int i = 0; i < this.m_paramCount; i++) { G.SplitSceneAndObj(this.GetParam(i), ref text, ref text2); G.m_game.SetObjVisible(text, text2, visible: false); } return true; }
 
     /// <summary>
-    /// True as soon as any listed scene object exists with _643 equal to 1.
+    /// True as soon as any listed scene object exists with m_visible equal to 1.
     /// </summary>
     public bool CmdIsVisible() { string empty = string.Empty; string empty2 = string.Empty; for (int i = 0; i < this.m_paramCount; i++) { G.SplitSceneAndObj(this.GetParam(i), ref empty, ref empty2); SceneObj sceneObj = G.m_game.FindObj(empty, empty2); if (sceneObj != null && sceneObj.m_visible == 1) { return true; } } return false; }
 
     /// <summary>
     /// An empty argument restores the default STOP, TALK or WALK animation. If the object has no
-    /// pending message (_690) and is playing the old default for a role that changed, it is
+    /// pending message (m_message) and is playing the old default for a role that changed, it is
     /// switched to the new default at once. This way an idle or walking character does not keep
     /// playing a stale animation.
     /// </summary>
@@ -204,26 +204,26 @@ public class Instruction
     public bool CmdSetHeight() { SceneObj sceneObj = this.GetSceneObj(0); if (sceneObj == null) { return false; } int num = G.ToInt(this.GetParam(1)); if (num >= 0) { sceneObj.m_zOffset = num; } return true; }
 
     /// <summary>
-    /// The sheet index must be in 0..7. Values outside that range fail without changing _663.
+    /// The sheet index must be in 0..7. Values outside that range fail without changing m_sheetIndex.
     /// </summary>
     public bool CmdSetSheet() { SceneObj sceneObj = this.GetSceneObj(0); if (sceneObj == null) { return false; } int num = G.ToInt(this.GetParam(1)); if (num < 0 || num >= 8) { return false; } sceneObj.m_sheetIndex = num; return true; }
 
     /// <summary>
-    /// The path index defaults to 0 and must be in 0..7 with a non-null slot in _56. Selecting a
-    /// path also marks it as not running (_662 = false), so startPath is still needed.
+    /// The path index defaults to 0 and must be in 0..7 with a non-null slot in m_spotPaths. Selecting a
+    /// path also marks it as not running (m_pathStarted = false), so startPath is still needed.
     /// </summary>
     public bool CmdSetPath() { SceneObj sceneObj = this.GetSceneObj(0); if (sceneObj == null || sceneObj.m_spotPaths == null) { return false; } int num = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (num < 0 || num >= 8 || sceneObj.m_spotPaths[num] == null) { return false; } sceneObj.m_pathIndex = num; sceneObj.m_pathStarted = false; return true; }
 
     public bool CmdSaid() { Dialog dialog = G.m_game.GetDialog(this.GetParam(0)); if (dialog == null) { return false; } Sentence sentence = dialog.m_root.FindSentence(G.ToInt(this.GetParam(1))); if (sentence == null) { return false; } return sentence.m_visited; }
 
     /// <summary>
-    /// A sentence that is not active (_38 false) always reports false, whatever _54 holds.
+    /// A sentence that is not active (m_isChoice false) always reports false, whatever m_visible holds.
     /// </summary>
     public bool CmdHasChoice() { Dialog dialog = G.m_game.GetDialog(this.GetParam(0)); if (dialog == null) { return false; } Sentence sentence = dialog.m_root.FindSentence(G.ToInt(this.GetParam(1))); if (sentence == null || !sentence.m_isChoice) { return false; } return sentence.m_visible; }
 
     /// <summary>
-    /// Showing a choice whose m_onShow links to a PUZZLE box also resolves that box through __42.
-    /// This only happens when the box is started (_361). If it is not started, the choice stays
+    /// Showing a choice whose m_onShow links to a PUZZLE box also resolves that box through Succeed.
+    /// This only happens when the box is started (m_entered). If it is not started, the choice stays
     /// shown, the unfinished prerequisite ids are logged, and the result is false. Missing dialogs
     /// or sentences still return true.
     /// </summary>
@@ -236,7 +236,7 @@ public class Instruction
     public bool CmdShutup() { G.m_game.StopDialog(); return true; }
 
     /// <summary>
-    /// The dialog sub-choice number _445 is compared as text, so the arguments must match its
+    /// The dialog sub-choice number m_choiceDepth is compared as text, so the arguments must match its
     /// ToString form exactly.
     /// </summary>
     public bool CmdIsSubChoice() { string text = G.m_game.m_menuDialog.m_choiceDepth.ToString(); for (int i = 0; i < this.m_paramCount; i++) { if (this.GetParam(i) == text) { return true; } } return false; }
@@ -244,8 +244,8 @@ public class Instruction
     public bool CmdIsTalking() => G.m_game.m_menuDialog.IsActive();
 
     /// <summary>
-    /// The new controlled object is always stored, but the scene link _523 is rebuilt only when
-    /// this player is the active one (__250) and the scene is loaded. __427 then runs again for
+    /// The new controlled object is always stored, but the scene link m_sceneObj is rebuilt only when
+    /// this player is the active one (GetPlayer) and the scene is loaded. UpdateGotoPlayer then runs again for
     /// that scene.
     /// </summary>
     public bool CmdControl() { Player player = G.m_game.FindPlayer(this.GetParam(0)); if (player == null) { return false; } player.m_obj = G.m_game.GetObj(this.GetParam(1)); player.m_sceneObj = null; Scene scene = G.m_game.GetScene(); if (scene != null && player == G.m_game.GetPlayer() && player.m_obj != null) { player.m_sceneObj = scene.GetSceneObj(player.m_obj); scene.UpdateGotoPlayer(); } return true; }
@@ -268,9 +268,9 @@ public class Instruction
     public bool CmdTransfer() { Player player = G.m_game.FindPlayer(this.GetParam(0)); Player player2 = G.m_game.FindPlayer(this.GetParam(1)); if (player != null && player2 != null) { foreach (Obj obj in player.m_items.ToArray()) { player.RemoveItem(obj); player2.AddItem(obj, -1); } return true; } return false; }
 
     /// <summary>
-    /// Effects are only allowed when __488 holds. Each item is hidden in every scene named by its
-    /// argument, removed from its current owner, and appended to the player. The effect __263 needs
-    /// the object to have an icon (__373).
+    /// Effects are only allowed when CanPlayEffects holds. Each item is hidden in every scene named by its
+    /// argument, removed from its current owner, and appended to the player. The effect StartTakeEffect needs
+    /// the object to have an icon (GetIcon).
     /// </summary>
     public bool CmdTake(bool withFx) { Player player = G.m_game.FindPlayer(this.GetParam(0)); if (player == null) { return false; } if (!this.m_script.CanPlayEffects()) { withFx = false; } string str = ""; string str2 = ""; for (int i = 1; i < this.m_paramCount; i++) { G.SplitSceneAndObj(this.GetParam(i), ref str, ref str2); G.m_game.SetObjVisible(str, str2, visible: false); Obj obj = G.m_game.GetObj(str2); if (obj == null) { continue; } Player player2 = obj.GetPlayer(); if (player2 != null) { player2.RemoveItem(obj); } player.AddItem(obj, -1); if (withFx && obj.GetIcon() != null) { G.m_game.StartTakeEffect(obj); } } return true; }
 
@@ -278,33 +278,33 @@ public class Instruction
     /// The replaced item (argument 1) must belong to this player and the new item (argument 2) must
     /// exist. The new item is first taken from its owner, and then the old item's slot is looked up
     /// again. This second lookup is needed because removing from the same player can shift the
-    /// index. The old item goes to the player from __248, and the new item is placed into that
+    /// index. The old item goes to the player from GetDumpPlayer, and the new item is placed into that
     /// slot.
     /// </summary>
     public bool CmdReplace(bool withFx) { Player player = G.m_game.FindPlayer(this.GetParam(0)); if (player == null) { return false; } if (!this.m_script.CanPlayEffects()) { withFx = false; } string[] array = new string[2]; string[] array2 = new string[2]; Obj[] array3 = new Obj[2]; Player[] array4 = new Player[2]; for (int i = 0; i < 2; i++) { array[i] = ""; array2[i] = ""; G.SplitSceneAndObj(this.GetParam(i + 1), ref array[i], ref array2[i]); G.m_game.SetObjVisible(array[i], array2[i], visible: false); array3[i] = G.m_game.GetObj(array2[i]); array4[i] = (array3[i] != null) ? array3[i].GetPlayer() : null; } if (array4[0] == null || player != array4[0] || array3[1] == null) { return false; } if (player.GetItemIndex(array3[0]) == -1) { return false; } if (array4[1] != null) { array4[1].RemoveItem(array3[1]); } int num = player.GetItemIndex(array3[0]); if (num == -1) { return false; } array4[0].RemoveItem(array3[0]); G.m_game.GetDumpPlayer().AddItem(array3[0], -1); player.AddItem(array3[1], num); if (withFx && array3[1].GetIcon() != null) { G.m_game.StartTakeEffect(array3[1]); } return true; }
 
     /// <summary>
-    /// The items go to the player returned by __248 after leaving their current owner.
+    /// The items go to the player returned by GetDumpPlayer after leaving their current owner.
     /// </summary>
     public bool CmdDump() { string item = ""; string item2 = ""; for (int i = 0; i < this.m_paramCount; i++) { G.SplitSceneAndObj(this.GetParam(i), ref item, ref item2); G.m_game.SetObjVisible(item, item2, visible: false); Obj obj = G.m_game.GetObj(item2); if (obj == null) { continue; } Player player = obj.GetPlayer(); if (player != null) { player.RemoveItem(obj); } G.m_game.GetDumpPlayer().AddItem(obj, -1); } return true; }
 
     public bool CmdHas() { Player player = G.m_game.FindPlayer(this.GetParam(0)); if (player == null) { return false; } for (int i = 1; i < this.m_paramCount; i++) { if (player.HasItem(G.m_game.GetObj(this.GetParam(i)))) { return true; } } return false; }
 
     /// <summary>
-    /// After enabling scrolling, __427 is re-run on the current scene so the change takes effect.
+    /// After enabling scrolling, UpdateGotoPlayer is re-run on the current scene so the change takes effect.
     /// </summary>
     public bool CmdEnableScrolling() { Player player = G.m_game.FindPlayer(this.GetParam(0)); if (player == null) { return false; } player.m_scrolling = true; Scene scene = G.m_game.GetScene(); if (scene != null) { scene.UpdateGotoPlayer(); } return true; }
 
     public bool CmdDisableScrolling() { Player player = G.m_game.FindPlayer(this.GetParam(0)); if (player == null) { return false; } player.m_scrolling = false; return true; }
 
     /// <summary>
-    /// Sound commands do nothing and fail when __488 is false. The volume is a percentage, 1 when
+    /// Sound commands do nothing and fail when CanPlayEffects is false. The volume is a percentage, 1 when
     /// omitted. A nonzero third argument makes the sound loop.
     /// </summary>
     public bool CmdPlaySound() { if (!this.m_script.CanPlayEffects()) { return false; } string text = this.GetParam(1); float volume = (text == "") ? 1f : G.Clamp((float)G.ToInt(text) / 100f); bool infinite = G.ToInt(this.GetParam(2)) != 0; Sound sound = G.m_game.GetSound(this.GetParam(0)); if (sound != null) { sound.m_loop = infinite; sound.Play(volume); } return true; }
 
     /// <summary>
-    /// An empty argument stops every sound through __229 and ends the loop. Named sounds listed
+    /// An empty argument stops every sound through StopAllSounds and ends the loop. Named sounds listed
     /// after it are not processed.
     /// </summary>
     public bool CmdStopSound() { if (!this.m_script.CanPlayEffects()) { return false; } for (int i = 0; i < this.m_paramCount; i++) { if (this.GetParam(i) == "") { G.m_game.StopAllSounds(); break; } Sound sound = G.m_game.GetSound(this.GetParam(i)); if (sound != null) { sound.Stop(); } } return true; }
@@ -317,14 +317,14 @@ public class Instruction
     public bool CmdPlaySong() { float num = (this.m_paramCount >= 2) ? G.Clamp((float)G.ToInt(this.GetParam(1)) / 100f) : 1f; return G.m_game.PlayMusic(this.GetParam(0), num); }
 
     /// <summary>
-    /// Crossfading to the song already playing (_345) fails without restarting it. The duration is
+    /// Crossfading to the song already playing (m_currentSong) fails without restarting it. The duration is
     /// in milliseconds, clamped to 0..10 s, and defaults to 2 s. The volume is a percentage that
     /// defaults to 1.
     /// </summary>
     public bool CmdCrossfadeSong() { if (G.m_game.m_currentSong != null && G.Compare(this.GetParam(0), G.m_game.m_currentSong.m_name) == 0) { return false; } float num = (this.m_paramCount >= 2) ? G.Clamp((float)G.ToInt(this.GetParam(1)) / 1000f, 0f, 10f) : 2f; float num2 = (this.m_paramCount >= 3) ? G.Clamp((float)G.ToInt(this.GetParam(2)) / 100f) : 1f; return G.m_game.CrossfadeSong(this.GetParam(0), num, num2, false); }
 
     /// <summary>
-    /// Returns to the song stored in _347 at its saved volume _348. The duration follows the same
+    /// Returns to the song stored in m_lastSong at its saved volume m_lastSongVolume. The duration follows the same
     /// 0..10 s clamp with a 2 s default.
     /// </summary>
     public bool CmdCrossfadeLastSong() { float num = (this.m_paramCount >= 1) ? G.Clamp((float)G.ToInt(this.GetParam(0)) / 1000f, 0f, 10f) : 2f; return G.m_game.CrossfadeSong(G.m_game.m_lastSong, num, G.m_game.m_lastSongVolume, false); }
@@ -341,7 +341,7 @@ public class Instruction
     public bool CmdSetSongVolume() { float volume = G.Clamp((float)G.ToInt(this.GetParam(0)) / 100f); float duration = (this.m_paramCount == 1) ? 0f : ((float)G.ToInt(this.GetParam(1)) / 1000f); G.m_game.SetSongVolume(volume, duration); return true; }
 
     /// <summary>
-    /// Locking also clears _349 and _306, as the inventory lock below does.
+    /// Locking also clears m_inventoryOpen and m_heldObj, as the inventory lock below does.
     /// </summary>
     public bool CmdLock() { G.m_game.m_locked = true; G.m_game.m_inventoryOpen = false; G.m_game.m_heldObj = null; return true; }
 
@@ -354,13 +354,13 @@ public class Instruction
     public bool CmdHideCursor() { G.m_game.m_showCursor = false; return true; }
 
     /// <summary>
-    /// Always false when __86 holds. Otherwise each argument is passed to Unity's Input.GetKey as a
+    /// Always false when IsMobile holds. Otherwise each argument is passed to Unity's Input.GetKey as a
     /// key name.
     /// </summary>
     public bool CmdIsKey() { if (G.IsMobile()) { return false; } for (int i = 0; i < this.m_paramCount; i++) { if (Input.GetKey(this.GetParam(i))) { return true; } } return false; }
 
     /// <summary>
-    /// The menu opens in mode 3 when _255 is set and in mode 2 otherwise.
+    /// The menu opens in mode 3 when m_inGameMenu is set and in mode 2 otherwise.
     /// </summary>
     public bool CmdShowMenu() { G.m_game.m_heldObj = null; G.m_game.m_inventoryOpen = false; G.m_game.m_menu.Open(G.m_game.m_inGameMenu ? 3 : 2, hideAnimation: false, G.m_game.m_saveMenuLocked, dialogPause: false); return true; }
 
@@ -402,7 +402,7 @@ public class Instruction
 
     /// <summary>
     /// Global counterpart of the scene shader command: all arguments are names, and an empty result
-    /// copies _220.
+    /// copies m_scriptShaders.
     /// </summary>
     public bool CmdSetShaders() { G.m_game.m_shaders.Clear(); for (int i = 0; i < this.m_paramCount; i++) { G.m_game.m_shaders.Add(G.m_game.GetShader(this.GetParam(i))); } if (G.m_game.m_shaders.Count() == 0) { G.m_game.m_shaders.Copy(G.m_game.m_scriptShaders); } return true; }
 
@@ -411,14 +411,14 @@ public class Instruction
     public bool CmdWriteGameValue() => G.m_game.WriteGameValue(this.GetParam(0), this.GetParam(1));
 
     /// <summary>
-    /// Stores the game value read by __209 under argument 1 into the variable named by argument 0.
-    /// A new variable is created only when __110 accepts the name. Unlike set, a rejected name
+    /// Stores the game value read by ReadGameValue under argument 1 into the variable named by argument 0.
+    /// A new variable is created only when IsValidVariableName accepts the name. Unlike set, a rejected name
     /// still returns true.
     /// </summary>
     public bool CmdReadGameValue() { string text = G.m_game.ReadGameValue(this.GetParam(1)); string text2 = this.GetParam(0); Variable variable = G.m_game.GetVariable(text2); if (variable == null) { if (G.IsValidVariableName(ref text2)) { Variable variable2 = new Variable(); variable2.m_name = text2; variable2.m_value = text; G.m_game.m_variables.Add(text2, variable2); } } else { variable.m_value = text; } return true; }
 
     /// <summary>
-    /// Loading only proceeds when __155(0) passes.
+    /// Loading only proceeds when HasSave(0) passes.
     /// </summary>
     public bool CmdLoad() { if (!G.HasSave(0)) { return false; } return G.m_game.RequestLoad(0, false); }
 
@@ -463,7 +463,7 @@ public class Instruction
     public bool CmdCallback() => AgePlugin.Callback(this.GetParam(0), this.GetParam(1));
 
     /// <summary>
-    /// Needs _262. Arguments after the event name are read as name and value pairs, so with n
+    /// Needs m_analyticsEnabled. Arguments after the event name are read as name and value pairs, so with n
     /// arguments (n - 1) / 2 pairs are sent and an unpaired last argument is dropped. Example: 6
     /// arguments give 2 pairs, from indices 1 to 4. The mode chooses the enter, exit or custom
     /// call.
@@ -473,7 +473,7 @@ public class Instruction
     public bool CmdSteamworksResetAchievements() { if (!G.m_game.m_steamEnabled) { return false; } SteamworksBehavior.Instance.ResetAchievements(); return true; }
 
     /// <summary>
-    /// With _263 set, the result is true if any listed achievement was locked.
+    /// With m_steamEnabled set, the result is true if any listed achievement was locked.
     /// </summary>
     public bool CmdSteamworksLockAchievement() { if (!G.m_game.m_steamEnabled) { return false; } bool result = false; for (int i = 0; i < this.m_paramCount; i++) { if (SteamworksBehavior.Instance.LockAchievement(this.GetParam(i))) { result = true; } } return result; }
 
@@ -499,7 +499,7 @@ public class Instruction
             return "";
         }
         string arg = this.m_params[index];
-        // Every argument passes through __246 before use. The stored _60 entry is copied into a
+        // Every argument passes through ReplaceVariables before use. The stored m_params entry is copied into a
         // local so the array itself is not rewritten.
         return G.m_game.ReplaceVariables(ref arg);
     }
@@ -549,7 +549,7 @@ public class Instruction
         Variable variable = G.m_game.GetVariable(cVarName);
         if (variable == null)
         {
-            // A new variable is created only when __110 accepts the name. __110 may also rewrite
+            // A new variable is created only when IsValidVariableName accepts the name. IsValidVariableName may also rewrite
             // the name, and the stored key uses the rewritten form.
             if (G.IsValidVariableName(ref cVarName))
             {
@@ -607,7 +607,7 @@ public class Instruction
         if (variable == null)
         {
             // A new variable takes the raw argument text, unparsed. An existing one is parsed with
-            // __113, added to, and stored back as text.
+            // ToInt, added to, and stored back as text.
             if (G.IsValidVariableName(ref cVarName))
             {
                 variable = new Variable();
@@ -768,7 +768,7 @@ public class Instruction
 
     public bool CmdRandom()
     {
-        // The value is drawn through __129 with bounds taken from arguments 1 and 2, before the
+        // The value is drawn through Random with bounds taken from arguments 1 and 2, before the
         // variable is looked up.
         string text = G.Random(G.ToInt(this.GetParam(1)), G.ToInt(this.GetParam(2))).ToString();
         string cVarName = this.GetParam(0);
@@ -873,7 +873,7 @@ public class Instruction
 
     /// <summary>
     /// Only a DESTINY box that has started can be resolved. Otherwise the ids of unfinished
-    /// prerequisites (_553 false) are logged as a comma list and the command fails.
+    /// prerequisites (m_success false) are logged as a comma list and the command fails.
     /// </summary>
     public bool CmdDestiny()
     {
@@ -899,7 +899,7 @@ public class Instruction
         }
 
         G.m_game.Trace("destiny ok #" + box.m_id);
-        // The outcome is the box given by argument 1, or a random entry of _549 when it is absent
+        // The outcome is the box given by argument 1, or a random entry of m_children when it is absent
         // or unknown.
         Box box2 = (this.m_paramCount <= 1) ? null : G.m_game.m_scenario.GetBox(G.ToInt(this.GetParam(1)));
         if (box2 == null)
@@ -907,7 +907,7 @@ public class Instruction
             box2 = box.m_children[G.Random(box.m_children.Length)];
         }
 
-        // __42 runs before _549 is cut down to the single chosen box, so the box keeps only that
+        // Succeed runs before m_children is cut down to the single chosen box, so the box keeps only that
         // one branch afterwards.
         box.Succeed();
         box.m_children = new Box[1];
@@ -991,7 +991,7 @@ public class Instruction
         }
 
         SubObj subObj = sceneObj.m_obj.FindSubObj(this.GetParam(2));
-        // If __469 finds no cell to approach, the player stops and the selection happens
+        // If GetSceneCellFromObj finds no cell to approach, the player stops and the selection happens
         // immediately. Otherwise the player walks to that cell carrying a type 2 message, which
         // applies the selection on arrival.
         SceneCell sceneCell = player.m_sceneObj.GetSceneCellFromObj(sceneObj.m_obj);
@@ -1049,7 +1049,7 @@ public class Instruction
     {
         G.m_game.m_shakeAxis = this.GetParam(0);
         // Defaults: strength 1, duration 1 s, 1000 and 0 for the last two settings. The elapsed
-        // time _330 is reset.
+        // time m_shakeTime is reset.
         G.m_game.m_shake = ((this.m_paramCount <= 1) ? 1 : G.ToInt(this.GetParam(1)));
         G.m_game.m_shakeDuration = ((this.m_paramCount <= 2) ? 1f : ((float)G.ToInt(this.GetParam(2)) / 1000f));
         G.m_game.m_shakeScale = ((this.m_paramCount <= 3) ? 1000f : G.ToInt(this.GetParam(3)));
@@ -1088,7 +1088,7 @@ public class Instruction
         }
 
         // The zoom is given as a percentage: 250 means 2.5. Values outside 1 to 4, or a missing
-        // argument, keep the scene's current zoom _709.
+        // argument, keep the scene's current zoom m_zoom.
         float num = (this.m_paramCount >= 4) ? ((float)G.ToInt(this.GetParam(3)) / 100f) : 0f;
         if (num < 1f || num > 4f)
         {
@@ -1117,7 +1117,7 @@ public class Instruction
         }
 
         SceneObj sceneObj = scene.GetSceneObj(this.GetParam(0));
-        // Only objects with _643 equal to 1 can be posted.
+        // Only objects with m_visible equal to 1 can be posted.
         if (sceneObj == null || sceneObj.m_visible != 1)
         {
             return false;
@@ -1151,7 +1151,7 @@ public class Instruction
         if (anim != null && cFrame.Length > 0)
         {
             num2 = G.ToInt(cFrame);
-            // A frame below 0 or above anim._18 is clamped to _18. When no frame is given, the
+            // A frame below 0 or above anim.m_frameCount is clamped to m_frameCount. When no frame is given, the
             // value stays -2.
             if (num2 < 0 || num2 > anim.m_frameCount)
             {
@@ -1172,7 +1172,7 @@ public class Instruction
         message.m_dir = num;
         message.m_actionFrame = num2;
         // With no target cell, the animation, direction and message apply immediately through
-        // _690. When walking, a fallback animation is discarded so it cannot override the arrival
+        // m_message. When walking, a fallback animation is discarded so it cannot override the arrival
         // pose.
         if (sceneCell == null)
         {
@@ -1302,7 +1302,7 @@ public class Instruction
         }
 
         // Argument 3 is either a scene object to face or, when no object has that name, a number
-        // parsed by __124.
+        // parsed by ToDir.
         string text = this.GetParam(3);
         int dlgSen = -1;
         SceneObj sceneObj2 = scene.GetSceneObj(text);
@@ -1384,7 +1384,7 @@ public class Instruction
             return false;
         }
 
-        // The offsets are in cells of 16000 units each, added to the value __123 returns for the
+        // The offsets are in cells of 16000 units each, added to the value SnapToCellCenter returns for the
         // current position.
         sceneObj.m_posX = G.SnapToCellCenter(sceneObj.m_posX) + G.ToInt(this.GetParam(1)) * 16000;
         sceneObj.m_posY = G.SnapToCellCenter(sceneObj.m_posY) + G.ToInt(this.GetParam(2)) * 16000;
@@ -1479,7 +1479,7 @@ public class Instruction
             return false;
         }
 
-        // Writes the cell X and Y into the variables named by arguments 1 and 2. A name that __110
+        // Writes the cell X and Y into the variables named by arguments 1 and 2. A name that IsValidVariableName
         // rejects is skipped silently.
         for (int i = 0; i < 2; i++)
         {
@@ -1561,7 +1561,7 @@ public class Instruction
         {
             SceneCell sceneCell = sceneObj.GetSceneCellByName(this.GetParam(i));
             // True when the object stands on any listed cell, comparing its cell column and row
-            // with _601 and _74.
+            // with m_col and m_row.
             if (sceneCell != null && sceneObj.GetTileX() == sceneCell.m_col && sceneObj.GetTileY() == sceneCell.m_row)
             {
                 return true;
@@ -1649,7 +1649,7 @@ public class Instruction
         }
 
         SceneObj sceneObj = scene.GetSceneObj(this.GetParam(0));
-        // Objects with a pending message (_690) refuse new animations and facing changes.
+        // Objects with a pending message (m_message) refuse new animations and facing changes.
         if (sceneObj == null || sceneObj.m_message != null)
         {
             return false;
@@ -1661,7 +1661,7 @@ public class Instruction
             sceneObj.UseAnim(anim);
             if (this.m_paramCount >= 4)
             {
-                // The lock _313 is set only when a goal or dialog argument is given for the
+                // The lock m_animLock is set only when a goal or dialog argument is given for the
                 // animation to report back to.
                 if (withLock)
                 {

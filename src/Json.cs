@@ -122,7 +122,7 @@ public class Json
 
     /// <summary>
     /// Unescapes a backslash followed by quote or backslash, copying the following char, and a
-    /// backslash followed by b, f, n, r or t into that control character, so it undoes __305. A
+    /// backslash followed by b, f, n, r or t into that control character, so it undoes Escape. A
     /// trailing backslash stays as it is.
     /// </summary>
     public static String Unescape(String src)

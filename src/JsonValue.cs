@@ -134,7 +134,7 @@ public abstract class JsonValue
 		return true;
 	}
 
-	// At the opening quote: reads up to the closing quote, undoing the escapes of Json.__305 and \/ \uXXXX.
+	// At the opening quote: reads up to the closing quote, undoing the escapes of Json.Escape and \/ \uXXXX.
 	static bool ReadString(JsonBuffer src, out string result)
 	{
 		StringBuilder sb = new StringBuilder();

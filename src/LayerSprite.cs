@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// A scene layer (back, mask, farback): _564 rows of _563 Sprite tiles of 1024 px (0 rows: one
-// sprite), or one colour-mesh sprite drawn as the mesh _11.
+// A scene layer (back, mask, farback): m_rows rows of m_columns Sprite tiles of 1024 px (0 rows: one
+// sprite), or one colour-mesh sprite drawn as the mesh m_mesh.
 public class LayerSprite
 {
 	public Sprite[] m_sprites;

@@ -8,7 +8,7 @@ public class Mask {
     public byte[] m_bits;
 
     public void Init(Asset asset) {
-        // Cleared first so a zero _514 leaves no stale bytes.
+        // Cleared first so a zero m_offset leaves no stale bytes.
         m_bits = null;
 
         if (m_offset == 0) {

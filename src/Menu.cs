@@ -10,7 +10,7 @@ public class Menu
 	int m_hover = -1;
 
 	// saveLocked greys Save; dialogPause holds the running dialog while the menu is open; the
-	// menu slides in unless hideAnimation. After _461 (the game ended) it cannot be left but by
+	// menu slides in unless hideAnimation. After m_gameEnded (the game ended) it cannot be left but by
 	// loading or quitting.
 	public void Open(int mode, bool hideAnimation, bool saveLocked, bool dialogPause)
 	{

@@ -131,7 +131,7 @@ public class MenuDialog
 			ShowChoices(next.m_parent);
 	}
 
-	// _445 counts the choices above this level; quitting is locked (_310) when no exit is offered.
+	// m_choiceDepth counts the choices above this level; quitting is locked (m_locked) when no exit is offered.
 	void ShowChoices(Sentence parent)
 	{
 		m_sentence = parent;

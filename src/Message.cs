@@ -1,4 +1,4 @@
-// An action queued on a scene object until its walk ends (_360: 1 walking, 2 arrived).
+// An action queued on a scene object until its walk ends (m_state: 1 walking, 2 arrived).
 public class Message
 {
 	public int m_type;

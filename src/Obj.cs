@@ -49,7 +49,7 @@ public class Obj {
     // Set
     // ---------------------------------------------------
     public void Reset() {
-        // Null scenes skip the early branch of __76, so every sprite and mask is freed.
+        // Null scenes skip the early branch of Deinit, so every sprite and mask is freed.
         Deinit(null, null);
         m_icon = 0;
         m_title.m_sub = 0;
@@ -57,7 +57,7 @@ public class Obj {
     }
     
     public void SaveJson(JsonObj json) {
-        // uid is written but __47 does not read it back.
+        // uid is written but LoadJson does not read it back.
         json.AddString("uid", m_uid);
         json.AddInt("icon", m_icon);
         json.AddInt("sub", m_title.m_sub);
@@ -95,7 +95,7 @@ public class Obj {
                 return;
             }
         } else {
-            // Only objects whose _469 is null load their own sprites and masks.
+            // Only objects whose m_parent is null load their own sprites and masks.
             if (m_parent == null) {
                 for(int a=0; a<m_sprites.Length; a++) {
                     if (m_sprites[a] != null) {
@@ -109,7 +109,7 @@ public class Obj {
                 for(int a=0; a<m_anims.Length; a++) {
                     for(int b=0; b<m_anims[a].m_dirs.Length; b++) {
                         for(int c=0; c<m_anims[a].m_dirs[b].GetFrameCount(); c++) {
-                            // Masks flagged _509 are skipped here and when freeing.
+                            // Masks flagged m_skipMask are skipped here and when freeing.
                             if (m_anims[a].m_dirs[b].m_frames[c].m_mask != null && !m_anims[a].m_dirs[b].m_frames[c].m_skipMask) {
                                 m_anims[a].m_dirs[b].m_frames[c].m_mask.Init(asset);
                             }
@@ -117,14 +117,14 @@ public class Obj {
                     }
                 }
             }
-            // Set even when _469 is non-null and nothing was loaded.
+            // Set even when m_parent is non-null and nothing was loaded.
             m_loaded = true;
         }
     }
 
 	public void Deinit(Scene scene, Scene nextScene) {
-        // If nextScene.__237 returns non-null for a live object, only the sprites bound to the
-        // leaving scene are freed. _495 stays set, so the next __75 reloads only scene-bound
+        // If nextScene.GetSceneObj returns non-null for a live object, only the sprites bound to the
+        // leaving scene are freed. m_loaded stays set, so the next Init reloads only scene-bound
         // sprites.
         if (!m_killed && nextScene != null && nextScene.GetSceneObj(this) != null) {
             if (m_parent == null) {
@@ -158,7 +158,7 @@ public class Obj {
             }
         }
 
-        // Cleared so the next __75 does a full load.
+        // Cleared so the next Init does a full load.
         m_loaded = false;
     }
 
@@ -203,7 +203,7 @@ public class Obj {
     }
 
     public Sprite GetIcon() {
-        // _489 must stay within _490's bounds, four slots by default, and __47 sets it unchecked.
+        // m_icon must stay within m_icons's bounds, four slots by default, and LoadJson sets it unchecked.
         return m_icons[m_icon];
     }
 

@@ -147,7 +147,7 @@ public class Player
         }
         m_items.Clear();
         m_obj = null;
-        // Scroll and smooth flags go back to their reset values in _517 and _518, not to false.
+        // Scroll and smooth flags go back to their reset values in m_defaultScrolling and m_defaultSmoothScrolling, not to false.
         m_scrolling = m_defaultScrolling;
         m_smoothScrolling = m_defaultSmoothScrolling;
         m_lastScene = null;
@@ -189,7 +189,7 @@ public class Player
         int objInHandCount = asset.ReadInt();
         for (int i = 0; i < objInHandCount; i++)
         {
-            // Ids that resolve to null, and items already held, are dropped by __381.
+            // Ids that resolve to null, and items already held, are dropped by AddItem.
             AddItem(G.m_game.GetObj(asset.ReadString()), -1);
         }
 
@@ -359,8 +359,8 @@ public class Player
         {
             return null;
         }
-        // Slot i shows item _443 + i. Its screen rectangle is _199[_204 + i], matching the drawing
-        // in __44.
+        // Slot i shows item m_inventoryScroll + i. Its screen rectangle is m_rcSlots[m_firstItemSlot + i], matching the drawing
+        // in Draw.
         int m = m_inventoryScroll;
         for (int i = 0; i < G.m_game.m_inventorySlotCount && m < m_items.Count; i++, m++)
         {
@@ -390,7 +390,7 @@ public class Player
         {
             return null;
         }
-        // _663 selects the current sheet, so it must index within _649.
+        // m_sheetIndex selects the current sheet, so it must index within m_sheets.
         if (m_sceneObj.m_sheets.Length == 0 || m_sceneObj.m_sheetIndex >= m_sceneObj.m_sheets.Length)
         {
             return null;
@@ -421,7 +421,7 @@ public class Player
     public bool CheckGravity()
     {
         bool result = false;
-        // _494 must be set before this is called. A null array throws here.
+        // m_userEvents must be set before this is called. A null array throws here.
         for (int i = 0; i < m_userEvents.Length; i++)
         {
             if (m_userEvents[i].m_type == 24)
@@ -513,7 +513,7 @@ public class Player
             Router router = GetRouter();
             if (router != null && router.m_path.Count > 0)
             {
-                // _530 is a flat list of tile x,y pairs. When _538 is set, the first two points (4
+                // m_path is a flat list of tile x,y pairs. When m_started is set, the first two points (4
                 // ints) are skipped.
                 int pre_step = router.m_started ? 4 : 0;
                 G.m_colorMaterial.color = new Color(1, 1, 1);
@@ -527,7 +527,7 @@ public class Player
                     int y1 = router.m_path[i + 1];
                     int x2 = router.m_path[i + 2];
                     int y2 = router.m_path[i + 3];
-                    // Tiles are 16 pixels. Only x is shifted by the value from __249().__424().
+                    // Tiles are 16 pixels. Only x is shifted by the value from GetScene().NScrollXToScrollX().
                     // Adding 7 puts the line near the middle of the tile.
                     int MX = x1 * 16 - G.m_game.GetScene().NScrollXToScrollX();
                     int MY = y1 * 16;
@@ -560,7 +560,7 @@ public class Player
                     MAX_STEP_COUNT++;
                 }
 
-                // The two meshes are used in turn. _524 flips after every draw, so the next call
+                // The two meshes are used in turn. m_meshIndex flips after every draw, so the next call
                 // rebuilds the other mesh.
                 m_meshes[m_meshIndex].Clear(false);
                 m_vertices = new Vector3[MAX_STEP_COUNT * 4];
@@ -646,7 +646,7 @@ public class Player
             return;
         }
         {
-            // Uses the same window of items and slots as the hit test in __386.
+            // Uses the same window of items and slots as the hit test in HitTestItem.
             int m = m_inventoryScroll;
             for (int i = 0; i < G.m_game.m_inventorySlotCount && m < m_items.Count; i++, m++)
             {
@@ -662,7 +662,7 @@ public class Player
                 }
             }
         }
-        // Portraits start at slot _206. The index advances for every other entry, null ones
+        // Portraits start at slot m_firstPortraitSlot. The index advances for every other entry, null ones
         // included, so each keeps its own slot.
         index = G.m_game.m_firstPortraitSlot;
         for (int i = 0; i < G.m_game.m_playerList.Length; i++)

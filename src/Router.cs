@@ -118,7 +118,7 @@ public class Router
 	}
 
 	// Moves step (1/1000 px) toward the current waypoint: true when it reaches or passes it, the
-	// next waypoint then being current. Once under way, the route's first leg is not shown (_538).
+	// next waypoint then being current. Once under way, the route's first leg is not shown (m_started).
 	public bool MoveScanline(int posX, int posY, int step)
 	{
 		Aim();

@@ -79,7 +79,7 @@ public class SceneLabel
 			this.m_scale = 1f;
 			if (this.m_size > 0)
 			{
-				// Scale is the requested size over the font's _81, e.g. 24 over 16 gives 1.5. A
+				// Scale is the requested size over the font's m_maxHeight, e.g. 24 over 16 gives 1.5. A
 				// size of 0 or less keeps 1.
 				this.m_scale = (float)this.m_size / (float)t.m_maxHeight;
 			}
@@ -117,7 +117,7 @@ public class SceneLabel
 		int num2 = 0;
 		for (int i = 0; i < num; i++)
 		{
-			// Two neighbouring entries whose _147 y are both 0 advance by the scaled font height
+			// Two neighbouring entries whose LinePositions y are both 0 advance by the scaled font height
 			// instead of the measured line height. This must match the advance in the drawing loop
 			// below.
 			if (i > 0 && this.m_lines.LinePositions[i - 1].y == 0 && this.m_lines.LinePositions[i].y == 0)

@@ -225,7 +225,7 @@ public class SceneObj
     m_trailFrames.Clear();
     m_trailRects.Clear();
 
-    // Objects with _496 always start hidden.
+    // Objects with m_killed always start hidden.
     if (m_obj.m_killed && m_visible != 0)
       m_visible = 0;
 
@@ -470,7 +470,7 @@ public class SceneObj
     if (m_sheets == null || m_sheets[m_sheetIndex] == null)
       return null;
 
-    // Converts pixels to tile indices; cells are keyed by row * _563 + column.
+    // Converts pixels to tile indices; cells are keyed by row * m_columns + column.
     x /= 16;
     y /= 16;
 
@@ -525,7 +525,7 @@ public class SceneObj
     if (m_sheets == null || m_sheets[m_sheetIndex] == null)
       return null;
 
-    // Finds the closest cell with _603 set, comparing cell positions.
+    // Finds the closest cell with m_isDestination set, comparing cell positions.
     int minD = 268435455, d;
     SceneCell cellNearest = null, cell;
     for (int i = 0; i < m_sheets[m_sheetIndex].m_cells.Length; i++)
@@ -1129,7 +1129,7 @@ public class SceneObj
       else if (sentence.m_animIndex != -1)
         SetDir(sentence.m_animIndex);
 
-      // With _46 the facing picked for the speech stays after it ends.
+      // With m_keepDir the facing picked for the speech stays after it ends.
       if (sentence.m_keepDir && m_dir != -1)
         m_textPrevDir = m_dir;
 
@@ -1141,7 +1141,7 @@ public class SceneObj
     if (indexParagraph >= text.Length)
       indexParagraph = 0;
 
-    // Without _38 and with _49 a random paragraph is chosen, overriding the index passed in.
+    // Without m_isChoice and with m_isRandom a random paragraph is chosen, overriding the index passed in.
     if (!sentence.m_isChoice && sentence.m_isRandom)
       indexParagraph = G.Random(text.Length);
 
@@ -1198,7 +1198,7 @@ public class SceneObj
     m_textPos.y = m_scene.OYtoNY(m_rcView.y - 20);
     m_textTime = 0.0f;
 
-    // CJK text is timed by character count, other scripts by the summed line widths from _145.
+    // CJK text is timed by character count, other scripts by the summed line widths from LineValues.
     if (G.m_game.GetAlphabetType() == Localization.ALPHABET.CJK)
       m_textDuration = Localization.GetTextDuration(ascii);
     else
@@ -1220,7 +1220,7 @@ public class SceneObj
       // A duration of -1 keeps the line until something else ends it.
       if (m_textTime >= m_textDuration && m_textDuration != -1)
       {
-        // Does not advance past the last line while _344 is set, nor while the talk anim must
+        // Does not advance past the last line while PlayingVoice is set, nor while the talk anim must
         // finish first.
         if (!(G.m_game.PlayingVoice != null && m_textLine + m_textLineCount >= m_textInfo.LineCount()))
           if (!m_textWaitAnim)
@@ -1235,7 +1235,7 @@ public class SceneObj
 
     if (m_walking == 1 && !SceneObj_IsReducingRot())
     {
-      // A turn in progress blocks walking until every intermediate direction has shown for _481
+      // A turn in progress blocks walking until every intermediate direction has shown for m_turnStepTime
       // time each.
       if (m_turnStep != -1)
       {
@@ -1299,7 +1299,7 @@ public class SceneObj
     bool needAdvance = false;
     m_frameTime += G.m_game.m_speed;
 
-    // Frames advance at _17 per second; the leftover time is dropped, not carried.
+    // Frames advance at m_fps per second; the leftover time is dropped, not carried.
     if (m_frameTime >= 1.0f / anim.m_fps)
     {
       m_frameTime = 0.0f;
@@ -1327,8 +1327,8 @@ public class SceneObj
         string animDialog = m_animDialog;
         int animSentence = m_animSentence;
 
-        // _501 of -1 means the partial loop runs to the last frame; _502 sets how often frames
-        // _500..loopCount repeat (-1 forever, 0 once); m_partialLoops of -1 marks that phase done.
+        // m_partialLoopEnd of -1 means the partial loop runs to the last frame; m_partialLoopCount sets how often frames
+        // m_partialLoopStart..loopCount repeat (-1 forever, 0 once); m_partialLoops of -1 marks that phase done.
         int loopCount = (anim.m_partialLoopEnd == -1) ? animDir.GetFrameCount() - 1 : anim.m_partialLoopEnd;
 
         if (m_frame > loopCount && m_partialLoops != -1)
@@ -1351,7 +1351,7 @@ public class SceneObj
 
         if (m_frame >= animDir.GetFrameCount())
         {
-          // _499 counts whole-anim repeats the same way (-1 forever); when used up, the anim ends
+          // m_loopCount counts whole-anim repeats the same way (-1 forever); when used up, the anim ends
           // and falls back to STOP.
           if (anim.m_loopCount == -1)
           {
@@ -1408,7 +1408,7 @@ public class SceneObj
     {
       bool execute = false;
 
-      // _464 says when an arrival action fires: -2 once (at frame _498 if set), -1 at the anim's
+      // m_actionFrame says when an arrival action fires: -2 once (at frame m_actionFrame if set), -1 at the anim's
       // end, otherwise at that frame number.
       switch (m_message.m_actionFrame)
       {
@@ -1576,7 +1576,7 @@ public class SceneObj
       SceneCell cell = GetSceneCellByTile(m_col, m_row);
       if (cell != null)
       {
-        // Arrival cells of these kinds snap the position through G.__123.
+        // Arrival cells of these kinds snap the position through G.SnapToCellCenter.
         if (cell.HasAction() || cell.m_snapToCenter)
         {
           m_posX = G.SnapToCellCenter(m_posX);
@@ -1659,7 +1659,7 @@ public class SceneObj
       return;
 
     Spot spot = spotPath.m_spots[spotPath.m_index];
-    // _705 of -1 freezes the route; a positive value is a pause that counts up in _704.
+    // m_waitTime of -1 freezes the route; a positive value is a pause that counts up in m_waitCounter.
     if (spotPath.m_waitTime == -1.0f) return;
 
     if (spotPath.m_waitTime > 0.0f)
@@ -1682,8 +1682,8 @@ public class SceneObj
     {
       i++;
 
-      // Passing the last spot jumps back to the first and counts a lap; _707 of -1 means loop
-      // forever, otherwise the route stops after _707 laps.
+      // Passing the last spot jumps back to the first and counts a lap; m_loop of -1 means loop
+      // forever, otherwise the route stops after m_loop laps.
       if (i >= spotPath.m_spots.Length)
       {
         x = spotPath.m_spots[0].column;
@@ -1732,7 +1732,7 @@ public class SceneObj
         }
 
         // Spots named other than "SPOT" fire a trigger on arrival; the trigger may halt the route
-        // via _706.
+        // via m_paused.
         if (next.spotName != "SPOT")
         {
           m_scene.CheckEvent(12, m_obj.m_uid, next.spotName, false, false, null);

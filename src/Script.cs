@@ -20,7 +20,7 @@ public class Script
             m_instructions[i].m_keyword = (Instruction.COMMAND)asset.ReadByte();
             m_instructions[i].m_returnValue = asset.ReadString();
             m_instructions[i].m_commandName = asset.ReadString();
-            // _720 stores the argument count read here, and exactly that many strings follow in
+            // m_paramCount stores the argument count read here, and exactly that many strings follow in
             // the asset.
             num = (m_instructions[i].m_paramCount = asset.ReadByte());
             m_instructions[i].m_params = new string[num];
@@ -42,8 +42,8 @@ public class Script
             Instruction instruction = m_instructions[num2];
             switch (instruction.m_keyword)
             {
-                // Conditional commands branch on the instruction's own result: true jumps to _715,
-                // false to _716; the NOT variants swap the two targets.
+                // Conditional commands branch on the instruction's own result: true jumps to m_jumpIfTrue,
+                // false to m_jumpIfFalse; the NOT variants swap the two targets.
                 case Instruction.COMMAND.ELSEIF:
                 case Instruction.COMMAND.IF:
                 case Instruction.COMMAND.WHILE:
@@ -68,13 +68,13 @@ public class Script
                         num2 = instruction.m_jumpIfTrue;
                     }
                     break;
-                // ELSE and END never evaluate anything and always jump to _716, which must hold a
+                // ELSE and END never evaluate anything and always jump to m_jumpIfFalse, which must hold a
                 // valid index or the loop ends.
                 case Instruction.COMMAND.ELSE:
                 case Instruction.COMMAND.END:
                     num2 = instruction.m_jumpIfFalse;
                     break;
-                // An empty _718 returns 0 without calling G.__113.
+                // An empty m_returnValue returns 0 without calling G.ToInt.
                 case Instruction.COMMAND.RETURN:
                     if (instruction.m_returnValue == "")
                     {
@@ -95,7 +95,7 @@ public class Script
         return 0;
     }
     /// <summary>
-    /// Returns false only when _9 exists, m_initialSuccess is set and HasInitialSuccessChild succeeds.
+    /// Returns false only when m_box exists, m_initialSuccess is set and HasInitialSuccessChild succeeds.
     /// </summary>
     public bool CanPlayEffects()
     {

@@ -202,7 +202,7 @@ public class Sentence
 	}
 
 	/// <summary>
-	/// Choices and the root are spoken by __251. A "VOICE-OVER" speaker may resolve to null.
+	/// Choices and the root are spoken by GetPlayerSceneObj. A "VOICE-OVER" speaker may resolve to null.
 	/// </summary>
 	public SceneObj GetSpeaker()
 	{

@@ -5,7 +5,7 @@ public class SentenceVoice
 	public List<string>[] m_files;
 
 	/// <summary>
-	/// One file list per entry of G._140._230, so the array length follows that table.
+	/// One file list per entry of G.m_game.m_audioLanguages, so the array length follows that table.
 	/// </summary>
 	public SentenceVoice()
 	{

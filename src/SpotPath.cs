@@ -44,7 +44,7 @@ public class SpotPath
     }
 
     /// <summary>
-    /// Only a _705 of exactly -1 is reset to zero.
+    /// Only a m_waitTime of exactly -1 is reset to zero.
     /// </summary>
     public void Continue()
     {

@@ -6,7 +6,7 @@ public class SubObj {
     // =====================================================
     public Obj m_obj;
     /// <summary>
-    /// Looked up by this name in Obj.__371, where an empty name never matches.
+    /// Looked up by this name in Obj.FindSubObj, where an empty name never matches.
     /// </summary>
     public string m_name;
     public Term m_title;

@@ -1,5 +1,5 @@
 /// <summary>
-/// A localized text: per text language (G._140._289) a list of paragraphs or variants, of which
+/// A localized text: per text language (G.m_game.m_textLanguageIndex) a list of paragraphs or variants, of which
 /// m_sub selects the one Get returns.
 /// </summary>
 public class Term

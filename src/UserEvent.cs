@@ -1,4 +1,4 @@
-// An event trigger: type _20 with parameters _741/_742 ("*" matches any) runs script _53.
+// An event trigger: type m_type with parameters m_param1/m_param2 ("*" matches any) runs script m_script.
 public class UserEvent
 {
 	public int m_type;
