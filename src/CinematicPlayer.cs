@@ -175,10 +175,10 @@ public class CinematicPlayer
 	{
 		m_width = m_asset.ReadInt();
 		m_height = m_asset.ReadInt();
-		m_ratio = (float)m_width / (float)m_height;
+		m_ratio = m_width / (float)m_height;
 		m_fps = m_asset.ReadByte();
 		m_frameCount = m_asset.ReadInt();
-		m_duration = (float)m_frameCount / (float)m_fps;
+		m_duration = m_frameCount / (float)m_fps;
 		int size = m_asset.ReadInt();
 		byte[] data = m_asset.ReadBytes(size);
 		// The 4x4 size is replaced by LoadImage with the decoded image's own size.
@@ -192,10 +192,10 @@ public class CinematicPlayer
 	{
 		m_width = m_asset.ReadInt();
 		m_height = m_asset.ReadInt();
-		m_ratio = (float)m_width / (float)m_height;
+		m_ratio = m_width / (float)m_height;
 		m_fps = m_asset.ReadByte();
 		m_frameCount = m_asset.ReadInt();
-		m_duration = (float)m_frameCount / (float)m_fps;
+		m_duration = m_frameCount / (float)m_fps;
 		int size = m_asset.ReadInt();
 		byte[] data = m_asset.ReadBytes(size);
 		m_frameData = G.DecodeRunLength(data);
@@ -284,7 +284,7 @@ public class CinematicPlayer
 			m_time += G.m_game.m_speed;
 		}
 		// Example: duration 10 s, 250 frames, time 2.0 s gives frame 50.
-		int frame = (int)(m_time / m_duration * (float)m_frameCount);
+		int frame = (int)(m_time / m_duration * m_frameCount);
 		if (frame != m_frame)
 		{
 			if (frame >= m_frameCount)

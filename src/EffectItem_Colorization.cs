@@ -35,11 +35,11 @@ public class EffectItem_Colorization : EffectItem
 		m_highlightColor = G.ToColor(m_params["highlight"]);
 		// "smooth" is clamped to 1..100 and mapped to 0.005..0.5. Example: 40 gives 0.2, so
 		// m_smoothMin is 0.3 and m_smoothLen is 0.4. The length always equals twice m_smooth.
-		m_smooth = (float)G.Clamp(G.ToInt(m_params["smooth"]), 1, 100) / 100f * 0.5f;
+		m_smooth = G.Clamp(G.ToInt(m_params["smooth"]), 1, 100) / 100f * 0.5f;
 		m_smoothMin = 0.5f - m_smooth;
 		m_smoothLen = 0.5f + m_smooth - m_smoothMin;
 		// Gain is clamped to 0..100 and scaled to 0..1.
-		m_grainGain = (float)G.Clamp(G.ToInt(m_params["gain"]), 0, 100) / 100f;
+		m_grainGain = G.Clamp(G.ToInt(m_params["gain"]), 0, 100) / 100f;
 		// Grain speed is on or off only.
 		m_grainSpeed = (G.ToBool(m_params["dynamic"]) ? 1f : 0f);
 	}

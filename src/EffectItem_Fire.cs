@@ -24,7 +24,7 @@ public class EffectItem_Fire : EffectItem
 	}
 	public override void Draw(Texture texture, float opacity, BLEND blend)
 	{
-		m_material.mainTexture	= (Texture)texture;
+		m_material.mainTexture	= texture;
 		// m_fusion and the screen ratio are set on every draw because they can change between frames.
 		m_material.SetFloat("_fusion", m_fusion);
 		m_material.SetFloat("_ratio", G.m_game.ViewRatio);

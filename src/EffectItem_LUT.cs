@@ -33,7 +33,7 @@ public class EffectItem_LUT : EffectItem
 		// Style 0 takes the grayscale pass with default blend and ignores the caller's blend mode.
 		if (m_index == 0)
 		{
-			m_grayscaleMaterial.mainTexture	= (Texture)texture;
+			m_grayscaleMaterial.mainTexture	= texture;
 			G.m_graphics.Draw(m_grayscaleMaterial, opacity, BLEND.DEFAULT);
 			// The texture is cleared after drawing so the material keeps no reference to a frame
 			// texture between calls.
@@ -41,8 +41,8 @@ public class EffectItem_LUT : EffectItem
 		}
 		else
 		{
-			m_material.mainTexture	= (Texture)texture;
-			m_material.SetTexture("_LutTex", (Texture)G.m_game.m_lutTexture);
+			m_material.mainTexture	= texture;
+			m_material.SetTexture("_LutTex", G.m_game.m_lutTexture);
 			m_material.SetFloat("_row", m_row);
 			G.m_graphics.Draw(m_material, opacity, blend);
 			m_material.mainTexture	= null;

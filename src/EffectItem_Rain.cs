@@ -29,9 +29,9 @@ public class EffectItem_Rain : EffectItem
 	}
 	public override void Draw(Texture texture, float opacity, BLEND blend)
 	{
-		m_material.mainTexture	= (Texture)texture;
+		m_material.mainTexture	= texture;
 		// The shared noise texture comes from G.m_noiseSprite and is not released by this item.
-		m_material.SetTexture("_noiseTex", (Texture)G.m_noiseSprite.m_texture);
+		m_material.SetTexture("_noiseTex", G.m_noiseSprite.m_texture);
 		m_material.SetFloat("_fusion", m_fusion);
 		m_material.SetInt("_count", m_count);
 		m_material.SetFloat("_distance", m_distance);

@@ -255,7 +255,7 @@ public class FontType
 			}
 		}
 
-		return new Point((int)((float)(iLength) * scale), (int)((float)(iMaxHeight) * scale));
+		return new Point((int)(iLength * scale), (int)(iMaxHeight * scale));
 	}
 	public void		Draw(string text, int x, int y, Color color, bool drawBack = false, float scale = -1)
 	{
@@ -271,16 +271,16 @@ public class FontType
 			scale				= GetScale();
 
 		float		ratio	= G.m_windowRatio;
-		float		iWidth	= (float)G.m_rcView.width;
-		float		iHeight	= (float)G.m_rcView.height;
+		float		iWidth	= G.m_rcView.width;
+		float		iHeight	= G.m_rcView.height;
 		// Converts pixels to clip space (-1..1): the pixel value is divided by the view size and
 		// multiplied by 2. Horizontal values are also multiplied by the window ratio.
-		float		verticalScale	= (float)(m_maxHeight) * scale / iHeight * 2.0f;
-		float		spaceScaleX		= (float)m_spaceWidth * scale / iWidth * 2.0f * ratio;
-		float		kerningScale	= (float)m_kerning * scale / iWidth * 2.0f * ratio;
+		float		verticalScale	= m_maxHeight * scale / iHeight * 2.0f;
+		float		spaceScaleX		= m_spaceWidth * scale / iWidth * 2.0f * ratio;
+		float		kerningScale	= m_kerning * scale / iWidth * 2.0f * ratio;
 
-		float		spaceScalePixel		= (float)m_spaceWidth * scale;
-		float		kerningScalePixel	= (float)m_kerning * scale;
+		float		spaceScalePixel		= m_spaceWidth * scale;
+		float		kerningScalePixel	= m_kerning * scale;
 
 		// reset mesh
 		foreach (FontTexture meshInfo in m_textures)
@@ -366,7 +366,7 @@ public class FontType
 					iChar	= 12;
 
 				FontRectangle		rect	= m_rcChars[iChar];
-				float				charEnd	= (float)rect.w * scale / iWidth * 2.0f;
+				float				charEnd	= rect.w * scale / iWidth * 2.0f;
 				charEnd	*= ratio;
 				FontTexture			fontInfo	= m_textures[rect.i];
 				int					xIndex		= fontInfo.index * 4;
@@ -388,16 +388,16 @@ public class FontType
 				fontInfo.vertices[xIndex + 3].y		= -(yPos + verticalScale);
 
 				// build UV
-				fontInfo.uvs[xIndex + 0].x			= (float)rect.x / (float)m_textureDim;
+				fontInfo.uvs[xIndex + 0].x			= rect.x / (float)m_textureDim;
 				// V is flipped because the atlas rows are counted from the top while UV space
 				// starts at the bottom.
-				fontInfo.uvs[xIndex + 0].y			= 1.0f - (float)rect.y / (float)m_textureDim;
-				fontInfo.uvs[xIndex + 1].x			= (float)rect.Right() / (float)m_textureDim;
-				fontInfo.uvs[xIndex + 1].y			= 1.0f - (float)rect.y / (float)m_textureDim;
-				fontInfo.uvs[xIndex + 2].x			= (float)rect.Right() / (float)m_textureDim;
-				fontInfo.uvs[xIndex + 2].y			= 1.0f - (float)rect.Bottom() / (float)m_textureDim;
-				fontInfo.uvs[xIndex + 3].x			= (float)rect.x / (float)m_textureDim;
-				fontInfo.uvs[xIndex + 3].y			= 1.0f - (float)rect.Bottom() / (float)m_textureDim;
+				fontInfo.uvs[xIndex + 0].y			= 1.0f - rect.y / (float)m_textureDim;
+				fontInfo.uvs[xIndex + 1].x			= rect.Right() / (float)m_textureDim;
+				fontInfo.uvs[xIndex + 1].y			= 1.0f - rect.y / (float)m_textureDim;
+				fontInfo.uvs[xIndex + 2].x			= rect.Right() / (float)m_textureDim;
+				fontInfo.uvs[xIndex + 2].y			= 1.0f - rect.Bottom() / (float)m_textureDim;
+				fontInfo.uvs[xIndex + 3].x			= rect.x / (float)m_textureDim;
+				fontInfo.uvs[xIndex + 3].y			= 1.0f - rect.Bottom() / (float)m_textureDim;
 
 				// build triangle
 				fontInfo.triangles[iTriangle + 0]	= xIndex;

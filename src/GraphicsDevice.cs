@@ -104,9 +104,9 @@ public class GraphicsDevice
 	{
 		// クライアント座標を設定する
 
-		float scaleX = ((float)rc.width / (float)G.m_rcWindow.width) * G.m_windowRatio * 2;
+		float scaleX = (rc.width / (float)G.m_rcWindow.width) * G.m_windowRatio * 2;
 
-		float scaleY = ((float)rc.height / (float)G.m_rcWindow.height) * 2;
+		float scaleY = (rc.height / (float)G.m_rcWindow.height) * 2;
 
 		// rcの値を、スクリーン座標からワールド座標へ変換する
 		Vector3 pos = new Vector3(rc.x, rc.y, 0.0f);
@@ -125,16 +125,16 @@ public class GraphicsDevice
 	public void SetViewRect(Rectangle rc)
 	{
 		// ビュー座標を設定する
-		float horizontal = ((float)rc.width / (float)G.m_rcView.width) * G.m_windowRatio * 2;
-		float vertical = ((float)rc.height / (float)G.m_rcView.height) * 2;
+		float horizontal = (rc.width / (float)G.m_rcView.width) * G.m_windowRatio * 2;
+		float vertical = (rc.height / (float)G.m_rcView.height) * 2;
 
 		// rcの値からビュー座標へ変換する
 		Vector3 pos = new Vector3();
 		// View x 0..width maps to -ratio..+ratio. For example, with width 640, ratio 1.5 and x
 		// 320, the result is 0.
-		pos.x = (((float)rc.x / (float)G.m_rcView.width) * 2 - 1) * G.m_windowRatio;
+		pos.x = ((rc.x / (float)G.m_rcView.width) * 2 - 1) * G.m_windowRatio;
 		// View y 0 maps to +1 and y = height maps to -1, giving top-down pixel coordinates.
-		pos.y = (float)(-rc.y) / (float)G.m_rcView.height * 2 + 1;
+		pos.y = -rc.y / (float)G.m_rcView.height * 2 + 1;
 		pos.z = 0.0f;
 
 		m_matrix.SetTRS(
@@ -148,14 +148,14 @@ public class GraphicsDevice
 	public void SetLayoutRect( Rectangle rc )
 	{
 		// レイアウト座標を設定する
-		float horizontal = (((float)rc.width / 10) / (float)G.m_rcView.width) * G.m_windowRatio * 2;
-		float vertical = (((float)rc.height / 10) / (float)G.m_rcView.height) * 2;
+		float horizontal = (((float)rc.width / 10) / G.m_rcView.width) * G.m_windowRatio * 2;
+		float vertical = (((float)rc.height / 10) / G.m_rcView.height) * 2;
 
 		Vector3 pos = new Vector3();
-		pos.x = ((((float)rc.x / 10) / (float)G.m_rcView.width) * 2 - 1) * G.m_windowRatio;
+		pos.x = ((((float)rc.x / 10) / G.m_rcView.width) * 2 - 1) * G.m_windowRatio;
 
 		// ビューの高さで正規化したレイアウト座標（レイアウト座標）
-		pos.y = ((float)(-rc.y) / 10) / (float)G.m_rcView.height * 2 + 1;
+		pos.y = ((float)(-rc.y) / 10) / G.m_rcView.height * 2 + 1;
 		pos.z = 0.0f;
 
 		m_matrix.SetTRS(
@@ -170,11 +170,11 @@ public class GraphicsDevice
 	// UV座標を設定する
 	public void SetUV(Rectangle rc, int width, int height, bool rotated = false, bool flipped = false)
 	{
-		float u0 = (float)(rc.x) / (float)width;
+		float u0 = rc.x / (float)width;
 		// V is flipped because texture rows count from the top while UV v counts from the bottom.
-		float v0 = 1 - (float)(rc.y) / (float)height;
-		float u1 = (float)(rc.Right()) / (float)width;
-		float v1 = 1 - (float)(rc.Bottom()) / (float)height;
+		float v0 = 1 - rc.y / (float)height;
+		float u1 = rc.Right() / (float)width;
+		float v1 = 1 - rc.Bottom() / (float)height;
 		
 		// The rotated cases swap u and v roles so that a region stored sideways in the atlas comes
 		// out upright. Flipped mirrors the result horizontally.
@@ -498,7 +498,7 @@ public class GraphicsDevice
 		frame.m_sprite.m_material.SetColorArray("_colors", colors);
 		// m_layer / 4 selects a colour group. Within the group, layer % 4 picks a 2-bit slot, so
 		// _layer1 and _layer2 are 4^(slot+1) and 4^slot. For slot 2 these are 64 and 16.
-		frame.m_sprite.m_material.SetFloat("_layer", (float)(frame.m_layer / 4));
+		frame.m_sprite.m_material.SetFloat("_layer", frame.m_layer / 4);
 
 		int layer_1 = frame.m_layer % 4;
 		frame.m_sprite.m_material.SetFloat("_layer1", (float)(Mathf.Pow(2, (layer_1 + 1) * 2)));
@@ -524,17 +524,17 @@ public class GraphicsDevice
 		int sizes = (size1 * size2) - size3 - (frame.m_rcFrame.x);
 
 		// 描画スケールの設定
-		float scaleX = (float)(rc.width) / (float)(frame.m_rcFrame.width);
-		float scaleY = (float)(rc.height) / (float)(frame.m_rcFrame.height);
+		float scaleX = rc.width / (float)(frame.m_rcFrame.width);
+		float scaleY = rc.height / (float)(frame.m_rcFrame.height);
 
 		int div = frame.m_sprite.m_divider;
 
 		// offsetの割合を決める
-		float horizontalAmt = 0.2f / (float)(G.m_rcView.width) * G.m_windowRatio;
-		float verticalAmt = -0.1f / (float)(G.m_rcView.height) * 2;
+		float horizontalAmt = 0.2f / G.m_rcView.width * G.m_windowRatio;
+		float verticalAmt = -0.1f / G.m_rcView.height * 2;
 
-		float offsetX = (float)(rc.x) * horizontalAmt;
-		float offsetY = (float)(rc.y) * verticalAmt;
+		float offsetX = rc.x * horizontalAmt;
+		float offsetY = rc.y * verticalAmt;
 
 		// 描画の移動、スケールを設定する
 		m_matrix.SetTRS(
@@ -602,9 +602,9 @@ public class GraphicsDevice
 					}
 
 					#region vertices
-					vertices[vi] = new Vector3((float)(sizes - (size2 * xa)), (ua - frame.m_rcFrame.y), va);
-					vertices[vi + 1] = new Vector3((float)(sizes - (size2 * xb)), (ub - frame.m_rcFrame.y), vb);
-					vertices[vi + 2] = new Vector3((float)(sizes - (size2 * xc)), (uc - frame.m_rcFrame.y), vc);
+					vertices[vi] = new Vector3(sizes - (size2 * xa), (ua - frame.m_rcFrame.y), va);
+					vertices[vi + 1] = new Vector3(sizes - (size2 * xb), (ub - frame.m_rcFrame.y), vb);
+					vertices[vi + 2] = new Vector3(sizes - (size2 * xc), (uc - frame.m_rcFrame.y), vc);
 					#endregion vertices
 					colors[vi] = colors[vi + 1] = colors[vi + 2] = mesh.m_color;
 					triangles[vi] = vi;
@@ -633,14 +633,14 @@ public class GraphicsDevice
 				// and z is used as-is.
 				while (count < mesh.m_triangleCount)
 				{
-					vertices[vi] = new Vector3((float)(sizes - size2 * mesh.m_vertexData[th] * div), (float)(mesh.m_vertexData[th + 1] * div - frame.m_rcFrame.y),
-						(float)(mesh.m_vertexData[th + 2]));
-					vertices[vi + 1] = new Vector3((float)(sizes - size2 * mesh.m_vertexData[th + 3] * div), 
-						(float)(mesh.m_vertexData[th + 4] * div - frame.m_rcFrame.y),
-						(float)(mesh.m_vertexData[th + 5]));
-					vertices[vi + 2] = new Vector3((float)(sizes - size2 * mesh.m_vertexData[th + 6] * div), 
-						(float)(mesh.m_vertexData[th + 7] * div - frame.m_rcFrame.y),
-						(float)(mesh.m_vertexData[th + 8]));
+					vertices[vi] = new Vector3(sizes - size2 * mesh.m_vertexData[th] * div, mesh.m_vertexData[th + 1] * div - frame.m_rcFrame.y,
+						mesh.m_vertexData[th + 2]);
+					vertices[vi + 1] = new Vector3(sizes - size2 * mesh.m_vertexData[th + 3] * div,
+						mesh.m_vertexData[th + 4] * div - frame.m_rcFrame.y,
+						mesh.m_vertexData[th + 5]);
+					vertices[vi + 2] = new Vector3(sizes - size2 * mesh.m_vertexData[th + 6] * div,
+						mesh.m_vertexData[th + 7] * div - frame.m_rcFrame.y,
+						mesh.m_vertexData[th + 8]);
 
 					colors[vi] = colors[vi + 1] = colors[vi + 2] = mesh.m_color;
 
@@ -698,7 +698,7 @@ public class GraphicsDevice
 			int dstOldBlend = 0;
 
 			// 標準以外のブレンドなら加算合成に設定する
-			if ((int)(blend) != 0)
+			if (blend != BLEND.DEFAULT)
 			{
 				// The material's blend factors are saved and restored after drawing because
 				// materials are shared. Every non-default BLEND value is treated as additive (One,
@@ -742,7 +742,7 @@ public class GraphicsDevice
 				material.color = new Color(1, 1, 1, 1);
 			}
 			
-			if ((int)(blend) != 0)
+			if (blend != BLEND.DEFAULT)
 			{
 				material.SetInt("_SrcBlend", srcOldBlend);
 				material.SetInt("_DstBlend", dstOldBlend);
@@ -759,7 +759,7 @@ public class GraphicsDevice
 			int dstOldBlend = 0;
 
 			// 色が標準の描画じゃなかったとき
-			if ((int)(blend) != 0)
+			if (blend != BLEND.DEFAULT)
 			{
 				srcOldBlend = material.GetInt("_SrcBlend");
 				dstOldBlend = material.GetInt("_DstBlend");
@@ -786,7 +786,7 @@ public class GraphicsDevice
 				material.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
 			}
 
-			if ((int)(blend) != 0)
+			if (blend != BLEND.DEFAULT)
 			{
 				material.SetInt("_SrcBlend", srcOldBlend);
 				material.SetInt("_DstBlend", dstOldBlend);
@@ -820,13 +820,13 @@ public class GraphicsDevice
 				else
 				{
 					Rectangle temp = new Rectangle(0, 0, size, size);
-					Vector2 start = new Vector2((float)(ax), (float)(ay));
-					Vector2 end = new Vector2((float)(bx), (float)(by));
+					Vector2 start = new Vector2(ax, ay);
+					Vector2 end = new Vector2(bx, by);
 
-					Vector2 curPoint = new Vector2((float)(ax), (float)(ay));
+					Vector2 curPoint = new Vector2(ax, ay);
 					// The step is one pixel of line length. The loop runs until the truncated
 					// point reaches the end and stamps a size-by-size square at each step.
-					float incre = 1.0f / Mathf.Sqrt(Mathf.Pow((float)(bx - ax), 2) + Mathf.Pow((float)(by - ay), 2));
+					float incre = 1.0f / Mathf.Sqrt(Mathf.Pow(bx - ax, 2) + Mathf.Pow(by - ay, 2));
 					float t = 0;
 
 					while ((int)(curPoint.x) != bx || (int)(curPoint.y) != by)

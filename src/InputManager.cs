@@ -183,7 +183,7 @@ public class InputManager
             // the window height. For example, with a window height of 600, a client rectangle at
             // (0,0) of size 800x600 and a view of 400x300, a mouse at (400,150) gives (200,225).
             m_viewX = (int)((Input.mousePosition.x - G.m_rcClient.x) / G.m_rcClient.width * G.m_rcView.width);
-            m_viewY = (int)(((float)G.m_rcWindow.height - Input.mousePosition.y - G.m_rcClient.y) / G.m_rcClient.height * G.m_rcView.height);
+            m_viewY = (int)((G.m_rcWindow.height - Input.mousePosition.y - G.m_rcClient.y) / G.m_rcClient.height * G.m_rcView.height);
             if (scene == null) {
                 m_x = m_viewX;
                 m_y = m_viewY;
@@ -206,7 +206,7 @@ public class InputManager
             {
                 Vector2 v = Input.GetTouch(0).position;
                 m_viewX = (int)((v.x - G.m_rcClient.x) / G.m_rcClient.width  * G.m_rcView.width);
-                m_viewY = (int)(((float)G.m_rcWindow.height - v.y - G.m_rcClient.y) / G.m_rcClient.height * G.m_rcView.height);
+                m_viewY = (int)((G.m_rcWindow.height - v.y - G.m_rcClient.y) / G.m_rcClient.height * G.m_rcView.height);
                 if (scene == null) {
                     m_x = m_viewX;
                     m_y = m_viewY;
@@ -283,7 +283,7 @@ public class InputManager
                         UpdatePointerPath();
                         return;
                     }
-                    else if (pl.m_sceneObj.m_walking == (byte)1 && !pl.m_sceneObj.SceneObj_IsReducingRot() && pl.m_sceneObj.m_turnStep == -1)
+                    else if (pl.m_sceneObj.m_walking == 1 && !pl.m_sceneObj.SceneObj_IsReducingRot() && pl.m_sceneObj.m_turnStep == -1)
                     {
                         UpdatePointerPath();
                         return;
@@ -747,7 +747,7 @@ public class InputManager
         }
 
         Message msg = new Message();
-        msg.m_type = (objTrg != null) ? (byte)3 : (byte)4;//HIT_OBJ_OBJ:HIT_OBJ_LABEL
+        msg.m_type = (objTrg != null) ? 3 : 4;//HIT_OBJ_OBJ:HIT_OBJ_LABEL
         msg.m_player = player;
         msg.m_sceneObj = sceneObjTrg;
         msg.m_subObj = subObjTrg;

@@ -18,20 +18,20 @@ public class Instruction
     /// rejected. A nonzero second argument is a delay in milliseconds: 1500 becomes a 1.5 s Delay
     /// that targets the last index, GetStateCount() - 1, instead of changing state now.
     /// </summary>
-    public bool CmdLastState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (num == 0) { goal.ChangeState(goal.GetStateCount() - 1); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = goal.GetStateCount() - 1 }; scene.m_gotoGoals.Add(item); } return true; }
+    public bool CmdLastState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (num == 0) { goal.ChangeState(goal.GetStateCount() - 1); } else { Delay item = new Delay(2, num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = goal.GetStateCount() - 1 }; scene.m_gotoGoals.Add(item); } return true; }
 
     /// <summary>
     /// Same goal lookup as the method above. When delayed, the target is the index after the
     /// current one, or -1 once m_selectedStateIndex + 1 reaches GetStateCount(). With 4 states and m_selectedStateIndex = 3 the queued
     /// target is -1, while the immediate path calls NextState.
     /// </summary>
-    public bool CmdNextState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (num == 0) { goal.NextState(); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex + 1 < goal.GetStateCount()) ? (goal.m_selectedStateIndex + 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
+    public bool CmdNextState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (num == 0) { goal.NextState(); } else { Delay item = new Delay(2, num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex + 1 < goal.GetStateCount()) ? (goal.m_selectedStateIndex + 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
 
     /// <summary>
     /// Mirror of the method above. The delayed target is m_selectedStateIndex - 1, or -1 when the current index is
     /// 0, so a queued step never goes below the first state.
     /// </summary>
-    public bool CmdPrevState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (num == 0) { goal.PrevState(); } else { Delay item = new Delay(2, (float)num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex - 1 >= 0) ? (goal.m_selectedStateIndex - 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
+    public bool CmdPrevState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (num == 0) { goal.PrevState(); } else { Delay item = new Delay(2, num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex - 1 >= 0) ? (goal.m_selectedStateIndex - 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
 
     /// <summary>
     /// An empty first argument skips the scene lookup and falls back to the script's own goal.
@@ -57,13 +57,13 @@ public class Instruction
     /// ChangeScene happens at once. Otherwise a two-phase fade is armed, with each half taking half the
     /// total. Example: an argument of 800 ms gives m_fadeDuration = 0.8 and m_fadeHalfDuration = 0.4.
     /// </summary>
-    public bool CmdJump() { string text = this.GetParam(0); if (G.m_game.FindScene(text) == null) { return false; } if (!this.m_script.CanPlayEffects()) { G.m_game.ChangeScene(text, false, false); } else { G.m_game.m_fadeSwitchScene = true; G.m_game.m_fadeOut = true; G.m_game.m_fadeBlack = false; G.m_game.m_fadeIn = false; G.m_game.m_fadeScene = text; G.m_game.m_fadeDuration = (float)G.ToInt(this.GetParam(1)) / 1000f; G.m_game.m_fadeBlackDuration = 0f; G.m_game.m_fadeHalfDuration = G.m_game.m_fadeDuration / 2f; G.m_game.m_fadeTime = 0f; G.m_game.m_fade = 1; } return true; }
+    public bool CmdJump() { string text = this.GetParam(0); if (G.m_game.FindScene(text) == null) { return false; } if (!this.m_script.CanPlayEffects()) { G.m_game.ChangeScene(text, false, false); } else { G.m_game.m_fadeSwitchScene = true; G.m_game.m_fadeOut = true; G.m_game.m_fadeBlack = false; G.m_game.m_fadeIn = false; G.m_game.m_fadeScene = text; G.m_game.m_fadeDuration = G.ToInt(this.GetParam(1)) / 1000f; G.m_game.m_fadeBlackDuration = 0f; G.m_game.m_fadeHalfDuration = G.m_game.m_fadeDuration / 2f; G.m_game.m_fadeTime = 0f; G.m_game.m_fade = 1; } return true; }
 
     /// <summary>
     /// Jumps to the scene stored at index m_oldSceneIndex of m_scenes and fails while that index is -1. The fade
     /// duration comes from the first argument here, because there is no scene-name argument.
     /// </summary>
-    public bool CmdJumpBack() { if (G.m_game.m_oldSceneIndex == -1) { return false; } string text = G.m_game.m_scenes[G.m_game.m_oldSceneIndex].m_uid; if (!this.m_script.CanPlayEffects()) { G.m_game.ChangeScene(text, false, false); } else { G.m_game.m_fadeSwitchScene = true; G.m_game.m_fadeOut = true; G.m_game.m_fadeBlack = false; G.m_game.m_fadeIn = false; G.m_game.m_fadeScene = text; G.m_game.m_fadeDuration = (float)G.ToInt(this.GetParam(0)) / 1000f; G.m_game.m_fadeBlackDuration = 0f; G.m_game.m_fadeHalfDuration = G.m_game.m_fadeDuration / 2f; G.m_game.m_fadeTime = 0f; G.m_game.m_fade = 1; } return true; }
+    public bool CmdJumpBack() { if (G.m_game.m_oldSceneIndex == -1) { return false; } string text = G.m_game.m_scenes[G.m_game.m_oldSceneIndex].m_uid; if (!this.m_script.CanPlayEffects()) { G.m_game.ChangeScene(text, false, false); } else { G.m_game.m_fadeSwitchScene = true; G.m_game.m_fadeOut = true; G.m_game.m_fadeBlack = false; G.m_game.m_fadeIn = false; G.m_game.m_fadeScene = text; G.m_game.m_fadeDuration = G.ToInt(this.GetParam(0)) / 1000f; G.m_game.m_fadeBlackDuration = 0f; G.m_game.m_fadeHalfDuration = G.m_game.m_fadeDuration / 2f; G.m_game.m_fadeTime = 0f; G.m_game.m_fade = 1; } return true; }
 
     public bool CmdShowBackground() { Scene scene = this.GetScene(0); if (scene == null) { return false; } scene.m_layerBack.Show(value: true); return true; }
 
@@ -75,19 +75,19 @@ public class Instruction
     /// mask appears at once and m_gotoMaskOpacityCounters is cleared. m_gotoMaskOpacityCounters = 1 marks a fade in progress, m_gotoMaskOpacityCounterSpeeds is the
     /// elapsed time and m_gotoMaskOpacityAdditions is the total in seconds.
     /// </summary>
-    public bool CmdShowSceneMask() { Scene scene = this.GetScene(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.GetParam(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float num = (this.m_paramCount >= 3) ? ((float)G.ToInt(this.GetParam(2)) / 1000f) : 0f; if (num == 0f || scene != G.m_game.GetScene()) { scene.m_masks[sceneMask].Show(value: true); scene.m_gotoMaskOpacityCounters[sceneMask] = 0f; } else { scene.m_masks[sceneMask].Show(value: true); scene.m_gotoMaskOpacityCounters[sceneMask] = 1f; scene.m_gotoMaskOpacityCounterSpeeds[sceneMask] = 0f; scene.m_gotoMaskOpacityAdditions[sceneMask] = num; } return true; }
+    public bool CmdShowSceneMask() { Scene scene = this.GetScene(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.GetParam(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float num = (this.m_paramCount >= 3) ? (G.ToInt(this.GetParam(2)) / 1000f) : 0f; if (num == 0f || scene != G.m_game.GetScene()) { scene.m_masks[sceneMask].Show(value: true); scene.m_gotoMaskOpacityCounters[sceneMask] = 0f; } else { scene.m_masks[sceneMask].Show(value: true); scene.m_gotoMaskOpacityCounters[sceneMask] = 1f; scene.m_gotoMaskOpacityCounterSpeeds[sceneMask] = 0f; scene.m_gotoMaskOpacityAdditions[sceneMask] = num; } return true; }
 
     /// <summary>
     /// Hiding with a fade leaves the mask enabled and sets m_gotoMaskOpacityCounters to -1, so the disabling happens
     /// through that fade state. Only the instant path calls Show(false) directly.
     /// </summary>
-    public bool CmdHideSceneMask() { Scene scene = this.GetScene(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.GetParam(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float num = (this.m_paramCount >= 3) ? ((float)G.ToInt(this.GetParam(2)) / 1000f) : 0f; if (num == 0f || scene != G.m_game.GetScene()) { scene.m_masks[sceneMask].Show(value: false); scene.m_gotoMaskOpacityCounters[sceneMask] = 0f; } else { scene.m_gotoMaskOpacityCounters[sceneMask] = -1f; scene.m_gotoMaskOpacityCounterSpeeds[sceneMask] = 0f; scene.m_gotoMaskOpacityAdditions[sceneMask] = num; } return true; }
+    public bool CmdHideSceneMask() { Scene scene = this.GetScene(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.GetParam(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float num = (this.m_paramCount >= 3) ? (G.ToInt(this.GetParam(2)) / 1000f) : 0f; if (num == 0f || scene != G.m_game.GetScene()) { scene.m_masks[sceneMask].Show(value: false); scene.m_gotoMaskOpacityCounters[sceneMask] = 0f; } else { scene.m_gotoMaskOpacityCounters[sceneMask] = -1f; scene.m_gotoMaskOpacityCounterSpeeds[sceneMask] = 0f; scene.m_gotoMaskOpacityAdditions[sceneMask] = num; } return true; }
 
     /// <summary>
     /// Opacity is given as a percentage, and the result of G.Clamp on the value divided by 100 is
     /// stored. Example: 40 becomes 0.4. When the third argument is missing, the opacity is 1.
     /// </summary>
-    public bool CmdSetSceneMaskOpacity() { Scene scene = this.GetScene(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.GetParam(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float num = (this.m_paramCount >= 3) ? G.Clamp((float)G.ToInt(this.GetParam(2)) / 100f) : 1f; scene.m_gotoMaskOpacityToValues[sceneMask] = num; return true; }
+    public bool CmdSetSceneMaskOpacity() { Scene scene = this.GetScene(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.GetParam(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float num = (this.m_paramCount >= 3) ? G.Clamp(G.ToInt(this.GetParam(2)) / 100f) : 1f; scene.m_gotoMaskOpacityToValues[sceneMask] = num; return true; }
 
     /// <summary>
     /// Argument 0 selects the scene, so shader names start at index 1. If nothing ends up in the
@@ -301,7 +301,7 @@ public class Instruction
     /// Sound commands do nothing and fail when CanPlayEffects is false. The volume is a percentage, 1 when
     /// omitted. A nonzero third argument makes the sound loop.
     /// </summary>
-    public bool CmdPlaySound() { if (!this.m_script.CanPlayEffects()) { return false; } string text = this.GetParam(1); float volume = (text == "") ? 1f : G.Clamp((float)G.ToInt(text) / 100f); bool infinite = G.ToInt(this.GetParam(2)) != 0; Sound sound = G.m_game.GetSound(this.GetParam(0)); if (sound != null) { sound.m_loop = infinite; sound.Play(volume); } return true; }
+    public bool CmdPlaySound() { if (!this.m_script.CanPlayEffects()) { return false; } string text = this.GetParam(1); float volume = (text == "") ? 1f : G.Clamp(G.ToInt(text) / 100f); bool infinite = G.ToInt(this.GetParam(2)) != 0; Sound sound = G.m_game.GetSound(this.GetParam(0)); if (sound != null) { sound.m_loop = infinite; sound.Play(volume); } return true; }
 
     /// <summary>
     /// An empty argument stops every sound through StopAllSounds and ends the loop. Named sounds listed
@@ -314,31 +314,31 @@ public class Instruction
     /// <summary>
     /// The volume defaults to 1 and is otherwise a clamped percentage.
     /// </summary>
-    public bool CmdPlaySong() { float num = (this.m_paramCount >= 2) ? G.Clamp((float)G.ToInt(this.GetParam(1)) / 100f) : 1f; return G.m_game.PlayMusic(this.GetParam(0), num); }
+    public bool CmdPlaySong() { float num = (this.m_paramCount >= 2) ? G.Clamp(G.ToInt(this.GetParam(1)) / 100f) : 1f; return G.m_game.PlayMusic(this.GetParam(0), num); }
 
     /// <summary>
     /// Crossfading to the song already playing (m_currentSong) fails without restarting it. The duration is
     /// in milliseconds, clamped to 0..10 s, and defaults to 2 s. The volume is a percentage that
     /// defaults to 1.
     /// </summary>
-    public bool CmdCrossfadeSong() { if (G.m_game.m_currentSong != null && G.Compare(this.GetParam(0), G.m_game.m_currentSong.m_name) == 0) { return false; } float num = (this.m_paramCount >= 2) ? G.Clamp((float)G.ToInt(this.GetParam(1)) / 1000f, 0f, 10f) : 2f; float num2 = (this.m_paramCount >= 3) ? G.Clamp((float)G.ToInt(this.GetParam(2)) / 100f) : 1f; return G.m_game.CrossfadeSong(this.GetParam(0), num, num2, false); }
+    public bool CmdCrossfadeSong() { if (G.m_game.m_currentSong != null && G.Compare(this.GetParam(0), G.m_game.m_currentSong.m_name) == 0) { return false; } float num = (this.m_paramCount >= 2) ? G.Clamp(G.ToInt(this.GetParam(1)) / 1000f, 0f, 10f) : 2f; float num2 = (this.m_paramCount >= 3) ? G.Clamp(G.ToInt(this.GetParam(2)) / 100f) : 1f; return G.m_game.CrossfadeSong(this.GetParam(0), num, num2, false); }
 
     /// <summary>
     /// Returns to the song stored in m_lastSong at its saved volume m_lastSongVolume. The duration follows the same
     /// 0..10 s clamp with a 2 s default.
     /// </summary>
-    public bool CmdCrossfadeLastSong() { float num = (this.m_paramCount >= 1) ? G.Clamp((float)G.ToInt(this.GetParam(0)) / 1000f, 0f, 10f) : 2f; return G.m_game.CrossfadeSong(G.m_game.m_lastSong, num, G.m_game.m_lastSongVolume, false); }
+    public bool CmdCrossfadeLastSong() { float num = (this.m_paramCount >= 1) ? G.Clamp(G.ToInt(this.GetParam(0)) / 1000f, 0f, 10f) : 2f; return G.m_game.CrossfadeSong(G.m_game.m_lastSong, num, G.m_game.m_lastSongVolume, false); }
 
     /// <summary>
     /// With no argument the song stops instantly, because the fade-out is 0.
     /// </summary>
-    public bool CmdStopSong() { float fadeOutDuration = (this.m_paramCount == 0) ? 0f : G.Clamp((float)G.ToInt(this.GetParam(0)) / 1000f, 0f, 10f); G.m_game.StopSong(fadeOutDuration); return true; }
+    public bool CmdStopSong() { float fadeOutDuration = (this.m_paramCount == 0) ? 0f : G.Clamp(G.ToInt(this.GetParam(0)) / 1000f, 0f, 10f); G.m_game.StopSong(fadeOutDuration); return true; }
 
     /// <summary>
     /// Exactly one argument means an instant volume change. Otherwise the second argument is the
     /// ramp time in milliseconds.
     /// </summary>
-    public bool CmdSetSongVolume() { float volume = G.Clamp((float)G.ToInt(this.GetParam(0)) / 100f); float duration = (this.m_paramCount == 1) ? 0f : ((float)G.ToInt(this.GetParam(1)) / 1000f); G.m_game.SetSongVolume(volume, duration); return true; }
+    public bool CmdSetSongVolume() { float volume = G.Clamp(G.ToInt(this.GetParam(0)) / 100f); float duration = (this.m_paramCount == 1) ? 0f : (G.ToInt(this.GetParam(1)) / 1000f); G.m_game.SetSongVolume(volume, duration); return true; }
 
     /// <summary>
     /// Locking also clears m_inventoryOpen and m_heldObj, as the inventory lock below does.
@@ -964,7 +964,7 @@ public class Instruction
 
         // With only the target argument, the delay is 0 ms.
         int num = (this.m_paramCount == 1) ? 0 : G.ToInt(this.GetParam(1));
-        Delay item = new Delay(1, (float)num / 1000f, this.GetParam(0));
+        Delay item = new Delay(1, num / 1000f, this.GetParam(0));
         scene.m_gotoGoals.Add(item);
         return true;
     }
@@ -1037,7 +1037,7 @@ public class Instruction
         G.m_game.m_fadeScene = this.GetParam(0);
         // The default total is 2 s, split evenly into two halves. Example: 3000 ms gives 1.5 s for
         // each phase.
-        G.m_game.m_fadeDuration = ((this.m_paramCount == 1) ? 2f : ((float)G.ToInt(this.GetParam(1)) / 1000f));
+        G.m_game.m_fadeDuration = ((this.m_paramCount == 1) ? 2f : (G.ToInt(this.GetParam(1)) / 1000f));
         G.m_game.m_fadeBlackDuration = G.m_game.m_fadeDuration / 2f;
         G.m_game.m_fadeHalfDuration = G.m_game.m_fadeDuration / 2f;
         G.m_game.m_fadeTime = 0f;
@@ -1051,7 +1051,7 @@ public class Instruction
         // Defaults: strength 1, duration 1 s, 1000 and 0 for the last two settings. The elapsed
         // time m_shakeTime is reset.
         G.m_game.m_shake = ((this.m_paramCount <= 1) ? 1 : G.ToInt(this.GetParam(1)));
-        G.m_game.m_shakeDuration = ((this.m_paramCount <= 2) ? 1f : ((float)G.ToInt(this.GetParam(2)) / 1000f));
+        G.m_game.m_shakeDuration = ((this.m_paramCount <= 2) ? 1f : (G.ToInt(this.GetParam(2)) / 1000f));
         G.m_game.m_shakeScale = ((this.m_paramCount <= 3) ? 1000f : G.ToInt(this.GetParam(3)));
         G.m_game.m_shakeDamping = ((this.m_paramCount <= 4) ? 0f : G.ToInt(this.GetParam(4)));
         G.m_game.m_shakeTime = 0f;
@@ -1089,7 +1089,7 @@ public class Instruction
 
         // The zoom is given as a percentage: 250 means 2.5. Values outside 1 to 4, or a missing
         // argument, keep the scene's current zoom m_zoom.
-        float num = (this.m_paramCount >= 4) ? ((float)G.ToInt(this.GetParam(3)) / 100f) : 0f;
+        float num = (this.m_paramCount >= 4) ? (G.ToInt(this.GetParam(3)) / 100f) : 0f;
         if (num < 1f || num > 4f)
         {
             num = scene.m_zoom;
@@ -1101,7 +1101,7 @@ public class Instruction
         scene.m_gotoZoomFrom = scene.m_zoom;
         scene.m_gotoZoomTo = num;
         scene.m_gotoNextScene = this.GetParam(1);
-        scene.m_gotoZoomLoop = ((this.m_paramCount >= 3) ? ((float)G.ToInt(this.GetParam(2)) / 1000f) : 0f);
+        scene.m_gotoZoomLoop = ((this.m_paramCount >= 3) ? (G.ToInt(this.GetParam(2)) / 1000f) : 0f);
         scene.m_gotoCounter = 0f;
         scene.m_gotoZoomObj = sceneObj;
         scene.StartGoto();
@@ -2120,7 +2120,7 @@ public class Instruction
         }
         else
         {
-            Delay item = new Delay(2, (float)num2 / 1000f, goal.m_name)
+            Delay item = new Delay(2, num2 / 1000f, goal.m_name)
             {
                 m_fromState = goal.m_selectedStateIndex,
                 m_toState = num
@@ -2157,7 +2157,7 @@ public class Instruction
         }
         else
         {
-            Delay item = new Delay(2, (float)num / 1000f, goal.m_name)
+            Delay item = new Delay(2, num / 1000f, goal.m_name)
             {
                 m_fromState = goal.m_selectedStateIndex,
                 m_toState = 0

@@ -1139,7 +1139,7 @@ public class JsonNumber : JsonValue {
 
 		switch (m_subType) {
 		case JsonValue.SUBTYPE.DOUBLE:		return (long)m_double;
-		case JsonValue.SUBTYPE.INTEGER:		return (long)m_int;
+		case JsonValue.SUBTYPE.INTEGER:		return m_int;
 		default:							return 0;
 		}
 	}
@@ -1153,8 +1153,8 @@ public class JsonNumber : JsonValue {
 	public double GetDouble() {
 
 		switch (m_subType) {
-		case JsonValue.SUBTYPE.DOUBLE:		return (double)m_double;
-		case JsonValue.SUBTYPE.INTEGER:		return (double)m_int;
+		case JsonValue.SUBTYPE.DOUBLE:		return m_double;
+		case JsonValue.SUBTYPE.INTEGER:		return m_int;
 		default:							return 0;
 		}
 	}

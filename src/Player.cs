@@ -584,8 +584,8 @@ public class Player
 
                         // Maps pixels to -1..1. Example: SX = 160 with w = 320 gives 0. y is
                         // negated because view y grows downward.
-                        float vx = ((float)SX / w * 2 - 1) * ratio;
-                        float vy = (float)SY / h * 2 - 1;
+                        float vx = (SX / w * 2 - 1) * ratio;
+                        float vy = SY / h * 2 - 1;
 
                         m_vertices[v].x = vx;
                         m_vertices[v].y = -vy;

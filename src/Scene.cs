@@ -1387,7 +1387,7 @@ public class Scene
 			if (m_farbacks[n] != null && m_farbacks[n].IsVisible()) {
 				Rectangle rcFarback = rect;
 				rcFarback.height = m_rcScene.height;
-				rcFarback.width = (int) (((float) m_farbacks[n].m_width / (float) m_farbacks[n].m_height) * rcFarback.height);
+				rcFarback.width = (int) ((m_farbacks[n].m_width / (float) m_farbacks[n].m_height) * rcFarback.height);
 				if (m_farbacks[n].m_scrollRatio == 0.0f) {
 					rcFarback.x = startX - (int) ((rcFarback.width - m_rcScene.width) * currentPercent);
 				} else {
@@ -1445,7 +1445,7 @@ public class Scene
 
 				rect = m_rcAll;
 				rect.height = m_rcScene.height;
-				rect.width = (int) (((float) m_masks[n].m_width / (float) m_masks[n].m_height) * rect.height);
+				rect.width = (int) ((m_masks[n].m_width / (float) m_masks[n].m_height) * rect.height);
 				if (m_masks[n].m_scrollRatio == 0.0f) {
 					rect.x = startX - (int) ((rect.width - m_rcScene.width) * currentPercent);
 				} else {

@@ -81,7 +81,7 @@ public class SceneLabel
 			{
 				// Scale is the requested size over the font's m_maxHeight, e.g. 24 over 16 gives 1.5. A
 				// size of 0 or less keeps 1.
-				this.m_scale = (float)this.m_size / (float)t.m_maxHeight;
+				this.m_scale = m_size / (float)t.m_maxHeight;
 			}
 			G.BreakText(this.m_lines, text, t, this.m_rc.width, this.m_scale, true);
 		}
@@ -122,7 +122,7 @@ public class SceneLabel
 			// below.
 			if (i > 0 && this.m_lines.LinePositions[i - 1].y == 0 && this.m_lines.LinePositions[i].y == 0)
 			{
-				num2 += (int)((float)fontType.m_maxHeight * this.m_scale);
+				num2 += (int)(fontType.m_maxHeight * this.m_scale);
 			}
 			else
 			{
@@ -168,7 +168,7 @@ public class SceneLabel
 			array2[j] = new Point(num5, num3);
 			if (j > 0 && this.m_lines.LinePositions[j - 1].y == 0 && this.m_lines.LinePositions[j].y == 0)
 			{
-				num3 += (int)((float)fontType.m_maxHeight * this.m_scale);
+				num3 += (int)(fontType.m_maxHeight * this.m_scale);
 			}
 			else
 			{

@@ -147,7 +147,7 @@ public class SceneObj
 
     // Position is written only for the active scene; other scenes start from their start point on
     // load.
-    if ((object)G.m_game.GetScene() == (object)m_scene)
+    if (G.m_game.GetScene() == m_scene)
     {
       JsonObj position = json.AddObj("position");
       position.SetInt("x", GetX());
@@ -332,10 +332,10 @@ public class SceneObj
     ClearAnimRenderer();
 
     // reset anim variables
-    bool same = (object)m_anim == (object)anim;
+    bool same = m_anim == anim;
 
     // Overlays of the old anim are unloaded only when switching to another anim.
-    if (m_anim != null && (object)m_anim.m_sprites != null && !same)
+    if (m_anim != null && m_anim.m_sprites != null && !same)
       for (int i = 0; i < m_anim.m_sprites.Count; i++)
         m_anim.m_sprites[i].Deinit();
 
@@ -1928,7 +1928,7 @@ public class SceneObj
     {
       for (int i = 0; i < m_trailFrames.Count; i++)
       {
-        float percent = 1.0f - (float)(i + 1) / (float)m_obj.m_trailLength;
+        float percent = 1.0f - (i + 1) / (float)m_obj.m_trailLength;
 
         Frame f = m_trailFrames[i];
         Rectangle flag = m_trailRects[i];
@@ -1941,7 +1941,7 @@ public class SceneObj
           if (m_obj.m_isColorMesh) G.m_graphics.DrawColorMeshFrame(f, flag, percent, m_blend);
           else if (m_blend == BLEND.SOFTLIGHT)
           {
-            G.m_softLightMaterial.mainTexture = (Texture) f.m_sprite.m_texture;
+            G.m_softLightMaterial.mainTexture = f.m_sprite.m_texture;
             G.m_graphics.SetLayoutRect(flag);
             G.m_graphics.SetUV(f.m_source, f.m_sprite.m_width, f.m_sprite.m_height, f.m_rotated, f.m_flipped);
             G.m_graphics.Draw(G.m_softLightMaterial, percent, BLEND.DEFAULT);
@@ -1953,7 +1953,7 @@ public class SceneObj
 
           // Only trail frames are cleared here; the current frame's renderer is kept for the draw
           // below.
-          if ((object)f != (object)frame)
+          if (f != frame)
             f.m_sprite.ClearRenderer();
         }
       }
@@ -1966,7 +1966,7 @@ public class SceneObj
       if (m_obj.m_isColorMesh) G.m_graphics.DrawColorMeshFrame(frame, m_rcPaint, 1.0f, m_blend);
       else if (m_blend == BLEND.SOFTLIGHT)
       {
-        G.m_softLightMaterial.mainTexture = (Texture) frame.m_sprite.m_texture;
+        G.m_softLightMaterial.mainTexture = frame.m_sprite.m_texture;
         G.m_graphics.SetLayoutRect(m_rcPaint);
         G.m_graphics.SetUV(frame.m_source, frame.m_sprite.m_width, frame.m_sprite.m_height, frame.m_rotated, frame.m_flipped);
         G.m_graphics.Draw(G.m_softLightMaterial, 1.0f, BLEND.DEFAULT);
@@ -1980,7 +1980,7 @@ public class SceneObj
 
   public void PaintText()
   {
-    if (m_textLine == -1 || (int) G.m_game.m_subtitleMode == 0 || !G.m_game.m_showSpeechText)
+    if (m_textLine == -1 || G.m_game.m_subtitleMode == 0 || !G.m_game.m_showSpeechText)
       return;
 
     // get real lines count
