@@ -271,13 +271,13 @@ public class FontType
 			scale				= GetScale();
 
 		float		ratio	= G.m_windowRatio;
-		float		iWidth	= G.m_rcView.width;
-		float		iHeight	= G.m_rcView.height;
+		float		viewWidth	= G.m_rcView.width;
+		float		viewHeight	= G.m_rcView.height;
 		// Converts pixels to clip space (-1..1): the pixel value is divided by the view size and
 		// multiplied by 2. Horizontal values are also multiplied by the window ratio.
-		float		verticalScale	= m_maxHeight * scale / iHeight * 2.0f;
-		float		spaceScaleX		= m_spaceWidth * scale / iWidth * 2.0f * ratio;
-		float		kerningScale	= m_kerning * scale / iWidth * 2.0f * ratio;
+		float		verticalScale	= m_maxHeight * scale / viewHeight * 2.0f;
+		float		spaceScaleX		= m_spaceWidth * scale / viewWidth * 2.0f * ratio;
+		float		kerningScale	= m_kerning * scale / viewWidth * 2.0f * ratio;
 
 		float		spaceScalePixel		= m_spaceWidth * scale;
 		float		kerningScalePixel	= m_kerning * scale;
@@ -347,8 +347,8 @@ public class FontType
 
 			float		xPixel	= positions[ii].x;
 			// Screen Y increases downward, so the vertex Y values below are negated.
-			float		xPos	= (positions[ii].x / iWidth * 2.0f - 1.0f) * ratio;
-			float		yPos	= (positions[ii].y / iHeight * 2.0f - 1.0f);
+			float		xPos	= (positions[ii].x / viewWidth * 2.0f - 1.0f) * ratio;
+			float		yPos	= (positions[ii].y / viewHeight * 2.0f - 1.0f);
 
 			for (int jj = 0; jj < lines[ii].Length; jj++)
 			{
@@ -366,46 +366,46 @@ public class FontType
 					iChar	= 12;
 
 				FontRectangle		rect	= m_rcChars[iChar];
-				float				charEnd	= rect.w * scale / iWidth * 2.0f;
+				float				charEnd	= rect.w * scale / viewWidth * 2.0f;
 				charEnd	*= ratio;
 				FontTexture			fontInfo	= m_textures[rect.i];
-				int					xIndex		= fontInfo.index * 4;
+				int					iVertex		= fontInfo.index * 4;
 				int					iTriangle	= fontInfo.index * 6;
 
 				// build vertex
-				fontInfo.vertices[xIndex + 0].z		= 0;
-				fontInfo.vertices[xIndex + 1].z		= 0;
-				fontInfo.vertices[xIndex + 2].z		= 0;
-				fontInfo.vertices[xIndex + 3].z		= 0;
+				fontInfo.vertices[iVertex + 0].z		= 0;
+				fontInfo.vertices[iVertex + 1].z		= 0;
+				fontInfo.vertices[iVertex + 2].z		= 0;
+				fontInfo.vertices[iVertex + 3].z		= 0;
 
-				fontInfo.vertices[xIndex + 0].x		= xPos;
-				fontInfo.vertices[xIndex + 0].y		= -yPos;
-				fontInfo.vertices[xIndex + 1].x		= xPos + charEnd;
-				fontInfo.vertices[xIndex + 1].y		= -yPos;
-				fontInfo.vertices[xIndex + 2].x		= xPos + charEnd;
-				fontInfo.vertices[xIndex + 2].y		= -(yPos + verticalScale);
-				fontInfo.vertices[xIndex + 3].x		= xPos;
-				fontInfo.vertices[xIndex + 3].y		= -(yPos + verticalScale);
+				fontInfo.vertices[iVertex + 0].x		= xPos;
+				fontInfo.vertices[iVertex + 0].y		= -yPos;
+				fontInfo.vertices[iVertex + 1].x		= xPos + charEnd;
+				fontInfo.vertices[iVertex + 1].y		= -yPos;
+				fontInfo.vertices[iVertex + 2].x		= xPos + charEnd;
+				fontInfo.vertices[iVertex + 2].y		= -(yPos + verticalScale);
+				fontInfo.vertices[iVertex + 3].x		= xPos;
+				fontInfo.vertices[iVertex + 3].y		= -(yPos + verticalScale);
 
 				// build UV
-				fontInfo.uvs[xIndex + 0].x			= rect.x / (float)m_textureDim;
+				fontInfo.uvs[iVertex + 0].x			= rect.x / (float)m_textureDim;
 				// V is flipped because the atlas rows are counted from the top while UV space
 				// starts at the bottom.
-				fontInfo.uvs[xIndex + 0].y			= 1.0f - rect.y / (float)m_textureDim;
-				fontInfo.uvs[xIndex + 1].x			= rect.Right() / (float)m_textureDim;
-				fontInfo.uvs[xIndex + 1].y			= 1.0f - rect.y / (float)m_textureDim;
-				fontInfo.uvs[xIndex + 2].x			= rect.Right() / (float)m_textureDim;
-				fontInfo.uvs[xIndex + 2].y			= 1.0f - rect.Bottom() / (float)m_textureDim;
-				fontInfo.uvs[xIndex + 3].x			= rect.x / (float)m_textureDim;
-				fontInfo.uvs[xIndex + 3].y			= 1.0f - rect.Bottom() / (float)m_textureDim;
+				fontInfo.uvs[iVertex + 0].y			= 1.0f - rect.y / (float)m_textureDim;
+				fontInfo.uvs[iVertex + 1].x			= rect.Right() / (float)m_textureDim;
+				fontInfo.uvs[iVertex + 1].y			= 1.0f - rect.y / (float)m_textureDim;
+				fontInfo.uvs[iVertex + 2].x			= rect.Right() / (float)m_textureDim;
+				fontInfo.uvs[iVertex + 2].y			= 1.0f - rect.Bottom() / (float)m_textureDim;
+				fontInfo.uvs[iVertex + 3].x			= rect.x / (float)m_textureDim;
+				fontInfo.uvs[iVertex + 3].y			= 1.0f - rect.Bottom() / (float)m_textureDim;
 
 				// build triangle
-				fontInfo.triangles[iTriangle + 0]	= xIndex;
-				fontInfo.triangles[iTriangle + 1]	= xIndex + 1;
-				fontInfo.triangles[iTriangle + 2]	= xIndex + 2;
-				fontInfo.triangles[iTriangle + 3]	= xIndex + 2;
-				fontInfo.triangles[iTriangle + 4]	= xIndex + 3;
-				fontInfo.triangles[iTriangle + 5]	= xIndex + 0;
+				fontInfo.triangles[iTriangle + 0]	= iVertex;
+				fontInfo.triangles[iTriangle + 1]	= iVertex + 1;
+				fontInfo.triangles[iTriangle + 2]	= iVertex + 2;
+				fontInfo.triangles[iTriangle + 3]	= iVertex + 2;
+				fontInfo.triangles[iTriangle + 4]	= iVertex + 3;
+				fontInfo.triangles[iTriangle + 5]	= iVertex + 0;
 
 				// update position offset
 				xPixel				+= rect.w * scale;
@@ -437,8 +437,8 @@ public class FontType
 			// must be ordered by y. It is padded by one space width on each side.
 			int				sx	= (int)(minPositionX - spaceScalePixel);
 			int				sy	= positions[0].y;
-			int				ex	= positions[positions.Length - 1].y + (int)(m_maxHeight * scale);
-			Rectangle		rc	= new Rectangle(sx, sy, (int)(maxPositionX - sx + spaceScalePixel), ex - sy);
+			int				ey	= positions[positions.Length - 1].y + (int)(m_maxHeight * scale);
+			Rectangle		rc	= new Rectangle(sx, sy, (int)(maxPositionX - sx + spaceScalePixel), ey - sy);
 
 			// The backing box is drawn before the text so the glyphs appear on top of it.
 			G.m_textBackMaterial.color	= new Color(0, 0, 0, 0.75f);

@@ -189,15 +189,15 @@ public class InputManager
                 m_y = m_viewY;
             }
             else {
-                int tmp = scene.NXtoOX(scene.VXtoOX(m_viewX), true),
-                    tmp2 = scene.NYtoOY(scene.VYtoOY(m_viewY));
+                int sceneX = scene.NXtoOX(scene.VXtoOX(m_viewX), true),
+                    sceneY = scene.NYtoOY(scene.VYtoOY(m_viewY));
                 // Only mouse mode tracks hover, so a scene position that differs from last frame
                 // counts as movement.
-                if (tmp != m_x || tmp2 != m_y) {
+                if (sceneX != m_x || sceneY != m_y) {
                     isMoved = true;
                 }
-                m_x = tmp;
-                m_y = tmp2;
+                m_x = sceneX;
+                m_y = sceneY;
             }
         }
         else

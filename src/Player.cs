@@ -169,10 +169,10 @@ public class Player
         json.AddString("lastScene", m_lastScene == null ? "" : m_lastScene.m_uid);
         json.AddInt("lastX1K", m_lastX1K);
         json.AddInt("lastY1K", m_lastY1K);
-        JsonArray array = json.AddArray("items");
+        JsonArray items = json.AddArray("items");
         for (int i = 0; i < m_items.Count; i++)
         {
-            array.AddString(m_items[i].m_uid);
+            items.AddString(m_items[i].m_uid);
         }
     }
 

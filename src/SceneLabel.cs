@@ -109,72 +109,72 @@ public class SceneLabel
 			return;
 		}
 		FontType fontType = G.m_game.GetFont();
-		int num = this.GetLineCount();
-		if (num == 0)
+		int lineCount = this.GetLineCount();
+		if (lineCount == 0)
 		{
 			return;
 		}
-		int num2 = 0;
-		for (int i = 0; i < num; i++)
+		int blockHeight = 0;
+		for (int i = 0; i < lineCount; i++)
 		{
 			// Two neighbouring entries whose LinePositions y are both 0 advance by the scaled font height
 			// instead of the measured line height. This must match the advance in the drawing loop
 			// below.
 			if (i > 0 && this.m_lines.LinePositions[i - 1].y == 0 && this.m_lines.LinePositions[i].y == 0)
 			{
-				num2 += (int)(fontType.m_maxHeight * this.m_scale);
+				blockHeight += (int)(fontType.m_maxHeight * this.m_scale);
 			}
 			else
 			{
-				num2 += this.m_lines.LineBounds[i].height;
+				blockHeight += this.m_lines.LineBounds[i].height;
 			}
 		}
-		int num3 = this.m_rc.y;
+		int y = this.m_rc.y;
 		if (G.HasFlag(this.m_alignment, 16))
 		{
 			// Flag 16 centres the block, e.g. a 60-pixel block around centre y 100 starts at 70.
 			// Flag 32 aligns it to the bottom.
-			num3 = this.m_rc.Center().y - num2 / 2;
+			y = this.m_rc.Center().y - blockHeight / 2;
 		}
 		else if (G.HasFlag(this.m_alignment, 32))
 		{
-			num3 = this.m_rc.Bottom() - num2;
+			y = this.m_rc.Bottom() - blockHeight;
 		}
-		int num4 = -1;
+		int align = -1;
 		if (G.HasFlag(this.m_alignment, 1))
 		{
-			num4 = 0;
+			align = 0;
 		}
 		else if (G.HasFlag(this.m_alignment, 2))
 		{
-			num4 = 1;
+			align = 1;
 		}
-		string[] array = new string[num];
-		Point[] array2 = new Point[num];
-		for (int j = 0; j < num; j++)
+		string[] lines = new string[lineCount];
+		Point[] positions = new Point[lineCount];
+		for (int j = 0; j < lineCount; j++)
 		{
-			int num5 = this.m_rc.x + this.m_lines.LineBounds[j].x;
+			int x = this.m_rc.x + this.m_lines.LineBounds[j].x;
 			// With neither flag 1 nor flag 2, every line starts at the left edge. Flag 1 adds each
 			// line's own x offset, and flag 2 aligns each line to the right edge.
-			if (num4 == -1)
+			if (align == -1)
 			{
-				num5 = this.m_rc.x;
+				x = this.m_rc.x;
 			}
-			else if (num4 == 1)
+			else if (align == 1)
 			{
-				num5 = this.m_rc.Right() - this.m_lines.LineBounds[j].width;
+				x = this.m_rc.Right() - this.m_lines.LineBounds[j].width;
 			}
-			array[j] = this.m_lines.Lines[j];
-			array2[j] = new Point(num5, num3);
+			lines[j] = this.m_lines.Lines[j];
+			positions[j] = new Point(x, y);
 			if (j > 0 && this.m_lines.LinePositions[j - 1].y == 0 && this.m_lines.LinePositions[j].y == 0)
 			{
-				num3 += (int)(fontType.m_maxHeight * this.m_scale);
+				y += (int)(fontType.m_maxHeight * this.m_scale);
 			}
 			else
 			{
-				num3 += this.m_lines.LineBounds[j].height;
+				y += this.m_lines.LineBounds[j].height;
 			}
 		}
-		fontType.Draw(this.m_color, array, array2, false, this.m_scale);
+		fontType.Draw(this.m_color, lines, positions, false, this.m_scale);
 	}
 }

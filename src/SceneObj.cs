@@ -1796,18 +1796,18 @@ public class SceneObj
     if (m_obj == null)
       return;
 
-    Rectangle anim, flag;
+    Rectangle rcFrame, rcPaint;
     Frame frame = GetFrame();
 
     if (frame == null)
     {
-      anim.x = anim.y = anim.width = anim.height = 0;
-      flag.x = flag.y = flag.width = flag.height = 0;
+      rcFrame.x = rcFrame.y = rcFrame.width = rcFrame.height = 0;
+      rcPaint.x = rcPaint.y = rcPaint.width = rcPaint.height = 0;
     }
     else
     {
-      anim = frame.m_rcFrame;
-      flag = anim;
+      rcFrame = frame.m_rcFrame;
+      rcPaint = rcFrame;
     }
 
     int y = GetY();
@@ -1820,18 +1820,18 @@ public class SceneObj
 
     m_scale = GetScale(m_z);
 
-    m_rcView.x = x + (int)UnityEngine.Mathf.Round((anim.x - m_obj.m_hotspotX) * m_scale);
-    m_rcView.y = z + (int)UnityEngine.Mathf.Round((anim.y - m_obj.m_hotspotY) * m_scale);
-    m_rcView.width = (int)UnityEngine.Mathf.Round(anim.width * m_scale);
-    m_rcView.height = (int)UnityEngine.Mathf.Round(anim.height * m_scale);
+    m_rcView.x = x + (int)UnityEngine.Mathf.Round((rcFrame.x - m_obj.m_hotspotX) * m_scale);
+    m_rcView.y = z + (int)UnityEngine.Mathf.Round((rcFrame.y - m_obj.m_hotspotY) * m_scale);
+    m_rcView.width = (int)UnityEngine.Mathf.Round(rcFrame.width * m_scale);
+    m_rcView.height = (int)UnityEngine.Mathf.Round(rcFrame.height * m_scale);
 
     // The paint rectangle is kept in tenths of a pixel to keep sub-pixel scaling; Paint divides by
     // 10 for clipping.
-    m_rcPaint.x = (int) ( x * 10 + (flag.x - m_obj.m_hotspotX) * m_scale * 10 );
-    m_rcPaint.y = (int) ( z * 10 + (flag.y - m_obj.m_hotspotY) * m_scale * 10 );
+    m_rcPaint.x = (int) ( x * 10 + (rcPaint.x - m_obj.m_hotspotX) * m_scale * 10 );
+    m_rcPaint.y = (int) ( z * 10 + (rcPaint.y - m_obj.m_hotspotY) * m_scale * 10 );
 
-    m_rcPaint.width = (int)(flag.width * m_scale * 10);
-    m_rcPaint.height = (int)(flag.height * m_scale * 10);
+    m_rcPaint.width = (int)(rcPaint.width * m_scale * 10);
+    m_rcPaint.height = (int)(rcPaint.height * m_scale * 10);
   }
 
   public void SelectRandomFrame()
@@ -1931,25 +1931,25 @@ public class SceneObj
         float percent = 1.0f - (i + 1) / (float)m_obj.m_trailLength;
 
         Frame f = m_trailFrames[i];
-        Rectangle flag = m_trailRects[i];
-        flag.x -= m_scene.NScrollXToScrollX() * 10;
+        Rectangle rcTrail = m_trailRects[i];
+        rcTrail.x -= m_scene.NScrollXToScrollX() * 10;
 
-        if (f != null && f.m_sprite != null && !m_scene.IsSceneObjOffScreen(flag.x / 10, flag.width / 10))
+        if (f != null && f.m_sprite != null && !m_scene.IsSceneObjOffScreen(rcTrail.x / 10, rcTrail.width / 10))
         {
           f.m_sprite.UpdateSpriteRenderer();
 
-          if (m_obj.m_isColorMesh) G.m_graphics.DrawColorMeshFrame(f, flag, percent, m_blend);
+          if (m_obj.m_isColorMesh) G.m_graphics.DrawColorMeshFrame(f, rcTrail, percent, m_blend);
           else if (m_blend == BLEND.SOFTLIGHT)
           {
             G.m_softLightMaterial.mainTexture = f.m_sprite.m_texture;
-            G.m_graphics.SetLayoutRect(flag);
+            G.m_graphics.SetLayoutRect(rcTrail);
             G.m_graphics.SetUV(f.m_source, f.m_sprite.m_width, f.m_sprite.m_height, f.m_rotated, f.m_flipped);
             G.m_graphics.Draw(G.m_softLightMaterial, percent, BLEND.DEFAULT);
             G.m_graphics.ResetUV();
             G.m_softLightMaterial.mainTexture = null;
           }
-          else if (f.m_layer == -1) G.m_graphics.DrawFrame(f, flag, percent, m_blend);
-          else G.m_graphics.DrawFrameColors(m_obj.m_colors, f, flag, percent, m_blend);
+          else if (f.m_layer == -1) G.m_graphics.DrawFrame(f, rcTrail, percent, m_blend);
+          else G.m_graphics.DrawFrameColors(m_obj.m_colors, f, rcTrail, percent, m_blend);
 
           // Only trail frames are cleared here; the current frame's renderer is kept for the draw
           // below.

@@ -8,10 +8,10 @@ public class Script
 
     public void Load(Asset asset)
     {
-        int num = 0;
-        int num2 = asset.ReadSmallInt();
-        m_instructions = new Instruction[num2];
-        for (int i = 0; i < num2; i++)
+        int paramCount = 0;
+        int count = asset.ReadSmallInt();
+        m_instructions = new Instruction[count];
+        for (int i = 0; i < count; i++)
         {
             m_instructions[i] = new Instruction();
             m_instructions[i].m_script = this;
@@ -22,9 +22,9 @@ public class Script
             m_instructions[i].m_commandName = asset.ReadString();
             // m_paramCount stores the argument count read here, and exactly that many strings follow in
             // the asset.
-            num = (m_instructions[i].m_paramCount = asset.ReadByte());
-            m_instructions[i].m_params = new string[num];
-            for (int j = 0; j < num; j++)
+            paramCount = (m_instructions[i].m_paramCount = asset.ReadByte());
+            m_instructions[i].m_params = new string[paramCount];
+            for (int j = 0; j < paramCount; j++)
             {
                 m_instructions[i].m_params[j] = asset.ReadString();
             }
@@ -32,14 +32,14 @@ public class Script
     }
     public int Run()
     {
-        int num = 0;
-        int num2 = 0;
+        int steps = 0;
+        int index = 0;
         // The step cap of one million bounds execution, so a script whose jumps form a cycle stops
         // and returns 0 instead of hanging the frame.
-        while (num2 < m_instructions.Length && num < 1000000)
+        while (index < m_instructions.Length && steps < 1000000)
         {
-            num++;
-            Instruction instruction = m_instructions[num2];
+            steps++;
+            Instruction instruction = m_instructions[index];
             switch (instruction.m_keyword)
             {
                 // Conditional commands branch on the instruction's own result: true jumps to m_jumpIfTrue,
@@ -49,11 +49,11 @@ public class Script
                 case Instruction.COMMAND.WHILE:
                     if (instruction.Run())
                     {
-                        num2 = instruction.m_jumpIfTrue;
+                        index = instruction.m_jumpIfTrue;
                     }
                     else
                     {
-                        num2 = instruction.m_jumpIfFalse;
+                        index = instruction.m_jumpIfFalse;
                     }
                     break;
                 case Instruction.COMMAND.ELSEIFNOT:
@@ -61,18 +61,18 @@ public class Script
                 case Instruction.COMMAND.WHILENOT:
                     if (instruction.Run())
                     {
-                        num2 = instruction.m_jumpIfFalse;
+                        index = instruction.m_jumpIfFalse;
                     }
                     else
                     {
-                        num2 = instruction.m_jumpIfTrue;
+                        index = instruction.m_jumpIfTrue;
                     }
                     break;
                 // ELSE and END never evaluate anything and always jump to m_jumpIfFalse, which must hold a
                 // valid index or the loop ends.
                 case Instruction.COMMAND.ELSE:
                 case Instruction.COMMAND.END:
-                    num2 = instruction.m_jumpIfFalse;
+                    index = instruction.m_jumpIfFalse;
                     break;
                 // An empty m_returnValue returns 0 without calling G.ToInt.
                 case Instruction.COMMAND.RETURN:
@@ -82,13 +82,13 @@ public class Script
                     }
                     return G.ToInt(instruction.m_returnValue);
                 case Instruction.COMMAND.GOTO:
-                    num2 = instruction.m_jumpIfTrue;
+                    index = instruction.m_jumpIfTrue;
                     break;
                 // Any other command runs for its side effects and falls through to the next
                 // instruction.
                 default:
                     instruction.Run();
-                    num2++;
+                    index++;
                     break;
             }
         }
