@@ -18,20 +18,20 @@ public class Instruction
     /// rejected. A nonzero second argument is a delay in milliseconds: 1500 becomes a 1.5 s Delay
     /// that targets the last index, GetStateCount() - 1, instead of changing state now.
     /// </summary>
-    public bool CmdLastState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (num == 0) { goal.ChangeState(goal.GetStateCount() - 1); } else { Delay item = new Delay(2, num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = goal.GetStateCount() - 1 }; scene.m_gotoGoals.Add(item); } return true; }
+    public bool CmdLastState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int delayMs = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (delayMs == 0) { goal.ChangeState(goal.GetStateCount() - 1); } else { Delay item = new Delay(2, delayMs / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = goal.GetStateCount() - 1 }; scene.m_gotoGoals.Add(item); } return true; }
 
     /// <summary>
     /// Same goal lookup as the method above. When delayed, the target is the index after the
     /// current one, or -1 once m_selectedStateIndex + 1 reaches GetStateCount(). With 4 states and m_selectedStateIndex = 3 the queued
     /// target is -1, while the immediate path calls NextState.
     /// </summary>
-    public bool CmdNextState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (num == 0) { goal.NextState(); } else { Delay item = new Delay(2, num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex + 1 < goal.GetStateCount()) ? (goal.m_selectedStateIndex + 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
+    public bool CmdNextState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int delayMs = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (delayMs == 0) { goal.NextState(); } else { Delay item = new Delay(2, delayMs / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex + 1 < goal.GetStateCount()) ? (goal.m_selectedStateIndex + 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
 
     /// <summary>
     /// Mirror of the method above. The delayed target is m_selectedStateIndex - 1, or -1 when the current index is
     /// 0, so a queued step never goes below the first state.
     /// </summary>
-    public bool CmdPrevState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int num = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (num == 0) { goal.PrevState(); } else { Delay item = new Delay(2, num / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex - 1 >= 0) ? (goal.m_selectedStateIndex - 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
+    public bool CmdPrevState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int delayMs = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (delayMs == 0) { goal.PrevState(); } else { Delay item = new Delay(2, delayMs / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex - 1 >= 0) ? (goal.m_selectedStateIndex - 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
 
     /// <summary>
     /// An empty first argument skips the scene lookup and falls back to the script's own goal.
@@ -39,7 +39,7 @@ public class Instruction
     /// GetStateIndex, to the goal's current index. With one argument there is nothing to match, so the
     /// result is false.
     /// </summary>
-    public bool CmdIsState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } string text = this.GetParam(0); Goal goal = (text.Length == 0) ? null : scene.GetGoal(text); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null) { return false; } for (int i = 1; i < this.m_paramCount; i++) { int num = goal.GetStateIndex(this.GetParam(i)); if (goal.m_selectedStateIndex == num) { return true; } } return false; }
+    public bool CmdIsState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } string text = this.GetParam(0); Goal goal = (text.Length == 0) ? null : scene.GetGoal(text); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null) { return false; } for (int i = 1; i < this.m_paramCount; i++) { int stateIndex = goal.GetStateIndex(this.GetParam(i)); if (goal.m_selectedStateIndex == stateIndex) { return true; } } return false; }
 
     /// <summary>
     /// m_sceneIndex is an index into m_scenes, with -1 meaning unset, which always yields false. The test is
@@ -75,19 +75,19 @@ public class Instruction
     /// mask appears at once and m_gotoMaskOpacityCounters is cleared. m_gotoMaskOpacityCounters = 1 marks a fade in progress, m_gotoMaskOpacityCounterSpeeds is the
     /// elapsed time and m_gotoMaskOpacityAdditions is the total in seconds.
     /// </summary>
-    public bool CmdShowSceneMask() { Scene scene = this.GetScene(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.GetParam(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float num = (this.m_paramCount >= 3) ? (G.ToInt(this.GetParam(2)) / 1000f) : 0f; if (num == 0f || scene != G.m_game.GetScene()) { scene.m_masks[sceneMask].Show(value: true); scene.m_gotoMaskOpacityCounters[sceneMask] = 0f; } else { scene.m_masks[sceneMask].Show(value: true); scene.m_gotoMaskOpacityCounters[sceneMask] = 1f; scene.m_gotoMaskOpacityCounterSpeeds[sceneMask] = 0f; scene.m_gotoMaskOpacityAdditions[sceneMask] = num; } return true; }
+    public bool CmdShowSceneMask() { Scene scene = this.GetScene(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.GetParam(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float fadeDuration = (this.m_paramCount >= 3) ? (G.ToInt(this.GetParam(2)) / 1000f) : 0f; if (fadeDuration == 0f || scene != G.m_game.GetScene()) { scene.m_masks[sceneMask].Show(value: true); scene.m_gotoMaskOpacityCounters[sceneMask] = 0f; } else { scene.m_masks[sceneMask].Show(value: true); scene.m_gotoMaskOpacityCounters[sceneMask] = 1f; scene.m_gotoMaskOpacityCounterSpeeds[sceneMask] = 0f; scene.m_gotoMaskOpacityAdditions[sceneMask] = fadeDuration; } return true; }
 
     /// <summary>
     /// Hiding with a fade leaves the mask enabled and sets m_gotoMaskOpacityCounters to -1, so the disabling happens
     /// through that fade state. Only the instant path calls Show(false) directly.
     /// </summary>
-    public bool CmdHideSceneMask() { Scene scene = this.GetScene(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.GetParam(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float num = (this.m_paramCount >= 3) ? (G.ToInt(this.GetParam(2)) / 1000f) : 0f; if (num == 0f || scene != G.m_game.GetScene()) { scene.m_masks[sceneMask].Show(value: false); scene.m_gotoMaskOpacityCounters[sceneMask] = 0f; } else { scene.m_gotoMaskOpacityCounters[sceneMask] = -1f; scene.m_gotoMaskOpacityCounterSpeeds[sceneMask] = 0f; scene.m_gotoMaskOpacityAdditions[sceneMask] = num; } return true; }
+    public bool CmdHideSceneMask() { Scene scene = this.GetScene(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.GetParam(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float fadeDuration = (this.m_paramCount >= 3) ? (G.ToInt(this.GetParam(2)) / 1000f) : 0f; if (fadeDuration == 0f || scene != G.m_game.GetScene()) { scene.m_masks[sceneMask].Show(value: false); scene.m_gotoMaskOpacityCounters[sceneMask] = 0f; } else { scene.m_gotoMaskOpacityCounters[sceneMask] = -1f; scene.m_gotoMaskOpacityCounterSpeeds[sceneMask] = 0f; scene.m_gotoMaskOpacityAdditions[sceneMask] = fadeDuration; } return true; }
 
     /// <summary>
     /// Opacity is given as a percentage, and the result of G.Clamp on the value divided by 100 is
     /// stored. Example: 40 becomes 0.4. When the third argument is missing, the opacity is 1.
     /// </summary>
-    public bool CmdSetSceneMaskOpacity() { Scene scene = this.GetScene(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.GetParam(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float num = (this.m_paramCount >= 3) ? G.Clamp(G.ToInt(this.GetParam(2)) / 100f) : 1f; scene.m_gotoMaskOpacityToValues[sceneMask] = num; return true; }
+    public bool CmdSetSceneMaskOpacity() { Scene scene = this.GetScene(0); if (scene == null) { return false; } int sceneMask = -1; switch (this.GetParam(1)) { case "A": sceneMask = 0; break; case "B": sceneMask = 1; break; case "C": sceneMask = 2; break; case "D": sceneMask = 3; break; default: return false; } if (scene.m_masks[sceneMask] == null) { return false; } float opacity = (this.m_paramCount >= 3) ? G.Clamp(G.ToInt(this.GetParam(2)) / 100f) : 1f; scene.m_gotoMaskOpacityToValues[sceneMask] = opacity; return true; }
 
     /// <summary>
     /// Argument 0 selects the scene, so shader names start at index 1. If nothing ends up in the
@@ -164,9 +164,9 @@ public class Instruction
     /// Each argument may carry a scene and object pair split by SplitSceneAndObj. The two strings are reused
     /// across iterations and receive new values on each pass.
     /// </summary>
-    public bool CmdShow() { string text = ""; string text2 = ""; for (int i = 0; i < this.m_paramCount; i++) { G.SplitSceneAndObj(this.GetParam(i), ref text, ref text2); G.m_game.SetObjVisible(text, text2, visible: true); } return true; }
+    public bool CmdShow() { string sceneName = ""; string objName = ""; for (int i = 0; i < this.m_paramCount; i++) { G.SplitSceneAndObj(this.GetParam(i), ref sceneName, ref objName); G.m_game.SetObjVisible(sceneName, objName, visible: true); } return true; }
 
-    public bool CmdHide() { string text = ""; string text2 = ""; for (int i = 0; i < this.m_paramCount; i++) { G.SplitSceneAndObj(this.GetParam(i), ref text, ref text2); G.m_game.SetObjVisible(text, text2, visible: false); } return true; }
+    public bool CmdHide() { string sceneName = ""; string objName = ""; for (int i = 0; i < this.m_paramCount; i++) { G.SplitSceneAndObj(this.GetParam(i), ref sceneName, ref objName); G.m_game.SetObjVisible(sceneName, objName, visible: false); } return true; }
 
     /// <summary>
     /// True as soon as any listed scene object exists with m_visible equal to 1.
@@ -179,16 +179,16 @@ public class Instruction
     /// switched to the new default at once. This way an idle or walking character does not keep
     /// playing a stale animation.
     /// </summary>
-    public bool CmdSetDefaultAnims() { string str = this.GetParam(1); string str2 = this.GetParam(2); string str3 = this.GetParam(3); string text = (str.Length == 0) ? "STOP" : str; string text2 = (str2.Length == 0) ? "TALK" : str2; string text3 = (str3.Length == 0) ? "WALK" : str3; Scene scene = null; SceneObj sceneObj = null; if (!this.FindSceneObj(this.GetParam(0), ref scene, ref sceneObj)) { return false; } string text4 = sceneObj.m_animStop; string text5 = sceneObj.m_animTalk; string text6 = sceneObj.m_animWalk; sceneObj.m_animStop = text; sceneObj.m_animTalk = text2; sceneObj.m_animWalk = text3; if (sceneObj.m_message == null && sceneObj.m_anim != null) { if (sceneObj.m_anim.m_name == text4 && sceneObj.m_animStop != text4) { sceneObj.UseAnim(sceneObj.m_animStop); } if (sceneObj.m_anim.m_name == text5 && sceneObj.m_animTalk != text5) { sceneObj.UseAnim(sceneObj.m_animTalk); } if (sceneObj.m_anim.m_name == text6 && sceneObj.m_animWalk != text6) { sceneObj.UseAnim(sceneObj.m_animWalk); } } return true; }
+    public bool CmdSetDefaultAnims() { string str = this.GetParam(1); string str2 = this.GetParam(2); string str3 = this.GetParam(3); string stopAnim = (str.Length == 0) ? "STOP" : str; string talkAnim = (str2.Length == 0) ? "TALK" : str2; string walkAnim = (str3.Length == 0) ? "WALK" : str3; Scene scene = null; SceneObj sceneObj = null; if (!this.FindSceneObj(this.GetParam(0), ref scene, ref sceneObj)) { return false; } string oldStopAnim = sceneObj.m_animStop; string oldTalkAnim = sceneObj.m_animTalk; string oldWalkAnim = sceneObj.m_animWalk; sceneObj.m_animStop = stopAnim; sceneObj.m_animTalk = talkAnim; sceneObj.m_animWalk = walkAnim; if (sceneObj.m_message == null && sceneObj.m_anim != null) { if (sceneObj.m_anim.m_name == oldStopAnim && sceneObj.m_animStop != oldStopAnim) { sceneObj.UseAnim(sceneObj.m_animStop); } if (sceneObj.m_anim.m_name == oldTalkAnim && sceneObj.m_animTalk != oldTalkAnim) { sceneObj.UseAnim(sceneObj.m_animTalk); } if (sceneObj.m_anim.m_name == oldWalkAnim && sceneObj.m_animWalk != oldWalkAnim) { sceneObj.UseAnim(sceneObj.m_animWalk); } } return true; }
 
     /// <summary>
     /// Same rule as the method above, limited to the stop animation.
     /// </summary>
-    public bool CmdSetDefaultStop() { string text = this.GetParam(1); string text2 = (text.Length == 0) ? "STOP" : text; Scene scene = null; SceneObj sceneObj = null; if (!this.FindSceneObj(this.GetParam(0), ref scene, ref sceneObj)) { return false; } string text3 = sceneObj.m_animStop; sceneObj.m_animStop = text2; if (sceneObj.m_message == null && sceneObj.m_anim != null && sceneObj.m_anim.m_name == text3 && sceneObj.m_animStop != text3) { sceneObj.UseAnim(sceneObj.m_animStop); } return true; }
+    public bool CmdSetDefaultStop() { string animParam = this.GetParam(1); string stopAnim = (animParam.Length == 0) ? "STOP" : animParam; Scene scene = null; SceneObj sceneObj = null; if (!this.FindSceneObj(this.GetParam(0), ref scene, ref sceneObj)) { return false; } string oldStopAnim = sceneObj.m_animStop; sceneObj.m_animStop = stopAnim; if (sceneObj.m_message == null && sceneObj.m_anim != null && sceneObj.m_anim.m_name == oldStopAnim && sceneObj.m_animStop != oldStopAnim) { sceneObj.UseAnim(sceneObj.m_animStop); } return true; }
 
-    public bool CmdSetDefaultWalk() { string text = this.GetParam(1); string text2 = (text.Length == 0) ? "WALK" : text; Scene scene = null; SceneObj sceneObj = null; if (!this.FindSceneObj(this.GetParam(0), ref scene, ref sceneObj)) { return false; } string text3 = sceneObj.m_animWalk; sceneObj.m_animWalk = text2; if (sceneObj.m_message == null && sceneObj.m_anim != null && sceneObj.m_anim.m_name == text3 && sceneObj.m_animWalk != text3) { sceneObj.UseAnim(sceneObj.m_animWalk); } return true; }
+    public bool CmdSetDefaultWalk() { string animParam = this.GetParam(1); string walkAnim = (animParam.Length == 0) ? "WALK" : animParam; Scene scene = null; SceneObj sceneObj = null; if (!this.FindSceneObj(this.GetParam(0), ref scene, ref sceneObj)) { return false; } string oldWalkAnim = sceneObj.m_animWalk; sceneObj.m_animWalk = walkAnim; if (sceneObj.m_message == null && sceneObj.m_anim != null && sceneObj.m_anim.m_name == oldWalkAnim && sceneObj.m_animWalk != oldWalkAnim) { sceneObj.UseAnim(sceneObj.m_animWalk); } return true; }
 
-    public bool CmdSetDefaultTalk() { string text = this.GetParam(1); string text2 = (text.Length == 0) ? "TALK" : text; Scene scene = null; SceneObj sceneObj = null; if (!this.FindSceneObj(this.GetParam(0), ref scene, ref sceneObj)) { return false; } string text3 = sceneObj.m_animTalk; sceneObj.m_animTalk = text2; if (sceneObj.m_message == null && sceneObj.m_anim != null && sceneObj.m_anim.m_name == text3 && sceneObj.m_animTalk != text3) { sceneObj.UseAnim(sceneObj.m_animTalk); } return true; }
+    public bool CmdSetDefaultTalk() { string animParam = this.GetParam(1); string talkAnim = (animParam.Length == 0) ? "TALK" : animParam; Scene scene = null; SceneObj sceneObj = null; if (!this.FindSceneObj(this.GetParam(0), ref scene, ref sceneObj)) { return false; } string oldTalkAnim = sceneObj.m_animTalk; sceneObj.m_animTalk = talkAnim; if (sceneObj.m_message == null && sceneObj.m_anim != null && sceneObj.m_anim.m_name == oldTalkAnim && sceneObj.m_animTalk != oldTalkAnim) { sceneObj.UseAnim(sceneObj.m_animTalk); } return true; }
 
     public bool CmdSetFlag() { Scene scene = null; SceneObj sceneObj = null; if (!this.FindSceneObj(this.GetParam(0), ref scene, ref sceneObj)) { return false; } sceneObj.m_flag = this.GetParam(1); return true; }
 
@@ -201,18 +201,18 @@ public class Instruction
     /// <summary>
     /// Negative heights are ignored, yet the command still reports success.
     /// </summary>
-    public bool CmdSetHeight() { SceneObj sceneObj = this.GetSceneObj(0); if (sceneObj == null) { return false; } int num = G.ToInt(this.GetParam(1)); if (num >= 0) { sceneObj.m_zOffset = num; } return true; }
+    public bool CmdSetHeight() { SceneObj sceneObj = this.GetSceneObj(0); if (sceneObj == null) { return false; } int height = G.ToInt(this.GetParam(1)); if (height >= 0) { sceneObj.m_zOffset = height; } return true; }
 
     /// <summary>
     /// The sheet index must be in 0..7. Values outside that range fail without changing m_sheetIndex.
     /// </summary>
-    public bool CmdSetSheet() { SceneObj sceneObj = this.GetSceneObj(0); if (sceneObj == null) { return false; } int num = G.ToInt(this.GetParam(1)); if (num < 0 || num >= 8) { return false; } sceneObj.m_sheetIndex = num; return true; }
+    public bool CmdSetSheet() { SceneObj sceneObj = this.GetSceneObj(0); if (sceneObj == null) { return false; } int sheetIndex = G.ToInt(this.GetParam(1)); if (sheetIndex < 0 || sheetIndex >= 8) { return false; } sceneObj.m_sheetIndex = sheetIndex; return true; }
 
     /// <summary>
     /// The path index defaults to 0 and must be in 0..7 with a non-null slot in m_spotPaths. Selecting a
     /// path also marks it as not running (m_pathStarted = false), so startPath is still needed.
     /// </summary>
-    public bool CmdSetPath() { SceneObj sceneObj = this.GetSceneObj(0); if (sceneObj == null || sceneObj.m_spotPaths == null) { return false; } int num = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (num < 0 || num >= 8 || sceneObj.m_spotPaths[num] == null) { return false; } sceneObj.m_pathIndex = num; sceneObj.m_pathStarted = false; return true; }
+    public bool CmdSetPath() { SceneObj sceneObj = this.GetSceneObj(0); if (sceneObj == null || sceneObj.m_spotPaths == null) { return false; } int pathIndex = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (pathIndex < 0 || pathIndex >= 8 || sceneObj.m_spotPaths[pathIndex] == null) { return false; } sceneObj.m_pathIndex = pathIndex; sceneObj.m_pathStarted = false; return true; }
 
     public bool CmdSaid() { Dialog dialog = G.m_game.GetDialog(this.GetParam(0)); if (dialog == null) { return false; } Sentence sentence = dialog.m_root.FindSentence(G.ToInt(this.GetParam(1))); if (sentence == null) { return false; } return sentence.m_visited; }
 
@@ -252,7 +252,7 @@ public class Instruction
 
     public bool CmdSwitch() => G.m_game.SwitchPlayer(this.GetParam(0));
 
-    public bool CmdSetPlayerList() { if (this.m_paramCount == 0) { G.m_game.SetPlayerList(new string[0]); } else { string[] array = new string[this.m_paramCount]; for (int i = 0; i < this.m_paramCount; i++) { array[i] = this.GetParam(i); } G.m_game.SetPlayerList(array); } return true; }
+    public bool CmdSetPlayerList() { if (this.m_paramCount == 0) { G.m_game.SetPlayerList(new string[0]); } else { string[] playerIds = new string[this.m_paramCount]; for (int i = 0; i < this.m_paramCount; i++) { playerIds[i] = this.GetParam(i); } G.m_game.SetPlayerList(playerIds); } return true; }
 
     public bool CmdIsPlayer() { if (G.m_game.m_playerIndex == -1) { return false; } for (int i = 0; i < this.m_paramCount; i++) { if (G.Compare(this.GetParam(i), G.m_game.m_players[G.m_game.m_playerIndex].m_uid) == 0) { return true; } } return false; }
 
@@ -281,12 +281,12 @@ public class Instruction
     /// index. The old item goes to the player from GetDumpPlayer, and the new item is placed into that
     /// slot.
     /// </summary>
-    public bool CmdReplace(bool withFx) { Player player = G.m_game.FindPlayer(this.GetParam(0)); if (player == null) { return false; } if (!this.m_script.CanPlayEffects()) { withFx = false; } string[] array = new string[2]; string[] array2 = new string[2]; Obj[] array3 = new Obj[2]; Player[] array4 = new Player[2]; for (int i = 0; i < 2; i++) { array[i] = ""; array2[i] = ""; G.SplitSceneAndObj(this.GetParam(i + 1), ref array[i], ref array2[i]); G.m_game.SetObjVisible(array[i], array2[i], visible: false); array3[i] = G.m_game.GetObj(array2[i]); array4[i] = (array3[i] != null) ? array3[i].GetPlayer() : null; } if (array4[0] == null || player != array4[0] || array3[1] == null) { return false; } if (player.GetItemIndex(array3[0]) == -1) { return false; } if (array4[1] != null) { array4[1].RemoveItem(array3[1]); } int num = player.GetItemIndex(array3[0]); if (num == -1) { return false; } array4[0].RemoveItem(array3[0]); G.m_game.GetDumpPlayer().AddItem(array3[0], -1); player.AddItem(array3[1], num); if (withFx && array3[1].GetIcon() != null) { G.m_game.StartTakeEffect(array3[1]); } return true; }
+    public bool CmdReplace(bool withFx) { Player player = G.m_game.FindPlayer(this.GetParam(0)); if (player == null) { return false; } if (!this.m_script.CanPlayEffects()) { withFx = false; } string[] sceneNames = new string[2]; string[] objNames = new string[2]; Obj[] items = new Obj[2]; Player[] owners = new Player[2]; for (int i = 0; i < 2; i++) { sceneNames[i] = ""; objNames[i] = ""; G.SplitSceneAndObj(this.GetParam(i + 1), ref sceneNames[i], ref objNames[i]); G.m_game.SetObjVisible(sceneNames[i], objNames[i], visible: false); items[i] = G.m_game.GetObj(objNames[i]); owners[i] = (items[i] != null) ? items[i].GetPlayer() : null; } if (owners[0] == null || player != owners[0] || items[1] == null) { return false; } if (player.GetItemIndex(items[0]) == -1) { return false; } if (owners[1] != null) { owners[1].RemoveItem(items[1]); } int oldItemIndex = player.GetItemIndex(items[0]); if (oldItemIndex == -1) { return false; } owners[0].RemoveItem(items[0]); G.m_game.GetDumpPlayer().AddItem(items[0], -1); player.AddItem(items[1], oldItemIndex); if (withFx && items[1].GetIcon() != null) { G.m_game.StartTakeEffect(items[1]); } return true; }
 
     /// <summary>
     /// The items go to the player returned by GetDumpPlayer after leaving their current owner.
     /// </summary>
-    public bool CmdDump() { string item = ""; string item2 = ""; for (int i = 0; i < this.m_paramCount; i++) { G.SplitSceneAndObj(this.GetParam(i), ref item, ref item2); G.m_game.SetObjVisible(item, item2, visible: false); Obj obj = G.m_game.GetObj(item2); if (obj == null) { continue; } Player player = obj.GetPlayer(); if (player != null) { player.RemoveItem(obj); } G.m_game.GetDumpPlayer().AddItem(obj, -1); } return true; }
+    public bool CmdDump() { string sceneName = ""; string objName = ""; for (int i = 0; i < this.m_paramCount; i++) { G.SplitSceneAndObj(this.GetParam(i), ref sceneName, ref objName); G.m_game.SetObjVisible(sceneName, objName, visible: false); Obj obj = G.m_game.GetObj(objName); if (obj == null) { continue; } Player player = obj.GetPlayer(); if (player != null) { player.RemoveItem(obj); } G.m_game.GetDumpPlayer().AddItem(obj, -1); } return true; }
 
     public bool CmdHas() { Player player = G.m_game.FindPlayer(this.GetParam(0)); if (player == null) { return false; } for (int i = 1; i < this.m_paramCount; i++) { if (player.HasItem(G.m_game.GetObj(this.GetParam(i)))) { return true; } } return false; }
 
@@ -314,20 +314,20 @@ public class Instruction
     /// <summary>
     /// The volume defaults to 1 and is otherwise a clamped percentage.
     /// </summary>
-    public bool CmdPlaySong() { float num = (this.m_paramCount >= 2) ? G.Clamp(G.ToInt(this.GetParam(1)) / 100f) : 1f; return G.m_game.PlayMusic(this.GetParam(0), num); }
+    public bool CmdPlaySong() { float volume = (this.m_paramCount >= 2) ? G.Clamp(G.ToInt(this.GetParam(1)) / 100f) : 1f; return G.m_game.PlayMusic(this.GetParam(0), volume); }
 
     /// <summary>
     /// Crossfading to the song already playing (m_currentSong) fails without restarting it. The duration is
     /// in milliseconds, clamped to 0..10 s, and defaults to 2 s. The volume is a percentage that
     /// defaults to 1.
     /// </summary>
-    public bool CmdCrossfadeSong() { if (G.m_game.m_currentSong != null && G.Compare(this.GetParam(0), G.m_game.m_currentSong.m_name) == 0) { return false; } float num = (this.m_paramCount >= 2) ? G.Clamp(G.ToInt(this.GetParam(1)) / 1000f, 0f, 10f) : 2f; float num2 = (this.m_paramCount >= 3) ? G.Clamp(G.ToInt(this.GetParam(2)) / 100f) : 1f; return G.m_game.CrossfadeSong(this.GetParam(0), num, num2, false); }
+    public bool CmdCrossfadeSong() { if (G.m_game.m_currentSong != null && G.Compare(this.GetParam(0), G.m_game.m_currentSong.m_name) == 0) { return false; } float fadeDuration = (this.m_paramCount >= 2) ? G.Clamp(G.ToInt(this.GetParam(1)) / 1000f, 0f, 10f) : 2f; float volume = (this.m_paramCount >= 3) ? G.Clamp(G.ToInt(this.GetParam(2)) / 100f) : 1f; return G.m_game.CrossfadeSong(this.GetParam(0), fadeDuration, volume, false); }
 
     /// <summary>
     /// Returns to the song stored in m_lastSong at its saved volume m_lastSongVolume. The duration follows the same
     /// 0..10 s clamp with a 2 s default.
     /// </summary>
-    public bool CmdCrossfadeLastSong() { float num = (this.m_paramCount >= 1) ? G.Clamp(G.ToInt(this.GetParam(0)) / 1000f, 0f, 10f) : 2f; return G.m_game.CrossfadeSong(G.m_game.m_lastSong, num, G.m_game.m_lastSongVolume, false); }
+    public bool CmdCrossfadeLastSong() { float fadeDuration = (this.m_paramCount >= 1) ? G.Clamp(G.ToInt(this.GetParam(0)) / 1000f, 0f, 10f) : 2f; return G.m_game.CrossfadeSong(G.m_game.m_lastSong, fadeDuration, G.m_game.m_lastSongVolume, false); }
 
     /// <summary>
     /// With no argument the song stops instantly, because the fade-out is 0.
@@ -415,7 +415,7 @@ public class Instruction
     /// A new variable is created only when IsValidVariableName accepts the name. Unlike set, a rejected name
     /// still returns true.
     /// </summary>
-    public bool CmdReadGameValue() { string text = G.m_game.ReadGameValue(this.GetParam(1)); string text2 = this.GetParam(0); Variable variable = G.m_game.GetVariable(text2); if (variable == null) { if (G.IsValidVariableName(ref text2)) { Variable variable2 = new Variable(); variable2.m_name = text2; variable2.m_value = text; G.m_game.m_variables.Add(text2, variable2); } } else { variable.m_value = text; } return true; }
+    public bool CmdReadGameValue() { string gameValue = G.m_game.ReadGameValue(this.GetParam(1)); string variableName = this.GetParam(0); Variable variable = G.m_game.GetVariable(variableName); if (variable == null) { if (G.IsValidVariableName(ref variableName)) { Variable variable2 = new Variable(); variable2.m_name = variableName; variable2.m_value = gameValue; G.m_game.m_variables.Add(variableName, variable2); } } else { variable.m_value = gameValue; } return true; }
 
     /// <summary>
     /// Loading only proceeds when HasSave(0) passes.
@@ -468,7 +468,7 @@ public class Instruction
     /// arguments give 2 pairs, from indices 1 to 4. The mode chooses the enter, exit or custom
     /// call.
     /// </summary>
-    public bool CmdAnalytics(int mode) { if (!G.m_game.m_analyticsEnabled) { return false; } int num = (this.m_paramCount - 1) / 2; string[] array = new string[num]; float[] array2 = new float[num]; int i = 0; for (int num2 = 1; i < num; i++) { array[i] = this.GetParam(num2); array2[i] = G.ToFloat(this.GetParam(num2 + 1)); num2 += 2; } switch (mode) { case 0: G.TrackEnterEvent(this.GetParam(0), array, array2); break; case 1: G.TrackExitEvent(this.GetParam(0), array, array2); break; case 2: G.TrackCustomEvent(this.GetParam(0), array, array2); break; } return true; }
+    public bool CmdAnalytics(int mode) { if (!G.m_game.m_analyticsEnabled) { return false; } int pairCount = (this.m_paramCount - 1) / 2; string[] names = new string[pairCount]; float[] values = new float[pairCount]; int i = 0; for (int paramIndex = 1; i < pairCount; i++) { names[i] = this.GetParam(paramIndex); values[i] = G.ToFloat(this.GetParam(paramIndex + 1)); paramIndex += 2; } switch (mode) { case 0: G.TrackEnterEvent(this.GetParam(0), names, values); break; case 1: G.TrackExitEvent(this.GetParam(0), names, values); break; case 2: G.TrackCustomEvent(this.GetParam(0), names, values); break; } return true; }
 
     public bool CmdSteamworksResetAchievements() { if (!G.m_game.m_steamEnabled) { return false; } SteamworksBehavior.Instance.ResetAchievements(); return true; }
 
@@ -702,10 +702,10 @@ public class Instruction
         }
         else
         {
-            int num = G.ToInt(this.GetParam(1));
+            int divisor = G.ToInt(this.GetParam(1));
             // Division by zero stores "0". Otherwise C# integer division truncates toward zero: 7
             // / 2 gives "3" and -7 / 2 gives "-3".
-            variable.m_value = ((num == 0) ? "0" : (G.ToInt(variable.m_value) / num).ToString());
+            variable.m_value = ((divisor == 0) ? "0" : (G.ToInt(variable.m_value) / divisor).ToString());
         }
 
         return true;
@@ -731,10 +731,10 @@ public class Instruction
         }
         else
         {
-            int num = G.ToInt(this.GetParam(1));
+            int divisor = G.ToInt(this.GetParam(1));
             // Modulo by zero stores "0". Otherwise the C# remainder keeps the sign of the
             // dividend: -7 % 3 gives "-1".
-            variable.m_value = ((num == 0) ? "0" : (G.ToInt(variable.m_value) % num).ToString());
+            variable.m_value = ((divisor == 0) ? "0" : (G.ToInt(variable.m_value) % divisor).ToString());
         }
 
         return true;
@@ -813,12 +813,12 @@ public class Instruction
 
     public bool CmdLess()
     {
-        int num = G.ToInt(this.GetParam(0));
+        int value = G.ToInt(this.GetParam(0));
         // Each comparison is true if argument 0 stands in that relation to any one of the rest.
         // Example: less 5 3 9 is true because 5 < 9.
         for (int i = 1; i < this.m_paramCount; i++)
         {
-            if (num < G.ToInt(this.GetParam(i)))
+            if (value < G.ToInt(this.GetParam(i)))
             {
                 return true;
             }
@@ -829,10 +829,10 @@ public class Instruction
 
     public bool CmdLessEqual()
     {
-        int num = G.ToInt(this.GetParam(0));
+        int value = G.ToInt(this.GetParam(0));
         for (int i = 1; i < this.m_paramCount; i++)
         {
-            if (num <= G.ToInt(this.GetParam(i)))
+            if (value <= G.ToInt(this.GetParam(i)))
             {
                 return true;
             }
@@ -843,10 +843,10 @@ public class Instruction
 
     public bool CmdGreater()
     {
-        int num = G.ToInt(this.GetParam(0));
+        int value = G.ToInt(this.GetParam(0));
         for (int i = 1; i < this.m_paramCount; i++)
         {
-            if (num > G.ToInt(this.GetParam(i)))
+            if (value > G.ToInt(this.GetParam(i)))
             {
                 return true;
             }
@@ -857,10 +857,10 @@ public class Instruction
 
     public bool CmdGreaterEqual()
     {
-        int num = G.ToInt(this.GetParam(0));
+        int value = G.ToInt(this.GetParam(0));
         for (int i = 1; i < this.m_paramCount; i++)
         {
-            if (num >= G.ToInt(this.GetParam(i)))
+            if (value >= G.ToInt(this.GetParam(i)))
             {
                 return true;
             }
@@ -963,8 +963,8 @@ public class Instruction
         }
 
         // With only the target argument, the delay is 0 ms.
-        int num = (this.m_paramCount == 1) ? 0 : G.ToInt(this.GetParam(1));
-        Delay item = new Delay(1, num / 1000f, this.GetParam(0));
+        int delayMs = (this.m_paramCount == 1) ? 0 : G.ToInt(this.GetParam(1));
+        Delay item = new Delay(1, delayMs / 1000f, this.GetParam(0));
         scene.m_gotoGoals.Add(item);
         return true;
     }
@@ -1089,17 +1089,17 @@ public class Instruction
 
         // The zoom is given as a percentage: 250 means 2.5. Values outside 1 to 4, or a missing
         // argument, keep the scene's current zoom m_zoom.
-        float num = (this.m_paramCount >= 4) ? (G.ToInt(this.GetParam(3)) / 100f) : 0f;
-        if (num < 1f || num > 4f)
+        float targetZoom = (this.m_paramCount >= 4) ? (G.ToInt(this.GetParam(3)) / 100f) : 0f;
+        if (targetZoom < 1f || targetZoom > 4f)
         {
-            num = scene.m_zoom;
+            targetZoom = scene.m_zoom;
         }
 
         scene.m_gotoStart = true;
         scene.m_gotoScrollFrom = scene.NScrollXToScrollX();
         scene.m_gotoScrollTo = scene.XtoScrollX(sceneObj.GetX(), useField: false);
         scene.m_gotoZoomFrom = scene.m_zoom;
-        scene.m_gotoZoomTo = num;
+        scene.m_gotoZoomTo = targetZoom;
         scene.m_gotoNextScene = this.GetParam(1);
         scene.m_gotoZoomLoop = ((this.m_paramCount >= 3) ? (G.ToInt(this.GetParam(2)) / 1000f) : 0f);
         scene.m_gotoCounter = 0f;
@@ -1124,15 +1124,15 @@ public class Instruction
         }
 
         SceneCell sceneCell = sceneObj.GetSceneCellByName(this.GetParam(2));
-        bool flag = false;
-        bool flag2 = false;
+        bool namedAnimFound = false;
+        bool useNamedAnim = false;
         Anim anim = null;
         if (this.m_paramCount >= 4)
         {
             anim = sceneObj.m_obj.FindAnim(this.GetParam(3));
             if (anim != null)
             {
-                flag = true;
+                namedAnimFound = true;
             }
         }
 
@@ -1142,20 +1142,20 @@ public class Instruction
         }
         else
         {
-            flag2 = true;
+            useNamedAnim = true;
         }
 
-        int num = (this.m_paramCount < 5) ? (-1) : G.ToDir(this.GetParam(4));
+        int dir = (this.m_paramCount < 5) ? (-1) : G.ToDir(this.GetParam(4));
         string cFrame = this.GetParam(5);
-        int num2 = -2;
+        int actionFrame = -2;
         if (anim != null && cFrame.Length > 0)
         {
-            num2 = G.ToInt(cFrame);
+            actionFrame = G.ToInt(cFrame);
             // A frame below 0 or above anim.m_frameCount is clamped to m_frameCount. When no frame is given, the
             // value stays -2.
-            if (num2 < 0 || num2 > anim.m_frameCount)
+            if (actionFrame < 0 || actionFrame > anim.m_frameCount)
             {
-                num2 = anim.m_frameCount;
+                actionFrame = anim.m_frameCount;
             }
         }
 
@@ -1169,22 +1169,22 @@ public class Instruction
         message.m_sceneObj = sceneObj;
         message.m_post = this.GetParam(1);
         message.m_anim = anim;
-        message.m_dir = num;
-        message.m_actionFrame = num2;
+        message.m_dir = dir;
+        message.m_actionFrame = actionFrame;
         // With no target cell, the animation, direction and message apply immediately through
         // m_message. When walking, a fallback animation is discarded so it cannot override the arrival
         // pose.
         if (sceneCell == null)
         {
             message.m_state = 2;
-            if (flag2)
+            if (useNamedAnim)
             {
                 sceneObj.UseAnim(anim);
             }
 
-            if (num != -1)
+            if (dir != -1)
             {
-                sceneObj.SetDir(num);
+                sceneObj.SetDir(dir);
             }
 
             sceneObj.m_message = message;
@@ -1192,7 +1192,7 @@ public class Instruction
         else
         {
             message.m_state = 1;
-            if (!flag)
+            if (!namedAnimFound)
             {
                 message.m_anim = null;
                 message.m_dir = -1;
@@ -1230,14 +1230,14 @@ public class Instruction
             return false;
         }
 
-        string aRGVAL_SCNOBJ_HOVER = "";
+        string hoveredObjUid = "";
         Scene scene = G.m_game.GetScene();
         if (scene != null)
         {
             SceneObj sceneObj = scene.HitTestSceneObj(G.m_game.m_inputManager.m_x, G.m_game.m_inputManager.m_y, true);
             if (sceneObj != null)
             {
-                aRGVAL_SCNOBJ_HOVER = sceneObj.m_obj.m_uid;
+                hoveredObjUid = sceneObj.m_obj.m_uid;
             }
         }
 
@@ -1249,13 +1249,13 @@ public class Instruction
             {
                 variable = new Variable();
                 variable.m_name = cVarName;
-                variable.m_value = aRGVAL_SCNOBJ_HOVER;
+                variable.m_value = hoveredObjUid;
                 G.m_game.m_variables.Add(cVarName, variable);
             }
         }
         else
         {
-            variable.m_value = aRGVAL_SCNOBJ_HOVER;
+            variable.m_value = hoveredObjUid;
         }
 
         return true;
@@ -1304,11 +1304,11 @@ public class Instruction
         // Argument 3 is either a scene object to face or, when no object has that name, a number
         // parsed by ToDir.
         string text = this.GetParam(3);
-        int dlgSen = -1;
+        int dir = -1;
         SceneObj sceneObj2 = scene.GetSceneObj(text);
         if (sceneObj2 == null)
         {
-            dlgSen = G.ToDir(text);
+            dir = G.ToDir(text);
         }
 
         Message message = null;
@@ -1317,12 +1317,12 @@ public class Instruction
         // A message is attached only when there is something to trigger on arrival: a running
         // goal, a dialog, a face target or a number. Otherwise the walk goes ahead with a null
         // message.
-        if ((goal != null && goal.m_selectedStateIndex != -1) || dialog != null || sceneObj2 != null || dlgSen != -1)
+        if ((goal != null && goal.m_selectedStateIndex != -1) || dialog != null || sceneObj2 != null || dir != -1)
         {
             message = new Message();
             message.m_type = 9;
             message.m_sceneObj = sceneObj2;
-            message.m_dir = dlgSen;
+            message.m_dir = dir;
             if (goal != null && goal.m_selectedStateIndex != -1)
             {
                 message.m_goal = goal;
@@ -1606,7 +1606,7 @@ public class Instruction
 
     public bool CmdIsSameCell()
     {
-        int num = G.ToInt(this.GetParam(2));
+        int maxCellDistance = G.ToInt(this.GetParam(2));
         Scene scene = G.m_game.GetScene();
         if (scene == null)
         {
@@ -1627,12 +1627,12 @@ public class Instruction
 
         // Both objects must be within num cells on each axis, so the area tested is a square.
         // Example: with num 1, cells (2,2) and (3,3) count as the same cell.
-        if (System.Math.Abs(sceneObj.GetTileX() - sceneObj2.GetTileX()) > num)
+        if (System.Math.Abs(sceneObj.GetTileX() - sceneObj2.GetTileX()) > maxCellDistance)
         {
             return false;
         }
 
-        if (System.Math.Abs(sceneObj.GetTileY() - sceneObj2.GetTileY()) > num)
+        if (System.Math.Abs(sceneObj.GetTileY() - sceneObj2.GetTileY()) > maxCellDistance)
         {
             return false;
         }
@@ -1939,9 +1939,9 @@ public class Instruction
 
         // Without a start argument, -1 goes to Start. The object snaps to the path's current spot,
         // scaled by 1000, and is marked running.
-        int num = (this.m_paramCount < 2) ? (-1) : G.ToInt(this.GetParam(1));
+        int loopCount = (this.m_paramCount < 2) ? (-1) : G.ToInt(this.GetParam(1));
         SpotPath spotPath = sceneObj.m_spotPaths[sceneObj.m_pathIndex];
-        spotPath.Start(num);
+        spotPath.Start(loopCount);
         sceneObj.m_posX = spotPath.m_spots[spotPath.m_index].column * 1000;
         sceneObj.m_posY = spotPath.m_spots[spotPath.m_index].row * 1000;
         sceneObj.m_pathStarted = true;
@@ -2100,32 +2100,32 @@ public class Instruction
             return false;
         }
 
-        string text = this.GetParam(1);
+        string stateName = this.GetParam(1);
         // An empty state name means the goal's first state.
-        if (text == "" && goal.m_states.Length != 0)
+        if (stateName == "" && goal.m_states.Length != 0)
         {
-            text = goal.m_states[0].m_name;
+            stateName = goal.m_states[0].m_name;
         }
 
-        int num = goal.GetStateIndex(text);
-        if (num == -1)
+        int stateIndex = goal.GetStateIndex(stateName);
+        if (stateIndex == -1)
         {
             return false;
         }
 
-        int num2 = (this.m_paramCount < 3) ? 0 : G.ToInt(this.GetParam(2));
-        if (num2 == 0)
+        int delayMs = (this.m_paramCount < 3) ? 0 : G.ToInt(this.GetParam(2));
+        if (delayMs == 0)
         {
-            goal.ChangeState(num);
+            goal.ChangeState(stateIndex);
         }
         else
         {
-            Delay item = new Delay(2, num2 / 1000f, goal.m_name)
+            Delay delay = new Delay(2, delayMs / 1000f, goal.m_name)
             {
                 m_fromState = goal.m_selectedStateIndex,
-                m_toState = num
+                m_toState = stateIndex
             };
-            scene.m_gotoGoals.Add(item);
+            scene.m_gotoGoals.Add(delay);
         }
 
         return true;
@@ -2150,14 +2150,14 @@ public class Instruction
             return false;
         }
 
-        int num = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0;
-        if (num == 0)
+        int delayMs = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0;
+        if (delayMs == 0)
         {
             goal.ChangeState(0);
         }
         else
         {
-            Delay item = new Delay(2, num / 1000f, goal.m_name)
+            Delay item = new Delay(2, delayMs / 1000f, goal.m_name)
             {
                 m_fromState = goal.m_selectedStateIndex,
                 m_toState = 0
