@@ -24,6 +24,4 @@ namespace movpkm
 	public enum PROFILE { NONE, ANGRY, ARROGANT, CALM, HYSTERIC, MODEST, NERVOUS, NEUTRAL, PROUD, SHY }
 }
 
-namespace Generic { }
-
 namespace AgeApi { }

@@ -1,6 +1,6 @@
 using UnityEngine;
 using movpkm;
-using Generic;
+using System.Collections.Generic;
 
 public class Obj {
 
