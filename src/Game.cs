@@ -188,8 +188,8 @@ public partial class Game
 	public Obj GetObj(string uid) { return Find(m_objs, o => o.m_uid, uid); }
 	public Player FindPlayer(string id) { return Find(m_players, p => p.m_uid, id); }
 	public Player GetPlayer() { return m_playerIndex == -1 ? null : m_players[m_playerIndex]; }
-	public SceneObj GetPlayerSceneObj() { return GetPlayer() == null ? null : GetPlayer().m_sceneObj; }
-	public Router GetRouter() { return GetPlayer() == null ? null : GetPlayer().GetRouter(); }
+	public SceneObj GetPlayerSceneObj() { return GetPlayer()?.m_sceneObj; }
+	public Router GetRouter() { return GetPlayer()?.GetRouter(); }
 
 	public Player GetDumpPlayer()
 	{

@@ -373,7 +373,7 @@ public partial class Game
 			m_useLabelCursorUid = Str(), m_useLabelName = Str(), m_useLabelCondition = I(), m_useLabelAnim = Str(), m_useLabelDir = (sbyte)B(),
 			m_detachUid = Str(), m_detachCondition = I(), m_detachAnim = Str(), m_detachDir = (sbyte)B() };
 		int facings = B();
-		for (int d = 0; d < 8; d++)
+		for (int d = 0; d < AnimDir.COUNT; d++)
 			c.m_allowedDirs[d] = (facings >> d & 1) != 0;
 		return c;
 	}

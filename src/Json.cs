@@ -229,24 +229,23 @@ public class Json
     /// </summary>
     public static JsonValue Parse(JsonBuffer content)
     {
-        JsonBuffer p = content;
-        while (!p.IsEnd())
+        while (!content.IsEnd())
         {
-            if (p.CharAt(0) == '{')
+            if (content.CharAt(0) == '{')
             {
-                p.Add(1);
+                content.Add(1);
                 JsonObj obj = new JsonObj();
-                if (JsonValue.ParseObject(p, obj) == -1) return null;
+                if (JsonValue.ParseObject(content, obj) == -1) return null;
                 return obj;
             }
-            else if (p.CharAt(0) == '[')
+            else if (content.CharAt(0) == '[')
             {
-                p.Add(1);
+                content.Add(1);
                 JsonArray arr = new JsonArray();
-                if (JsonValue.ParseArray(p, arr, "", true) == -1) return null;
+                if (JsonValue.ParseArray(content, arr, "", true) == -1) return null;
                 return arr;
             }
-            p.Add(1);
+            content.Add(1);
         }
         return null;
     }

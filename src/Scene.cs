@@ -1336,10 +1336,10 @@ public class Scene
 		if (toRun != null) {
 			for (int d = 0; d < toRun.Count; d++) {
 				switch (toRun[d].m_type) {
-				case 1:
+				case Delay.EVENT:
 					CheckEvent(20, toRun[d].m_name, "");
 					break;
-				case 2:
+				case Delay.GOAL:
 					Goal goal = GetGoal(toRun[d].m_name);
 					if (goal != null) {
 						// Runs a delay only if the goal still expects that delay type; -1 means
