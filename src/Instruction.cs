@@ -18,20 +18,20 @@ public class Instruction
     /// rejected. A nonzero second argument is a delay in milliseconds: 1500 becomes a 1.5 s Delay
     /// that targets the last index, GetStateCount() - 1, instead of changing state now.
     /// </summary>
-    public bool CmdLastState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int delayMs = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (delayMs == 0) { goal.ChangeState(goal.GetStateCount() - 1); } else { Delay item = new Delay(2, delayMs / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = goal.GetStateCount() - 1 }; scene.m_gotoGoals.Add(item); } return true; }
+    public bool CmdLastState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int delayMs = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (delayMs == 0) { goal.ChangeState(goal.GetStateCount() - 1); } else { scene.m_gotoGoals.Add(new Delay(Delay.GOAL, delayMs / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = goal.GetStateCount() - 1 }); } return true; }
 
     /// <summary>
     /// Same goal lookup as the method above. When delayed, the target is the index after the
     /// current one, or -1 once m_selectedStateIndex + 1 reaches GetStateCount(). With 4 states and m_selectedStateIndex = 3 the queued
     /// target is -1, while the immediate path calls NextState.
     /// </summary>
-    public bool CmdNextState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int delayMs = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (delayMs == 0) { goal.NextState(); } else { Delay item = new Delay(2, delayMs / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex + 1 < goal.GetStateCount()) ? (goal.m_selectedStateIndex + 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
+    public bool CmdNextState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int delayMs = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (delayMs == 0) { goal.NextState(); } else { scene.m_gotoGoals.Add(new Delay(Delay.GOAL, delayMs / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex + 1 < goal.GetStateCount()) ? (goal.m_selectedStateIndex + 1) : (-1)) }); } return true; }
 
     /// <summary>
     /// Mirror of the method above. The delayed target is m_selectedStateIndex - 1, or -1 when the current index is
     /// 0, so a queued step never goes below the first state.
     /// </summary>
-    public bool CmdPrevState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int delayMs = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (delayMs == 0) { goal.PrevState(); } else { Delay item = new Delay(2, delayMs / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex - 1 >= 0) ? (goal.m_selectedStateIndex - 1) : (-1)) }; scene.m_gotoGoals.Add(item); } return true; }
+    public bool CmdPrevState() { Scene scene = G.m_game.GetScene(); if (scene == null) { return false; } Goal goal = (this.m_paramCount == 0) ? null : scene.GetGoal(this.GetParam(0)); if (goal == null) { goal = this.m_script.m_goal; } if (goal == null || goal.m_selectedStateIndex == -1) { return false; } int delayMs = (this.m_paramCount >= 2) ? G.ToInt(this.GetParam(1)) : 0; if (delayMs == 0) { goal.PrevState(); } else { scene.m_gotoGoals.Add(new Delay(Delay.GOAL, delayMs / 1000f, goal.m_name) { m_fromState = goal.m_selectedStateIndex, m_toState = ((goal.m_selectedStateIndex - 1 >= 0) ? (goal.m_selectedStateIndex - 1) : (-1)) }); } return true; }
 
     /// <summary>
     /// An empty first argument skips the scene lookup and falls back to the script's own goal.
@@ -123,21 +123,21 @@ public class Instruction
     /// every scene object gets back its flag, sheet and path values, default STOP/TALK/WALK
     /// animations, direction 1 and a stopped state, and is made visible.
     /// </summary>
-    public bool CmdResetObjects() { for (int i = 0; i < G.m_game.m_objs.Length; i++) { G.m_game.m_objs[i].m_title.m_sub = 0; } Scene scene = G.m_game.GetScene(); if (scene != null) { for (int j = 0; j < scene.m_objs.Length; j++) { SceneObj sceneObj = scene.m_objs[j]; sceneObj.m_flag = ""; sceneObj.m_sheetIndex = 0; sceneObj.m_pathIndex = 0; sceneObj.m_pathStarted = false; sceneObj.m_animStop = "STOP"; sceneObj.m_animTalk = "TALK"; sceneObj.m_animWalk = "WALK"; sceneObj.SetDir(1); sceneObj.ResetWalking(keepCurAnim: false); G.m_game.SetObjVisible(scene.m_uid, sceneObj.m_obj.m_uid, visible: true); } } return true; }
+    public bool CmdResetObjects() { for (int i = 0; i < G.m_game.m_objs.Length; i++) { G.m_game.m_objs[i].m_title.m_sub = 0; } Scene scene = G.m_game.GetScene(); if (scene != null) { for (int j = 0; j < scene.m_objs.Length; j++) { SceneObj sceneObj = scene.m_objs[j]; sceneObj.m_flag = ""; sceneObj.m_sheetIndex = 0; sceneObj.m_pathIndex = 0; sceneObj.m_pathStarted = false; sceneObj.m_animStop = "STOP"; sceneObj.m_animTalk = "TALK"; sceneObj.m_animWalk = "WALK"; sceneObj.SetDir(AnimDir.RIGHT); sceneObj.ResetWalking(keepCurAnim: false); G.m_game.SetObjVisible(scene.m_uid, sceneObj.m_obj.m_uid, visible: true); } } return true; }
 
     /// <summary>
     /// Revival only clears m_killed. The next method does the same but also reloads the object's data
     /// from the asset, through Init.
     /// </summary>
-    public bool CmdRevive() { for (int i = 0; i < this.m_paramCount; i++) { string text = this.GetParam(i); Obj obj = G.m_game.GetObj(text); if (obj != null && obj.m_killed) { obj.m_killed = false; } } return true; }
+    public bool CmdRevive() { for (int i = 0; i < this.m_paramCount; i++) { Obj obj = G.m_game.GetObj(this.GetParam(i)); if (obj != null && obj.m_killed) { obj.m_killed = false; } } return true; }
 
     /// <summary>
     /// The asset is opened once for the whole list and closed after the loop. If it cannot be
     /// opened, no object is touched and the result is false.
     /// </summary>
-    public bool CmdReviveNow() { Asset asset = G.GetAsset(G.m_graphicsFile, write: false); if (asset == null) { return false; } for (int i = 0; i < this.m_paramCount; i++) { string text = this.GetParam(i); Obj obj = G.m_game.GetObj(text); if (obj != null && obj.m_killed) { obj.m_killed = false; obj.Init(asset, G.m_game.GetScene()); } } asset.Close(); return true; }
+    public bool CmdReviveNow() { Asset asset = G.GetAsset(G.m_graphicsFile, write: false); if (asset == null) { return false; } for (int i = 0; i < this.m_paramCount; i++) { Obj obj = G.m_game.GetObj(this.GetParam(i)); if (obj != null && obj.m_killed) { obj.m_killed = false; obj.Init(asset, G.m_game.GetScene()); } } asset.Close(); return true; }
 
-    public bool CmdKill() { for (int i = 0; i < this.m_paramCount; i++) { string text = this.GetParam(i); Obj obj = G.m_game.GetObj(text); if (obj != null && !obj.m_killed) { obj.m_killed = true; } } return true; }
+    public bool CmdKill() { for (int i = 0; i < this.m_paramCount; i++) { Obj obj = G.m_game.GetObj(this.GetParam(i)); if (obj != null && !obj.m_killed) { obj.m_killed = true; } } return true; }
 
     /// <summary>
     /// The object is hidden everywhere, through an empty scene name, before it is marked dead. Deinit
@@ -964,8 +964,7 @@ public class Instruction
 
         // With only the target argument, the delay is 0 ms.
         int delayMs = (this.m_paramCount == 1) ? 0 : G.ToInt(this.GetParam(1));
-        Delay item = new Delay(1, delayMs / 1000f, this.GetParam(0));
-        scene.m_gotoGoals.Add(item);
+        scene.m_gotoGoals.Add(new Delay(Delay.EVENT, delayMs / 1000f, this.GetParam(0)));
         return true;
     }
 
@@ -1796,7 +1795,7 @@ public class Instruction
             return false;
         }
 
-        sceneObj.SetDir(0);
+        sceneObj.SetDir(AnimDir.LEFT);
         return true;
     }
 
@@ -1814,7 +1813,7 @@ public class Instruction
             return false;
         }
 
-        sceneObj.SetDir(1);
+        sceneObj.SetDir(AnimDir.RIGHT);
         return true;
     }
 
@@ -1832,7 +1831,7 @@ public class Instruction
             return false;
         }
 
-        sceneObj.SetDir(2);
+        sceneObj.SetDir(AnimDir.FRONT);
         return true;
     }
 
@@ -1850,7 +1849,7 @@ public class Instruction
             return false;
         }
 
-        sceneObj.SetDir(3);
+        sceneObj.SetDir(AnimDir.BACK);
         return true;
     }
 
@@ -1874,21 +1873,21 @@ public class Instruction
             return false;
         }
 
-        int pos = -1;
+        int dir = -1;
         if (this.m_paramCount >= 3)
         {
             string text = this.GetParam(2);
             if (G.Compare(text, "LEFT") == 0)
             {
-                pos = 0;
+                dir = AnimDir.LEFT;
             }
             else if (G.Compare(text, "RIGHT") == 0)
             {
-                pos = 1;
+                dir = AnimDir.RIGHT;
             }
         }
 
-        return sceneObj.IsSeeing(tgSceObj, pos);
+        return sceneObj.IsSeeing(tgSceObj, dir);
     }
 
     public bool CmdIsDir()
@@ -2120,12 +2119,11 @@ public class Instruction
         }
         else
         {
-            Delay delay = new Delay(2, delayMs / 1000f, goal.m_name)
+            scene.m_gotoGoals.Add(new Delay(Delay.GOAL, delayMs / 1000f, goal.m_name)
             {
                 m_fromState = goal.m_selectedStateIndex,
                 m_toState = stateIndex
-            };
-            scene.m_gotoGoals.Add(delay);
+            });
         }
 
         return true;
@@ -2157,12 +2155,11 @@ public class Instruction
         }
         else
         {
-            Delay item = new Delay(2, delayMs / 1000f, goal.m_name)
+            scene.m_gotoGoals.Add(new Delay(Delay.GOAL, delayMs / 1000f, goal.m_name)
             {
                 m_fromState = goal.m_selectedStateIndex,
                 m_toState = 0
-            };
-            scene.m_gotoGoals.Add(item);
+            });
         }
 
         return true;
