@@ -171,7 +171,7 @@ public class Instruction
     /// <summary>
     /// True as soon as any listed scene object exists with m_visible equal to 1.
     /// </summary>
-    public bool CmdIsVisible() { string empty = string.Empty; string empty2 = string.Empty; for (int i = 0; i < this.m_paramCount; i++) { G.SplitSceneAndObj(this.GetParam(i), ref empty, ref empty2); SceneObj sceneObj = G.m_game.FindObj(empty, empty2); if (sceneObj != null && sceneObj.m_visible == 1) { return true; } } return false; }
+    public bool CmdIsVisible() { string sceneName = string.Empty; string objName = string.Empty; for (int i = 0; i < this.m_paramCount; i++) { G.SplitSceneAndObj(this.GetParam(i), ref sceneName, ref objName); SceneObj sceneObj = G.m_game.FindObj(sceneName, objName); if (sceneObj != null && sceneObj.m_visible == 1) { return true; } } return false; }
 
     /// <summary>
     /// An empty argument restores the default STOP, TALK or WALK animation. If the object has no
@@ -179,7 +179,7 @@ public class Instruction
     /// switched to the new default at once. This way an idle or walking character does not keep
     /// playing a stale animation.
     /// </summary>
-    public bool CmdSetDefaultAnims() { string str = this.GetParam(1); string str2 = this.GetParam(2); string str3 = this.GetParam(3); string stopAnim = (str.Length == 0) ? "STOP" : str; string talkAnim = (str2.Length == 0) ? "TALK" : str2; string walkAnim = (str3.Length == 0) ? "WALK" : str3; Scene scene = null; SceneObj sceneObj = null; if (!this.FindSceneObj(this.GetParam(0), ref scene, ref sceneObj)) { return false; } string oldStopAnim = sceneObj.m_animStop; string oldTalkAnim = sceneObj.m_animTalk; string oldWalkAnim = sceneObj.m_animWalk; sceneObj.m_animStop = stopAnim; sceneObj.m_animTalk = talkAnim; sceneObj.m_animWalk = walkAnim; if (sceneObj.m_message == null && sceneObj.m_anim != null) { if (sceneObj.m_anim.m_name == oldStopAnim && sceneObj.m_animStop != oldStopAnim) { sceneObj.UseAnim(sceneObj.m_animStop); } if (sceneObj.m_anim.m_name == oldTalkAnim && sceneObj.m_animTalk != oldTalkAnim) { sceneObj.UseAnim(sceneObj.m_animTalk); } if (sceneObj.m_anim.m_name == oldWalkAnim && sceneObj.m_animWalk != oldWalkAnim) { sceneObj.UseAnim(sceneObj.m_animWalk); } } return true; }
+    public bool CmdSetDefaultAnims() { string stopParam = this.GetParam(1); string talkParam = this.GetParam(2); string walkParam = this.GetParam(3); string stopAnim = (stopParam.Length == 0) ? "STOP" : stopParam; string talkAnim = (talkParam.Length == 0) ? "TALK" : talkParam; string walkAnim = (walkParam.Length == 0) ? "WALK" : walkParam; Scene scene = null; SceneObj sceneObj = null; if (!this.FindSceneObj(this.GetParam(0), ref scene, ref sceneObj)) { return false; } string oldStopAnim = sceneObj.m_animStop; string oldTalkAnim = sceneObj.m_animTalk; string oldWalkAnim = sceneObj.m_animWalk; sceneObj.m_animStop = stopAnim; sceneObj.m_animTalk = talkAnim; sceneObj.m_animWalk = walkAnim; if (sceneObj.m_message == null && sceneObj.m_anim != null) { if (sceneObj.m_anim.m_name == oldStopAnim && sceneObj.m_animStop != oldStopAnim) { sceneObj.UseAnim(sceneObj.m_animStop); } if (sceneObj.m_anim.m_name == oldTalkAnim && sceneObj.m_animTalk != oldTalkAnim) { sceneObj.UseAnim(sceneObj.m_animTalk); } if (sceneObj.m_anim.m_name == oldWalkAnim && sceneObj.m_animWalk != oldWalkAnim) { sceneObj.UseAnim(sceneObj.m_animWalk); } } return true; }
 
     /// <summary>
     /// Same rule as the method above, limited to the stop animation.
@@ -265,14 +265,14 @@ public class Instruction
     /// Each item held is moved in turn, so a player named twice keeps its items. Items are appended
     /// to the target with index -1.
     /// </summary>
-    public bool CmdTransfer() { Player player = G.m_game.FindPlayer(this.GetParam(0)); Player player2 = G.m_game.FindPlayer(this.GetParam(1)); if (player != null && player2 != null) { foreach (Obj obj in player.m_items.ToArray()) { player.RemoveItem(obj); player2.AddItem(obj, -1); } return true; } return false; }
+    public bool CmdTransfer() { Player source = G.m_game.FindPlayer(this.GetParam(0)); Player target = G.m_game.FindPlayer(this.GetParam(1)); if (source != null && target != null) { foreach (Obj obj in source.m_items.ToArray()) { source.RemoveItem(obj); target.AddItem(obj, -1); } return true; } return false; }
 
     /// <summary>
     /// Effects are only allowed when CanPlayEffects holds. Each item is hidden in every scene named by its
     /// argument, removed from its current owner, and appended to the player. The effect StartTakeEffect needs
     /// the object to have an icon (GetIcon).
     /// </summary>
-    public bool CmdTake(bool withFx) { Player player = G.m_game.FindPlayer(this.GetParam(0)); if (player == null) { return false; } if (!this.m_script.CanPlayEffects()) { withFx = false; } string str = ""; string str2 = ""; for (int i = 1; i < this.m_paramCount; i++) { G.SplitSceneAndObj(this.GetParam(i), ref str, ref str2); G.m_game.SetObjVisible(str, str2, visible: false); Obj obj = G.m_game.GetObj(str2); if (obj == null) { continue; } Player player2 = obj.GetPlayer(); if (player2 != null) { player2.RemoveItem(obj); } player.AddItem(obj, -1); if (withFx && obj.GetIcon() != null) { G.m_game.StartTakeEffect(obj); } } return true; }
+    public bool CmdTake(bool withFx) { Player player = G.m_game.FindPlayer(this.GetParam(0)); if (player == null) { return false; } if (!this.m_script.CanPlayEffects()) { withFx = false; } string sceneName = ""; string objName = ""; for (int i = 1; i < this.m_paramCount; i++) { G.SplitSceneAndObj(this.GetParam(i), ref sceneName, ref objName); G.m_game.SetObjVisible(sceneName, objName, visible: false); Obj obj = G.m_game.GetObj(objName); if (obj == null) { continue; } Player owner = obj.GetPlayer(); if (owner != null) { owner.RemoveItem(obj); } player.AddItem(obj, -1); if (withFx && obj.GetIcon() != null) { G.m_game.StartTakeEffect(obj); } } return true; }
 
     /// <summary>
     /// The replaced item (argument 1) must belong to this player and the new item (argument 2) must
@@ -415,7 +415,7 @@ public class Instruction
     /// A new variable is created only when IsValidVariableName accepts the name. Unlike set, a rejected name
     /// still returns true.
     /// </summary>
-    public bool CmdReadGameValue() { string gameValue = G.m_game.ReadGameValue(this.GetParam(1)); string variableName = this.GetParam(0); Variable variable = G.m_game.GetVariable(variableName); if (variable == null) { if (G.IsValidVariableName(ref variableName)) { Variable variable2 = new Variable(); variable2.m_name = variableName; variable2.m_value = gameValue; G.m_game.m_variables.Add(variableName, variable2); } } else { variable.m_value = gameValue; } return true; }
+    public bool CmdReadGameValue() { string gameValue = G.m_game.ReadGameValue(this.GetParam(1)); string variableName = this.GetParam(0); Variable variable = G.m_game.GetVariable(variableName); if (variable == null) { if (G.IsValidVariableName(ref variableName)) { Variable newVariable = new Variable(); newVariable.m_name = variableName; newVariable.m_value = gameValue; G.m_game.m_variables.Add(variableName, newVariable); } } else { variable.m_value = gameValue; } return true; }
 
     /// <summary>
     /// Loading only proceeds when HasSave(0) passes.
@@ -901,17 +901,17 @@ public class Instruction
         G.m_game.Trace("destiny ok #" + box.m_id);
         // The outcome is the box given by argument 1, or a random entry of m_children when it is absent
         // or unknown.
-        Box box2 = (this.m_paramCount <= 1) ? null : G.m_game.m_scenario.GetBox(G.ToInt(this.GetParam(1)));
-        if (box2 == null)
+        Box outcome = (this.m_paramCount <= 1) ? null : G.m_game.m_scenario.GetBox(G.ToInt(this.GetParam(1)));
+        if (outcome == null)
         {
-            box2 = box.m_children[G.Random(box.m_children.Length)];
+            outcome = box.m_children[G.Random(box.m_children.Length)];
         }
 
         // Succeed runs before m_children is cut down to the single chosen box, so the box keeps only that
         // one branch afterwards.
         box.Succeed();
         box.m_children = new Box[1];
-        box.m_children[0] = box2;
+        box.m_children[0] = outcome;
         return true;
     }
 
@@ -1304,8 +1304,8 @@ public class Instruction
         // parsed by ToDir.
         string text = this.GetParam(3);
         int dir = -1;
-        SceneObj sceneObj2 = scene.GetSceneObj(text);
-        if (sceneObj2 == null)
+        SceneObj faceObj = scene.GetSceneObj(text);
+        if (faceObj == null)
         {
             dir = G.ToDir(text);
         }
@@ -1316,11 +1316,11 @@ public class Instruction
         // A message is attached only when there is something to trigger on arrival: a running
         // goal, a dialog, a face target or a number. Otherwise the walk goes ahead with a null
         // message.
-        if ((goal != null && goal.m_selectedStateIndex != -1) || dialog != null || sceneObj2 != null || dir != -1)
+        if ((goal != null && goal.m_selectedStateIndex != -1) || dialog != null || faceObj != null || dir != -1)
         {
             message = new Message();
             message.m_type = 9;
-            message.m_sceneObj = sceneObj2;
+            message.m_sceneObj = faceObj;
             message.m_dir = dir;
             if (goal != null && goal.m_selectedStateIndex != -1)
             {
@@ -1618,20 +1618,20 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj2 = scene.GetSceneObj(this.GetParam(1));
-        if (sceneObj2 == null || sceneObj2.m_visible != 1)
+        SceneObj otherObj = scene.GetSceneObj(this.GetParam(1));
+        if (otherObj == null || otherObj.m_visible != 1)
         {
             return false;
         }
 
-        // Both objects must be within num cells on each axis, so the area tested is a square.
-        // Example: with num 1, cells (2,2) and (3,3) count as the same cell.
-        if (System.Math.Abs(sceneObj.GetTileX() - sceneObj2.GetTileX()) > maxCellDistance)
+        // Both objects must be within maxCellDistance cells on each axis, so the area tested is a square.
+        // Example: with maxCellDistance 1, cells (2,2) and (3,3) count as the same cell.
+        if (System.Math.Abs(sceneObj.GetTileX() - otherObj.GetTileX()) > maxCellDistance)
         {
             return false;
         }
 
-        if (System.Math.Abs(sceneObj.GetTileY() - sceneObj2.GetTileY()) > maxCellDistance)
+        if (System.Math.Abs(sceneObj.GetTileY() - otherObj.GetTileY()) > maxCellDistance)
         {
             return false;
         }
@@ -1685,11 +1685,11 @@ public class Instruction
             }
         }
 
-        string str = this.GetParam(2);
-        if (str.Length > 0)
+        string dirParam = this.GetParam(2);
+        if (dirParam.Length > 0)
         {
             // The direction argument applies even when the animation name is unknown.
-            sceneObj.SetDir(G.ToDir(str));
+            sceneObj.SetDir(G.ToDir(dirParam));
         }
 
         return true;
@@ -1771,13 +1771,13 @@ public class Instruction
             return false;
         }
 
-        SceneObj sceneObj2 = scene.GetSceneObj(this.GetParam(1));
-        if (sceneObj2 == null)
+        SceneObj targetObj = scene.GetSceneObj(this.GetParam(1));
+        if (targetObj == null)
         {
             return false;
         }
 
-        sceneObj.SetDir(sceneObj2);
+        sceneObj.SetDir(targetObj);
         return true;
     }
 
