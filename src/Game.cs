@@ -67,7 +67,7 @@ public partial class Game
 	float m_songFrom, m_songTo = 1f, m_songTime, m_songDuration, m_oldVolume, m_oldTime, m_oldDuration;
 	Dictionary<string, string> m_values = new Dictionary<string, string>();
 	public JsonObj m_loadDoc;	// set by RequestLoad, loaded by GameBehavior
-	Player m_dump;
+	Player m_dumpPlayer;
 	Obj m_takeObj;
 	float m_takeTime;	// m_time when taken
 	Rectangle m_takeFrom;
@@ -176,7 +176,7 @@ public partial class Game
 	}
 
 	// A scene object of the scene named ("" the current one).
-	public SceneObj FindObj(string scene, string obj)
+	public SceneObj FindSceneObj(string scene, string obj)
 	{
 		Scene s = scene == "" ? GetScene() : FindScene(scene);
 		return s == null ? null : s.GetSceneObj(obj);
@@ -193,9 +193,9 @@ public partial class Game
 
 	public Player GetDumpPlayer()
 	{
-		if (m_dump == null)
-			m_dump = Array.Find(m_players, p => p.m_dump) ?? new Player { m_dump = true, m_userEvents = new UserEvent[0] };
-		return m_dump;
+		if (m_dumpPlayer == null)
+			m_dumpPlayer = Array.Find(m_players, p => p.m_dump) ?? new Player { m_dump = true, m_userEvents = new UserEvent[0] };
+		return m_dumpPlayer;
 	}
 
 	/// <summary>
@@ -275,8 +275,8 @@ public partial class Game
 	// Look (event 1), use (2), an object used on another (6) and a held object detached (8).
 	public void LookAtObj(Obj obj, SubObj sub) { m_actionSubObj = sub; RaiseEvent(1, obj.m_uid, sub == null ? "" : sub.m_name, false, obj); }
 	public void SelectObj(Obj obj, SubObj sub) { m_actionSubObj = sub; RaiseEvent(2, obj.m_uid, sub == null ? "" : sub.m_name, false, obj); }
-	public void GiveObj(Obj cursor, Obj target, SubObj sub, bool twice) { m_actionSubObj = sub; RaiseEvent(6, cursor.m_uid, target.m_uid, twice, target, cursor); }
-	public void GiveMoney(Obj obj) { RaiseEvent(8, obj.m_uid, "", false, obj); }
+	public void UseObjOnObj(Obj cursor, Obj target, SubObj sub, bool twice) { m_actionSubObj = sub; RaiseEvent(6, cursor.m_uid, target.m_uid, twice, target, cursor); }
+	public void DetachObj(Obj obj) { RaiseEvent(8, obj.m_uid, "", false, obj); }
 
 	// The icon of an object just taken flies from the pointer to the inventory icon.
 	public void StartTakeEffect(Obj obj)
@@ -314,7 +314,7 @@ public partial class Game
 	public void StopDialog() { m_menuDialog.Quit(); }
 
 	// Plays the voice of a speech paragraph, or stops it for "".
-	public void ShowSubtitle(string file)
+	public void PlayVoice(string file)
 	{
 		m_voice.Stop();
 		m_voice.m_name = file;
@@ -322,7 +322,7 @@ public partial class Game
 			m_voice.Play(1f);
 	}
 
-	public void ClearTextNarration() { m_voice.Stop(); }
+	public void StopVoice() { m_voice.Stop(); }
 
 	// The voice while it plays: a speech's last line waits for it.
 	public Sound PlayingVoice { get { return m_voice.IsPlaying() ? m_voice : null; } }

@@ -292,7 +292,7 @@ public partial class Game
 		foreach (SceneObj so in s.m_objs)
 		{
 			s.m_placements[(int)so.m_placement].Add(so);
-			if (so.m_allDone)
+			if (so.m_isHero)
 				heroes.Add(so);
 			s.m_idxToObjs[so.m_id] = so;
 			if (so.m_obj != null)
@@ -319,7 +319,7 @@ public partial class Game
 	SceneObj ReadSceneObj(Scene s)
 	{
 		int obj = S();
-		SceneObj so = new SceneObj { m_scene = s, m_obj = obj < 0 ? null : m_objs[obj], m_id = S(), m_startX = S(), m_startY = S(), m_zOffset = S(), m_fixedZ = Q(), m_fixedX = Q(), m_speedX = S(), m_speedY = S(), m_blend = (BLEND)B(), m_placement = (PLACEMENT)B(), m_allDone = Q() };
+		SceneObj so = new SceneObj { m_scene = s, m_obj = obj < 0 ? null : m_objs[obj], m_id = S(), m_startX = S(), m_startY = S(), m_zOffset = S(), m_fixedZ = Q(), m_fixedX = Q(), m_speedX = S(), m_speedY = S(), m_blend = (BLEND)B(), m_placement = (PLACEMENT)B(), m_isHero = Q() };
 		so.m_scaleLimits = Depths(out so.m_scaleValues);
 		so.m_zoomLimits = Depths(out so.m_zoomValues);
 		so.m_spotPaths = new SpotPath[8];
@@ -382,7 +382,7 @@ public partial class Game
 	Sentence ReadSentence(Dialog d, Sentence parent)
 	{
 		Sentence s = new Sentence { m_dialog = d, m_parent = parent, m_ageIndex = B(), m_id = I(), m_isChoice = Q(), m_visibleAtStart = Q(), m_neverHide = Q(), m_isExit = Q(), m_isRandom = Q(), m_doNotSay = Q(),
-			m_unlockIds = Arr(B(), I), m_onShow = I(), m_onSuccess = I(), m_speaker = Str(), m_animIndex = S(), m_anim = Str(), m_lookAt = Str(), m_keepDir = Q(), m_keepAnim = Q(), m_voice = new SentenceVoice() };
+			m_unlockIds = Arr(B(), I), m_onShow = I(), m_onSuccess = I(), m_speaker = Str(), m_dir = S(), m_anim = Str(), m_lookAt = Str(), m_keepDir = Q(), m_keepAnim = Q(), m_voice = new SentenceVoice() };
 		foreach (List<string> files in s.m_voice.m_files)
 			files.AddRange(Strs());
 		s.m_term = T();

@@ -733,7 +733,7 @@ public class InputManager
 
             if (objTrg != null)
             {
-                G.m_game.GiveObj(objCursor, objTrg, subObjTrg, twice);
+                G.m_game.UseObjOnObj(objCursor, objTrg, subObjTrg, twice);
             }
             else
             {
@@ -786,7 +786,7 @@ public class InputManager
         {
             player.m_sceneObj.ResetWalking(false);
             G.m_game.m_heldObj = null;
-            G.m_game.GiveMoney(obj);
+            G.m_game.DetachObj(obj);
             return;
         }
 

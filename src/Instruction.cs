@@ -171,7 +171,7 @@ public class Instruction
     /// <summary>
     /// True as soon as any listed scene object exists with m_visible equal to 1.
     /// </summary>
-    public bool CmdIsVisible() { string sceneName = string.Empty; string objName = string.Empty; for (int i = 0; i < this.m_paramCount; i++) { G.SplitSceneAndObj(this.GetParam(i), ref sceneName, ref objName); SceneObj sceneObj = G.m_game.FindObj(sceneName, objName); if (sceneObj != null && sceneObj.m_visible == 1) { return true; } } return false; }
+    public bool CmdIsVisible() { string sceneName = string.Empty; string objName = string.Empty; for (int i = 0; i < this.m_paramCount; i++) { G.SplitSceneAndObj(this.GetParam(i), ref sceneName, ref objName); SceneObj sceneObj = G.m_game.FindSceneObj(sceneName, objName); if (sceneObj != null && sceneObj.m_visible == 1) { return true; } } return false; }
 
     /// <summary>
     /// An empty argument restores the default STOP, TALK or WALK animation. If the object has no

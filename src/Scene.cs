@@ -1057,13 +1057,13 @@ public class Scene
 		int right = count;
 
 		// Binary search for the insertion point by map Y center, so objects lower on screen sort
-		// later and are drawn on top. Objects with m_allDone use a bottom of 100000, which pushes
+		// later and are drawn on top. Objects with m_isHero use a bottom of 100000, which pushes
 		// them to the end of the list.
 		while ((right - left) > 0) {
 			int middle = ((right + left) / 2);
 
 			int sceneObjBottom;
-			if (m_placements[typeIdx][middle].m_allDone)
+			if (m_placements[typeIdx][middle].m_isHero)
 				sceneObjBottom = 100000;
 			else
 				sceneObjBottom = m_placements[typeIdx][middle].GetZ();
@@ -1085,7 +1085,7 @@ public class Scene
 			return count;
 
 		int finalSceneObjBottom;
-		if (m_placements[typeIdx][left].m_allDone)
+		if (m_placements[typeIdx][left].m_isHero)
 			finalSceneObjBottom = 100000;
 		else
 			finalSceneObjBottom = m_placements[typeIdx][left].GetZ();
@@ -1519,7 +1519,7 @@ public class Scene
 		List<SceneObj> sceneObjs = m_placements[(int) placement];
 		if (sceneObjs != null) {
 			for (int n = 0; n < sceneObjs.Count; n++) {
-				if (!sceneObjs[n].m_allDone)
+				if (!sceneObjs[n].m_isHero)
 					sceneObjs[n].Paint();
 			}
 		}

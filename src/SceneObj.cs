@@ -74,7 +74,7 @@ public class SceneObj
   public int m_row;
   public string m_flagTrigger;
   public float m_rotation;
-  public bool m_allDone; // a hero object: skipped by its placement layer, drawn in Scene's hero pass
+  public bool m_isHero; // a hero object: skipped by its placement layer, drawn in Scene's hero pass
   public int m_placementOffset;
   public bool m_placing; // shown this frame; set by CheckFinalMove
 
@@ -172,7 +172,7 @@ public class SceneObj
     m_animDialog = asset.ReadString();
     m_animSentence = asset.ReadSmallInt();
     SetDir(asset.ReadInt());
-    m_chase = G.m_game.FindObj(m_scene.m_uid, asset.ReadString());
+    m_chase = G.m_game.FindSceneObj(m_scene.m_uid, asset.ReadString());
     m_chaseCol = asset.ReadSmallInt();
     m_chaseRow = asset.ReadSmallInt();
     // A saved position is used once by the next Init, then cleared.
@@ -201,7 +201,7 @@ public class SceneObj
     m_animDialog = json.GetString("animDialog");
     m_animSentence = json.GetInt("animSentence");
     SetDir(json.GetInt("dir"));
-    m_chase = G.m_game.FindObj(m_scene.m_uid, json.GetString("chase"));
+    m_chase = G.m_game.FindSceneObj(m_scene.m_uid, json.GetString("chase"));
     m_chaseCol = json.GetInt("chaseCol");
     m_chaseRow = json.GetInt("chaseRow");
 
@@ -915,7 +915,7 @@ public class SceneObj
             if (msg.m_dir == -1) SetDir(msg.m_sceneObj);
             else SetDir(msg.m_dir);
 
-            G.m_game.GiveObj(msg.m_objA, msg.m_objB, msg.m_subObj, msg.m_twice);
+            G.m_game.UseObjOnObj(msg.m_objA, msg.m_objB, msg.m_subObj, msg.m_twice);
           }
           else
           {
@@ -950,7 +950,7 @@ public class SceneObj
           {
             m_message = null;
             if (msg.m_dir != -1) SetDir(msg.m_dir);
-            G.m_game.GiveMoney(msg.m_objA);
+            G.m_game.DetachObj(msg.m_objA);
           }
           else
           {
@@ -1079,7 +1079,7 @@ public class SceneObj
       }
     }
 
-    G.m_game.ClearTextNarration();
+    G.m_game.StopVoice();
   }
 
   public int StartRotReduction(Sentence sentence, int indexParagraph)
@@ -1126,8 +1126,8 @@ public class SceneObj
       SceneObj target = m_scene.GetSceneObj(sentence.m_lookAt);
       if (target != null)
         SetDir(target);
-      else if (sentence.m_animIndex != -1)
-        SetDir(sentence.m_animIndex);
+      else if (sentence.m_dir != -1)
+        SetDir(sentence.m_dir);
 
       // With m_keepDir the facing picked for the speech stays after it ends.
       if (sentence.m_keepDir && m_dir != -1)
@@ -1152,8 +1152,8 @@ public class SceneObj
 
     SceneObj_AdjustFlagAndSpeed();
 
-    if (sentence.m_voice == null) G.m_game.ShowSubtitle("");
-    else G.m_game.ShowSubtitle(sentence.m_voice.GetFile(indexParagraph));
+    if (sentence.m_voice == null) G.m_game.PlayVoice("");
+    else G.m_game.PlayVoice(sentence.m_voice.GetFile(indexParagraph));
 
     return indexParagraph;
   }
@@ -1464,9 +1464,9 @@ public class SceneObj
         {
           case 1: G.m_game.LookAtObj(sceneObj.m_obj, subObj); break;
           case 2: G.m_game.SelectObj(sceneObj.m_obj, subObj); break;
-          case 3: G.m_game.GiveObj(objA, objB, subObj, twice); break;
+          case 3: G.m_game.UseObjOnObj(objA, objB, subObj, twice); break;
           case 4: curScene.CheckMagnifyClick(objA, label); break;
-          case 5: G.m_game.GiveMoney(objA); break;
+          case 5: G.m_game.DetachObj(objA); break;
           case 6: curScene.CheckLabelClick(label); break;
           case 7: curScene.CheckDoorOpen(door); break;
           case 8: curScene.CheckMultiTouch(sceneObj.m_obj, post); break;
@@ -2109,6 +2109,6 @@ public class SceneObj
 
   public void MegaFixHeroLayers()
   {
-    m_allDone = System.Array.IndexOf(m_scene.m_heroObjs, this) >= 0;
+    m_isHero = System.Array.IndexOf(m_scene.m_heroObjs, this) >= 0;
   }
 }

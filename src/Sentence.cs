@@ -40,7 +40,7 @@ public class Sentence
 
 	public string m_speaker = "";
 
-	public int m_animIndex = -1;
+	public int m_dir = -1;
 
 	public string m_anim = "";
 
@@ -214,7 +214,7 @@ public class Sentence
 		{
 			return G.m_game.GetScene()?.m_sceneObjDark;
 		}
-		return G.m_game.FindObj("", m_speaker);
+		return G.m_game.FindSceneObj("", m_speaker);
 	}
 
 	/// <summary>

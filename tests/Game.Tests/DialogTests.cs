@@ -60,7 +60,7 @@ public class DialogTests
 		Click(200, 130);
 		Assert.Equal("2,9", Choices(g));
 		Pick(0, 2);
-		SceneObj friend = g.FindObj("", "friend");
+		SceneObj friend = g.FindSceneObj("", "friend");
 		Assert.Same(friend, g.m_menuDialog.m_speaker);
 		Assert.Equal("I keep this shop.", friend.m_textInfo.Lines[0]);
 		Assert.True(friend.m_textPos.y < friend.m_rcView.y);
@@ -88,7 +88,7 @@ public class DialogTests
 		Assert.Equal("1", Var("has"));
 		Pick(0, 2);
 		Assert.False(g.m_menuDialog.IsActive());
-		Assert.Equal(-1, g.FindObj("", "friend").m_textLine);
+		Assert.Equal(-1, g.FindSceneObj("", "friend").m_textLine);
 		Assert.Equal("1", Var("ended"));
 	}
 

@@ -40,7 +40,7 @@ public class InventoryTests
 		Assert.Equal("coin,ticket,ring", Items(g.GetPlayer()));
 		Assert.Equal("key,gem", Items(g.GetDumpPlayer()));
 		Assert.Equal("", Items(g.FindPlayer("friend")));
-		Assert.Equal(0, g.FindObj("", "key").m_visible);
+		Assert.Equal(0, g.FindSceneObj("", "key").m_visible);
 		Assert.Equal(("1", "1"), (Var("has"), Var("gone")));
 	}
 
@@ -67,7 +67,7 @@ public class InventoryTests
 		Click(100, 180);
 		Frames(300);
 		Assert.Equal((6, 11), (g.GetPlayerSceneObj().m_col, g.GetPlayerSceneObj().m_row));
-		Assert.Equal((40000, 200000), (g.FindObj("", "hero").m_posX, g.FindObj("", "hero").m_posY));
+		Assert.Equal((40000, 200000), (g.FindSceneObj("", "hero").m_posX, g.FindSceneObj("", "hero").m_posY));
 	}
 
 	// The friend is sent to the yard: a switch jumps there, the hero's portrait back to where the

@@ -23,7 +23,7 @@ public class LanguageTests
 
 		Assert.Equal(text == 1, Harness.Var("t") != null);
 		Assert.Equal(audio == 1, Harness.Var("a") != null);
-		Assert.Equal(said, g.FindObj("", "hero").m_textInfo.Lines[0]);
+		Assert.Equal(said, g.FindSceneObj("", "hero").m_textInfo.Lines[0]);
 		Assert.Equal(voice, g.m_voice.m_name);
 		Assert.True(g.m_voice.m_source.isPlaying);
 		Assert.Same(text == 1 ? g.m_fonts[1] : g.m_defaultFont, g.GetFont());

@@ -42,7 +42,7 @@ public class SaveTests
 		Assert.Equal("Zoë\"日本\\", Var("name"));
 		Assert.Null(Var("extra"));
 		Assert.Equal("key", Assert.Single(g.GetPlayer().m_items).m_uid);
-		Assert.Equal(0, g.FindObj("", "key").m_visible);
+		Assert.Equal(0, g.FindSceneObj("", "key").m_visible);
 		Assert.Equal(10, g.GetPlayerSceneObj().GetTileX());
 		Assert.Equal(12, g.GetPlayerSceneObj().GetTileY());
 	}

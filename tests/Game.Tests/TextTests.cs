@@ -75,7 +75,7 @@ public class TextTests
 		d.Dialogs.Add(new DialogDef { Uid = "lines", Root = { Children = { new SentenceDef { Id = 1, Speaker = "friend", Text = "Hello there." } } } });
 		Game g = Harness.Start(d);
 		Harness.Click(200, 130);
-		SceneObj friend = g.FindObj("", "friend");
+		SceneObj friend = g.FindSceneObj("", "friend");
 		Assert.True(friend.SceneObj_IsReducingRot());
 		FontTexture a = g.m_defaultFont.m_textures[0];
 		Assert.Equal(subtitles == 0 ? 0 : 11, a.charCount);
