@@ -193,7 +193,6 @@ public class Obj {
 	public Player GetPlayer() {
         for(int a=0; a<G.m_game.m_players.Length; a++) {
             for(int b=0; b<G.m_game.m_players[a].m_items.Count; b++) {
-                // The object casts force a reference comparison, bypassing any overloaded ==.
                 if (G.m_game.m_players[a].m_items[b] == this) {
                     return G.m_game.m_players[a];
                 }

@@ -37,13 +37,13 @@ public class Player
     public Obj m_obj = null;
 
     /**
-     * Items under the player
+     * Items the player carries
      */
     [NonSerialized]
     public List<Obj> m_items = new List<Obj>();
 
     /**
-     * If the player is NPC and contains a animation, then the player will use its regions
+     * The scene object of the player's object in the current scene
      */
     [NonSerialized]
     public SceneObj m_sceneObj;
@@ -280,7 +280,7 @@ public class Player
     }
 
     /**
-     * Remove item from player's under-hand requirements
+     * Remove item from the player's items
      */
     public void RemoveItem(Obj obj)
     {
@@ -322,7 +322,7 @@ public class Player
     }
 
     /**
-     * Reset requirements' scroll
+     * Keep the inventory scroll within the items
      */
     public void ClampInventoryScroll()
     {

@@ -79,7 +79,7 @@ public class SceneCell
 
 	public int GetX()
 	{
-		// Scales a cell index by 16 and adds half of it, e.g. index 3 gives 56.
+		// Scales a cell index by 16 and adds half a cell, e.g. index 3 gives 56.
 		return this.m_col * 16 + 8;
 	}
 
